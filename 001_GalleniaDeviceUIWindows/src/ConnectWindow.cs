@@ -1,0 +1,12 @@
+using Avalonia.Controls;
+using Avalonia.Input;
+
+namespace Gallenia.Device.UI.Windows;
+
+/// <summary>
+/// How the user is connecting: first sign-in, adding a server, or re-authenticating.
+/// </summary>
+internal enum ConnectMode { SignIn, AddServer, Reauth }
+
+/// <summary>Connection path.</summary>
+internal enum Rung { Lan, Direct, P2p, Relay }

@@ -1,0 +1,19 @@
+namespace Gallenia.Device.Contracts;
+
+/// <summary>
+/// Memory and disk fields are nullable, so each may be missing independently.
+/// </summary>
+public sealed record DeviceResources(
+    long UptimeSeconds,
+    int CpuCores,
+    long? MemoryTotal,
+    long? MemoryAvailable,
+    long? DiskTotal,
+    long? DiskFree);
+
+public sealed record DeviceInfoSnapshot(
+    SystemInfo System,
+    NetworkSettingsResponse Network,
+    PortSettings Ports,
+    DeviceResources Resources,
+    GpuInfo? Gpu = null);

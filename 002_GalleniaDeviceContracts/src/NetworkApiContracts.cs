@@ -1,0 +1,88 @@
+namespace Gallenia.Device.Contracts;
+
+/// <summary>
+/// This type is not listed in AgentJson itself; its metadata comes in through
+/// NetworkPlan.AlternateNetworks.
+/// </summary>
+public sealed record AlternateNetworkPlan(
+    string Network,
+    string Gateway,
+    string ClientAddress,
+    bool UsedForClients);
+
+public sealed record NetworkRoute(
+    string Destination,
+    string Gateway,
+    string Interface);
+
+/// <summary>
+/// SignalPercent is a plain int; no range is enforced here.
+/// </summary>
+public sealed record NetworkWifiNetwork(
+    string Ssid,
+    int SignalPercent,
+    string Security,
+    bool InUse);
+
+public sealed record NetworkWifiScanResponse(
+    NetworkWifiNetwork[] Networks);
+
+public sealed record NetworkWifiConnectRequest(
+    string Ssid,
+    string? Password);
+
+public sealed record NetworkRolesRequest(
+    string ClientAdapter,
+    string CameraAdapter,
+    string? InternetAdapter);
+
+public sealed record NetworkRoutesRequest(
+    NetworkRoute[] Routes);
+
+/// <summary>
+/// Adapters, networks and addresses are strings carried as given; no address parsing happens in
+/// this record. CameraDetectGraceSeconds is in seconds.
+/// </summary>
+public sealed record NetworkPlan(
+    string ClientAdapter,
+    string CameraAdapter,
+    string? InternetAdapter,
+    string CameraNetwork,
+    string DeviceAddress,
+    string CameraGateway,
+    string AssistantNetwork,
+    string AssistantGateway,
+    string AssistantClientAddress,
+    bool AssistantUsedForClients,
+    AlternateNetworkPlan[] AlternateNetworks,
+    int CameraDetectGraceSeconds);
+
+public sealed record NetworkCommitRequest(
+    NetworkPlan Plan,
+    bool PlanConfirmed,
+    string? CameraAdapterMac,
+    bool CameraAdapterMacConfirmed,
+    NetworkWifiProfile WifiProfile,
+    NetworkRoute[] Routes,
+    bool RoutesConfirmed,
+    string NetworkName,
+    string Username,
+    string Password,
+    string ConfirmPassword);
+
+/// <summary>
+/// Password is nullable so that UsePreviousPassword can stand in for it.
+/// </summary>
+public sealed record NetworkWifiProfile(
+    bool Enabled,
+    string CurrentSsid,
+    string NewSsid,
+    string? Password,
+    bool UsePreviousPassword);
+
+public sealed record NetworkChange(
+    string Key,
+    string Label,
+    string CurrentValue,
+    string NewValue,
+    bool Applied);

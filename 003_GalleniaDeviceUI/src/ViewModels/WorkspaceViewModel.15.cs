@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.ObjectModel;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using System.Text.Json;
+using System.Threading.Tasks;
+using Gallenia.Device.Contracts;
+using Gallenia.Device.UI.Localization;
+using Gallenia.Device.UI.Services;
+using Avalonia.Media;
+using Avalonia.Media.Imaging;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using AllAudioChart = Gallenia.Device.UI.Services.MonitoringService.AllAudioChart;
+using Analytics = Gallenia.Device.UI.Services.MonitoringService.Analytics;
+using AnalyticsAlarm = Gallenia.Device.UI.Services.MonitoringService.AnalyticsAlarm;
+using AvailabilityStrip = Gallenia.Device.UI.Services.MonitoringService.AvailabilityStrip;
+using ChannelHealth = Gallenia.Device.UI.Services.MonitoringService.ChannelHealth;
+using ChannelStatus = Gallenia.Device.UI.Services.MonitoringService.ChannelStatus;
+using DeviceStatus = Gallenia.Device.UI.Services.MonitoringService.DeviceStatus;
+
+namespace Gallenia.Device.UI.ViewModels;
+
+public sealed partial class WorkspaceViewModel : PageViewModel
+{
+    /// <summary>
+    /// Opens or activates only the selected System Settings tab's popup or
+    /// poller and closes or deactivates the others.
+    /// </summary>
+    private void SyncSystemTabs(bool active)
+    {
+        // The flag stops nested calls while a sync is running. A negative SelectedSystemTab means
+        // no tab is selected, so nothing is opened or closed.
+        if (_syncingSystemTabs || SelectedSystemTab < 0)
+            return;
+
+        _syncingSystemTabs = true;
+        try
+        {
+            var tab = (SystemSettingsTab)SelectedSystemTab;
+            Network.IsOpen = active && tab == SystemSettingsTab.Network;
+
+            // Admins only; inactive closes it.
+            if (active && tab == SystemSettingsTab.Phones && _shell.IsAdmin)
+            {
+                if (!Phones.IsOpen)
+                    Phones.OpenCommand.Execute(null);
+            }
+            else if (Phones.IsOpen)
+            {
+                Phones.Close();
+            }
+            SystemTime.SetActive(active && tab == SystemSettingsTab.Clock && _shell.IsAdmin);
+            SystemUpdate.SetActive(active && tab == SystemSettingsTab.Update && _shell.IsAdmin);
+            // Activation goes through the property, but deactivation uses the field with ?., so
+            // nothing happens when the field is null.
+            if (active && tab == SystemSettingsTab.LiveStreaming && _shell.IsAdmin)
+                LiveStreaming.SetActive(true);
+            else 
+                _liveStreaming?.SetActive(false);
+            // Monitoring/Reports also stay active while their own section is the one the shell shows.
+            string? shownSection = _shell.Section == Section ? Section : null;
+            // && binds tighter than ||, so the admin check covers both the selected tab and the
+            // shown section.
+            if (_shell.IsAdmin && (active && tab == SystemSettingsTab.Monitoring || shownSection == "monitoring"))
+                Monitoring.SetActive(true);
+            else
+                _monitoring?.SetActive(false);
+            if (_shell.IsAdmin && (active && tab == SystemSettingsTab.Reports || shownSection == "reports"))
+                Reports.SetActive(true);
+            else
+                _reports?.SetActive(false);
+            if (active && tab == SystemSettingsTab.Displays && ShowDisplaysTab)
+                Displays.SetActive(true);
+            else
+                _displays?.SetActive(false);
+            // Lazy startup status, loaded on first showing.
+            if (active && tab == SystemSettingsTab.Startup && !_shell.IsContainer && !_shell.Startup.Loaded)
+                _shell.Startup.LoadAsync();
+        }
+        finally
+        {
+            // This is reset in finally so that one failing tab cannot block every later sync.
+            _syncingSystemTabs = false;
+        }
+    }
+
+    /// <summary>
+    /// Deactivates every system tab and selects the first one again.
+    /// </summary>
+    private void ResetSystemTabs()
+    {
+        // With a negative selection this returns early and leaves every tab as it was.
+        SyncSystemTabs(active: false);
+        SelectedSystemTab = 0;
+    }
+
+    /// <summary>
+    /// In the viewer, drops the cached Monitoring and Reports view models and
+    /// the license after a server switch, then restores their selected
+    /// sections and range on the new server.
+    /// </summary>
+    public void ServerChanged()
+    {
+        if (!UiPlatform.IsViewer)
+            return;
+
+        // The sections and range must be read before the fields are cleared, because after that
+        // they cannot be recovered.
+        string? viewerTab = _monitoring?.Section;
+        string? monitoringRange = _monitoring?.Range;
+        string? reportsTab = _reports?.Section;
+        // The old view models are stopped before being dropped so they do not keep polling the
+        // previous server.
+        _monitoring?.SetActive(false);
+        _reports?.SetActive(false);
+        _monitoring = null;
+        _reports = null;
+        License = null;
+        if (viewerTab is not null)
+            Monitoring.ShowSectionCommand.Execute(viewerTab);
+        if (monitoringRange is not null)
+            Monitoring.SelectRangeCommand.Execute(monitoringRange);
+        if (reportsTab is not null)
+            Reports.ShowSectionCommand.Execute(reportsTab);
+        // Bindings still hold the old instances until these notifications are raised.
+        OnPropertyChanged(nameof(Monitoring));
+        OnPropertyChanged(nameof(Reports));
+    }
+
+    /// <summary>
+    /// Reports section license, loaded once for the Reports pages.
+    /// </summary>
+    private async Task LoadReportsLicenseAsync()
+    {
+        if (Reports.License is not null)
+            return;
+        ApiAttempt<ProductLicenseDto> attempt = await ApiHost.ToViewer(v => v.GetAdminProductLicenseAsync(default));
+        // ??= keeps any license set by another load while this call awaited. A null Value leaves
+        // License null, so the next call retries.
+        Reports.License ??= attempt.Value;
+    }
+
+    public async Task OpenAnalyticsMomentAsync(int channel, DateTimeOffset moment)
+    {
+        try
+        {
+            // Earlier filters are cleared first so they don't narrow the new window and chip
+            // selection.
+            Shell.ClearLogFilters();
+            var window = DeviceLogViewModel.DefaultWindow(moment);
+            Shell.MonthFrom = window.From;
+            Shell.MonthTo = window.To;
+            LogPageViewModel page = Shell.Log;
+            // Only channels 1 to 16 get a chip filter. Other values still open the log over the
+            // default window with no channel filter.
+            if (channel > 0 && channel <= 16)
+            {
+                page.ToggleChips(new ObservableCollection<int> { channel });
+                if (page.IsFocusedOn(Shell.SelectedDeviceSerial))
+                    await page.StopLogAsync();
+            }
+            FacadeView = 3;
+            TryOpenForce(Shell.Log);
+        }
+        finally
+        {
+            // This is cleared in finally so the pending state ends even when opening the log
+            // throws.
+            MomentPending = false;
+        }
+    }
+
+    [ObservableProperty] private string _storageFreeText = "—";
+
+    [ObservableProperty] private double _storageUsagePercent;
+    [ObservableProperty] private string _storageUsageText = "—";
+
+    [ObservableProperty] private double _storageUsageSweep;
+
+    [ObservableProperty] private string _diskTileCount = "";
+    [ObservableProperty] private bool _hasDiskTiles;
+    [ObservableProperty] private bool _noRecordingVolume;
+
+    [ObservableProperty] private bool _networkDiskOpen;
+    [ObservableProperty] private string _networkDiskName = "";
+    [ObservableProperty] private string _networkDiskAddress = "";
+    [ObservableProperty] private string _networkDiskUsername = "";
+    [ObservableProperty] private string _networkDiskPassword = "";
+    [ObservableProperty] private bool _networkDiskBusy;
+    [ObservableProperty] private string _networkDiskBusyText = "";
+    [ObservableProperty] private string? _networkDiskError;
+    [ObservableProperty] private string? _networkDiskResult;
+    [ObservableProperty] private string? _networkDiskWarning;
+    [ObservableProperty] private bool _networkDiskAdded;
+    [ObservableProperty] private bool _networkDiskIsFtp;
+    [ObservableProperty] private string _networkDiskPort = "";
+    [ObservableProperty] private bool _networkDiskPassive;
+    [ObservableProperty] private string _networkDiskCapacityGb = "";
+    [ObservableProperty] private bool _networkDiskManualPath;
+    [ObservableProperty] private NetworkDiskAdapterOption? _networkDiskPrimary;
+    [ObservableProperty] private NetworkDiskAdapterOption? _networkDiskFailover;
+    [ObservableProperty] private string _networkDiskMaxLatency = "";
+    [ObservableProperty] private bool _networkDiskFailback;
+    [ObservableProperty] private string? _networkDiskEditId;
+
+    [ObservableProperty] private string? _storageNotice;
+    [ObservableProperty] private string _storageCapacity = "";
+}

@@ -1,0 +1,24 @@
+using Avalonia.Controls;
+
+
+
+namespace Gallenia.Device.UI.Views;
+
+
+
+public partial class MelbeliaSettingsView : UserControl
+
+{
+
+    /// <summary>
+    /// Compiled bindings expect a PlaybackViewModel as DataContext; the view holds no logic.
+    /// </summary>
+    public MelbeliaSettingsView()
+
+    {
+
+        InitializeComponent();
+
+    }
+
+}

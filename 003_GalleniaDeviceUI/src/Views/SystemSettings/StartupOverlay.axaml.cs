@@ -1,0 +1,17 @@
+using Avalonia.Controls;
+using Gallenia.Device.UI.ViewModels;
+
+namespace Gallenia.Device.UI.Views.SystemSettings
+{
+    public partial class StartupOverlay : UserControl
+    {
+        /// <summary>
+        /// Expects a MainWindowViewModel DataContext; the XAML bindings are compiled against that
+        /// type.
+        /// </summary>
+        public StartupOverlay()
+        {
+            InitializeComponent();
+        }
+    }
+}
