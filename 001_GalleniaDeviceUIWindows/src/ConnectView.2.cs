@@ -312,7 +312,7 @@ public sealed partial class ConnectView : UserControl
             ScanText.IsVisible = true;
             return _scan = Task.CompletedTask;
         }
-        return _scan = ScanCoreAsync();
+        return _scan = ScanDevicesAsync();
     }
 
     private void SelectMethod(string method)

@@ -185,8 +185,8 @@ public sealed partial class ConnectView : UserControl
                 await ServerRelocation.FindAsync(known.Serial, server, attempt2.Token) is { } moved)
             {
                 connection.Dispose();
-                server = moved.Endpoint; expected = known.Serial;
-                connection = new ViewerConnection(server, moved.Pin); result = await connection.SignInAsync(username, password, attempt2.Token);
+                server = moved.Address; expected = known.Serial;
+                connection = new ViewerConnection(server, moved.Fulfilment); result = await connection.SignInAsync(username, password, attempt2.Token);
                 if (result.Failure == ViewerConnection.Failure.None) ServerBox.Text = server.Display;
             }
             // A changed key is retried once after the user accepts. If the pin is still expected,

@@ -67,7 +67,7 @@ public sealed partial class ConnectView : UserControl
         Loc.LanguageChanged += OnLanguageChanged;
         ThemeService.Instance.PropertyChanged += (_, e) =>
         {
-            if (e.PropertyName is nameof(ThemeService.IsDark)) ApplyThemeIcon();
+            if (e.PropertyName is nameof(ThemeService.IsLight)) ApplyTheme();
         };
         AttachedToVisualTree += (_, _) =>
         {
@@ -75,15 +75,21 @@ public sealed partial class ConnectView : UserControl
             // serial for "serial". && binds tighter than ||, so each pair is tested together.
             if (autoConnect && last is { Remember: true } && _reauth is null && ((last.Address.Length > 0 && last.Method == "ip") || last.Serial.Length > 0 && last.Method == "serial"))
             {
-                _platform.AutoConnect = () =>
+                Dispatcher.UIThread.Post(() =>
                 {
                     RebuildServerRows();
-                    AttemptAll();
-                };
+                    RetryAll();
+                }, DispatcherPriority.Background);
             }
             RetryAllButton.IsVisible = (_reauth is null && ServerStore.Load().Count > 1)
                                         || ServerStore.Load().Any(s => !_platform.Hub.Sessions.Any(live => live.Id == s.Id));
             AddOtherButton.IsVisible = _reauth is null;
+            // The saved servers' rows follow the hub, and a server coming online opens the viewer.
+            ServersPanel.IsVisible = servers.Count > 1;
+            _platform.Hub.Changed -= RebuildServerRows;
+            _platform.Hub.Changed += RebuildServerRows;
+            _platform.Hub.Changed -= OnServersChanged;
+            _platform.Hub.Changed += OnServersChanged;
             RebuildServerRows();
             // Attaching can happen more than once; the timer is created only on the first attach
             // so ticks never stack, and each attach restarts it.

@@ -6,7 +6,7 @@ namespace Gallenia.Device.UI.Windows;
 /// <summary>
 /// How the user is connecting: first sign-in, adding a server, or re-authenticating.
 /// </summary>
-internal enum ConnectMode { SignIn, AddServer, Reauth }
+internal enum ConnectMode { SignIn, AddServer, Reauth, Connect = SignIn }
 
 /// <summary>Connection path.</summary>
-internal enum Rung { Lan, Direct, P2p, Relay }
+internal enum Rung { Lan, Direct, P2p, Relay, MdnsPinned, LanSweepPinned, Device }

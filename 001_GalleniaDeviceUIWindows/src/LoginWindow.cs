@@ -35,6 +35,7 @@ internal sealed class LoginWindow : Window
         WindowStartupLocation = WindowStartupLocation.CenterScreen;
         ShowInTaskbar = true;
 
+        Styles.Add(new Avalonia.Markup.Xaml.Styling.StyleInclude(new Uri("avares://ZenvaZa/")) { Source = new Uri("avares://ZenvaZa/Styles/Login.axaml") });
         Content = content;
     }
 }

@@ -434,12 +434,47 @@ internal static class ViewerStore
 
         public static byte[] Protect(byte[] plain, byte[] entropy)
         {
-            return Run(plain, entropy, protect: true);
+            return OperatingSystem.IsWindows() ? Run(plain, entropy, protect: true) : KeyFile.Seal(plain, entropy);
         }
 
         public static byte[] Unprotect(byte[] cipher, byte[] entropy)
         {
-            return Run(cipher, entropy, protect: false);
+            return OperatingSystem.IsWindows() ? Run(cipher, entropy, protect: false) : KeyFile.Open(cipher, entropy);
+        }
+
+        /// <summary>
+        /// Where there is no DPAPI: AES-GCM under a random key kept in a file only this user can read, in the
+        /// viewer's data folder. The entropy is the associated data, so a blob moved to another server fails.
+        /// </summary>
+        private static class KeyFile
+        {
+            private static byte[] Key()
+            {
+                var path = Path.Combine(ViewerStore.Directory, "viewer.key");
+                if (File.Exists(path)) return File.ReadAllBytes(path);
+                System.IO.Directory.CreateDirectory(ViewerStore.Directory);
+                var key = RandomNumberGenerator.GetBytes(32);
+                using (var file = new FileStream(path, new FileStreamOptions { Mode = FileMode.CreateNew, Access = FileAccess.Write, UnixCreateMode = UnixFileMode.UserRead | UnixFileMode.UserWrite }))
+                    file.Write(key);
+                return key;
+            }
+
+            public static byte[] Seal(byte[] plain, byte[] entropy)
+            {
+                var sealedBlob = new byte[12 + 16 + plain.Length];
+                RandomNumberGenerator.Fill(sealedBlob.AsSpan(0, 12));
+                using var aes = new AesGcm(Key(), 16);
+                aes.Encrypt(sealedBlob.AsSpan(0, 12), plain, sealedBlob.AsSpan(28), sealedBlob.AsSpan(12, 16), entropy);
+                return sealedBlob;
+            }
+
+            public static byte[] Open(byte[] blob, byte[] entropy)
+            {
+                var plain = new byte[blob.Length - 28];
+                using var aes = new AesGcm(Key(), 16);
+                aes.Decrypt(blob.AsSpan(0, 12), blob.AsSpan(28), blob.AsSpan(12, 16), plain, entropy);
+                return plain;
+            }
         }
 
         private static unsafe byte[] Run(byte[] input, byte[] entropy, bool protect)

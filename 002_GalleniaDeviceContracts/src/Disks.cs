@@ -87,6 +87,39 @@ public class DiskInfo
     /// <summary>True when no S.M.A.R.T. telemetry could be read (controller/USB bridge limit).</summary>
     public bool TelemetryUnavailable { get; set; }
 
+    /// <summary>Current kernel device node (/dev/sdb); the screens show it and key new disks by it.</summary>
+    public string Path { get; set; } = "unknown";
+
+    /// <summary>Bus the disk hangs on: sata, nvme, sas, usb.</summary>
+    public string Transport { get; set; } = "";
+
+    public bool Rotational { get; set; }
+
+    /// <summary>The disk the operating system runs from.</summary>
+    public bool IsSystemDisk { get; set; }
+
+    /// <summary>A Gallenia volume found on the disk; null when there is none.</summary>
+    public GalleniaVolumeInfo? GalleniaVolume { get; set; }
+
+    /// <summary>True when partitions or files were found, so preparing it erases something.</summary>
+    public bool HasData { get; set; }
+
+    /// <summary>Top-level names found on the disk, shown before it is erased.</summary>
+    public IReadOnlyList<string>? Contents { get; set; }
+
+    public bool IsUsb { get; set; }
+
+    /// <summary>The USB key that carries the licence; never offered for recording.</summary>
+    public bool IsLicenseDongle { get; set; }
+
+    public bool IsMounted { get; set; }
+
+    /// <summary>True when the disk already holds this device's recording volume.</summary>
+    public bool IsThisDeviceVolume { get; set; }
+
+    /// <summary>S.M.A.R.T. reading; null when none was taken.</summary>
+    public DiskHealthInfo? Health { get; set; }
+
     /// <summary>
     /// The only questions a tablet should ever ask the device about disks.
     ///
@@ -196,45 +229,4 @@ public enum DiskJobState
     Running,
     Succeeded,
     Failed
-}
-
-/// <summary>
-/// Progress of a long-running provisioning job.
-/// Poll GET /api/device/disks/job/{jobId} every few seconds.
-/// Never retry the same job ID - request a new one.
-/// </summary>
-public class DiskJobStatus
-{
-    /// <summary>Unique job identifier.</summary>
-    public string JobId { get; set; } = "unknown";
-
-    /// <summary>
-    /// Defaults to Pending, so a status whose state was never assigned reads as not yet started
-    /// rather than as failed or succeeded.
-    /// </summary>
-    public DiskJobState State { get; set; } = DiskJobState.Pending;
-
-    /// <summary>Human-readable progress or failure description.</summary>
-    public string Message { get; set; } = "";
-
-    /// <summary>Step that was executing when the job stopped, when it failed.</summary>
-    public string FailedStep { get; set; } = "";
-
-    /// <summary>yyyy-MM-ddTHH:mm:ssZ.</summary>
-    public string StartedAt { get; set; } = "";
-
-    public string UpdatedAt { get; set; } = "";
-}
-
-/// <summary>Role assignments applied when provisioning a new device.</summary>
-public class PrepareDisksRequest
-{
-    /// <summary>
-    /// One entry per drive bay. Only the serial is required: the device confirms
-    /// that a slot names the disk it says it does, and assigns nothing on any
-    /// mismatch. A body that still spells out serialToMatch, observedAt or
-    /// devicePath is accepted and has those fields ignored - refusing such a
-    /// body would break every tablet running an older build for no safety gain.
-    /// </summary>
-    public List<DiskIdentity> Disks { get; set; } = [];
 }

@@ -21,6 +21,17 @@ public sealed record PortSettings(
         return port;
     }
 
+    /// <summary>
+    /// Every service needs its own port, and none may take the port the device keeps for itself
+    /// (the camera relay's).
+    /// </summary>
+    public void Validate(int reserved)
+    {
+        int[] ports = [Http, Https, Discovery, Rtsp, Onvif, Vnc];
+        if (ports.Contains(reserved)) throw new ArgumentException($"پورت {reserved} برای خود دستگاه رزرو است.");
+        if (ports.Distinct().Count() != ports.Length) throw new ArgumentException("هر سرویس باید پورت جداگانه داشته باشد.");
+    }
+
     public static PortSettings Read(string? path = null)
     {
         path ??= DevicePorts.ConfigPath;

@@ -1,4 +1,4 @@
-namespace Gallenia.Device.UI;
+namespace Gallenia.Device.UI.Controls;
 
 using System.ComponentModel;
 using Avalonia.Controls;

@@ -4,7 +4,6 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading.Channels;
-using Kcp;
 
 namespace Gallenia.Device.UI.Windows.Media;
 

@@ -58,7 +58,7 @@ internal sealed class WindowsLiveAudio : ILiveAudio, IDisposable
             var ticket = await DeviceMedia.RequestTicketAsync(conn, args, ct);
             using var response = await DeviceMedia.OpenAsync(conn, ticket.Url, ct);
             await using var stream = await response.Content.ReadAsStreamAsync(ct);
-            using var input = new NetworkInput(stream, readyTimeout: TimeSpan.FromSeconds(15), ct);
+            using var input = new NetworkInput(stream, stall: TimeSpan.FromSeconds(15), ct);
             using var mediaInput = new StreamMediaInput(input);
             using var media = new LibVLCSharp.Shared.Media(vlc, mediaInput);
             // Raw PCM has no header, so the demuxer is told the format: 1 channel, 16000 Hz,

@@ -419,7 +419,7 @@ internal sealed class WindowsVideoEngine : IVideoEngine
         private static extern nint GetCurrentThread();
 
         private static ulong ThreadCycles()
-            => QueryThreadCycleTime(GetCurrentThread(), out var cycles) ? cycles : 0;
+            => OperatingSystem.IsWindows() && QueryThreadCycleTime(GetCurrentThread(), out var cycles) ? cycles : 0;
 
         private async Task RunAsync()
         {

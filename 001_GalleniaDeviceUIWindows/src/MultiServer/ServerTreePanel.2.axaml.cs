@@ -17,13 +17,8 @@ namespace Gallenia.Device.UI.Windows.MultiServer;
 /// <summary>The server list, with a menu per server for rename, reconnect, sign-in and removal.</summary>
 public partial class ServerTreePanel : UserControl
 {
-    public ServerTreePanel()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>State of one server's menu: the rename box, the action buttons and the two-step remove.</summary>
-    private sealed class RowMenu
+    internal sealed class RowMenu
     {
         public ServerTree tree;
         public ServerRow row;
@@ -136,4 +131,14 @@ public partial class ServerTreePanel : UserControl
             remove.Focus();
         }
     }
+}
+
+/// <summary>The menu rows <see cref="ServerTreePanel"/> builds, drawn the way <see cref="ServerTreePanel.RowMenu"/> draws them.</summary>
+internal static class RowMenuExtensions
+{
+    internal static Button MenuItem(this StackPanel panel, string text, Geometry icon, Action act) =>
+        new ServerTreePanel.RowMenu { panel = panel }.AddButton(text, icon, act);
+
+    internal static Geometry MenuIcon(this ServerTreePanel owner, string key) =>
+        new ServerTreePanel.RowMenu { owner = owner }.FindGeometry(key);
 }

@@ -8,14 +8,14 @@ namespace Gallenia.Device.UI.Windows.MultiServer;
 
 public partial class ServerTreePanel : UserControl
 {
-    private static Control BuildServerRow()
+    private static Control BuildFolderRow()
     {
         var row = new Border();
         row.Classes.Add("tree-row");
         row.Classes.Add("leaf");
         row.BindClass("selected", new Binding("Selected"), null);
         row.BindClass("hovered", new Binding("IsHovered"), null);
-        row.BindClass("dragging", new Binding("IsDragging"), null);
+        row.BindClass("dragging", new Binding("Dragging"), null);
         row.Bind(Border.BackgroundProperty, row.GetResourceObservable("Clear"));
 
         var grid = new Grid
@@ -34,8 +34,8 @@ public partial class ServerTreePanel : UserControl
         chevrons.Bind(Visual.IsVisibleProperty, new Binding("HasChildren"));
         // Both chevrons share one panel, and their opposite IsExpanded bindings keep exactly one
         // of them visible.
-        chevrons.Children.Add(CreateSymbol("chevron", "IconNext", "!IsExpanded", true));
-        chevrons.Children.Add(CreateSymbol("chevron", "IconChevronDown", "IsExpanded", false));
+        chevrons.Children.Add(CreateSymbol("chevron", "IconNext", "!Expanded", true));
+        chevrons.Children.Add(CreateSymbol("chevron", "IconChevronDown", "Expanded", false));
         grid.Children.Add(chevrons);
 
         var icons = new Panel();

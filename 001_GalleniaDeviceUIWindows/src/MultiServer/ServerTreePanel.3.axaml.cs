@@ -9,7 +9,6 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Threading;
 using Gallenia.Device.UI.Controls;
-using Gallenia.Device.UI.Themes;
 using System;
 
 namespace Gallenia.Device.UI.Windows.MultiServer;
@@ -25,9 +24,9 @@ public partial class ServerTreePanel : UserControl
         var row = new Border();
         row.Classes.Add("tree-row");
         row.Classes.Add("server");
-        row.BindClass("selected", new Binding("IsSelected"), null);
+        row.BindClass("selected", new Binding("Selected"), null);
         row.BindClass("hovered", new Binding("IsHovered"), null);
-        row.BindClass("dragging", new Binding("IsDragging"), null);
+        row.BindClass("dragging", new Binding("Dragging"), null);
         row.Padding = new Thickness(4, 6, 4, 6);
         // A resource observable is used instead of FindResource so the background updates when the
         // resource changes.
@@ -58,13 +57,13 @@ public partial class ServerTreePanel : UserControl
         chevronCollapsed.Classes.Add("chevron");
         chevronCollapsed.SetValue(Symbol.DataProperty, this.FindResource("IconNext"));
         chevronCollapsed.Directional = true;
-        chevronCollapsed.Bind(Visual.IsVisibleProperty, new Binding("!IsExpanded"));
+        chevronCollapsed.Bind(Visual.IsVisibleProperty, new Binding("!Expanded"));
 
         var chevronExpanded = new Symbol();
         chevronHost.Children.Add(chevronExpanded);
         chevronExpanded.Classes.Add("chevron");
         chevronExpanded.SetValue(Symbol.DataProperty, this.FindResource("IconChevronDown"));
-        chevronExpanded.Bind(Visual.IsVisibleProperty, new Binding("IsExpanded"));
+        chevronExpanded.Bind(Visual.IsVisibleProperty, new Binding("Expanded"));
 
         // Avatar with status dot
         var avatarHost = new Panel();
@@ -84,7 +83,7 @@ public partial class ServerTreePanel : UserControl
 
         var shortName = new TextBlock();
         avatar.Child = shortName;
-        shortName.Bind(TextBlock.TextProperty, new Binding("ShortName"));
+        shortName.Bind(TextBlock.TextProperty, new Binding("Short"));
         shortName.Classes.Add("server-short");
         shortName.Bind(TextBlock.ForegroundProperty, new Binding("AvatarForeground"));
 

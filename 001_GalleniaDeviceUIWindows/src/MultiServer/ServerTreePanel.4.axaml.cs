@@ -40,7 +40,7 @@ public partial class ServerTreePanel : UserControl
         avatar.Bind(Border.BorderBrushProperty, new Binding("AvatarBorderBrush"));
 
         var shortName = new TextBlock();
-        shortName.Bind(TextBlock.TextProperty, new Binding("ShortName"));
+        shortName.Bind(TextBlock.TextProperty, new Binding("Short"));
         shortName.Classes.Add("server-short");
         shortName.Bind(TextBlock.ForegroundProperty, new Binding("ShortNameBrush"));
         avatar.Child = shortName;

@@ -28,9 +28,12 @@ public partial class ServerTreePanel : UserControl
     private Point _pressedAt;
     private bool _dragging;
 
+    /// <summary>The rows' list, registered by name when the layout is built.</summary>
+    private ItemsControl? RowsList => this.FindControl<ItemsControl>("RowsList");
+
     public ServerTreePanel()
     {
-        InitializeComponent();
+        InitializeLayout();
     }
 
     /// <summary>The tree arrives with the data: its rows, its buttons, and the way to tell it a press.</summary>
@@ -401,7 +404,7 @@ public partial class ServerTreePanel : UserControl
             if (key.Key == Key.Enter)
             {
                 // Enter and the save button both pass the box's text unchanged to NameServer.
-                tree.NameServer(row, nameBox.Text);
+                tree.Rename(row, nameBox.Text);
                 flyout.Hide();
                 key.Handled = true;
             }
@@ -413,7 +416,7 @@ public partial class ServerTreePanel : UserControl
         save.HorizontalContentAlignment = Avalonia.Layout.HorizontalAlignment.Center;
         save.Click += delegate
         {
-            tree.NameServer(row, nameBox.Text);
+            tree.Rename(row, nameBox.Text);
             flyout.Hide();
         };
         panel.Children.Add(nameBox);

@@ -43,7 +43,7 @@ public partial class ServerTreePanel : UserControl
             panelCard.Width = panelWidth;
         // Visibility is bound to IsExpanded here and to IsCollapsed on the rail. Both cards show
         // overlapped unless those two stay opposite.
-        panelCard.Bind(IsVisibleProperty, new Binding("IsExpanded"));
+        panelCard.Bind(IsVisibleProperty, new Binding("!Collapsed"));
         root.Children.Add(panelCard);
 
         // The rows are header, search box, list (taking the remaining height) and footer.
@@ -73,12 +73,12 @@ public partial class ServerTreePanel : UserControl
         statusChip.Classes.Add("chip");
         // These two opposite bindings keep exactly one of "success" or "warning" on the chip at
         // any time.
-        statusChip.BindClass("success", new Binding("AllServersOnline"), null!);
-        statusChip.BindClass("warning", new Binding("!AllServersOnline"), null!);
+        statusChip.BindClass("success", new Binding("AllOnline"), null!);
+        statusChip.BindClass("warning", new Binding("!AllOnline"), null!);
         titleStack.Children.Add(statusChip);
 
         var statusText = new TextBlock { FontSize = 11 };
-        statusText.Bind(TextBlock.TextProperty, new Binding("ServerSummary"));
+        statusText.Bind(TextBlock.TextProperty, new Binding("Summary"));
         statusChip.Child = statusText;
 
         var addButton = new Button { Name = "AddButton" };
@@ -120,7 +120,7 @@ public partial class ServerTreePanel : UserControl
         scope.Register("SearchBox", searchBox);
         Grid.SetRow(searchBox, 1);
         searchBox.Classes.Add("tree-search");
-        searchBox.Bind(TextBox.TextProperty, new Binding("SearchText"));
+        searchBox.Bind(TextBox.TextProperty, new Binding("Search"));
         AutomationProperties.SetName(searchBox, "جستجوی دوربین یا سرور");
         searchBox.InnerLeftContent = CreateSymbol("IconSearch");
         panelGrid.Children.Add(searchBox);
@@ -142,15 +142,15 @@ public partial class ServerTreePanel : UserControl
             Name = "RowsList",
             Margin = new Thickness(0, 0, 0, 6),
             Focusable = true,
-            ItemsPanel = new FuncTemplate<Panel>(CreateRowsPanel)
+            ItemsPanel = new FuncTemplate<Panel>(BuildItemsPanel)
         };
         scope.Register("RowsList", rowsList);
         rowsList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Rows"));
         // Rows can mix the three row types, and each item is matched to the template for its own
         // runtime type.
-        rowsList.DataTemplates.Add(new FuncDataTemplate<ServerRow>((row, _) => CreateServerRowView(row)));
-        rowsList.DataTemplates.Add(new FuncDataTemplate<FolderRow>((row, _) => CreateFolderRowView(row)));
-        rowsList.DataTemplates.Add(new FuncDataTemplate<CameraRow>((row, _) => CreateCameraRowView(row)));
+        rowsList.DataTemplates.Add(new FuncDataTemplate<ServerRow>((_, _) => BuildServerRow()));
+        rowsList.DataTemplates.Add(new FuncDataTemplate<FolderRow>((_, _) => BuildFolderRow()));
+        rowsList.DataTemplates.Add(new FuncDataTemplate<CameraRow>((_, _) => BuildLeafRow()));
         rowsScroll.Content = rowsList;
 
         // This shares row 2 with the scroller and is added after it, so it draws on top. It
@@ -204,9 +204,9 @@ public partial class ServerTreePanel : UserControl
         streamHeader.Children.Add(streamLimitButton);
 
         var streamLimitText = new TextBlock();
-        streamLimitText.Bind(TextBlock.TextProperty, new Binding("StreamUsageText"));
+        streamLimitText.Bind(TextBlock.TextProperty, new Binding("StreamsText"));
         streamLimitText.Classes.Add("tree-caption");
-        streamLimitText.BindClass("warning", new Binding("IsStreamLimitReached"), null!);
+        streamLimitText.BindClass("warning", new Binding("StreamsWarning"), null!);
         BindResource(streamLimitText, TextBlock.ForegroundProperty, "TextSecondary");
         streamLimitButton.Content = streamLimitText;
 
@@ -219,11 +219,11 @@ public partial class ServerTreePanel : UserControl
             Maximum = 1,
             CornerRadius = new CornerRadius(2)
         };
-        streamUsageBar.Bind(RangeBase.ValueProperty, new Binding("StreamUsageRatio"));
+        streamUsageBar.Bind(RangeBase.ValueProperty, new Binding("StreamsValue"));
         footerStack.Children.Add(streamUsageBar);
 
         var streamHint = new TextBlock { TextWrapping = TextWrapping.Wrap };
-        streamHint.Bind(TextBlock.TextProperty, new Binding("StreamHint"));
+        streamHint.Bind(TextBlock.TextProperty, new Binding("Footnote"));
         streamHint.Classes.Add("tree-caption");
         footerStack.Children.Add(streamHint);
 
@@ -238,7 +238,7 @@ public partial class ServerTreePanel : UserControl
         railCard.Classes.Add("glass");
         if (FindStaticResource("TreeRailWidth") is double railWidth)
             railCard.Width = railWidth;
-        railCard.Bind(IsVisibleProperty, new Binding("IsCollapsed"));
+        railCard.Bind(IsVisibleProperty, new Binding("Collapsed"));
         root.Children.Add(railCard);
 
         var railGrid = new Grid
@@ -278,8 +278,8 @@ public partial class ServerTreePanel : UserControl
         var railList = new ItemsControl
         {
             HorizontalAlignment = HorizontalAlignment.Stretch,
-            ItemsPanel = new FuncTemplate<Panel>(CreateRailPanel),
-            ItemTemplate = new FuncDataTemplate<ServerRow>((row, _) => CreateRailServerView(row))
+            ItemsPanel = new FuncTemplate<Panel>(BuildItemsPanel),
+            ItemTemplate = new FuncDataTemplate<ServerRow>((_, _) => BuildServerAvatar())
         };
         Grid.SetRow(railList, 2);
         // The rail lists only Servers, so a ServerRow template is enough here.

@@ -11,9 +11,9 @@ public partial class ServerTreePanel : UserControl
         var row = new Border();
         row.Classes.Add("tree-row");
         row.Classes.Add("leaf");
-        row.BindClass("selected", new Binding("IsSelected"), null);
+        row.BindClass("selected", new Binding("Selected"), null);
         row.BindClass("hovered", new Binding("IsHovered"), null);
-        row.BindClass("dragging", new Binding("IsDragging"), null);
+        row.BindClass("dragging", new Binding("Dragging"), null);
         row.Bind(Border.BackgroundProperty, row.GetResourceObservable("Clear"));
 
         var grid = new Grid

@@ -76,7 +76,7 @@ internal sealed partial class P2pLink : IDisposable
             socket.Bind(new IPEndPoint(IPAddress.Any, 0));
             // Suppress the ICMP port-unreachable that Windows otherwise
             // delivers as a connection reset on the next receive.
-            socket.IOControl((unchecked((int)0x9800000C)), new byte[4], null);
+            if (OperatingSystem.IsWindows()) socket.IOControl((unchecked((int)0x9800000C)), new byte[4], null);
             var mapped = await EchoAsync(socket, echoHost, echoPort, ct);
             var port = ((IPEndPoint)socket.LocalEndPoint!).Port;
             var mine = new List<string>();

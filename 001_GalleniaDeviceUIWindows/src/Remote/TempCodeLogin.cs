@@ -9,6 +9,7 @@ using System.Text.Json.Nodes;
 using Avalonia.Controls;
 using Avalonia.Layout;
 using Avalonia.Media;
+using Gallenia.Device.Contracts;
 
 namespace Gallenia.Device.UI.Windows.Remote;
 

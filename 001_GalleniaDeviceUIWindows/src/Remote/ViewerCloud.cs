@@ -144,7 +144,7 @@ internal sealed class ViewerCloud
         }
     }
     public sealed record Paired(string LinkToken, JsonElement Login, DeviceView Device);
-    public sealed class CloudException(string message, int status, string? code) : Exception(message)
+    public sealed class CloudException(string message, int status, string? code = null) : Exception(message)
     {
         public int Status { get; } = status;
         public string? Code { get; } = code;

@@ -2,6 +2,9 @@ using Avalonia;
 using Avalonia.Media.Imaging;
 using Avalonia.Platform;
 using Avalonia.Threading;
+using Gallenia.Device.UI.Rendering;
+using Gallenia.Device.UI.Services;
+using Gallenia.Device.UI.Rendering;
 
 namespace Gallenia.Device.UI.Controls;
 
@@ -236,31 +239,27 @@ internal sealed class LiveDecoder
 
         _ = Task.Run(async () =>
         {
-            var images = Images.Get(_key.Source, _key.OriginalAspect, _key.Orientation);
-            try
+            // The decode loop the platform supplies draws each frame at the bitmap's size, in the
+            // key's orientation and aspect, and reports liveness; a stream that ends or fails is
+            // opened again after a pause until the decoder is released.
+            while (!ct.IsCancellationRequested)
             {
-                while (await images.ForNextReadyAsync(ct))
+                try
                 {
-                    // The bitmap stays locked while a frame is copied in. Notify runs only when
-                    // CopyBgra reports a copy.
-                    var buf = bitmap.Lock();
-                    try
-                    {
-                        // decoded at the bitmap's size: same orientation by
-                        // construction, so a straight copy.
-                        if (images.CopyBgra(
-                                buf.Address, buf.RowBytes, buf.Size.Width, buf.Size.Height))
-                        {
-                            Notify(true, ct);
-                        }
-                    }
-                    finally
-                    {
-                        buf.Dispose();
-                    }
+                    if (NativeVideoDecoder.RunAsync is { } run)
+                        await run(new NativeVideoDecoder.Request(_key.Source, size, bitmap, false, 0, 1,
+                            _key.OriginalAspect, _key.Orientation, live => Notify(live, ct), () => { }, _ => { }), ct);
+                    if (ct.IsCancellationRequested) break;
+                    Notify(false, ct);
+                    await Task.Delay(2000, ct);
+                }
+                catch (OperationCanceledException) { }
+                catch (Exception error)
+                {
+                    Console.Error.WriteLine($"Gallenia video: {error.Message}");
+                    try { await Task.Delay(2000, ct); } catch (OperationCanceledException) { }
                 }
             }
-            catch (OperationCanceledException) { }
         });
     }
 

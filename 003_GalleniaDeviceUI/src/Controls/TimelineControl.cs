@@ -172,7 +172,7 @@ public sealed class TimelineControl : Control {
         // A thin rule *above* the track for device motion, so it never
         // camouflages the lost bands below.
         foreach (var interval in MotionTimeline.Merge(Motion ?? Array.Empty<MotionInterval>(), start, end))
-            if (MotionBrush is { } b) context.FillRectangle(b, new Rect(X(interval.Start), track.Y - 7, Math.Max(6, X(interval.End) - X(interval.Start)), 5), 2.5);
+            if (MotionBrush is { } b) context.FillRectangle(b, new Rect(X(interval.Start), track.Y - 7, Math.Max(6, X(interval.End) - X(interval.Start)), 5), 2.5f);
 
         // Hour ruler: ticks + small labels, then the cut handles and playhead.
         RenderAxis(context, track, width, start, end);
@@ -210,7 +210,7 @@ public sealed class TimelineControl : Control {
             // top edge, so a device's motion reads at a glance.
             var weft = new SolidColorBrush(Color.FromArgb(230, 255, 255, 255));
             foreach (var interval in MotionTimeline.Merge(lane.Motion, start, end))
-                context.FillRectangle(weft, new Rect(X(interval.Start), bar.Y + 1, Math.Max(4, X(interval.End) - X(interval.Start)), 3), 1.5);
+                context.FillRectangle(weft, new Rect(X(interval.Start), bar.Y + 1, Math.Max(4, X(interval.End) - X(interval.Start)), 3), 1.5f);
         }
         if (Loading) {
             var busy = new FormattedText(Loc.T("در حال بارگذاری…"), System.Globalization.CultureInfo.InvariantCulture, Loc.Flow, LabelTypeface, 12, LabelBrush);

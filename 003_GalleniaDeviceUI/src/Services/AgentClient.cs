@@ -541,6 +541,26 @@ public sealed partial class AgentClient
             AgentJson.Default.DiskJobStatus, ct);
 
     /// <summary>
+    /// Polls a disk job once a second until it leaves the queued/running states and returns its
+    /// last status. A failed poll calls connectionLost and keeps polling.
+    /// </summary>
+    public async Task<DiskJobStatus> WaitForDiskJobAsync(
+        DiskJobStatus? job, Action<DiskJobStatus>? progress = null,
+        CancellationToken ct = default, Action? connectionLost = null)
+    {
+        var current = job ?? throw new InvalidOperationException("کار آماده‌سازی هارد شروع نشد.");
+        progress?.Invoke(current);
+        while (current.State is "queued" or "running")
+        {
+            await Task.Delay(1000, ct);
+            try { current = await GetDiskJobAsync(current.JobId, ct) ?? current; }
+            catch (HttpRequestException) { connectionLost?.Invoke(); continue; }
+            progress?.Invoke(current);
+        }
+        return current;
+    }
+
+    /// <summary>
     /// A JSON null body throws InvalidOperationException, so callers always get a status or an
     /// exception, never null.
     /// </summary>

@@ -7,6 +7,11 @@ public static class DisplayRendering
     private const int LiteFramesPerSecond = 15;
     private const int DefaultFramesPerSecond = 20;
 
+    /// <summary>
+    /// Driver names are compared case-sensitively and exactly. Declared before IsSoftwareGl, whose initializer reads it.
+    /// </summary>
+    private static readonly HashSet<string> SoftwareDrivers = ["simpledrm", "ast"];
+
     // Read once at process start.
     public static bool IsSoftwareGl { get; } = GalleniaGlMode.AnySoftware(ReadDrivers());
     /// <summary>
@@ -53,6 +58,13 @@ public static class DisplayRendering
             ? Math.Clamp(fps, 5, 60)
             : software ? lite ? LiteFramesPerSecond : DefaultFramesPerSecond : null;
 
+    /// <summary>The GALLENIA_GL_MODE setting ("gpu" or "software") over the detected drivers.</summary>
+    private static class GalleniaGlMode
+    {
+        public static bool AnySoftware(IEnumerable<string> drivers)
+            => DecideSoftwareMode(Environment.GetEnvironmentVariable("GALLENIA_GL_MODE"), drivers);
+    }
+
     private static bool? ReadLiteMode()
     {
         if (OperatingSystem.IsBrowser())
@@ -74,11 +86,6 @@ public static class DisplayRendering
             return null;
         }
     }
-
-    /// <summary>
-    /// Driver names are compared case-sensitively and exactly.
-    /// </summary>
-    private static readonly HashSet<string> SoftwareDrivers = ["simpledrm", "ast"];
 
     private static IEnumerable<string> ReadDrivers()
     {

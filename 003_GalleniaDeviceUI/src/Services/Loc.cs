@@ -42,7 +42,7 @@ public static class Loc
     public static TextAlignment TextAlign => IsRtl ? TextAlignment.Right : TextAlignment.Left;
 
     /// <summary>Calendar for displayed dates: Persian in Persian, Gregorian elsewhere.</summary>
-    public static Calendar Cal => Language == "fa" ? new PersianCalendar() : new GregorianCalendar();
+    public static System.Globalization.Calendar Cal => Language == "fa" ? new PersianCalendar() : new GregorianCalendar();
 
     public static string NativeName(string language) => language switch
     {

@@ -114,15 +114,15 @@ public sealed class SystemUsageMonitor : ObservableObject, IDisposable
                 }
                 // GPU usage also needs two consecutive readings. A missing one clears the
                 // baseline.
-                var currentGpu = raw == null || raw.GpuRenderNs is not { } render || raw.GpuVideoNs is not { } video ? null
+                var currentGpu = raw == null || raw.GpuRenderNs is not { } render || raw.GpuVideoNs is not { } video ? (GpuUsageReader.GpuTimes?)null
                     : new GpuUsageReader.GpuTimes(render, video, raw.GpuAtMs);
                 var gpu = currentGpu is { } currentGpuTimes && lastGpu is { } previousGpu
                     ? GpuUsageReader.Percent(previousGpu, currentGpuTimes) : null;
                 lastGpu = currentGpu;
                 var ram = raw is { RamUsed: { } ramUsed, RamTotal: { } ramTotal }
-                    ? new SystemUsageReader.MemoryUsage(ramUsed, ramTotal) : null;
+                    ? new SystemUsageReader.MemoryUsage(ramUsed, ramTotal) : (SystemUsageReader.MemoryUsage?)null;
                 var disk = raw is { DiskUsed: { } diskUsed, DiskTotal: { } diskTotal }
-                    ? new SystemUsageReader.MemoryUsage(diskUsed, diskTotal) : null;
+                    ? new SystemUsageReader.MemoryUsage(diskUsed, diskTotal) : (SystemUsageReader.MemoryUsage?)null;
                 // Without a reading the disk falls back to the system-disk label.
                 var sample = new Sample(cpu, ram, disk, raw?.RootDisk ?? true);
                 await Dispatcher.UIThread.InvokeAsync(() =>
@@ -130,8 +130,8 @@ public sealed class SystemUsageMonitor : ObservableObject, IDisposable
                     // A tick queued before Stop can still reach the UI thread afterwards. It is
                     // dropped so stale values don't overwrite the stopped state.
                     if (token.IsCancellationRequested) return;
-                    Receive.Update(rates.Receive, raw == null || firstSample);
-                    Send.Update(rates.Send, raw == null || firstSample);
+                    Receive.Update(rates.Rx, raw == null || firstSample);
+                    Send.Update(rates.Tx, raw == null || firstSample);
                     firstSample = false;
                     Cpu.Update(sample.Cpu, "مصرف کل پردازنده");
                     Ram.Update(Percent(sample.Ram), Describe(sample.Ram, "حافظه"));

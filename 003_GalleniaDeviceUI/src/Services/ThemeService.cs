@@ -5,7 +5,7 @@ using CommunityToolkit.Mvvm.Input;
 
 namespace Gallenia.Device.UI.Services;
 
-public sealed class ThemeService : ObservableObject
+public sealed partial class ThemeService : ObservableObject
 {
     public static ThemeService Instance { get; } = new();
     private static readonly string SettingsPath = Path.Combine(UiSettings.DirectoryPath, "ui.json");

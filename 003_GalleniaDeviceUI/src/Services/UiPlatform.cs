@@ -138,6 +138,9 @@ public static class UiPlatform
 /// evdev input, ffmpeg alarm tones and the native save dialog.</summary>
 public sealed class ConsoleUiPlatform : IUiPlatform
 {
+    // The device decodes in-process: libVLC supplies the decode loop the tiles and walls run.
+    public ConsoleUiPlatform() => NativeVideoDecoder.RunAsync ??= VlcVideoLoop.RunAsync;
+
     public bool IsBrowser => false;
 
     public AgentClient CreateAgent() => AgentClient.CreateLocal();

@@ -356,14 +356,14 @@ public sealed partial class AlarmsViewModel : ObservableObject
                 Triggers = new[] { "person" },
                 ArmedOnly = true,
                 Destinations = new AlarmDestinations { Melbelia = MelbeliaLicensed, Live = true, App = true },
-            }, add: true );
+            }, isNew: true );
         Error = Message = null;
     }
 
     internal void Edit( AlarmRow row )
     {
         RetryFailedThumbnails();
-        Editor = new AlarmEditor( this, row.Rule, add: false );
+        Editor = new AlarmEditor( this, row.Rule, isNew: false );
         Error = Message = null;
     }
 

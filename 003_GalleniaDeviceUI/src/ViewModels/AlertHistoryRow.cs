@@ -45,6 +45,7 @@ public sealed partial class AlertHistoryRow(AlertHistory item) : ObservableObjec
     /// Whether the row was acknowledged depends only on AckAt. A null AckBy concatenates as empty
     /// text.
     /// </summary>
+    public bool Acknowledged => Item.AckAt is not null;
     public string? AckText => Item.AckAt is { } at
         ? "دیده شد: " + Item.AckBy + "، " + AlertClock.Date(at) : null;
     public bool HasPhoto => Photo is not null;

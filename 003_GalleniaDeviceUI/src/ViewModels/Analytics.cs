@@ -57,6 +57,7 @@ public sealed record AttendanceRowViewModel(AttendanceRow Info)
     public string Initial => StringInfo.GetNextTextElement(string.IsNullOrWhiteSpace(Name) ? "؟" : Name.Trim());
     public string Name => Info.Name; public string Group => Info.Group;
     public string Arrival => Time(Info.FirstSeen); public string LastSeen => Time(Info.LastSeen);
+    public bool HasEvent => Info.CropEventId is not null;
     public bool Present => Info.Present; public string Status => Present ? "حاضر" : "غایب";
     /// <summary>
     /// Formatting with the invariant culture fixes the Latin digits that PersianDisplay.Digits then

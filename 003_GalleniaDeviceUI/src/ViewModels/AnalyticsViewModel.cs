@@ -612,7 +612,7 @@ public sealed partial class AnalyticsViewModel : ObservableObject
         InitializePresentation();
         // The timer is started only by SetActive, and polling stops whenever the view is
         // deactivated.
-        _timer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(3), Priority = DispatcherPriority.Background };
+        _timer = new DispatcherTimer(DispatcherPriority.Background) { Interval = TimeSpan.FromSeconds(3) };
         _timer.Tick += (_, _) => _ = RefreshAsync();
         _timer.Stop();
         Events.CollectionChanged += (_, _) => OnPropertyChanged(nameof(IsEmpty));
@@ -1101,5 +1101,3 @@ public sealed partial class AnalyticsViewModel : ObservableObject
         await workspace.OpenAnalyticsMomentAsync(channel, moment);
     }
 }
-public sealed record AnalyticsRange(int Hours, string Label);
-public sealed record AnalyticsGroupChoice(string Value, string Label, bool Selected);

@@ -75,7 +75,7 @@ public sealed partial class CamerasStepViewModel : WizardStepViewModel
         Status = "در حال جستجوی شبکه";
         try
         {
-            var scan = await _agent.StartCameraScanAsync(new CameraScanRequest());
+            var scan = await _agent.StartCameraScanAsync(new CameraScanRequest("", "", ""));
             while (true)
             {
                 // Each poll reports cameras seen so far, so the list fills in while the scan runs.

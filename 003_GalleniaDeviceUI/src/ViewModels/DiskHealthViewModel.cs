@@ -83,6 +83,8 @@ public sealed class DiskHealthViewModel
                     + " – " + PersianDisplay.Date(at, true, false)
             : "";
 
+    public bool HasDrop => DropTitle.Length > 0;
+
     public string DropCauses => string.Join("\n",
         (Info?.LastDropCauses ?? Array.Empty<string>()).Select(Loc.T));
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Avalonia.Media;
 using CommunityToolkit.Mvvm.ComponentModel;
+using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Controls;
 
 namespace Gallenia.Device.UI.ViewModels;
@@ -119,4 +120,40 @@ public sealed partial class DiskTile : ObservableObject, IKeyedRow
     [ObservableProperty] private string _powerOn = "";
 
     [ObservableProperty] private bool _hasPowerOn;
+
+    /// <summary>Takes this disk's entry from the monitor snapshot.</summary>
+    public void Apply(DiskEntry d)
+    {
+        Icon = BandwidthMonitorViewModel.IconOf(d.Kind == "network" ? "IconNetwork" : "IconDisk");
+        Name = d.Name;
+        KindText = d.Kind;
+        RoleText = d.Role;
+        Detail = string.Join(" · ", new[] { d.Model, d.Device }.Where(s => s.Length > 0));
+        IsOffline = d.State == "offline";
+        IsAsleep = d.State == "asleep";
+        Estimated = !d.Measured;
+        ReadRate = BandwidthMonitorViewModel.Rate(d.ReadBps);
+        WriteRate = BandwidthMonitorViewModel.Rate(d.WriteBps);
+        HasBusy = d.BusyPercent is not null;
+        Busy = d.BusyPercent is { } busy ? DiskMonitorViewModel.Percent(busy) : "—";
+        BusySweep = Math.Clamp((d.BusyPercent ?? 0) / 100.0, 0, 1) * 359.9;
+        HasTemperature = d.TemperatureC is not null;
+        Temperature = d.TemperatureC is { } c ? DiskMonitorViewModel.Digits(c) + "°C" : "";
+        HasHealth = d.HealthPercent is not null;
+        Health = d.HealthPercent is { } h ? DiskMonitorViewModel.Percent(h) : "";
+        var used = d.TotalBytes > 0 ? (double)d.UsedBytes / d.TotalBytes : 0;
+        Capacity = d.TotalBytes > 0 ? BandwidthMonitorViewModel.Volume(d.UsedBytes) + " / " + BandwidthMonitorViewModel.Volume(d.TotalBytes) : "";
+        UsedPercent = d.TotalBytes > 0 ? DiskMonitorViewModel.Percent(used * 100) : "";
+        CapacityBar = d.TotalBytes > 0 ? [new(used, used >= 0.9 ? FullBrush : UsedBrush), new(1 - used, Brushes.Transparent)] : [];
+        ReadHistory = d.ReadHistory;
+        WriteHistory = d.WriteHistory;
+        TodayRead = BandwidthMonitorViewModel.Volume(d.TodayReadBytes);
+        TodayWrite = BandwidthMonitorViewModel.Volume(d.TodayWriteBytes);
+        HourRead = d.HourReadBytes;
+        HourWrite = d.HourWriteBytes;
+        Writers = d.Writers.Length;
+        WritersText = DiskMonitorViewModel.Digits(d.Writers.Length);
+        HasPowerOn = d.PowerOnHours is not null;
+        PowerOn = d.PowerOnHours is { } hours ? DiskMonitorViewModel.Digits(hours) + " ساعت" : "";
+    }
 }

@@ -185,6 +185,7 @@ public sealed partial class DiskTileViewModel : ObservableObject
             ? (n.Info.TotalBytes, System.Math.Max(0L, n.Info.TotalBytes - n.Info.FreeBytes), n.Info.FreeBytes)
             : null;
 
+    public bool HasUsage => Space is not null;
     public bool NoUsage => !HasUsage;
     /// <summary>
     /// The product is computed in double, so large byte counts cannot overflow long. For example,
@@ -248,7 +249,7 @@ public sealed partial class DiskTileViewModel : ObservableObject
     // listing's "دمای سختافزار" is the disk read sweep's latest recording, so the
     // card prefers the kept assessment's copy, else the raw disk's live one.
     public string HealthTemperature =>
-        (IsNetwork ? null : HealthView?.Info?.TemperatureC ?? Disk?.TemperatureC) is int temperature
+        (IsNetwork ? null : HealthView?.Info?.TemperatureC ?? (int?)Disk?.TemperatureC) is int temperature
             ? PersianDisplay.Digits($"{temperature}°")
             : "";
     public bool HasHealthTemperature => HealthTemperature.Length > 0;

@@ -71,7 +71,7 @@ public sealed partial class FinishStepViewModel : WizardStepViewModel
             Completed = true;
             // Leaves the ready status on screen briefly before leaving the wizard.
             await Task.Delay(1200);
-            _shell.ShowAfterSetup();
+            _shell.ShowAfterSetup(true);
         }
         catch (AgentApiException ex)
         {

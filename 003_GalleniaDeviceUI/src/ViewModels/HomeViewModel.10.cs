@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Gallenia.Device.Contracts;
-using Gallenia.Device.UI.Models;
 using Gallenia.Device.UI.Services;
 
 namespace Gallenia.Device.UI.ViewModels;

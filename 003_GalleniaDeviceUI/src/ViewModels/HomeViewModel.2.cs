@@ -1,7 +1,6 @@
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.Input;
 using Gallenia.Device.Contracts;
-using Gallenia.Device.UI.Core;
 using Gallenia.Device.UI.Services;
 using System.Linq;
 using System.Threading.Tasks;

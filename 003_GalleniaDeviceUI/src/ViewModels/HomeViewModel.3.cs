@@ -30,9 +30,9 @@ public sealed partial class HomeViewModel : PageViewModel
         // The grid's overrides live under the Guid.Empty key. A slot overridden with Guid.Empty is
         // an emptied slot and is saved with a null server key rather than going through SlotRef.
         var slots = (_slotOverrides.GetValueOrDefault(Guid.Empty) ?? [])
-            .ToDictionary(s => s.Key, s => s.Value == Guid.Empty ? (ServerKey: (string?)null, CameraId: Guid.Empty) : SlotRef(s.Value));
+            .ToDictionary(s => s.Key, s => s.Value == Guid.Empty ? (ServerKey: (string?)null, CameraId: Guid.Empty) : LidOf(s.Value));
         var hidden = (_hiddenGridCameras.GetValueOrDefault(Guid.Empty) ?? [])
-            .Select(SlotRef).ToArray();
+            .Select(LidOf).ToArray();
         return (slots, hidden, Layout, PageIndex);
     }
 
@@ -42,8 +42,8 @@ public sealed partial class HomeViewModel : PageViewModel
     {
         // Restoring replaces the grid's overrides and hidden set wholesale instead of merging with
         // the current ones.
-        _slotOverrides[Guid.Empty] = slots.ToDictionary(s => s.Key, s => TileID(s.Value));
-        _hiddenGridCameras[Guid.Empty] = hidden.Select(TileID).ToHashSet();
+        _slotOverrides[Guid.Empty] = slots.ToDictionary(s => s.Key, s => KeyOf(s.Value));
+        _hiddenGridCameras[Guid.Empty] = hidden.Select(KeyOf).ToHashSet();
         // A layout of zero or less, or one that isn't a preset, keeps the current layout. Counts
         // above 24 also select the dense picker.
         if (layout > 0 && LiveGridLayouts.IsPreset(layout))
@@ -155,7 +155,7 @@ public sealed partial class HomeViewModel : PageViewModel
         : _wallShape?.Rows ?? (Layout <= 0 ? Columns : LiveGridLayouts.Shape(Layout).Rows);
     public int PageSize => NamedLayout?.TilesPerPage
         ?? (_wallShape is { } shape
-            ? BoardMath.TileCount(shape.Columns, shape.Rows, shape.Tiles)
+            ? BoardMath.TileCount(shape.Columns, shape.Rows, shape.Big)
             : Layout <= 0 ? GridRows * Columns : Layout);
     /// <summary>
     /// Ceiling division with a floor of one page. For example, 10 slots at 4 per page give (10 + 3)

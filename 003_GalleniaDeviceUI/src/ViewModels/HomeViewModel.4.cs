@@ -263,7 +263,7 @@ public sealed partial class HomeViewModel : PageViewModel
             {
                 // A source with no names yet, such as one just added, is fetched at once instead
                 // of waiting for the 20th tick.
-                if (names || !_cameraNames.Keys.Any(k => k.source == source.Key))
+                if (names || !_cameraNames.Keys.Any(k => k.ServerKey == source.Key))
                 {
                     try
                     {

@@ -205,6 +205,10 @@ public sealed partial class HomeViewModel : PageViewModel
         try
         {
             var channel = tile.Channel;
+            // A result counts only while the page is active and the tile still shows the same
+            // camera with the same feature key.
+            bool IsCurrent() => _isActive && tile.Channel == channel
+                && _featureKeys.GetValueOrDefault(tile.CameraId) == key;
             if (loadOrientation)
             {
                 // The revision is read before the request and passed with the result to

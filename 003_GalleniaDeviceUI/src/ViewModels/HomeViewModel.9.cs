@@ -7,8 +7,6 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using CommunityToolkit.Mvvm.Input;
 using Gallenia.Device.Contracts;
-using Gallenia.Device.UI.Camera;
-using Gallenia.Device.UI.Media;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.Walls;
 

@@ -59,7 +59,7 @@ public sealed partial class HomeViewModel : PageViewModel
     private LiveTileViewModel? _selectedForContext;
     CancellationTokenSource? _polling;
     int _browserAudioRequest;
-    (int Layout, int? Dense, bool Focus)? _tileFullscreen;
+    (int Channel, int? ReturnTo, bool ResumeTour)? _tileFullscreen;
     int _overlayTick;
     int _pollTick;
 
@@ -68,7 +68,7 @@ public sealed partial class HomeViewModel : PageViewModel
     bool _ownNamesLoaded;
 
     Dictionary<Guid, int>? _acceptedOrder;
-    (int Viewport, int Streams, int Page)? _wallShape;
+    (int Columns, int Rows, int Big)? _wallShape;
     bool _applyingBoard, _pushQueued, _wallsHooked;
     WallBoard? _mainBoard;
     Dictionary<Guid, Dictionary<int, Guid>>? _mainSlots;
@@ -344,49 +344,6 @@ public sealed partial class HomeViewModel : PageViewModel
         }
     }
 
-    [RelayCommand]
-    private async Task RefreshSavedLayoutsAsync()
-    {
-        // A refresh already running makes this call return without doing anything. The flag is
-        // reset in finally, so a failure cannot leave it stuck.
-        if (_loadingSavedLayouts) return;
-        _loadingSavedLayouts = true;
-        try
-        {
-            var local = UiPlatform.Current.ReadLocalLayouts();
-            CurrentSessionSavedLayoutsResponse response;
-            if (local is not null)
-            {
-                response = new CurrentSessionSavedLayoutsResponse(
-                    local.Count, local.ToArray(), CanCreateSavedLayout, true, null);
-            }
-            else
-            {
-                response = await Gallenia.Device.UI.Services.SessionApi.GetSavedLayoutsAsync(Shell);
-                // Any other status leaves the current list untouched.
-                if (response.Status is not 200 and not 204) return;
-            }
-
-            // Results are dropped if the user left this page while the request was running.
-            if (Shell.CurrentView != this) return;
-
-            var selected = SelectedSavedLayout?.Id ?? Guid.Empty;
-            SavedLayouts = [AllCameras, .. response.Items];
-            // The previous selection is kept by id. If it is gone, the selection falls back to all
-            // cameras.
-            SelectedSavedLayout = SavedLayouts.FirstOrDefault(view => view.Id == selected)
-                ?? AllCameras;
-            UpdatePage();
-        }
-        catch
-        {
-        }
-        finally
-        {
-            _loadingSavedLayouts = false;
-        }
-    }
-
     void NotifySavedLayoutCommands()
     {
         OnPropertyChanged(nameof(CanEditSavedLayout));
@@ -411,36 +368,6 @@ public sealed partial class HomeViewModel : PageViewModel
 
     [RelayCommand(CanExecute = nameof(CanEditSavedLayout))]
     private Task EditLayoutAsync() => OpenLayoutEditorAsync(NamedLayout);
-
-    async Task OpenLayoutEditorAsync(SavedLiveView? view)
-    {
-        var editor = view is null ? new SavedLayoutEditorViewModel() : new SavedLayoutEditorViewModel(view);
-        if (view is not null)
-        {
-            IReadOnlyList<CameraInfo> serverCameras = [];
-            IReadOnlyList<CameraGroup> serverFolders = [];
-            // The editor opens before the server camera and folder lists arrive, and Load fills it
-            // afterwards.
-            LayoutEditor = editor;
-            IsLayoutEditorOpen = true;
-            if (!LocalLayouts)
-            {
-                var primaryCameras = await SessionApi.GetCamerasAsync(Shell);
-                serverCameras = primaryCameras.Cameras ?? [];
-                var primaryFolders = await SessionApi.GetCameraGroupsAsync(Shell);
-                serverFolders = primaryFolders.Items ?? [];
-            }
-            editor.Load(view, LocalLayouts ? LocalLayoutCameras() : serverCameras,
-                LocalLayouts ? LocalLayoutFolders() : serverFolders);
-            return;
-        }
-
-        // Only local layouts offer other servers' cameras. A server-side editor gets none.
-        editor.ExtraCameras = LocalLayouts ? LocalLayoutCameras() : [];
-        editor.ExtraGroups = LocalLayouts ? LocalLayoutFolders() : null;
-        LayoutEditor = editor;
-        IsLayoutEditorOpen = true;
-    }
 
     IReadOnlyList<Gallenia.Device.Contracts.CameraInfo> LocalLayoutCameras()
         => [.. Tiles.Where(tile => tile.ServerKey is not null).Select(tile =>

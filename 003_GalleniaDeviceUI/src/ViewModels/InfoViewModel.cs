@@ -96,8 +96,8 @@ public sealed partial class InfoViewModel : ObservableObject
         try
         {
             // Only this call is cancellable; ct cancels the wait for it.
-            var deviceData = await agent.GetDeviceCachedAsync(ct);
-            var systemTask = agent.GetSystemInfoAsync();
+            var deviceData = await agent.GetDeviceInfoSnapshotAsync(ct);
+            var systemTask = agent.GetSystemAsync();
             var networkTask = agent.GetNetworkSettingsAsync();
             var portsTask = agent.GetPortsAsync();
             var resourcesTask = agent.GetDeviceResourcesAsync();
@@ -129,17 +129,16 @@ public sealed partial class InfoViewModel : ObservableObject
                 DeviceNotice = "اطلاعات کامل برای کاربر عادی در دسترس نیست. با حساب ایجادکننده یا مدیر دستگاه وارد شوید.";
                 return;
             }
-            var info = new DeviceInfoSnapshot(deviceData.System, deviceData.Network, deviceData.Resources, deviceData.GpuInfo);
+            var info = deviceData;
             DeviceNotice = "";
             DeviceFacts = new DeviceFact[]
             {
-                new("شماره سریال", info.System.Serial ?? ""),
-                new("شماره نصب", info.System.InstallSerial ?? ""),
+                new("شماره سریال", info.System.DeviceSerial ?? ""),
                 new("نام میزبان", info.System.Hostname ?? ""),
                 new("مدل", info.System.Model ?? ""),
-                new("نسخه سامانه", info.System.Version ?? ""),
-                new("زمان کاری", info.System.Uptime ?? ""),
-                new("زمان سرور", info.System.Time ?? ""),
+                new("نسخه سامانه", info.System.FirmwareVersion ?? ""),
+                new("زمان کاری", PersianDisplay.Digits(TimeSpan.FromSeconds(info.Resources.UptimeSeconds).ToString(@"d\.hh\:mm"))),
+                new("منطقهٔ زمانی", info.System.TimeZone ?? ""),
             }.ToArray();
             Adapters = deviceData.Network.Adapters.Select(a => new AdapterFacts(a.Name, new DeviceFact[]
             {
@@ -153,16 +152,15 @@ public sealed partial class InfoViewModel : ObservableObject
             })).ToArray();
             ServicePorts = new[]
             {
-                new DeviceFact("سرور اربابان", ports.Msdp.ToString()),
-                new DeviceFact("ورودی سرور پشتیبانی", ports.Mstp.ToString()),
-                new DeviceFact("دوربین (ONVIF)", ports.Onvif.ToString()),
-                new DeviceFact("رابط وب دستگاه", ports.Http.ToString()),
-                new DeviceFact("جریان RTSP", ports.Rtsp.ToString()),
+                Port("رابط وب دستگاه", info.Ports.Http, info.Ports.WebEnabled),
+                Port("رابط وب امن", info.Ports.Https, info.Ports.WebEnabled),
+                Port("کشف دستگاه", info.Ports.Discovery, true),
+                Port("دوربین (ONVIF)", info.Ports.Onvif, info.Ports.OnvifEnabled),
+                Port("جریان RTSP", info.Ports.Rtsp, info.Ports.RtspEnabled),
             };
-            RtspPattern = info.Resources.LiveRtsp;
-            DeviceGraphicsAvailable = info.Resources.Features.GraphicsCard;
-            ApplyGpuInfo(info.GpuInfo);
-            CanOpenPorts = info.Resources.Features.DeviceSettings;
+            RtspPattern = info.Ports.RtspEnabled ? $"rtsp://{info.System.Hostname}:{info.Ports.Rtsp}/" : "";
+            DeviceGraphicsAvailable = info.Gpu is not null;
+            ApplyGpuInfo(info.Gpu);
         }
         catch (Exception ex)
         {

@@ -19,7 +19,7 @@ public sealed partial class LiveTileMenuViewModel : ObservableObject, IDisposabl
     [ObservableProperty] private bool _orientationBusy;
     [ObservableProperty] private string? _orientationStatus;
     [ObservableProperty] private CameraPtzInfo? _ptz;
-    [ObservableProperty] private string? _name;
+    [ObservableProperty] private string? _title;
     [ObservableProperty] private string? _host;
     [ObservableProperty] private string? _stateText;
     [ObservableProperty] private string? _stateBrush;
@@ -41,6 +41,8 @@ public sealed partial class LiveTileMenuViewModel : ObservableObject, IDisposabl
 
     public Guid CameraId { get; }
     public int Channel { get; }
+    /// <summary>The tile the menu was opened on.</summary>
+    public LiveTileViewModel Tile { get; }
     public bool HasCamera => Channel > 0;
     public PersianDateTimeSelection RangeStart { get; }
     public PersianDateTimeSelection RangeEnd { get; }
@@ -73,7 +75,7 @@ public sealed partial class LiveTileMenuViewModel : ObservableObject, IDisposabl
     /// Both sides use Persian digits. The label hides when the name already equals it, as when a
     /// camera has no name.
     /// </summary>
-    public bool ShowChannelLabel => PersianDisplay.Digits(Name ?? "") != ChannelLabel;
+    public bool ShowChannelLabel => PersianDisplay.Digits(Title ?? "") != ChannelLabel;
     public string FullscreenLabel => _shell.LiveFullscreen ? "خروج از تمام‌صفحه" : "تمام‌صفحه این کاشی";
     public string FocusLabel => _shell.Home?.Focused?.Channel == Channel ? "بازگشت به چیدمان" : "نمایش تکی";
     /// <summary>
@@ -84,10 +86,11 @@ public sealed partial class LiveTileMenuViewModel : ObservableObject, IDisposabl
     public LiveTileMenuViewModel(ShellViewModel shell, LiveTileViewModel tile, bool canSaveSnapshot = false)
     {
         _shell = shell;
+        Tile = tile;
         Channel = tile.Channel;
         CameraId = tile.CameraId;
         Orientation = CameraDisplayOrientation.Get(Channel);
-        Name = !string.IsNullOrEmpty(tile.CameraName) ? PersianDisplay.Digits(tile.CameraName)! : tile.Title;
+        Title = !string.IsNullOrEmpty(tile.CameraName) ? PersianDisplay.Digits(tile.CameraName)! : tile.Title;
         Host = string.IsNullOrWhiteSpace(tile.Host) ? "—" : tile.Host;
         StateText = tile.StateText;
         StateBrush = tile.IsRecording ? "Danger" : tile.State is "auth-failed" or "unreachable" or "offline" ? "Danger" : "Warning";
@@ -101,7 +104,7 @@ public sealed partial class LiveTileMenuViewModel : ObservableObject, IDisposabl
 
     partial void OnPtzChanged(CameraPtzInfo? value) => OnPropertyChanged(nameof(ShowPtz));
 
-    partial void OnNameChanged(string? value) => OnPropertyChanged(nameof(ShowChannelLabel));
+    partial void OnTitleChanged(string? value) => OnPropertyChanged(nameof(ShowChannelLabel));
 
     public async Task LoadCameraAsync()
     {
@@ -119,7 +122,7 @@ public sealed partial class LiveTileMenuViewModel : ObservableObject, IDisposabl
             // agent's channel numbers.
             var camera = cameras.FirstOrDefault(c => c.Channel == LiveChannels.Device(Channel));
             if (camera is null) return;
-            Name = string.IsNullOrWhiteSpace(camera.Name) ? ChannelLabel : PersianDisplay.Digits(camera.Name);
+            Title = string.IsNullOrWhiteSpace(camera.Name) ? ChannelLabel : PersianDisplay.Digits(camera.Name);
             Host = camera.Host;
             Model = string.IsNullOrWhiteSpace(camera.Model) ? "—" : camera.Model;
             Vendor = string.IsNullOrWhiteSpace(camera.Manufacturer) ? "—" : camera.Manufacturer;

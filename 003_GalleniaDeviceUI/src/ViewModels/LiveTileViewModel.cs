@@ -246,7 +246,7 @@ public sealed partial class LiveTileViewModel : ObservableObject
         // view lets go of the arrows first. Calling this when already closed does nothing.
         var aimed = PtzArrows;
         PtzArrows = null;
-        aimed?.Pump.Dispose();
+        aimed?.Dispose();
     }
 
     /// <summary>True while this tile's player is the one sounding.</summary>

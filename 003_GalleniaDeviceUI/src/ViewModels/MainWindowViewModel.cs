@@ -5,7 +5,14 @@ using Gallenia.Device.UI.Services;
 
 namespace Gallenia.Device.UI.ViewModels;
 
-public sealed record MotionSensitivityChoice(string Value, string Label);
+public sealed record MotionSensitivityChoice(string Value, string Label)
+{
+    /// <summary>The agent's default sensitivity.</summary>
+    public static MotionSensitivityChoice Standard { get; } = new("medium", "متوسط");
+
+    /// <summary>The agent's sensitivities, low to high.</summary>
+    public static IReadOnlyList<MotionSensitivityChoice> All { get; } = [new("low", "کم"), Standard, new("high", "زیاد")];
+}
 
 public sealed partial class MelbeliaRecipientRow(
     WorkspaceViewModel owner,

@@ -232,8 +232,8 @@ public sealed partial class ShellViewModel : ObservableObject
     public async Task StartAsync()
     {
         WatchDeviceChanges();
-        _ = RunClockAsync();
-        _ = WatchIdleAsync();
+        _ = UpdateClockAsync();
+        _ = IdleWatchdogAsync();
         _ = PollUsbEventsAsync();
         _ = PollArmStateAsync();
         _ = PollAlarmLiveAsync();
@@ -482,6 +482,77 @@ public sealed partial class ShellViewModel : ObservableObject
                 SaveLogin(null);
             }
         }
+    }
+
+    [RelayCommand]
+    private async Task LoginAsync()
+    {
+        if (LoginBusy) return;
+        if (string.IsNullOrWhiteSpace(LoginUsername) || string.IsNullOrEmpty(LoginPassword))
+        {
+            LoginError = "نام کاربری و رمز عبور را وارد کنید.";
+            return;
+        }
+        LoginBusy = true;
+        LoginError = null;
+        try
+        {
+            var login = await Agent.LoginAsync(new LoginRequest(LoginUsername.Trim(), LoginPassword));
+            if (login is null || string.IsNullOrEmpty(login.Token))
+            {
+                LoginError = "ورود انجام نشد.";
+                return;
+            }
+            Agent.SetSessionToken(login.Token);
+            Session = login;
+            SaveLogin(login);
+            LoginPassword = "";
+            MarkActivity();
+            // Hidden while still busy, so the live target is queued once, when busy clears.
+            ShowLogin = false;
+            var target = _pendingSection;
+            _pendingSection = null;
+            if (target is not null && target != LiveSection && CanOpen(target)) OpenSection(target);
+            else Section = LiveSection;
+            if (!ResumeSystemActionAfterLogin() && _openInfoPortsAfterLogin)
+            {
+                _openInfoPortsAfterLogin = false;
+                Workspace?.Network.OpenPortsCommand.Execute(null);
+            }
+        }
+        catch (AgentApiException ex) { LoginError = ex.Message; }
+        catch (Exception) { LoginError = "ارتباط با سرویس دستگاه برقرار نشد."; }
+        finally { LoginBusy = false; }
+    }
+
+    /// <summary>
+    /// Reads the licence: the warning banner follows its issues, and an admin session on a device
+    /// with no licence pack gets the licence prompt until it is dismissed. Device notices are
+    /// refreshed with it.
+    /// </summary>
+    public async Task RefreshLicenseAsync()
+    {
+        var agent = Agent;
+        try
+        {
+            var began = DateTimeOffset.UtcNow;
+            var license = await agent.GetLicenseAsync();
+            // A reply from a replaced agent is dropped.
+            if (license is not null && ReferenceEquals(agent, Agent))
+            {
+                _licenseRefreshedAt = began;
+                LicenseWarning = license.Issues.Count > 0 ? string.Join(" ", license.Issues.Select(i => i.Message)) : null;
+                Controls.LicenseNotice.State.Warning = HasLicenseWarning;
+                LicensePromptSerial = license.DeviceSerial;
+                LicensePromptDemoAvailable = license.DemoAvailable;
+                LicensePromptOnline = license.OnlineLicensing;
+                LicensePromptManual = license.OfflineActivation;
+                LicensePromptOpen = IsAdmin && !_licensePromptDismissed && !UiPlatform.IsViewer
+                    && license.Packs.Count == 0 && !license.IsDevelopmentLicense;
+            }
+        }
+        catch (Exception) { }
+        await RefreshDeviceNoticesAsync();
     }
 
     [RelayCommand]

@@ -35,7 +35,7 @@ public sealed partial class ShellViewModel : ObservableObject
         }
     }
 
-    public InfoViewModel Info { get; }
+    public InfoViewModel Info { get; } = new();
     public SystemUsageMonitor Usage => _usage ??= new SystemUsageMonitor
     {
         RemoteSource = UiPlatform.IsBrowser

@@ -23,7 +23,7 @@ public sealed partial class ShellViewModel : ObservableObject
     public static readonly TimeSpan UsbToastDuration = TimeSpan.FromSeconds(5);
 
     [RelayCommand]
-    private void OpenInfo()
+    private void ClaimAndOpenCloudPortsAsync()
     {
         // Signed-in users without admin rights get nothing here; with no session the action still
         // goes on, so the login can come first.

@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Gallenia.Device.Contracts;
-using Gallenia.Device.UI.Models;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.Views;
 using System;
@@ -15,105 +14,6 @@ namespace Gallenia.Device.UI.ViewModels;
 /// </summary>
 public sealed partial class ShellViewModel
 {
-    /// <summary>
-    /// Failure text from the last password change, if any.
-    /// </summary>
-    [ObservableProperty] private string? passwordChangeError;
-    /// <summary>
-    /// Whether the shell runs inside a container.
-    /// </summary>
-    [ObservableProperty] private bool isContainer;
-    /// <summary>
-    /// Guided setup visual step.
-    /// </summary>
-    [ObservableProperty] private int recoveryStep;
-    /// <summary>
-    /// Version label built from the running application.
-    /// </summary>
-    [ObservableProperty] private string appVersionLabel = "Gallenia UI v" + AppBuild.Version;
-    /// <summary>
-    /// Short help for the current daylight or key-color presentation.
-    /// </summary>
-    [ObservableProperty] private string displayModeTip = string.Empty;
-    /// <summary>
-    /// Version and licensee banner visibility.
-    /// </summary>
-    [ObservableProperty] private bool showInfo = true;
-    /// <summary>
-    /// Visible operational notices that require immediate operator attention.
-    /// </summary>
-    [ObservableProperty] private DeviceNoticeRow[] deviceNotices = [];
-    /// <summary>
-    /// Whether the selected live channel occupies the workspace.
-    /// </summary>
-    [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(ChromeFullscreen))]
-    private bool liveFullscreen;
-    /// <summary>
-    /// Whether the selected playback video occupies the workspace.
-    /// </summary>
-    [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(ChromeFullscreen))]
-    private bool playbackFullscreen;
-    [ObservableProperty] private bool startupPending; [ObservableProperty] private string startupCountdown = "";
-    /// <summary>
-    /// Whether the reset or power-off warning surface is visible.
-    /// </summary>
-    [ObservableProperty] private bool showSystemConfirmation;
-    /// <summary>
-    /// Prevents repeat taps while one system request is pending.
-    /// </summary>
-    [ObservableProperty] private bool systemActionBusy;
-    /// <summary>
-    /// True after the controller accepts a power-off or reset request.
-    /// </summary>
-    [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(CanControlSystem))]
-    private bool systemOperationStarted;
-    /// <summary>
-    /// Current hardware-aware reset stage.
-    /// </summary>
-    [ObservableProperty] private string systemProgressMessage = "Preparing reset";
-    /// <summary>
-    /// Stop reason shown inside the progress surface, if any.
-    /// </summary>
-    [ObservableProperty] private string? systemOperationError;
-    /// <summary>
-    /// Reset or confirmation failure shown inside the confirmation surface.
-    /// </summary>
-    [ObservableProperty] private string? systemActionError;
-    /// <summary>
-    /// Current password attempt for the factory-reset gate.
-    /// </summary>
-    [ObservableProperty] private string factoryResetPassword = string.Empty;
-    /// <summary>
-    /// Controls whether factory reset removes recordings as well.
-    /// </summary>
-    [ObservableProperty] private bool eraseRecordings;
-    /// <summary>
-    /// Pending appliance operation while warnings are shown.
-    /// </summary>
-    [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(IsFactoryReset))]
-    [NotifyPropertyChangedFor(nameof(SystemConfirmationText))]
-    [NotifyPropertyChangedFor(nameof(SystemConfirmLabel))]
-    private string requestedSystemAction;
-    /// <summary>
-    /// Transient notifications and platform service message visibility.
-    /// </summary>
-    [ObservableProperty] private bool usbToastVisible;
-    /// <summary>
-    /// Text of the active transient notification.
-    /// </summary>
-    [ObservableProperty] private string usbToastText;
-    /// <summary>
-    /// Title for the active transient notification.
-    /// </summary>
-    [ObservableProperty] private string usbToastTitle;
-    /// <summary>
-    /// Whether the current USB report is an error rather than an advisory.
-    /// </summary>
-    [ObservableProperty] private bool usbToastWarning;
     partial void OnAlarmArmedChanged(bool value) { OnPropertyChanged(nameof(ArmLabel)); OnPropertyChanged(nameof(ArmTip)); }
     partial void OnAlarmArmAvailableChanged(bool value) => OnPropertyChanged(nameof(ShowArmSwitch));
     /// <summary>
@@ -201,9 +101,4 @@ public sealed partial class ShellViewModel
     /// The static license notice state mirrors live fullscreen.
     /// </summary>
     partial void OnLiveFullscreenChanged(bool value) { Gallenia.Device.UI.Controls.LicenseNotice.State.Fullscreen = value; if (!value) Home?.LeftFullscreen(); }
-    [RelayCommand] private void CloseAlarmNotice(AlarmNotice notice) => AlarmNotices.Remove(notice);
-    [RelayCommand] private void OpenAlarmNotice(AlarmNotice notice)
-    {
-        Navigation.Navigate(LiveSection); _home?.OpenAlarmChannel(notice.Channel); AlarmNotices.Remove(notice);
-    }
 }

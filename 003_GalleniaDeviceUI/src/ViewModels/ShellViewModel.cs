@@ -27,9 +27,6 @@ public sealed partial class ShellViewModel : ObservableObject
     /// shown at once while a fresh snapshot loads.
     /// </summary>
     readonly Dictionary<int, Bitmap> _noticeStills = [];
-    [ObservableProperty] bool _alarmArmed;
-    [ObservableProperty] bool _alarmArmAvailable;
-    [ObservableProperty] bool _alarmArmBusy;
     bool _armPolling;
 
     /// <summary>نظارت بر رخدادهای زندهٔ هشدار، مستقل از صفحهٔ فعال.</summary>
@@ -292,12 +289,6 @@ public sealed partial class ShellViewModel : ObservableObject
         catch { }
     }
 
-    [ObservableProperty] PageViewModel _currentPage;
-    /// <summary>خطای بنیادين — اگر كه هرچیز دیگر ناقص ماند.</summary>
-    [ObservableProperty] string? _fatalError;
-    [ObservableProperty] string? _clock;
-    [ObservableProperty] string? _clockTime;
-    [ObservableProperty] string? _clockDate;
     [ObservableProperty] string? _usageServerName;
     [ObservableProperty] IBrush? _usageServerColor;
 
@@ -306,7 +297,7 @@ public sealed partial class ShellViewModel : ObservableObject
     [NotifyPropertyChangedFor(nameof(IsMainApp), nameof(ShowPowerMenu), nameof(CanControlSystem))]
     [ObservableProperty] bool _setupCompleted;
     [ObservableProperty] bool _isContainer;
-    [ObservableProperty] string _section = Sections.Live;
+    [ObservableProperty] string _section = LiveSection;
     [ObservableProperty] LoginResponse? _session;
     [ObservableProperty] bool _showDeveloperAbout;
     [ObservableProperty] bool _showLogin;
@@ -356,8 +347,8 @@ public sealed partial class ShellViewModel : ObservableObject
 
     [ObservableProperty, NotifyPropertyChangedFor(nameof(ChromeFullscreen))] bool _liveFullscreen;
     [ObservableProperty, NotifyPropertyChangedFor(nameof(ChromeFullscreen))] bool _playbackFullscreen;
-    (string Id, int Channel, PlaybackRange Range)? _pendingLiveTarget;
-    (string Id, int Channel, PlaybackRange Range)? _recoveringLiveTarget;
+    (string Section, int Channel, PlaybackRange? Range)? _pendingLiveTarget;
+    (string Section, int Channel, PlaybackRange? Range)? _recoveringLiveTarget;
     CancellationTokenSource? _liveNavigation;
 
     /// <summary>اعلان‌های زندهٔ خرابی‌ها که اپراتور هنوز نبسته است.</summary>

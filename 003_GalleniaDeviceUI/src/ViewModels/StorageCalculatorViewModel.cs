@@ -60,7 +60,7 @@ public sealed partial class StorageCalculatorViewModel : ObservableObject
         try
         {
             var cameras = await agent.GetCamerasAsync(ct);
-            var stats = Array.Empty<CameraRecordingStats>();
+            IReadOnlyList<CameraRecordingStats> stats = Array.Empty<CameraRecordingStats>();
             // Missing stats or relay data only leaves fields empty. A failure reading cameras
             // falls to the general catch.
             try { stats = await agent.GetCameraStatsAsync(ct); }

@@ -171,9 +171,49 @@ public sealed partial class StreamCardViewModel : ObservableObject
         Test = new StreamTestViewModel(gal.Agent);
         // The test runs on a copy of the saved target with its key cleared, so the saved key is
         // not part of the test request.
-        await Test.RunAsync(new StreamTestRequest(Target.Value with { Key = null }, Reconnect: false));
+        await Test.RunAsync(new StreamTestRequest(Target with { Key = null! }, WithCameras: false));
     }
 
     [RelayCommand]
     void CloseTest() => Test = null;
+
+    /// <summary>
+    /// Takes the agent's status of this target: its state, figures since it went live, and the
+    /// problem or retry the agent reports.
+    /// </summary>
+    public void Apply(StreamStatus status)
+    {
+        State = status.State switch
+        {
+            "running" => "live",
+            "connecting" => "starting",
+            "reconnecting" => "retrying",
+            "failed" => "attention",
+            _ => "off",
+        };
+        StateText = Loc.T(State switch
+        {
+            "live" => "پخش زنده",
+            "starting" => "در حال اتصال…",
+            "retrying" => "اتصال دوباره…",
+            "attention" => "پخش با خطا متوقف شد",
+            _ => "پخش خاموش",
+        });
+        var live = State == "live";
+        var up = live && status.Since is { } since ? TimeSpan.FromSeconds(Math.Max(0, (long)(DateTimeOffset.UtcNow - since).TotalSeconds)) : (TimeSpan?)null;
+        Uptime = up is not { } t ? "—"
+            : PersianDisplay.Digits(t.TotalHours >= 1 ? $"{(int)t.TotalHours}:{t.Minutes:00}:{t.Seconds:00}" : $"{t.Minutes:00}:{t.Seconds:00}");
+        Bitrate = live ? PersianDisplay.Digits(status.Kbps.ToString(System.Globalization.CultureInfo.InvariantCulture)) + " kb/s" : "—";
+        Fps = live ? PersianDisplay.Digits(Math.Round(status.Fps).ToString(System.Globalization.CultureInfo.InvariantCulture)) + " fps" : "—";
+        Sent = status.SentBytes > 0 ? LiveStreamingViewModel.Volume(status.SentBytes) : "—";
+        EncoderText = status.Encoder.Length > 0 ? LiveStreamingViewModel.EncoderName(status.Encoder) : "";
+        RetryText = State == "retrying" && status.NextRetryAt is { } next
+            ? PersianDisplay.Digits(Loc.T("تلاش دوباره تا") + $" {Math.Max(0, (int)(next - DateTimeOffset.UtcNow).TotalSeconds)} " + Loc.T("ثانیه"))
+            : "";
+        ProblemMessage = status.Problem is null ? "" : Loc.T(status.Problem.Message);
+        ProblemHint = status.Problem is null ? "" : Loc.T(status.Problem.Hint);
+        ProblemDetails = status.Problem is null ? "" : string.Join(Environment.NewLine, status.Problem.Details);
+        PlaceholderText = status.PlaceholderChannels.Length == 0 ? ""
+            : PersianDisplay.Digits(Loc.T("بدون تصویر، به جای دوربین:") + " " + string.Join("، ", status.PlaceholderChannels));
+    }
 }

@@ -8,27 +8,6 @@ using Gallenia.Device.UI.Services;
 namespace Gallenia.Device.UI.ViewModels;
 
 /// <summary>
-/// One row of the folder picker; the flattened tree indents each row by its depth.
-/// </summary>
-public sealed record FolderChoice(
-    Guid? Id, string Name, int Depth, bool All = false, bool HasChildren = false, bool Collapsed = false)
-{
-    /// <summary>The row's space from its parent, standing in for the tree's depth lines.</summary>
-    public Thickness Indent => new(Depth * 14, 0, 0, 0);
-
-    /// <summary>The row's place in the tree as a ComboBox reads it: its depth as leading spaces.</summary>
-    public string Label => new string(' ', Depth * 3) + Name;
-
-    /// <summary>A leaf stays still; a branch's mark opens and closes its subtree.</summary>
-    public string Disclosure => !HasChildren ? "·" : Collapsed ? "＋" : "−";
-
-    /// <summary>
-    /// Returning Label lets a ComboBox without a template still show the indentation.
-    /// </summary>
-    public override string ToString() => Label;
-}
-
-/// <summary>
 /// One camera position with nothing assigned.
 /// </summary>
 public sealed record EmptyCameraPosition(int Channel)

@@ -143,7 +143,7 @@ public sealed partial class SystemTimeViewModel : ObservableObject
         // and 3.4 s have passed, this shows 12:00:03.
         var now = _status.Now.Add(Stopwatch.GetElapsedTime(_statusReadAt));
         Clock = PersianDisplay.Digits(now.ToString("HH:mm:ss", CultureInfo.InvariantCulture));
-        DeviceDate = PersianDisplay.Date(now, withWeekday: false, includeTime: true);
+        DeviceDate = PersianDisplay.Date(now, includeTime: true, useSourceOffset: true);
     }
 
     private void ResetManual()

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Avalonia.Media;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
 
 namespace Gallenia.Device.UI.ViewModels;
@@ -98,6 +99,36 @@ public sealed partial class TamperEventRow : ObservableObject
     /// Both commands hand the action to the owner with a path built from Id. An Id of "7" yields
     /// "events/7/close".
     /// </summary>
+    /// <summary>Takes the report's values for this event; the pictures are fetched by the owner.</summary>
+    public void Update(TamperEvent e)
+    {
+        Title = KindTitle(e.Kind);
+        Why = e.Night ? "در نور کم شب" : "";
+        Camera = LicenseEntryRow.Translated(e.Name);
+        When = PersianDisplay.Date(e.Time, true);
+        IsOpen = e.State == "open";
+        var (text, brush) = e.State switch
+        {
+            "open" => ("باز", QualityReportViewModel.BadBrush),
+            "accepted" => ("زاویهٔ تازه پذیرفته شد", QualityReportViewModel.LineBrush),
+            _ => ("بسته شد", QualityReportViewModel.GoodBrush),
+        };
+        StateText = text;
+        StateBrush = brush;
+        var solid = (ISolidColorBrush)StateBrush;
+        StateFill = new SolidColorBrush(Color.FromArgb(38, solid.Color.R, solid.Color.G, solid.Color.B));
+        Notified = e.Notified;
+        HasEnded = e.EndedAt is not null;
+        EndedText = e.EndedAt is { } ended ? LicenseEntryRow.Translated(Loc.T("پایان: ") + PersianDisplay.Date(ended, true)) : "";
+        Sharpness = Math.Max(0, e.Sharpness);
+        Match = Math.Max(0, e.Match);
+        Brightness = Math.Max(0, e.Brightness);
+        SharpnessText = Pct(e.Sharpness);
+        MatchText = Pct(e.Match);
+        BrightnessText = Pct(e.Brightness);
+        ReferenceText = LicenseEntryRow.Translated(Loc.T("تصویر مرجع: ") + PersianDisplay.Date(e.ReferenceAt, true));
+    }
+
     [RelayCommand]
     private Task Close() => Owner.ActAsync("events/" + Id + "/close");
 

@@ -306,7 +306,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         CameraPrefix = "24";
         CameraGateway = "";
         Error = null;
-        CameraSourceMode = CameraSourceMode.Auto;
+        CameraSourceMode = 0;
         CameraRtspLink = "";
         CameraHttpPort = CameraRtspPort = CameraRtspPath = CameraTestMessage = "";
         CameraTestOk = false;
@@ -377,7 +377,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     private async Task LoadPreviewAsync(DiscoveredCameraViewModel tile, CancellationToken ct)
     {
         // Per-tile credentials take precedence over the scan-wide ones.
-        var user = Credential(tile.Username) ?? Credential(ScanUsername), pass = Credential(tile.Password) ?? Credential(ScanPassword);
+        string? user = Credential(tile.Username) ?? Credential(ScanUsername), pass = Credential(tile.Password) ?? Credential(ScanPassword);
         if (tile.NeedsCredentials && (user is null || pass is null)) return;
         try
         {

@@ -215,7 +215,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
             }
             UserEditorOpen = false;
             UserPassword = UserNewPassword = UserConfirmPassword = "";
-            await LoadUsersAsync();
+            await LoadUserRowsAsync();
             Message = "کاربر ذخیره شد.";
         });
     }
@@ -236,7 +236,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         _confirmAction = async () =>
         {
             await _shell.Agent.DeleteUserAsync(row.Username);
-            await LoadUsersAsync();
+            await LoadUserRowsAsync();
         };
         ConfirmOpen = true;
     }

@@ -7,7 +7,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
-using Gallenia.Device.UI.Theming;
 
 namespace Gallenia.Device.UI.ViewModels;
 
@@ -26,31 +25,8 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         var session = _shell.Session;
         await RunAsync(async () =>
         {
-            // Port sets are compared by content, so two candidates listing the same ports in a
-            // different order count as one request.
-            var requested = new HashSet<HashSet<int>>(HashSet<int>.CreateSetComparer());
-            foreach (var servicePorts in DeviceIdentity.ServicePortCandidates())
-            {
-                var menu = await DeviceMenuWindow.DiscoverAsync(device, servicePorts, ReadPorts, "");
-                if (menu is null)
-                {
-                    continue;
-                }
-
-                menu.Show();
-                // The menu is routed when it has no camera list, when its port set was not
-                // requested before, or when it includes the current session port.
-                if (menu.Cameras is null ||
-                    requested.Add(menu.Cameras.ServicePorts.ToHashSet()) ||
-                    menu.Cameras.ServicePorts.Contains(session.Port))
-                {
-                    RoutedMenu = menu;
-                    RoutedMenuTitle = "ورودی‌های NVR";
-                }
-                // Only the first candidate port set that yields a menu is used; later candidates
-                // are tried only while discovery returns null.
-                return;
-            }
+            // Discovery lists the recorder's inputs for the import page.
+            await LoadNvrDevicesAsync(device, session!);
         });
     }
 
@@ -192,7 +168,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
             // PlaybackDays.
             SelectedPlaybackDay = PlaybackDays.FirstOrDefault(d => d.Date == day) ??
                 new PlaybackDayViewModel(day, PersianDisplay.Date(new DateTimeOffset(
-                    day.ToDateTime(TimeOnly.MinValue)), calendar: false));
+                    day.ToDateTime(TimeOnly.MinValue)), includeTime: false));
         }
     }
 
@@ -308,7 +284,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     {
         Name = _syncCameraNames.GetValueOrDefault(channel),
         Snapshot = _channelSnapshots.TryGetValue(SnapshotKey(channel), out var cached)
-            ? cached.Snapshot : null,
+            ? cached.Image : null,
     };
 
     /// <summary>کش بر کلید شناسهٔ دوربین است؛ نبودن تایل یا شناسهٔ خالی دوربین، کلید موقت می‌دهد.</summary>
@@ -381,7 +357,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
             {
                 // An existing snapshot on the row is kept. The cached one fills the row only when
                 // it is empty.
-                row.Snapshot ??= cached.Snapshot;
+                row.Snapshot ??= cached.Image;
             }
             else if (_snapshotsLoading.Add(row.Channel))
             {
@@ -537,7 +513,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
             {
                 var position = PlaybackDays.TakeWhile(p => p.Date > day).Count();
                 PlaybackDays.Insert(position, new PlaybackDayViewModel(day,
-                    PersianDisplay.Date(new DateTimeOffset(day.ToDateTime(TimeOnly.MinValue)), calendar: false)));
+                    PersianDisplay.Date(new DateTimeOffset(day.ToDateTime(TimeOnly.MinValue)), includeTime: false)));
             }
         }
         catch (Exception)

@@ -14,7 +14,6 @@ using Avalonia.Threading;
 using CommunityToolkit.Mvvm.Input;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Controls;
-using Gallenia.Device.UI.Models;
 using Gallenia.Device.UI.Services;
 
 namespace Gallenia.Device.UI.ViewModels;
@@ -438,7 +437,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         CameraEditorOpen = false;
         Section = "storage";
         StorageLogOpen = true;
-        await LoadStorageLogPageAsync(1);
+        await LoadStorageIncidentsAsync(1);
     }
 
     [RelayCommand]
@@ -455,14 +454,14 @@ public sealed partial class WorkspaceViewModel : PageViewModel
             return;
         }
         StorageLogOpen = true;
-        await LoadStorageLogPageAsync(1);
+        await LoadStorageIncidentsAsync(1);
     }
 
     [RelayCommand(CanExecute = nameof(CanStorageLogLoadMore))]
-    private Task StorageLogLoadMoreAsync() => LoadStorageLogPageAsync(StorageLogPage + 1, append: true);
+    private Task StorageLogLoadMoreAsync() => LoadStorageIncidentsAsync(StorageLogPage + 1, append: true);
 
     [RelayCommand]
-    private Task StorageLogRefreshAsync() => LoadStorageLogPageAsync(StorageLogPage);
+    private Task StorageLogRefreshAsync() => LoadStorageIncidentsAsync(StorageLogPage);
 
     private async Task LoadLostStorageRangesAsync(int channel, DateTimeOffset start, DateTimeOffset end)
     {

@@ -6,19 +6,11 @@ using System.Runtime.InteropServices;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Gallenia.Device.Contracts;
-using Gallenia.Device.UI.Localization;
 using Gallenia.Device.UI.Services;
 using Avalonia.Media;
 using Avalonia.Media.Imaging;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using AllAudioChart = Gallenia.Device.UI.Services.MonitoringService.AllAudioChart;
-using Analytics = Gallenia.Device.UI.Services.MonitoringService.Analytics;
-using AnalyticsAlarm = Gallenia.Device.UI.Services.MonitoringService.AnalyticsAlarm;
-using AvailabilityStrip = Gallenia.Device.UI.Services.MonitoringService.AvailabilityStrip;
-using ChannelHealth = Gallenia.Device.UI.Services.MonitoringService.ChannelHealth;
-using ChannelStatus = Gallenia.Device.UI.Services.MonitoringService.ChannelStatus;
-using DeviceStatus = Gallenia.Device.UI.Services.MonitoringService.DeviceStatus;
 
 namespace Gallenia.Device.UI.ViewModels;
 
@@ -128,83 +120,4 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         OnPropertyChanged(nameof(Monitoring));
         OnPropertyChanged(nameof(Reports));
     }
-
-    /// <summary>
-    /// Reports section license, loaded once for the Reports pages.
-    /// </summary>
-    private async Task LoadReportsLicenseAsync()
-    {
-        if (Reports.License is not null)
-            return;
-        ApiAttempt<ProductLicenseDto> attempt = await ApiHost.ToViewer(v => v.GetAdminProductLicenseAsync(default));
-        // ??= keeps any license set by another load while this call awaited. A null Value leaves
-        // License null, so the next call retries.
-        Reports.License ??= attempt.Value;
-    }
-
-    public async Task OpenAnalyticsMomentAsync(int channel, DateTimeOffset moment)
-    {
-        try
-        {
-            // Earlier filters are cleared first so they don't narrow the new window and chip
-            // selection.
-            Shell.ClearLogFilters();
-            var window = DeviceLogViewModel.DefaultWindow(moment);
-            Shell.MonthFrom = window.From;
-            Shell.MonthTo = window.To;
-            LogPageViewModel page = Shell.Log;
-            // Only channels 1 to 16 get a chip filter. Other values still open the log over the
-            // default window with no channel filter.
-            if (channel > 0 && channel <= 16)
-            {
-                page.ToggleChips(new ObservableCollection<int> { channel });
-                if (page.IsFocusedOn(Shell.SelectedDeviceSerial))
-                    await page.StopLogAsync();
-            }
-            FacadeView = 3;
-            TryOpenForce(Shell.Log);
-        }
-        finally
-        {
-            // This is cleared in finally so the pending state ends even when opening the log
-            // throws.
-            MomentPending = false;
-        }
-    }
-
-    [ObservableProperty] private string _storageFreeText = "—";
-
-    [ObservableProperty] private double _storageUsagePercent;
-    [ObservableProperty] private string _storageUsageText = "—";
-
-    [ObservableProperty] private double _storageUsageSweep;
-
-    [ObservableProperty] private string _diskTileCount = "";
-    [ObservableProperty] private bool _hasDiskTiles;
-    [ObservableProperty] private bool _noRecordingVolume;
-
-    [ObservableProperty] private bool _networkDiskOpen;
-    [ObservableProperty] private string _networkDiskName = "";
-    [ObservableProperty] private string _networkDiskAddress = "";
-    [ObservableProperty] private string _networkDiskUsername = "";
-    [ObservableProperty] private string _networkDiskPassword = "";
-    [ObservableProperty] private bool _networkDiskBusy;
-    [ObservableProperty] private string _networkDiskBusyText = "";
-    [ObservableProperty] private string? _networkDiskError;
-    [ObservableProperty] private string? _networkDiskResult;
-    [ObservableProperty] private string? _networkDiskWarning;
-    [ObservableProperty] private bool _networkDiskAdded;
-    [ObservableProperty] private bool _networkDiskIsFtp;
-    [ObservableProperty] private string _networkDiskPort = "";
-    [ObservableProperty] private bool _networkDiskPassive;
-    [ObservableProperty] private string _networkDiskCapacityGb = "";
-    [ObservableProperty] private bool _networkDiskManualPath;
-    [ObservableProperty] private NetworkDiskAdapterOption? _networkDiskPrimary;
-    [ObservableProperty] private NetworkDiskAdapterOption? _networkDiskFailover;
-    [ObservableProperty] private string _networkDiskMaxLatency = "";
-    [ObservableProperty] private bool _networkDiskFailback;
-    [ObservableProperty] private string? _networkDiskEditId;
-
-    [ObservableProperty] private string? _storageNotice;
-    [ObservableProperty] private string _storageCapacity = "";
 }

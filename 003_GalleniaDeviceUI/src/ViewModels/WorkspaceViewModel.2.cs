@@ -91,7 +91,7 @@ namespace Gallenia.Device.UI.ViewModels; public sealed partial class WorkspaceVi
  [RelayCommand(CanExecute=nameof(CanConfirmStorage))] async Task ConfirmStoragePrepareAsync() { if(!CanConfirmStorage||PrepareDisk is not {} disk)return;StoragePreparing=true;StoragePrepareError=null;StoragePrepareMessage="شروع آماده\u200Cسازی";var selected=disk.Info;
   // Progress is observed only while polling is active. Otherwise the job stays in _storageJob and
   // SetStorageActive resumes it when the page becomes active.
-  try { _storageJob=await Agent.PrepareDisksAsync(new PrepareDisksRequest(new[]{selected.Path},disk.RequiresConfirmation,new[]{new DiskIdentity(selected.Path,selected.Serial,selected.Model,selected.SizeBytes)}));if(_storagePolling is{} poll)await ResumeStorageJobAsync(poll.Token); }
+  try { _storageJob=await Agent.PrepareDisksAsync(new PrepareDisksRequest(new[]{selected.Path},disk.RequiresConfirmation,new[]{new DiskIdentity{Serial=selected.Serial??"",DevicePath=selected.Path}}));if(_storagePolling is{} poll)await ResumeStorageJobAsync(poll.Token); }
   catch(AgentApiException ex){FinishStorageError(ex.Message);} catch(Exception){FinishStorageError("پاسخ شروع عملیات دریافت نشد؛ پیش از تلاش دوباره وضعیت هارد را بررسی کنید.");} }
  async Task ResumeStorageJobAsync(CancellationToken ct) {
   // Only one observer of the job runs at a time. A second caller waits in 50 ms steps until the
@@ -104,7 +104,7 @@ namespace Gallenia.Device.UI.ViewModels; public sealed partial class WorkspaceVi
   try{ var status=await Agent.WaitForDiskJobAsync(_storageJob,job=>{_storageJob=job;StoragePreparePercent=job.Percent;StoragePrepareMessage=PersianDisplay.Digits(job.Message??"در حال آماده\u200Cسازی");},ct,()=>StoragePrepareMessage="ارتباط موقتاً قطع است؛ عملیات روی دستگاه ادامه دارد.");StoragePreparing=false;StoragePrepareFinished=true;StoragePrepareSucceeded=status.State=="done";if(!StoragePrepareSucceeded)StoragePrepareError=status.Message??"آماده\u200Cسازی انجام نشد.";try{await RefreshStorageInventoryAsync(true,ct);}catch(OperationCanceledException)when(ct.IsCancellationRequested){}catch(Exception){StoragePrepareError="عملیات پایان یافت؛ تازه\u200Cسازی فهرست انجام نشد. صفحه را دوباره باز کنید.";} }
   catch(OperationCanceledException)when(ct.IsCancellationRequested){}catch(Exception){FinishStorageError("وضعیت عملیات در دسترس نیست؛ اتصال سرویس و هارد را بررسی کنید.");} finally{_observingStorageJob=false;} }
  void FinishStorageError(string message) {StoragePreparing=false;StoragePrepareFinished=true;StoragePrepareSucceeded=false;StoragePrepareError=message;}
- AlarmsViewModel? _alarms; public AlarmsViewModel Alarms{get{if(_alarms!=null)return _alarms;_alarms=new AlarmsViewModel(()=>Agent,()=>License,()=>SelectedSystemTab=5,()=>MelbeliaRecipients,_shell.ShowArmState);_alarms.RefreshLicense();return _alarms;}}
+ AlarmsViewModel? _alarms; public AlarmsViewModel Alarms{get{if(_alarms!=null)return _alarms;_alarms=new AlarmsViewModel(()=>Agent,()=>License,()=>SelectedSystemTab=(int)SystemSettingsTab.License,()=>MelbeliaRecipients,_shell.ShowArmState);_alarms.RefreshLicense();return _alarms;}}
  public bool AlarmsLicensed=>License is {} license&&ModuleFeatures.Has(license,"alarm");
  public bool LegacyAlerts=>!AlarmsLicensed;
  public ObservableCollection<MelbeliaRecipientRow> MelbeliaRecipients{get;}=new();public bool MelbeliaBotKnown=>MelbeliaBotLabel.Contains('@');

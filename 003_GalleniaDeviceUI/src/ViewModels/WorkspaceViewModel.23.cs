@@ -6,7 +6,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Controls;
-using Gallenia.Device.UI.Infrastructure;
 using Gallenia.Device.UI.Services;
 
 namespace Gallenia.Device.UI.ViewModels;
@@ -134,9 +133,9 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     /// <summary>
     /// A new search or filter gives a different row set, so the scroll position is reset.
     /// </summary>
-    partial void OnAlertSearchChanged(string value) => RefreshAlertMatrix(resetScroll: true);
+    partial void OnAlertSearchChanged(string value) => RefreshAlertMatrix(resetPage: true);
 
-    partial void OnAlertFilterChanged(AlertMatrixFilter value) => RefreshAlertMatrix(resetScroll: true);
+    partial void OnAlertFilterChanged(AlertMatrixFilter value) => RefreshAlertMatrix(resetPage: true);
 
     // -- Playback -----------------------------------------------------------
 

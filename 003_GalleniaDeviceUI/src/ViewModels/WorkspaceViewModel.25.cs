@@ -34,6 +34,9 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     private bool IsCameraEditorCurrent(int version, object? session, int channel) =>
         version == _cameraStreamsVersion && Equals(session, _shell.Session) && CameraEditorOpen && channel == _editingCameraChannel;
 
+    [CommunityToolkit.Mvvm.Input.RelayCommand]
+    private Task SaveCameraAsync() => RunAsync(SaveCameraEditorAsync);
+
     private async Task SaveCameraEditorAsync()
     {
         switch (CameraEditorMode)

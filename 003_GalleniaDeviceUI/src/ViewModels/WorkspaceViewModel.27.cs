@@ -4,7 +4,6 @@ using System.Linq;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.Input;
 using Gallenia.Device.Contracts;
-using Gallenia.Device.UI.Models;
 using Gallenia.Device.UI.Services;
 
 namespace Gallenia.Device.UI.ViewModels;

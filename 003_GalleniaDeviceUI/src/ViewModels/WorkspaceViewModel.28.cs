@@ -27,7 +27,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         {
             var history = await Agent.GetStorageIncidentPageAsync(Math.Max(1, page), 8);
             if (session != _shell.Session || version != _storageLogVersion) return;
-            var rows = history.Items.Select(i => $"{DiskLabel(i.Disk)}\nقطع/خرابی: از {Fa(i.Start)} تا {(i.End is { } end ? Fa(end) : "ادامه دارد")}{string.Concat(i.LostRanges.Select(r => $"\nتصاویر از دست رفته: {CameraName(r.CameraId)}، از {Fa(r.Start)} تا {Fa(r.End)}"))}{string.Concat(i.Moves.Select(m => $"\n{CameraName(m.CameraId)} ← {(m.ToVolumeId is null ? "بدون هارد سالم" : m.ToDisk is { } target ? DiskLabel(target) : "هارد جایگزین")}، وقفه ضبط: {Fa(m.At)} — {(m.ResumedAt is { } r ? Fa(r) : m.EndedAt is { } e ? Fa(e) : "در انتظار ضبط")}{(m.ResumedAt is { } rr ? "، ضبط از " + Fa(rr) + " تا " + (m.EndedAt is { } ee ? Fa(ee) : "اکنون") : "")}"))}").ToArray();
+            var rows = history.Items.Select(i => $"{DiskLabel(i.Disk)}\nقطع/خرابی: از {FormatDate(i.Start)} تا {(i.End is { } end ? FormatDate(end) : "ادامه دارد")}{string.Concat(i.LostRanges.Select(r => $"\nتصاویر از دست رفته: {CameraLabel(r.CameraId)}، از {FormatDate(r.Start)} تا {FormatDate(r.End)}"))}{string.Concat(i.Moves.Select(m => $"\n{CameraLabel(m.CameraId)} ← {(m.ToVolumeId is null ? "بدون هارد سالم" : m.ToDisk is { } target ? DiskLabel(target) : "هارد جایگزین")}، وقفه ضبط: {FormatDate(m.At)} — {(m.ResumedAt is { } r ? FormatDate(r) : m.EndedAt is { } e ? FormatDate(e) : "در انتظار ضبط")}{(m.ResumedAt is { } rr ? "، ضبط از " + FormatDate(rr) + " تا " + (m.EndedAt is { } ee ? FormatDate(ee) : "اکنون") : "")}"))}").ToArray();
             StorageIncidentRows = append ? StorageIncidentRows.Concat(rows).ToArray() : rows;
             StorageLogTotal = history.Total;
             // Rounds up, e.g. 17 items at 8 per page gives (17 + 7) / 8 = 3 pages; zero items
@@ -38,6 +38,12 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         catch (Exception) { if (version == _storageLogVersion) { if (!append) StorageIncidentRows = Array.Empty<string>(); StorageLogError = "رویدادهای هارد دریافت نشد."; } }
         finally { if (version == _storageLogVersion) StorageLogLoading = false; }
     }
+    /// <summary>Opens playback of a camera at an event's moment.</summary>
+    public Task OpenAnalyticsMomentAsync(int channel, DateTimeOffset moment) => LoadPlaybackSegmentsAsync(channel, moment);
+
+    // A load started under one session goes on only while that session is still signed in.
+    private bool Validate(LoginResponse? session, int channel) => session is not null && session == _shell.Session;
+
     private async Task LoadPlaybackSegmentsAsync(int channel, DateTimeOffset moment)
     {
         var session = _shell.Session;

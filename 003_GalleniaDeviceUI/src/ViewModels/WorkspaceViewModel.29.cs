@@ -7,13 +7,24 @@ using Avalonia.Media.Imaging;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Gallenia.Device.Contracts;
-using Gallenia.Device.UI.Models;
 using Gallenia.Device.UI.Services;
 
 namespace Gallenia.Device.UI.ViewModels;
 
 public sealed partial class WorkspaceViewModel : PageViewModel
 {
+    private (int Channel, PlaybackRange? Range) _playbackRequest;
+
+    /// <summary>Opens playback of a camera from the live page, at a range when one is given.</summary>
+    public Task OpenLivePlaybackAsync(int channel, CancellationToken cancellationToken, PlaybackRange? range = null)
+    {
+        _playbackRequest = (channel, range);
+        return LoadPlaybackAsync(channel, range, cancellationToken);
+    }
+
+    // A newer request from the live page replaces this one.
+    private bool PlaybackRequestChanged(int channel, PlaybackRange? range) => _playbackRequest != (channel, range);
+
     private async Task LoadPlaybackAsync(int channel, PlaybackRange? range = null, CancellationToken cancellationToken = default)
     {
         // Waits for any load already running. It returns early once a newer request replaces this
@@ -72,6 +83,8 @@ public sealed partial class WorkspaceViewModel : PageViewModel
                     if (start < previous.Start)
                         start = previous.Start;
                     range = new PlaybackRange(start, end, true);
+                    // The resolved range stands for the same request from here on.
+                    _playbackRequest = (channel, range);
                     dayOfRange = DateOnly.FromDateTime(start.LocalDateTime);
                     segments = latest;
                     autoResolved = true;
@@ -82,7 +95,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
             // The requested day is always added, so First below always finds it.
             foreach (var d in days.Append(dayOfRange).Distinct().OrderDescending())
                 PlaybackDays.Add(new(d, PersianDisplay.Date(new DateTimeOffset(d.ToDateTime(TimeOnly.MinValue)))));
-            SelectedPlaybackDay = PlaybackDays.First(d => d.Day == dayOfRange);
+            SelectedPlaybackDay = PlaybackDays.First(d => d.Date == dayOfRange);
             // Keep only the segments that overlap the window, because the fallback list spans 24
             // hours.
             foreach (var segment in segments.Where(s => s.Start < end && s.End > start).OrderBy(s => s.Start))

@@ -26,6 +26,9 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     public ObservableCollection<FolderChoice> FolderTree { get; } = [];
     public ObservableCollection<FolderChoice> FolderChoices { get; } = [];
 
+    // Only a real folder can be edited or deleted, not "all cameras" or "no folder".
+    public bool CanEditSelectedFolder => CanManageCameras && SelectedFolder is { All: false, Id: not null };
+
     async Task LoadFoldersAsync()
     {
         // The "no folder" entry is built before the await so the pickers are never empty while
@@ -283,7 +286,7 @@ public sealed partial class WorkspaceViewModel
         CameraOrderBusy = true; Error = Message = null;
         // On failure, reload so the rows show the agent's real state. A reload error is swallowed
         // so the first error stays shown.
-        try { _shell.Home?.AcceptCameraOrder(await Agent.ReorderCamerasAsync(request)); await LoadCameraRowsAsync(); Message = "ترتیب دوربین‌ها ثبت شد؛ ضبط دوربین‌های جابه‌جا‌شده در حال ازسرگیری است."; }
+        try { var ordered = await Agent.ReorderCamerasAsync(request); _shell.Home?.AcceptCameraOrder(ordered); await LoadCameraRowsAsync(); Message = "ترتیب دوربین‌ها ثبت شد؛ ضبط دوربین‌های جابه‌جا‌شده در حال ازسرگیری است."; }
         catch (Exception ex) { Error = ex.Message; try { await LoadCameraRowsAsync(); } catch (Exception) { } }
         finally { CameraOrderBusy = false; CameraOrderOpen = false; _cameraOrderRequest = null; }
     }

@@ -257,7 +257,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
                 new("ماهانه", Bidi.Ltr(PersianDisplay.Digits(string.Format(CultureInfo.InvariantCulture, "{0:0.#} GB", result.MonthGB)))),
             ];
             // These speed-test rows are the fallback if reading relay metrics fails.
-            var measured = result.Cameras.Select(c => new StreamMetric(c.Camera, c.Direction, c.Bitrate, c.Resolution, c.Fps)).ToArray();
+            var measured = result.Cameras.Select(c => new StreamMetric(c.Channel, c.Name, "اصلی", c.Fps, c.Mbps * 1000, false)).ToArray();
             try
             {
                 var relayStatus = await Agent.GetRelayStatusAsync();
@@ -266,12 +266,12 @@ public sealed partial class WorkspaceViewModel : PageViewModel
                 // Each camera gets its first non-blank name from the speed test, or else a label
                 // built from its number.
                 var names = result.Cameras
-                    .GroupBy(c => c.Camera)
+                    .GroupBy(c => c.Channel)
                     .ToDictionary(g => g.Key, g => g.Select(c => c.Name).FirstOrDefault(n => !string.IsNullOrWhiteSpace(n)) ?? "دوربین " + PersianDisplay.Digits(g.Key.ToString()));
                 // The speed test is a fallback only where relay metrics are absent.
-                CloudStreams = GroupStreamMetrics(relay.Where(s => s.Bitrate > 0)
-                    .Select(s => s with { Name = names.GetValueOrDefault(s.Camera, s.Name), Measured = false })
-                    .Concat(measured.Where(s => !relay.Any(r => r.Camera == s.Camera && r.Bitrate > 0))));
+                CloudStreams = GroupStreamMetrics(relay.Where(s => s.Kbps > 0)
+                    .Select(s => s with { Name = names.GetValueOrDefault(s.Channel, s.Name) })
+                    .Concat(measured.Where(s => !relay.Any(r => r.Channel == s.Channel && r.Kbps > 0))));
             }
             catch (Exception)
             {
@@ -286,7 +286,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
                 ? "داده‌ای از جریان ضبط دریافت نشد."
                 : result.RequiredMbps > result.UsableMbps
                     ? "پهنای باند برای همهٔ جریان‌های ضبط کافی نیست."
-                    : CloudStreams.Any(s => s.Bitrate <= 0) ? "نرخ بعضی جریان‌ها هنوز اندازه‌گیری نشده است." : "سرعت ارسال برای جریان‌های اندازه‌گیری‌شده کافی است.";
+                    : CloudStreams.Any(c => c.Streams.Any(s => !(s.Kbps > 0))) ? "نرخ بعضی جریان‌ها هنوز اندازه‌گیری نشده است." : "سرعت ارسال برای جریان‌های اندازه‌گیری‌شده کافی است.";
         }
         catch (Exception)
         {
@@ -299,6 +299,8 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         }
         finally { CloudTestBusy = false; }
     }
+
+    private static string HardwareSupport(bool supported) => supported ? "دارد" : "ندارد";
 
     // Export: where the finished clip is downloaded to. Desktop saves into a real folder on the computer;
     // the browser offers its own download.

@@ -6,7 +6,6 @@ using System.Text.Json.Nodes;
 using Avalonia;
 using Avalonia.Media.Imaging;
 using Gallenia.Device.Contracts;
-using Gallenia.Device.UI.Models;
 using Gallenia.Device.UI.Services;
 
 namespace Gallenia.Device.UI.ViewModels;
@@ -70,7 +69,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
             // The grid layout is passed only when every lane is exported. A subset sends 0.
             var layout = cameras.Length == PlaybackLanes.Count ? PlaybackGridColumns : 0;
             // The composite job is filed under the first camera.
-            requests.Add((cameras[0], new ExportRequest(cameras[0], CutStart, CutEnd, destinations, ExportTitle) { Cameras = cameras, GridColumns = layout }));
+            requests.Add((cameras[0], new ExportRequest(cameras[0], CutStart, CutEnd, destinations, ExportTitle) { Channels = cameras, Columns = layout }));
         }
         else
         {
@@ -218,27 +217,6 @@ public sealed partial class WorkspaceViewModel : PageViewModel
 
     public Task RefreshModulesAsync() => RefreshModulesAsync(null);
 
-    public async Task RefreshModulesAsync(IReadOnlySet<string>? topics)
-    {
-        // A topic-driven refresh waits for the fetch already running, and stops there if none of
-        // its topics fall in what that fetch covered. A full refresh, with null topics, never
-        // waits.
-        if (topics is not null && _modulesFetching is { IsCompleted: false } running)
-        { await running; if (!topics.Overlaps(_pendingModules ?? ChangeTopics.All)) return; }
-        while (true)
-        {
-            // Pending topics, when present, take the place of the caller's topics. Pending is
-            // cleared before fetching, so anything set during the await makes the loop run once
-            // more.
-            topics = _pendingModules ??= topics;
-            _pendingModules = null;
-            var task = RefreshModulesOnceAsync(topics);
-            _modulesFetching = task;
-            try { await task; }
-            finally { if (ReferenceEquals(_modulesFetching, task)) _modulesFetching = null; }
-            if (_pendingModules is null) return;
-        }
-    }
     private async Task RefreshModulesOnceAsync(IReadOnlySet<string>? topics)
     {
         var all = topics is null || topics.Contains("*");

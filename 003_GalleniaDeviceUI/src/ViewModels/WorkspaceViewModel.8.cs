@@ -551,7 +551,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         try
         {
             var response = await Agent.GetCameraStreamsAsync(channel, ct);
-            if (!Current(version, channel, session)) return;
+            if (!IsCameraEditorCurrent(version, session, channel)) return;
             // An empty stream list takes the general failure path and shows the retry message.
             if (response.Streams.Length == 0) throw new InvalidOperationException();
             var choices = new List<CameraStreamChoice> { new(null, "خودکار (پیشنهادی)", null) };
@@ -581,13 +581,13 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         }
         catch (Exception)
         {
-            if (Current(version, channel, session)) CameraStreamsError = "دریافت پروفایل‌ها ممکن نشد؛ اتصال و رمز دوربین را بررسی و دوباره تلاش کنید.";
+            if (IsCameraEditorCurrent(version, session, channel)) CameraStreamsError = "دریافت پروفایل‌ها ممکن نشد؛ اتصال و رمز دوربین را بررسی و دوباره تلاش کنید.";
         }
         finally
         {
             // After a reset the version no longer matches, and the reset has already cleared Busy.
             // Only the load that is still current clears it here.
-            if (Current(version, channel, session)) CameraStreamsBusy = false;
+            if (IsCameraEditorCurrent(version, session, channel)) CameraStreamsBusy = false;
         }
     }
 }

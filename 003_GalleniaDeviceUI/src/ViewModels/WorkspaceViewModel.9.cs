@@ -98,6 +98,25 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         RebuildTimeline();
     }
 
+    public WorkspaceViewModel(ShellViewModel shell)
+    {
+        _shell = shell;
+        Network = new NetworkViewModel(shell.Agent, () => shell.IsAdmin, () => shell.ActiveUsername);
+        SystemTime = new SystemTimeViewModel(shell.Agent);
+        Phones = new ConnectedPhonesViewModel(shell.Agent, () => shell.IsAdmin);
+        SystemUpdate = new SystemUpdateViewModel(shell.Agent);
+        StorageCalculator = new StorageCalculatorViewModel();
+        RetentionOptions = [new(null), new(7), new(14), new(30), new(60), new(90)];
+        PlaybackSpeeds = [0.25, 0.5, 1, 2, 4, 8];
+        UserRoles = ["admin", "operator", "viewer"];
+        InitPlaybackPickers();
+        InitSyncPlayback();
+        ObserveSystemTabs();
+        shell.PropertyChanged += OnShellPropertyChanged;
+        PropertyChanged += OnCameraListPropertyChanged;
+        DiscoveredCameras.CollectionChanged += OnDiscoveredCamerasChanged;
+    }
+
     public ShellViewModel Shell => _shell;
     public NetworkViewModel Network { get; }
     public SystemTimeViewModel SystemTime { get; }
@@ -175,7 +194,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         {
             OpenRequestedLicenseTab();
             OpenRequestedMonitoringTab();
-            SyncSystemTabs(acceptChannelDialog: true);
+            SyncSystemTabs(active: true);
         }
         else ResetSystemTabs();
         SetStorageActive(section == "storage");
@@ -216,7 +235,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
                 await LoadSystemAsync();
                 break;
             case "reports":
-                await LoadReportsLicenseAsync();
+                await RefreshLicenseAsync();
                 break;
         }
     }
@@ -355,22 +374,22 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         }
     }
 
-    private async Task LoadUsersAsync()
-    {
-        await RunAsync(async () =>
-        {
-            var users = await _shell.Agent.GetUsersAsync();
-            // Users are replaced before cameras are fetched. If the camera call fails, the new
-            // users stay and CameraAccess keeps its old rows.
-            Users.Clear();
-            foreach (var user in users.OrderBy(u => u.Username, StringComparer.OrdinalIgnoreCase))
-                Users.Add(new UserRowViewModel(this, user));
+    private Task LoadUsersAsync() => RunAsync(LoadUserRowsAsync);
 
-            var cameras = await _shell.Agent.GetCamerasAsync();
-            CameraAccess.Clear();
-            foreach (var camera in cameras.OrderBy(c => c.Channel))
-                CameraAccess.Add(new CameraAccessViewModel(camera));
-        });
+    /// <summary>Also called from inside a running action (save, delete), where RunAsync would drop it.</summary>
+    private async Task LoadUserRowsAsync()
+    {
+        var users = await _shell.Agent.GetUsersAsync();
+        // Users are replaced before cameras are fetched. If the camera call fails, the new
+        // users stay and CameraAccess keeps its old rows.
+        Users.Clear();
+        foreach (var user in users.OrderBy(u => u.Username, StringComparer.OrdinalIgnoreCase))
+            Users.Add(new UserRowViewModel(this, user));
+
+        var cameras = await _shell.Agent.GetCamerasAsync();
+        CameraAccess.Clear();
+        foreach (var camera in cameras.OrderBy(c => c.Channel))
+            CameraAccess.Add(new CameraAccessViewModel(camera));
     }
 
     private async Task LoadStorageAsync()
@@ -386,7 +405,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
             StorageCalculator.FillCommand.Execute(null); // برنامهٔ ضبط را با فهرست دوربین‌ها پر کن
         try
         {
-            await RefreshStorageInventoryAsync(force: true, ct);
+            await RefreshStorageInventoryAsync(refreshVolumes: true, ct);
             var policy = await _shell.Agent.GetRecordingPolicyAsync(ct);
             ct.ThrowIfCancellationRequested();
             // Setting StopWhenFull and SelectedRetention here must not write the policy back.
@@ -439,32 +458,6 @@ public sealed partial class WorkspaceViewModel : PageViewModel
                 LicensePackRows.Add(new LicensePackRowViewModel(pack));
             await _shell.RefreshLicenseAsync();
         });
-    }
-
-    private async Task LoadPlaybackChannelsAsync()
-    {
-        List<int> positions;
-        try
-        {
-            // «همه» یعنی دوربین‌های مجاز؛ ردیف‌های تبعیدشدهٔ اضافه نباید دستهٔ بازپخشی بسازند.
-            positions = _shell.IsAdmin
-                ? (await _shell.Agent.GetCamerasAsync()).Where(c => c.State != CameraState.Exiled).Select(c => c.Channel).Order().ToList()
-                : (await _shell.Agent.GetCameraSetAsync()).Cameras.OrderBy(c => c.Position).Select(c => c.Position).ToList();
-        }
-        catch (HttpRequestException) when (!string.IsNullOrEmpty(_shell.Agent.LastError))
-        {
-            Error = _shell.Agent.LastError; // سرور نیامده/جوابی غیرمنتظره برگشته؛ کادر بازپخش خالی نماند
-            return;
-        }
-        catch (Exception e)
-        {
-            Error = "کانال‌های قابل نمایش بعد از https فقط با IP یا اصلاح پیکربندی اندپوینت قابل دریافت است. " + e.Message;
-            return;
-        }
-        PlaybackChannels.Clear();
-        foreach (var position in positions)
-            PlaybackChannels.Add(position);
-        SelectedPlaybackChannel = PlaybackChannels.FirstOrDefault();
     }
 
     Guid _playbackCameraId; // شناسهٔ پایدار دوربینِ انتخاب‌شده در بازپخش

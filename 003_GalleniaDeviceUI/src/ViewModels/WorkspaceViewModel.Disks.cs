@@ -142,6 +142,10 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         || (NetworkDiskPrimary?.Name is { Length: > 0 } p && NetworkDiskMaxLatencyMs is not null
             && NetworkDiskFailover?.Name != p);
 
+    // Test and add need an address, a valid path choice and no request already running.
+    public bool CanSubmitNetworkDisk => CanManageNetworkDisks && !NetworkDiskBusy && !NetworkDiskAdded
+        && !string.IsNullOrWhiteSpace(NetworkDiskAddress) && NetworkDiskPathValid;
+
     public bool NetworkDiskEditing => NetworkDiskEditId is not null;
     // در ویرایش گذر بین SMB و FTP بسته است
     public bool CanChooseNetworkDiskKind => !NetworkDiskEditing;

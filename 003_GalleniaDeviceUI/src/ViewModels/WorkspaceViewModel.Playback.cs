@@ -38,6 +38,10 @@ public sealed partial class WorkspaceViewModel
         OnPropertyChanged(nameof(CanAddSyncCamera));
     }
 
+    /// <summary>Another camera can join while a main camera is chosen, a candidate is left and the grid has room.</summary>
+    public bool CanAddSyncCamera => SelectedPlaybackChannel is not null && SyncCandidates.Count > 0
+        && SyncStreams.Count + 1 < MaxSyncCameras;
+
     private void RebuildLanes()
     {
         PrimaryLane.Segments = TimelineSegments;
@@ -198,7 +202,9 @@ public sealed partial class WorkspaceViewModel
 
             var intervals = await Agent.GetMotionIntervalsAsync(stream.Channel, from, to);
             if (version != stream.Version || session != _shell.Session) return;
-            stream.Motion = MotionTimeline.Merge(intervals.SelectMany(Timeline.Split), from, to);
+            // Motion is cut to the stream's recorded segments, as for the main camera.
+            stream.Motion = MotionTimeline.Merge(intervals.SelectMany(i => stream.Segments.Select(s =>
+                new MotionInterval(i.Start > s.Start ? i.Start : s.Start, i.End < s.End ? i.End : s.End))), from, to);
         }
         catch (Exception)
         {

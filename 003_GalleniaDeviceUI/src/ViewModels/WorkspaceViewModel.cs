@@ -4,7 +4,6 @@ using Avalonia.Media.Imaging;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Gallenia.Device.Contracts;
-using Gallenia.Device.Navigation;
 using Gallenia.Device.UI.Controls;
 using Gallenia.Device.UI.Services;
 
@@ -13,18 +12,18 @@ namespace Gallenia.Device.UI.ViewModels;
 public sealed partial class WorkspaceViewModel : PageViewModel
 {
     // ── Storage → Disks ─────────────────────────────────────────
-    private ObservableCollection<DiskTileViewModel> _diskTiles = [];
+    private ObservableCollection<DiskTileViewModel>? _diskTiles;
     private bool _diskTilesQueued;
     /// <summary>
     /// Each [ObservableProperty] field gets a generated public property that raises change
     /// notifications. Always assign through that property, because writing the field directly
     /// leaves bound views showing the old value.
     /// </summary>
-    [ObservableProperty] private string? _storageFreeText;
+    [ObservableProperty] private string? _storageFreeText = "—";
     [ObservableProperty] private double _storageUsagePercent;
-    [ObservableProperty] private string? _storageUsageText;
+    [ObservableProperty] private string? _storageUsageText = "—";
     [ObservableProperty] private double _storageUsageSweep;
-    [ObservableProperty] private string? _diskTileCount;
+    [ObservableProperty] private string? _diskTileCount = "";
     [ObservableProperty] private bool _hasDiskTiles;
     [ObservableProperty] private bool _noRecordingVolume;
 
@@ -35,7 +34,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     [ObservableProperty] private string _networkDiskUsername = "";
     [ObservableProperty] private string _networkDiskPassword = "";
     [ObservableProperty] private bool _networkDiskBusy;
-    [ObservableProperty] private string? _networkDiskBusyText;
+    [ObservableProperty] private string? _networkDiskBusyText = "";
     [ObservableProperty] private string? _networkDiskError;
     [ObservableProperty] private string? _networkDiskResult;
     [ObservableProperty] private string? _networkDiskWarning;
@@ -51,7 +50,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     [ObservableProperty] private bool _networkDiskManualPath;
     [ObservableProperty] private NetworkDiskAdapterOption? _networkDiskPrimary;
     [ObservableProperty] private NetworkDiskAdapterOption? _networkDiskFailover;
-    [ObservableProperty] private string? _networkDiskMaxLatency;
+    [ObservableProperty] private string? _networkDiskMaxLatency = "";
     [ObservableProperty] private bool _networkDiskFailback;
     [ObservableProperty] private string? _networkDiskEditId;
 
@@ -78,18 +77,17 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     // ── Storage → Prepare unready capacity ──
     [ObservableProperty] private bool _storagePrepareOpen;
     [ObservableProperty] private NewDiskViewModel? _prepareDisk;
-    [ObservableProperty] private string? _eraseText;
+    [ObservableProperty] private string? _eraseText = "";
     [ObservableProperty] private bool _storagePreparing;
     [ObservableProperty] private bool _storagePrepareFinished;
     [ObservableProperty] private bool _storagePrepareSucceeded;
     [ObservableProperty] private double _storagePreparePercent;
-    [ObservableProperty] private string? _storagePrepareMessage;
+    [ObservableProperty] private string? _storagePrepareMessage = "";
     [ObservableProperty] private string? _storagePrepareError;
 
-    private AlarmsViewModel? _alarms;
 
-    [ObservableProperty] private string? _melbeliaBotLabel;
-    [ObservableProperty] private string? _alertDeviceName;
+    [ObservableProperty] private string? _melbeliaBotLabel = "";
+    [ObservableProperty] private string? _alertDeviceName = "";
     [ObservableProperty] private bool _quietEnabled;
     [ObservableProperty] private bool _alertsLoaded;
 
@@ -100,10 +98,10 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     public const int AlertPageSize = 12;
 
     private AlertMatrixRow[] _alertFiltered = [];
-    [ObservableProperty] private string? _alertSearch;
+    [ObservableProperty] private string? _alertSearch = "";
     [ObservableProperty] private AlertMatrixFilter _alertFilter;
     [ObservableProperty] private IReadOnlyList<AlertMatrixRow> _alertMatrixPage = [];
-    [ObservableProperty] private int _alertPage;
+    [ObservableProperty] private int _alertPage = 1;
 
     /// <summary>
     /// Values are nullable, so a key being present does not mean an image is available.
@@ -124,7 +122,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     private bool _savedCameraProcessing;
 
     [ObservableProperty] private bool _cameraPreferNativeMotion;
-    [ObservableProperty] private string? _cameraNativeMotionStatus;
+    [ObservableProperty] private string? _cameraNativeMotionStatus = "Native camera motion unknown";
     [ObservableProperty] private bool _cameraMotionEnabled;
     [ObservableProperty] private MotionSensitivityChoice _cameraMotionSensitivity = MotionSensitivityChoice.Standard;
     [ObservableProperty] private bool _cameraMotionLoaded;
@@ -249,17 +247,17 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     /// Starts as a non-null value, so bindings can read its members before any module status has
     /// been loaded.
     /// </summary>
-    [ObservableProperty] private CloudStatus _moduleCloud = new(false, null, 0, false);
+    [ObservableProperty] private CloudStatus _moduleCloud = new(false, "");
     [ObservableProperty] private UsbChoice? _selectedUsb;
     [ObservableProperty] private string? _melbeliaToken;
     [ObservableProperty] private string? _melbeliaChatId;
     [ObservableProperty] private string _melbeliaBaseUrl = "";
-    [ObservableProperty] private bool _melbeliaSendExports;
-    [ObservableProperty] private bool _melbeliaAlerts;
-    [ObservableProperty] private bool _melbeliaKnown;
-    [ObservableProperty] private bool _melbeliaUnknown;
-    [ObservableProperty] private bool _melbeliaPlate;
-    [ObservableProperty] private string _melbeliaMaxMegabytes = "";
+    [ObservableProperty] private bool _melbeliaSendExports = true;
+    [ObservableProperty] private bool _melbeliaAlerts = true;
+    [ObservableProperty] private bool _melbeliaKnown = true;
+    [ObservableProperty] private bool _melbeliaUnknown = true;
+    [ObservableProperty] private bool _melbeliaPlate = true;
+    [ObservableProperty] private string _melbeliaMaxMegabytes = "50";
     [ObservableProperty] private bool _melbeliaHasToken;
     private bool _melbeliaLoaded;
     private bool _moduleRefreshing;
@@ -278,9 +276,9 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     [ObservableProperty] private string? _cameraFenceError;
 
     [ObservableProperty] private bool _fenceAnyMotion;
-    [ObservableProperty] private bool _fencePeople;
-    [ObservableProperty] private bool _fenceAnimals;
-    [ObservableProperty] private bool _fenceBirds;
+    [ObservableProperty] private bool _fencePeople = true;
+    [ObservableProperty] private bool _fenceAnimals = true;
+    [ObservableProperty] private bool _fenceBirds = true;
     private CancellationTokenSource? _fenceFrameCancellation;
     private const int CatalogPage = 30;
     private CancellationTokenSource? _brandSearch;
@@ -290,7 +288,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     private bool _modelHasMore;
     private bool _brandLoading;
     private bool _modelLoading;
-    private (bool Authorized, string? Account, string Phone, string? Password) _brandLoaded;
+    private (bool Auto, string? Manufacturer, string? Model, string? BrandKey) _brandLoaded;
     [ObservableProperty]
     [NotifyPropertyChangedFor(nameof(CameraBrandManual), nameof(CameraBrandAddHint), nameof(CameraBrandShowCurrent))]
     private bool _cameraBrandAuto = true;
@@ -329,7 +327,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     [ObservableProperty] private string? _cameraBrandSummary;
     [ObservableProperty] private string? _cameraBrandDetail;
     private const int CameraPageSize = 30;
-    [ObservableProperty] private int _cameraPage;
+    [ObservableProperty] private int _cameraPage = 1;
     [ObservableProperty] private string? _cameraSearch;
     private CancellationTokenSource? _cameraSearchDelay;
     private CancellationTokenSource? _cameraStreamsCancellation;
@@ -374,16 +372,16 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     [ObservableProperty] private string? _cameraEditorMode;
     [ObservableProperty] private string? _cameraName;
     [ObservableProperty] private string? _cameraHost;
-    [ObservableProperty] private string? _cameraUsername;
-    [ObservableProperty] private string? _cameraPassword;
-    [ObservableProperty] private bool _cameraRecordingEnabled;
+    [ObservableProperty] private string? _cameraUsername = "admin";
+    [ObservableProperty] private string? _cameraPassword = "";
+    [ObservableProperty] private bool _cameraRecordingEnabled = true;
     [ObservableProperty] private bool _cameraAudioEnabled;
-    [ObservableProperty] private string? _cameraIp;
-    [ObservableProperty] private string? _cameraPrefix;
-    [ObservableProperty] private string? _cameraGateway;
-    [ObservableProperty] private string? _scanSubnet;
-    [ObservableProperty] private string? _scanUsername;
-    [ObservableProperty] private string? _scanPassword;
+    [ObservableProperty] private string? _cameraIp = "";
+    [ObservableProperty] private string? _cameraPrefix = "";
+    [ObservableProperty] private string? _cameraGateway = "";
+    [ObservableProperty] private string? _scanSubnet = "";
+    [ObservableProperty] private string? _scanUsername = "admin";
+    [ObservableProperty] private string? _scanPassword = "";
     [ObservableProperty] private bool _scanBusy;
     /// <summary>
     /// Both scan flags feed ShowCameraCards and ScanRowSpan, so each must list them. Dropping a
@@ -399,69 +397,68 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     private bool _scanCollapsed;
     [ObservableProperty] private bool _scanAllowPublic;
     [ObservableProperty] private double _scanProgress;
-    [ObservableProperty] private string? _scanStatusText;
+    [ObservableProperty] private string? _scanStatusText = "";
     [ObservableProperty]
     [NotifyPropertyChangedFor(nameof(HasScanError))]
-    private string? _scanError;
+    private string? _scanError = "";
     private string? _scanId;
     private CancellationTokenSource? _scanCancel;
-    [ObservableProperty] private string? _userSearch;
+    [ObservableProperty] private string? _userSearch = "";
     [ObservableProperty] private bool _userEditorOpen;
     [ObservableProperty] private bool _editingExistingUser;
-    [ObservableProperty] private string? _userName;
-    [ObservableProperty] private string? _userPassword;
+    [ObservableProperty] private string? _userName = "";
+    [ObservableProperty] private string? _userPassword = "";
     [ObservableProperty] private string? _userRole;
-    [ObservableProperty] private bool _userEnabled;
-    [ObservableProperty] private bool _allCameras;
-    [ObservableProperty] private string? _userNewPassword;
-    [ObservableProperty] private string? _userConfirmPassword;
+    [ObservableProperty] private bool _userEnabled = true;
+    [ObservableProperty] private bool _allCameras = true;
+    [ObservableProperty] private string? _userNewPassword = "";
+    [ObservableProperty] private string? _userConfirmPassword = "";
     [ObservableProperty] private bool _showPasswordEditor;
-    [ObservableProperty] private string? _myCurrentPassword;
-    [ObservableProperty] private string? _myNewPassword;
-    [ObservableProperty] private string? _myConfirmPassword;
+    [ObservableProperty] private string? _myCurrentPassword = "";
+    [ObservableProperty] private string? _myNewPassword = "";
+    [ObservableProperty] private string? _myConfirmPassword = "";
     [ObservableProperty] private bool _confirmOpen;
-    [ObservableProperty] private string? _confirmTitle;
-    [ObservableProperty] private string? _confirmMessage;
+    [ObservableProperty] private string? _confirmTitle = "";
+    [ObservableProperty] private string? _confirmMessage = "";
 
     [ObservableProperty] private int? _selectedPlaybackChannel;
     [ObservableProperty] private PlaybackDayViewModel? _selectedPlaybackDay;
 
-    [ObservableProperty] private DateTimeOffset _timelineStart;
-    [ObservableProperty] private DateTimeOffset _timelineDayStart;
-    [ObservableProperty] private DateTimeOffset _timelineDayEnd;
-    [ObservableProperty] private double _timelineHours = 1;
+    [ObservableProperty] private DateTimeOffset _timelineStart = DateTimeOffset.Now.Date;
+    [ObservableProperty] private DateTimeOffset _timelineDayStart = DateTimeOffset.Now.Date;
+    [ObservableProperty] private DateTimeOffset _timelineDayEnd = DateTimeOffset.Now.Date.AddDays(1);
+    [ObservableProperty] private double _timelineHours = 24;
 
-    [ObservableProperty] private string? _playbackFile;
+    [ObservableProperty] private string? _playbackFile = "";
     [ObservableProperty] private double _playbackOffset;
     [ObservableProperty] private double _playbackSpeed = 1;
     [ObservableProperty] private bool _playbackPlaying;
     [ObservableProperty] private bool _playbackReverse;
 
     [ObservableProperty] private DateTimeOffset _playbackPosition;
-    [ObservableProperty] private string? _playbackTimeLabel;
+    [ObservableProperty] private string? _playbackTimeLabel = "";
     [ObservableProperty] private SystemInfo? _systemInfo;
     [ObservableProperty]
     [NotifyPropertyChangedFor(nameof(LicenseManual))]
     private LicenseSummary? _license;
-    [ObservableProperty] private string? _licensePackText;
-    [ObservableProperty] private string? _licensePackResult;
-    [ObservableProperty] private string? _adminCurrentPassword;
-    [ObservableProperty] private string? _adminNewPassword;
-    [ObservableProperty] private string? _adminConfirmPassword;
+    [ObservableProperty] private string? _licensePackText = "";
+    [ObservableProperty] private string? _licensePackResult = "";
+    [ObservableProperty] private string? _adminCurrentPassword = "";
+    [ObservableProperty] private string? _adminNewPassword = "";
+    [ObservableProperty] private string? _adminConfirmPassword = "";
     [ObservableProperty] private bool _stopWhenFull;
     [ObservableProperty] private RetentionOption? _selectedRetention;
 
     private bool _loadingPolicy;
 
-    [ObservableProperty] private bool _userPlayback;
+    [ObservableProperty] private bool _userPlayback = true;
     [ObservableProperty] private bool _userAudio;
-    [ObservableProperty] private bool _userCreateViews;
+    [ObservableProperty] private bool _userCreateViews = true;
 
     [ObservableProperty] private bool _userCloud;
     [ObservableProperty] private bool _userP2p;
 
     private CancellationTokenSource? _cameraStatePolling;
-    private Guid _playbackCameraId;
     private int _cloudSeekVersion;
 
     [ObservableProperty] private StorageDiskChoice[] _scanRecordingDisks = [];
@@ -469,8 +466,8 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     [ObservableProperty] private PlaybackRange _quickPlaybackRange;
     [ObservableProperty] private bool _playbackFullscreen;
     [ObservableProperty] private bool _playbackAudioOn;
-    [ObservableProperty] private double _playbackVolume;
-    [ObservableProperty] private bool _playbackOriginalAspect;
+    [ObservableProperty] private double _playbackVolume = 100;
+    [ObservableProperty] private bool _playbackOriginalAspect = true;
 
     /// <summary>
     /// The source mode drives five derived flags. Any new flag derived from it needs its name added
@@ -481,18 +478,18 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         nameof(CameraRtspMode), nameof(CameraNvrMode), nameof(CameraUsesAddress),
         nameof(CameraIsAddIp), nameof(CameraIsAddNonNvr))]
     private int _cameraSourceMode;
-    [ObservableProperty] private string? _cameraRtspLink;
-    [ObservableProperty] private string? _cameraHttpPort;
-    [ObservableProperty] private string? _cameraRtspPort;
-    [ObservableProperty] private string? _cameraRtspPath;
-    [ObservableProperty] private string? _cameraTestMessage;
-    [ObservableProperty] private bool _cameraTestOk;
+    [ObservableProperty] private string? _cameraRtspLink = "";
+    [ObservableProperty] private string? _cameraHttpPort = "80";
+    [ObservableProperty] private string? _cameraRtspPort = "554";
+    [ObservableProperty] private string? _cameraRtspPath = "/cam/realmonitor";
+    [ObservableProperty] private string? _cameraTestMessage = "";
+    [ObservableProperty] private bool _cameraTestOk = true;
     [ObservableProperty] private bool _cameraTesting;
 
     [ObservableProperty] private NvrInputChoice[] _nvrInputs = [];
     [ObservableProperty] private string? _nvrSummary;
     [ObservableProperty] private NvrInputChoice[] _nvrPageInputs = [];
-    [ObservableProperty] private string? _nvrPageLabel;
+    [ObservableProperty] private string? _nvrPageLabel = "";
     [ObservableProperty] private string? _nvrSelectionLabel;
     [ObservableProperty] private bool _nvrHasPreviousPage;
     [ObservableProperty] private bool _nvrHasNextPage;
@@ -504,12 +501,12 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     private CancellationTokenSource? _nvrPreviewWork;
     private bool _settingNvrSelection;
 
-    [ObservableProperty] private IReadOnlySet<DateOnly>? _playbackDaySet;
-    [ObservableProperty] private IReadOnlySet<DateOnly>? _playbackOtherDaySet;
+    [ObservableProperty] private IReadOnlySet<DateOnly>? _playbackDaySet = new HashSet<DateOnly>();
+    [ObservableProperty] private IReadOnlySet<DateOnly>? _playbackOtherDaySet = new HashSet<DateOnly>();
     [ObservableProperty] private bool _playbackDayPickerOpen;
     [ObservableProperty] private bool _playbackTotalVisible;
-    [ObservableProperty] private string? _playbackTotalText;
-    [ObservableProperty] private string? _playbackTotalDaysText;
+    [ObservableProperty] private string? _playbackTotalText = "";
+    [ObservableProperty] private string? _playbackTotalDaysText = "";
 
     private AgentClient? _pickerAgent;
     /// <summary>
@@ -541,133 +538,37 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     [NotifyPropertyChangedFor(
         nameof(RecordingModeContinuous), nameof(RecordingModeMotion), nameof(RecordingModeScheduled),
         nameof(RecordingPolicyUsesMotion), nameof(RecordingPolicyHint))]
-    private string? _recordingMode;
+    private string? _recordingMode = "continuous";
     [ObservableProperty]
     [NotifyPropertyChangedFor(
         nameof(ScheduleSummary), nameof(RecordingPolicyUsesMotion), nameof(RecordingPolicyHint))]
-    private string? _recordingWeek;
+    private string? _recordingWeek = "";
     [ObservableProperty]
     [NotifyPropertyChangedFor(
         nameof(SchedulePaintOff), nameof(SchedulePaintContinuous), nameof(SchedulePaintMotion))]
-    private int _schedulePaintSlot;
-    [ObservableProperty] private string? _retentionDaysText;
+    private int _schedulePaintSlot = -1;
+    [ObservableProperty] private string? _retentionDaysText = "";
     [ObservableProperty] private int _scheduleCopyDay;
-    [ObservableProperty] private StorageDiskChoice[] _recordingDisks = [];
-    [ObservableProperty] private StorageDiskChoice? _assignedRecordingDisk;
-    [ObservableProperty] private StorageDiskChoice? _fallbackDiskToAdd;
-    [ObservableProperty] private bool _anyHealthyFallback;
-    [ObservableProperty] private bool _cameraStorageLoaded;
-    [ObservableProperty] private bool _recordingOnFallback;
-    [ObservableProperty] private string? _currentRecordingDisk;
-    [ObservableProperty] private string? _cameraStorageError;
-    [ObservableProperty] private string[] _storageIncidentRows = [];
-    [ObservableProperty] private LostStorageRange[] _lostStorageRanges = [];
     private int _storageEditorVersion;
     private int _lostRangeVersion;
     private Guid _storageCameraId;
     private CameraStorageAssignment? _savedStorageAssignment;
 
     private const int StorageLogPageSize = 8;
-    [ObservableProperty] private bool _storageLogOpen;
-    [ObservableProperty] private bool _storageLogLoading;
-    [ObservableProperty] private int _storageLogPage;
-    [ObservableProperty] private int _storageLogPageCount;
-    [ObservableProperty] private int _storageLogTotal;
-    [ObservableProperty] private string? _storageLogError;
     private int _storageLogVersion;
 
     private PlaybackStreamViewModel? _primaryLane;
-    [ObservableProperty] private IReadOnlyList<TimelineLane> _timelineLanes = [];
 
-    [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(ExportSeparate))]
-    private bool _exportComposite;
 
-    [ObservableProperty] private bool _primaryNoRecording;
     private bool _syncInitialized;
 
-    [ObservableProperty] private int _playbackLayout;
-    [ObservableProperty] private bool _syncPickerOpen;
     private PlaybackStreamViewModel? _syncPickerTarget;
     private readonly Dictionary<int, string> _syncCameraNames = [];
 
-    [ObservableProperty] private int _selectedSystemTab;
     private bool _syncingSystemTabs;
 
     private LiveStreamingViewModel? _liveStreaming;
     private MonitoringViewModel? _monitoring;
     private ReportsViewModel? _reports;
     private DisplaysViewModel? _displays;
-
-    [ObservableProperty] private bool _monitoringRequested;
-
-    // ── Storage → Disks: Bring your own disk ──
-
-    [RelayCommand]
-    private void OpenNetworkDisk()
-    {
-        // Reset before showing, so the dialog never opens with values left over from an earlier
-        // use.
-        ResetNetworkDisk();
-        NetworkDiskOpen = true;
-    }
-
-    [RelayCommand]
-    private void CloseNetworkDisk()
-    {
-        // The dialog is hidden first and then cleared, so the user never sees the fields empty out
-        // while it is still on screen.
-        NetworkDiskOpen = false;
-        ResetNetworkDisk();
-    }
-
-    [RelayCommand]
-    private async Task TestNetworkDisk()
-    {
-        // When verification returns false, nothing is sent to the device.
-        if (!await VerifyNetworkDisk())
-        {
-            return;
-        }
-
-        // The id is computed once, before the background work starts, so edits made while the test
-        // runs do not change which disk is tested.
-        var id = NetworkDiskId();
-        Run(async () =>
-        {
-            NetworkDiskBusyText = access.EasyStore.DiskTestProgress;
-            await quiet.Disks.TestAsync(id);
-            NetworkDiskBusyText = null;
-            // The same text goes to the dialog result and to the page-wide message.
-            NetworkDiskResult = Fa("EasyStore.DiskTested");
-            Message = Fa("EasyStore.DiskTested");
-        });
-    }
-
-    [RelayCommand]
-    private async Task AddNetworkDisk()
-    {
-        // Once the disk has been added, verification is skipped, so a repeated add goes straight
-        // to the claim.
-        if (!NetworkDiskAdded && !await VerifyNetworkDisk())
-        {
-            return;
-        }
-
-        var id = NetworkDiskId();
-        Run(async () =>
-        {
-            // Here the busy text is cleared by the after callback instead of at the end of the
-            // body.
-            NetworkDiskBusyText = access.EasyStore.DiskClaiming;
-            await quiet.Disks.ClaimAsync(id);
-            // This is set only after ClaimAsync returns without throwing. A failed claim leaves
-            // the flag false, and the next add verifies again.
-            NetworkDiskAdded = true;
-            NetworkDiskResult = Fa("EasyStore.DiskAdded");
-            Message = Fa("EasyStore.DiskAdded");
-            // Reloads storage so the page reflects the disk that was just claimed.
-            await RefreshStorageAsync();
-        }, after: () => NetworkDiskBusyText = null);
-    }
 }

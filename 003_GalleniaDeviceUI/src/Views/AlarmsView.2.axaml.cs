@@ -32,8 +32,8 @@ public partial class AlarmsView : UserControl
 
         AddStyles();
 
-        Resources.AddDeferred("AlarmScheduleRow", _ => BuildScheduleRowResource());
-        Resources.AddDeferred("ChoiceChip", _ => BuildChoiceChipResource());
+        ((ResourceDictionary)Resources).AddDeferred("AlarmScheduleRow", _ => BuildScheduleRowResource());
+        ((ResourceDictionary)Resources).AddDeferred("ChoiceChip", _ => BuildChoiceChipResource());
 
         var root = new StackPanel { Spacing = 14 };
         Content = root;
@@ -46,7 +46,7 @@ public partial class AlarmsView : UserControl
         {
             Name = "AlarmList",
             [!ItemsControl.ItemsSourceProperty] = new Binding("Alarms"),
-            [!IsVisibleProperty] = new Binding("ShowList"),
+            [!IsVisibleProperty] = new Binding("Listing"),
             ItemTemplate = new FuncDataTemplate<AlarmRow>((row, _) => BuildAlarmRowView(row)),
         };
         names.Register("AlarmList", alarmList);
@@ -56,7 +56,7 @@ public partial class AlarmsView : UserControl
         {
             Name = "AlarmEditorHost",
             [!ContentControl.ContentProperty] = new Binding("Editor"),
-            [!IsVisibleProperty] = new Binding("IsEditing"),
+            [!IsVisibleProperty] = new Binding("Editing"),
             ContentTemplate = new FuncDataTemplate<AlarmEditor>((editor, _) => BuildEditorView(editor)),
         };
         names.Register("AlarmEditorHost", editorHost);
@@ -66,14 +66,14 @@ public partial class AlarmsView : UserControl
         {
             Orientation = Orientation.Horizontal,
             Spacing = 10,
-            [!IsVisibleProperty] = new Binding("IsEditing"),
+            [!IsVisibleProperty] = new Binding("Editing"),
         };
         var saveAlarm = new Button
         {
             Name = "SaveAlarmButton",
             Classes = { "primary" },
-            [!Button.CommandProperty] = new Binding("SaveAlarmCommand"),
-            [!IsEnabledProperty] = new Binding("!IsBusy"),
+            [!Button.CommandProperty] = new Binding("SaveEditorCommand"),
+            [!IsEnabledProperty] = new Binding("!Busy"),
             Content = "ذخیرهٔ هشدار",
         };
         names.Register("SaveAlarmButton", saveAlarm);
@@ -81,20 +81,20 @@ public partial class AlarmsView : UserControl
         editorActions.Children.Add(new Button
         {
             Classes = { "compact" },
-            [!Button.CommandProperty] = new Binding("CancelEditCommand"),
+            [!Button.CommandProperty] = new Binding("CancelEditorCommand"),
             Content = "انصراف",
         });
         root.Children.Add(editorActions);
 
         root.Children.Add(new TextBlock
         {
-            [!TextBlock.TextProperty] = new Binding("ErrorText"),
+            [!TextBlock.TextProperty] = new Binding("Error"),
             [!TextBlock.ForegroundProperty] = new DynamicResourceExtension("Danger"),
             TextWrapping = TextWrapping.Wrap,
         });
         root.Children.Add(new TextBlock
         {
-            [!TextBlock.TextProperty] = new Binding("SuccessText"),
+            [!TextBlock.TextProperty] = new Binding("Message"),
             [!TextBlock.ForegroundProperty] = new DynamicResourceExtension("Success"),
             TextWrapping = TextWrapping.Wrap,
         });
@@ -274,7 +274,7 @@ public partial class AlarmsView : UserControl
         {
             Classes = { "a-panel" },
             Padding = new Thickness(16, 14, 16, 14),
-            [!IsVisibleProperty] = new Binding("ShowList"),
+            [!IsVisibleProperty] = new Binding("Listing"),
         };
 
         var grid = new Grid
@@ -289,7 +289,7 @@ public partial class AlarmsView : UserControl
         var shield = new Symbol();
         shield.SetValue(Symbol.DataProperty, Application.Current?.FindResource("IconShield"));
         // The shield gets the "success" class exactly while IsArmed is true.
-        shield.BindClass("success", new Binding("IsArmed"), null!);
+        shield.BindClass("success", new Binding("Armed"), null!);
         grid.Children.Add(new Border
         {
             Classes = { "icon-badge" },
@@ -305,12 +305,12 @@ public partial class AlarmsView : UserControl
         };
         status.Children.Add(new TextBlock
         {
-            [!TextBlock.TextProperty] = new Binding("StatusTitle"),
+            [!TextBlock.TextProperty] = new Binding("ArmTitle"),
             FontWeight = FontWeight.Bold,
         });
         status.Children.Add(new TextBlock
         {
-            [!TextBlock.TextProperty] = new Binding("StatusDetail"),
+            [!TextBlock.TextProperty] = new Binding("ArmText"),
             Classes = { "muted" },
             FontSize = 12.5,
             TextWrapping = TextWrapping.Wrap,
@@ -323,12 +323,12 @@ public partial class AlarmsView : UserControl
         armLabels.Children.Add(new TextBlock
         {
             Text = "غیرمسلح کردن",
-            [!IsVisibleProperty] = new Binding("IsArmed"),
+            [!IsVisibleProperty] = new Binding("Armed"),
         });
         armLabels.Children.Add(new TextBlock
         {
             Text = "مسلح کردن",
-            [!IsVisibleProperty] = new Binding("!IsArmed"),
+            [!IsVisibleProperty] = new Binding("!Armed"),
         });
         // Hidden while HasAlarms is false, so arming is offered only once a rule exists. It is
         // disabled while IsBusy.
@@ -339,8 +339,8 @@ public partial class AlarmsView : UserControl
             Classes = { "compact" },
             VerticalAlignment = VerticalAlignment.Center,
             [!Button.CommandProperty] = new Binding("ToggleArmCommand"),
-            [!IsEnabledProperty] = new Binding("!IsBusy"),
-            [!IsVisibleProperty] = new Binding("HasAlarms"),
+            [!IsEnabledProperty] = new Binding("!Busy"),
+            [!IsVisibleProperty] = new Binding("HasArmedAlarms"),
             Content = armLabels,
         };
         names.Register("AlarmArmToggle", armToggle);
@@ -364,7 +364,7 @@ public partial class AlarmsView : UserControl
             Classes = { "primary", "compact" },
             VerticalAlignment = VerticalAlignment.Center,
             [!Button.CommandProperty] = new Binding("NewAlarmCommand"),
-            [!IsEnabledProperty] = new Binding("!IsBusy"),
+            [!IsEnabledProperty] = new Binding("!Busy"),
             Content = newContent,
         };
         names.Register("NewAlarmButton", newAlarm);
@@ -383,7 +383,7 @@ public partial class AlarmsView : UserControl
         {
             Classes = { "a-inset" },
             Padding = new Thickness(14),
-            [!IsVisibleProperty] = new Binding("ShowLegacyNotice"),
+            [!IsVisibleProperty] = new Binding("Preview"),
         };
 
         var grid = new Grid
@@ -418,8 +418,8 @@ public partial class AlarmsView : UserControl
             Classes = { "primary", "compact" },
             VerticalAlignment = VerticalAlignment.Center,
             Content = "ذخیره و شروع",
-            [!Button.CommandProperty] = new Binding("SaveAlarmListCommand"),
-            [!IsEnabledProperty] = new Binding("!IsBusy"),
+            [!Button.CommandProperty] = new Binding("SaveAllCommand"),
+            [!IsEnabledProperty] = new Binding("!Busy"),
         };
         names.Register("SaveAlarmListButton", saveList);
         grid.Children.Add(saveList);
@@ -437,7 +437,7 @@ public partial class AlarmsView : UserControl
         {
             Classes = { "a-inset" },
             Padding = new Thickness(18),
-            [!IsVisibleProperty] = new Binding("IsEmpty"),
+            [!IsVisibleProperty] = new Binding("NoAlarms"),
         };
 
         var text = new StackPanel

@@ -18,8 +18,6 @@ namespace Gallenia.Device.UI.Views;
 
 public partial class AlarmsView : UserControl
 {
-    public AlarmsView() => AvaloniaXamlLoader.Load(this);
-
     internal static readonly IControlTemplate ContentHostTemplate = new FuncControlTemplate<ContentControl>((_, _) =>
     {
         var presenter = new ContentPresenter();
@@ -52,8 +50,8 @@ public partial class AlarmsView : UserControl
 
         var enabled = new CheckBox
         {
-            [!ContentControl.ContentProperty] = new Binding("Title"),
-            [!ToggleButton.IsCheckedProperty] = new Binding("IsEnabled")
+            [!ContentControl.ContentProperty] = new Binding("Name"),
+            [!ToggleButton.IsCheckedProperty] = new Binding("Enabled")
         };
         grid.Children.Add(enabled);
 
@@ -80,7 +78,7 @@ public partial class AlarmsView : UserControl
             [!TextBox.TextProperty] = new Binding(path),
             FlowDirection = FlowDirection.LeftToRight,
             TextAlignment = TextAlignment.Center,
-            [!InputElement.IsEnabledProperty] = new Binding("IsEnabled")
+            [!InputElement.IsEnabledProperty] = new Binding("Enabled")
         };
         box.Classes.Add("a-input");
         Grid.SetColumn(box, column);
@@ -95,25 +93,25 @@ public partial class AlarmsView : UserControl
         {
             Width = 12,
             Height = 12,
-            [!Visual.IsVisibleProperty] = new Binding("IsLocked")
+            [!Visual.IsVisibleProperty] = new Binding("Locked")
         };
         // The icon is resolved against this view's resources each time a chip is built.
         lockIcon.SetValue(Symbol.DataProperty, this.FindResource("IconLock"));
 
         var title = new TextBlock
         {
-            [!TextBlock.TextProperty] = new Binding("Title"),
+            [!TextBlock.TextProperty] = new Binding("Label"),
             VerticalAlignment = VerticalAlignment.Center,
             FontSize = 13
         };
 
         var chip = new ToggleButton
         {
-            [!ToggleButton.IsCheckedProperty] = new Binding("IsSelected"),
-            [!InputElement.IsEnabledProperty] = new Binding("IsAvailable"),
-            [!ToolTip.TipProperty] = new Binding("Hint"),
+            [!ToggleButton.IsCheckedProperty] = new Binding("Selected"),
+            [!InputElement.IsEnabledProperty] = new Binding("Enabled"),
+            [!ToolTip.TipProperty] = new Binding("LockLabel"),
             Margin = new Thickness(0, 0, 6, 6),
-            [!AutomationProperties.NameProperty] = new Binding("Title"),
+            [!AutomationProperties.NameProperty] = new Binding("Label"),
             Content = new StackPanel
             {
                 Orientation = Orientation.Horizontal,

@@ -19,11 +19,6 @@ namespace Gallenia.Device.UI.Views;
 
 public partial class AlarmsView : UserControl
 {
-    public AlarmsView()
-    {
-        AvaloniaXamlLoader.Load(this);
-    }
-
     /// <summary>
     /// Builds the editor in code, top to bottom: title, identity, triggers, cameras, schedule,
     /// delivery, repeat. Every binding is relative to the DataContext the root inherits.
@@ -37,7 +32,7 @@ public partial class AlarmsView : UserControl
         var root = new StackPanel { Spacing = 12 };
         NameScope.SetNameScope(root, scope);
 
-        var title = Bound(new TextBlock(), TextBlock.TextProperty, "EditorTitle");
+        var title = Bound(new TextBlock(), TextBlock.TextProperty, "Title");
         title.Classes.Add("section-title");
         root.Children.Add(title);
 
@@ -47,7 +42,7 @@ public partial class AlarmsView : UserControl
         var cameras = Inset(BuildCameraSection(scope));
         // Visibility is bound on the inset border, not on the section inside it, so the padding
         // and frame disappear together with the section.
-        cameras.Bind(Visual.IsVisibleProperty, new Binding("ShowCameraSection"));
+        cameras.Bind(Visual.IsVisibleProperty, new Binding("UsesCameras"));
         root.Children.Add(cameras);
 
         root.Children.Add(Inset(BuildScheduleSection()));
@@ -66,7 +61,7 @@ public partial class AlarmsView : UserControl
             Name = "AlarmNameBox",
             MaxLength = 60,
             Watermark = "مثلاً: نفوذ شبانه به راه\u200Cپله و دفتر"
-        }, TextBox.TextProperty, "AlarmName");
+        }, TextBox.TextProperty, "Name");
         nameBox.Classes.Add("a-input");
         Grid.SetColumn(nameBox, 1);
         scope.Register("AlarmNameBox", nameBox);
@@ -88,9 +83,9 @@ public partial class AlarmsView : UserControl
             Children =
             {
                 severityLabel,
-                SeverityOption("عادی", "IsSeverityNormal"),
-                SeverityOption("مهم", "IsSeverityImportant"),
-                SeverityOption("بحرانی", "IsSeverityCritical")
+                SeverityOption("عادی", "IsNormal"),
+                SeverityOption("مهم", "IsImportant"),
+                SeverityOption("بحرانی", "IsCritical")
             }
         };
 
@@ -122,7 +117,7 @@ public partial class AlarmsView : UserControl
     private Control BuildCameraSection(INameScope scope)
     {
         var selectionText = Bound(new TextBlock { Name = "CameraSelectionText", FontWeight = FontWeight.SemiBold },
-            TextBlock.TextProperty, "CameraSelectionSummary");
+            TextBlock.TextProperty, "SelectionText");
         scope.Register("CameraSelectionText", selectionText);
 
         var selectionChip = new Border { VerticalAlignment = VerticalAlignment.Center, Child = selectionText };
@@ -146,9 +141,9 @@ public partial class AlarmsView : UserControl
         {
             ItemsPanel = new FuncTemplate<Panel?>(() => BuildSelectedCameraChipsPanel()),
             ItemTemplate = new FuncDataTemplate<AlarmCameraTile>((_, _) => BuildSelectedCameraChip())
-        }, ItemsControl.ItemsSourceProperty, "SelectedCameraTiles");
+        }, ItemsControl.ItemsSourceProperty, "SelectedTray");
 
-        var moreText = Bound(new TextBlock(), TextBlock.TextProperty, "MoreSelectedCamerasText");
+        var moreText = Bound(new TextBlock(), TextBlock.TextProperty, "TrayMore");
         var moreChip = new Border
         {
             VerticalAlignment = VerticalAlignment.Top,
@@ -157,11 +152,11 @@ public partial class AlarmsView : UserControl
         };
         moreChip.Classes.Add("chip");
         // IsNotNull counts an empty string as a value. The chip hides only when
-        // MoreSelectedCamerasText is null; an empty string would show an empty chip.
-        moreChip.Bind(Visual.IsVisibleProperty, new Binding("MoreSelectedCamerasText") { Converter = ObjectConverters.IsNotNull });
+        // TrayMore is null; an empty string would show an empty chip.
+        moreChip.Bind(Visual.IsVisibleProperty, new Binding("TrayMore") { Converter = ObjectConverters.IsNotNull });
 
         var chosen = new WrapPanel { Orientation = Orientation.Horizontal, Children = { chosenList, moreChip } };
-        chosen.Bind(Visual.IsVisibleProperty, new Binding("ShowSelectedCameraChips"));
+        chosen.Bind(Visual.IsVisibleProperty, new Binding("HasTray"));
 
         var searchIcon = Icon("IconSearch");
         searchIcon.Margin = new Thickness(10, 0, 2, 0);
@@ -188,9 +183,9 @@ public partial class AlarmsView : UserControl
                 Spacing = 2,
                 Children =
                 {
-                    FilterButton("فعال\u200Cها", "live", "IsFilterLive"),
-                    FilterButton("انتخاب\u200Cشده\u200Cها", "selected", "IsFilterSelected"),
-                    FilterButton("همه", "all", "IsFilterAll")
+                    FilterButton("فعال\u200Cها", "live", "FilterLive"),
+                    FilterButton("انتخاب\u200Cشده\u200Cها", "selected", "FilterSelected"),
+                    FilterButton("همه", "all", "FilterAll")
                 }
             }
         };
@@ -210,8 +205,8 @@ public partial class AlarmsView : UserControl
         {
             ItemsPanel = new FuncTemplate<Panel?>(() => BuildFolderChoicesPanel()),
             ItemTemplate = new FuncDataTemplate<AlarmFolderChoice>((_, _) => BuildFolderChoice())
-        }, ItemsControl.ItemsSourceProperty, "FolderChoices");
-        folders.Bind(Visual.IsVisibleProperty, new Binding("HasFolderChoices"));
+        }, ItemsControl.ItemsSourceProperty, "Folders");
+        folders.Bind(Visual.IsVisibleProperty, new Binding("HasFolders"));
 
         var bulk = new StackPanel
         {
@@ -219,8 +214,8 @@ public partial class AlarmsView : UserControl
             Spacing = 8,
             Children =
             {
-                CommandButton("انتخاب همهٔ دوربین\u200Cهای این فهرست", "SelectVisibleCamerasCommand", "compact"),
-                CommandButton("پاک کردن انتخاب", "ClearCameraSelectionCommand", "ghost", "compact")
+                CommandButton("انتخاب همهٔ دوربین\u200Cهای این فهرست", "SelectShownCommand", "compact"),
+                CommandButton("پاک کردن انتخاب", "ClearCamerasCommand", "ghost", "compact")
             }
         };
 
@@ -229,7 +224,7 @@ public partial class AlarmsView : UserControl
             Text = "دوربینی با این جست\u200Cوجو یا فیلتر پیدا نشد",
             HorizontalAlignment = HorizontalAlignment.Center,
             Margin = new Thickness(0, 10, 0, 10)
-        }, Visual.IsVisibleProperty, "NoCamerasFound");
+        }, Visual.IsVisibleProperty, "NoGalleryMatches");
         empty.Classes.Add("muted");
 
         var gallery = Bound(new ItemsControl
@@ -237,7 +232,7 @@ public partial class AlarmsView : UserControl
             Name = "CameraGallery",
             ItemsPanel = new FuncTemplate<Panel?>(() => BuildCameraGalleryPanel()),
             ItemTemplate = new FuncDataTemplate<AlarmCameraTile>((_, _) => BuildCameraTile())
-        }, ItemsControl.ItemsSourceProperty, "CameraTiles");
+        }, ItemsControl.ItemsSourceProperty, "PageTiles");
         scope.Register("CameraGallery", gallery);
 
         var pageText = Bound(new TextBlock
@@ -246,7 +241,7 @@ public partial class AlarmsView : UserControl
             FontWeight = FontWeight.SemiBold,
             MinWidth = 60,
             TextAlignment = TextAlignment.Center
-        }, TextBlock.TextProperty, "PageText");
+        }, TextBlock.TextProperty, "GalleryPageText");
 
         var pager = new StackPanel
         {
@@ -255,15 +250,15 @@ public partial class AlarmsView : UserControl
             HorizontalAlignment = HorizontalAlignment.Center,
             Children =
             {
-                PageButton("صفحهٔ قبل", "PreviousPageCommand", "CanGoPrevious", "IconPrevious"),
+                PageButton("صفحهٔ قبل", "PreviousGalleryPageCommand", "CanGoPrevious", "IconPrevious"),
                 pageText,
-                PageButton("صفحهٔ بعد", "NextPageCommand", "CanGoNext", "IconNext")
+                PageButton("صفحهٔ بعد", "NextGalleryPageCommand", "CanGoNext", "IconNext")
             }
         };
-        pager.Bind(Visual.IsVisibleProperty, new Binding("HasMultiplePages"));
+        pager.Bind(Visual.IsVisibleProperty, new Binding("HasGalleryPages"));
 
         var zoneHint = Muted("برای دوربین انتخاب\u200Cشده\u200Cای که ناحیه ندارد، کل تصویر پاییده می\u200Cشود. ناحیه\u200Cها مال دوربین\u200Cاند و هشدارهای دیگر هم می\u200Cتوانند از آن\u200Cها استفاده کنند.");
-        zoneHint.Bind(Visual.IsVisibleProperty, new Binding("ShowZoneHint"));
+        zoneHint.Bind(Visual.IsVisibleProperty, new Binding("UsesZones"));
 
         return Stack(8, header, allCameras, chosen, searchRow, folders, bulk, empty, gallery, pager, zoneHint,
             BuildZoneDrawing(scope));
@@ -274,25 +269,25 @@ public partial class AlarmsView : UserControl
         var cameraName = new TextBlock { FontWeight = FontWeight.Bold };
         // While ZoneCamera is null the path cannot resolve, and the fallback leaves the name
         // blank.
-        cameraName.Bind(TextBlock.TextProperty, new Binding("ZoneCamera.Name") { FallbackValue = "" });
+        cameraName.Bind(TextBlock.TextProperty, new Binding("Drawing.Name") { FallbackValue = "" });
         var heading = Stack(4, cameraName,
             Muted("ناحیه را از فهرست انتخاب کنید و روی تصویر بکشید؛ هر ناحیه تا ۱۶ کادر. کلیک راست روی کادر آن را پاک می\u200Cکند."));
 
         // The drawing surface stays left to right so box coordinates are not mirrored when the
         // surrounding layout runs right to left.
         var canvas = new MotionFenceCanvas { FlowDirection = FlowDirection.LeftToRight, MinHeight = 300 };
-        canvas.Bind(MotionFenceCanvas.FrameProperty, new Binding("ZoneFrame"));
-        // Two-way, so boxes drawn or removed on the canvas are written back to ZoneRegions instead
+        canvas.Bind(MotionFenceCanvas.FrameProperty, new Binding("DrawingFrame"));
+        // Two-way, so boxes drawn or removed on the canvas are written back to CurrentBoxes instead
         // of only being read from it.
-        canvas.Bind(MotionFenceCanvas.RegionsProperty, new Binding("ZoneRegions") { Mode = BindingMode.TwoWay });
+        canvas.Bind(MotionFenceCanvas.RegionsProperty, new Binding("CurrentBoxes") { Mode = BindingMode.TwoWay });
         // The canvas takes no input until a zone is active, so a box can never be drawn without a
         // zone to hold it.
-        canvas.Bind(InputElement.IsEnabledProperty, new Binding("HasActiveZone"));
+        canvas.Bind(InputElement.IsEnabledProperty, new Binding("HasCurrentZone"));
 
         var zoneRows = Bound(new ItemsControl
         {
             ItemTemplate = new FuncDataTemplate<AlarmZoneRow>((_, _) => BuildZoneRow())
-        }, ItemsControl.ItemsSourceProperty, "ZoneRows");
+        }, ItemsControl.ItemsSourceProperty, "DrawingZones");
 
         var tools = new WrapPanel
         {
@@ -302,12 +297,12 @@ public partial class AlarmsView : UserControl
             Children =
             {
                 CommandButton("ناحیهٔ جدید", "AddZoneCommand", "compact"),
-                Bound(CommandButton("پاک کردن کادرها", "ClearZoneBoxesCommand", "compact"), InputElement.IsEnabledProperty, "HasActiveZone"),
-                CommandButton("تازه\u200Cسازی تصویر", "RefreshZoneFrameCommand", "compact")
+                Bound(CommandButton("پاک کردن کادرها", "ClearZoneCommand", "compact"), InputElement.IsEnabledProperty, "HasCurrentZone"),
+                CommandButton("تازه\u200Cسازی تصویر", "RefreshFrameCommand", "compact")
             }
         };
 
-        var error = Bound(new TextBlock { TextWrapping = TextWrapping.Wrap, FontSize = 12 }, TextBlock.TextProperty, "ZoneError");
+        var error = Bound(new TextBlock { TextWrapping = TextWrapping.Wrap, FontSize = 12 }, TextBlock.TextProperty, "DrawingError");
         // The Danger resource is followed as an observable so the colour changes with the theme
         // instead of being read once.
         error.Bind(TextBlock.ForegroundProperty, error.GetResourceObservable("Danger"));
@@ -320,7 +315,7 @@ public partial class AlarmsView : UserControl
         {
             Orientation = Orientation.Horizontal,
             Spacing = 8,
-            Children = { finish, CommandButton("انصراف", "CancelZonesCommand", "compact") }
+            Children = { finish, CommandButton("انصراف", "CloseZonesCommand", "compact") }
         };
 
         var side = Stack(8, zoneRows, tools, error, actions);
@@ -349,7 +344,7 @@ public partial class AlarmsView : UserControl
             }
         };
         drawing.Classes.Add("a-panel");
-        drawing.Bind(Visual.IsVisibleProperty, new Binding("IsDrawingZones"));
+        drawing.Bind(Visual.IsVisibleProperty, new Binding("IsDrawing"));
         scope.Register("ZoneDrawing", drawing);
         return drawing;
     }
@@ -359,42 +354,42 @@ public partial class AlarmsView : UserControl
         var rows = Bound(new ItemsControl
         {
             ItemTemplate = this.FindResource("AlarmScheduleRow") as IDataTemplate
-        }, ItemsControl.ItemsSourceProperty, "ScheduleRows");
+        }, ItemsControl.ItemsSourceProperty, "Schedule");
 
         var times = Stack(6,
             Muted("به وقت تهران؛ پایان زودتر از آغاز یعنی تا صبح روز بعد (مثلاً ۱۹:۰۰ تا ۰۷:۰۰)"),
             rows);
         // The leading "!" negates IsAlways: the time rows show only when the alarm is not always
         // active.
-        times.Bind(Visual.IsVisibleProperty, new Binding("!IsAlways"));
+        times.Bind(Visual.IsVisibleProperty, new Binding("!Always"));
 
         return Stack(8, Step("چه زمانی؟"),
-            Check("همیشه", "IsAlways"),
+            Check("همیشه", "Always"),
             times,
-            Check("فقط وقتی سیستم مسلح است", "OnlyWhenArmed"),
+            Check("فقط وقتی سیستم مسلح است", "ArmedOnly"),
             Muted("با دکمهٔ «مسلح / غیرمسلح» بالای صفحه، این هشدار بی\u200Cآنکه ساعتش را عوض کنید روشن و خاموش می\u200Cشود."));
     }
 
     private Control BuildDeliverySection()
     {
         // Without the module the checkbox stays visible but disabled, and the hint below says why.
-        var messenger = Bound(Check("پیام در ویسپا", "NotifyMessenger"), InputElement.IsEnabledProperty, "MessengerAvailable");
+        var messenger = Bound(Check("پیام در ویسپا", "Melbelia"), InputElement.IsEnabledProperty, "MelbeliaLicensed");
 
         var needsModule = new TextBlock { Text = "نیاز به ماژول ویسپا", FontSize = 12 };
         needsModule.Classes.Add("muted");
-        needsModule.Bind(Visual.IsVisibleProperty, new Binding("!MessengerAvailable"));
+        needsModule.Bind(Visual.IsVisibleProperty, new Binding("!MelbeliaLicensed"));
 
         var noRecipients = Muted("گیرنده\u200Cای ذخیره نشده است؛ در کارت «ویسپا» همین صفحه گیرنده اضافه کنید.");
-        noRecipients.Bind(Visual.IsVisibleProperty, new Binding("NoRecipients"));
+        noRecipients.Bind(Visual.IsVisibleProperty, new Binding("NoMelbeliaRecipients"));
 
         var recipients = Bound(new ItemsControl
         {
             ItemTemplate = this.FindResource("ChoiceChip") as IDataTemplate,
             ItemsPanel = new FuncTemplate<Panel?>(() => BuildRecipientsPanel())
-        }, ItemsControl.ItemsSourceProperty, "RecipientChoices");
-        recipients.Bind(Visual.IsVisibleProperty, new Binding("ShowRecipientChoices"));
+        }, ItemsControl.ItemsSourceProperty, "MelbeliaChoices");
+        recipients.Bind(Visual.IsVisibleProperty, new Binding("ShowMelbeliaChoices"));
 
-        var snapshot = Bound(Check("تصویر لحظهٔ رویداد همراه پیام", "AttachSnapshot"), Visual.IsVisibleProperty, "CanAttachSnapshot");
+        var snapshot = Bound(Check("تصویر لحظهٔ رویداد همراه پیام", "Photo"), Visual.IsVisibleProperty, "UsesPicture");
 
         var clipLabel = Label("کلیپ پس از رویداد");
         clipLabel.VerticalAlignment = VerticalAlignment.Center;
@@ -408,8 +403,8 @@ public partial class AlarmsView : UserControl
         Grid.SetColumn(clip, 1);
         // ItemsSource is bound before SelectedItem so the bound clip can be matched against items
         // that already exist.
-        clip.Bind(ItemsControl.ItemsSourceProperty, new Binding("ClipChoices"));
-        clip.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedClip"));
+        clip.Bind(ItemsControl.ItemsSourceProperty, new Binding("Clips"));
+        clip.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("Clip"));
 
         var clipRow = new Grid
         {
@@ -417,44 +412,44 @@ public partial class AlarmsView : UserControl
             ColumnSpacing = 12,
             Children = { clipLabel, clip }
         };
-        clipRow.Bind(Visual.IsVisibleProperty, new Binding("CanAttachClip"));
+        clipRow.Bind(Visual.IsVisibleProperty, new Binding("ShowClip"));
         Adapt.SetCollapse(clipRow, "phone:1");
 
         var messengerOptions = Stack(6,
-            Check("همهٔ گیرندگان ذخیره\u200Cشده", "AllRecipients"),
+            Check("همهٔ گیرندگان ذخیره\u200Cشده", "MelbeliaAll"),
             noRecipients,
             recipients,
             snapshot,
             clipRow);
         // The options are shown only while messenger delivery is ticked, and are indented under
         // that checkbox.
-        messengerOptions.Bind(Visual.IsVisibleProperty, new Binding("NotifyMessenger"));
+        messengerOptions.Bind(Visual.IsVisibleProperty, new Binding("Melbelia"));
         messengerOptions.Margin = new Thickness(24, 0, 0, 0);
 
         var liveOptions = Stack(6,
             Muted("کاشی دوربین چند ثانیه بزرگ می\u200Cشود و حاشیه\u200Cاش چشمک می\u200Cزند؛ اگر دوربین روی صفحه نباشد، اعلان کوچکی در گوشه نشان داده می\u200Cشود."),
-            Check("با بوق کوتاه", "LiveViewBeep"));
-        liveOptions.Bind(Visual.IsVisibleProperty, new Binding("NotifyLiveView"));
+            Check("با بوق کوتاه", "LiveSound"));
+        liveOptions.Bind(Visual.IsVisibleProperty, new Binding("Live"));
         liveOptions.Margin = new Thickness(24, 0, 0, 0);
 
         var pushNote = Muted("به گوشی\u200Cهایی که با این دستگاه جفت شده\u200Cاند و کاربرشان این دوربین را می\u200Cبیند؛ دستگاه باید به سرور Gallenia وصل باشد. هشدار بحرانی با صدای آژیر می\u200Cآید.");
         pushNote.Margin = new Thickness(24, 0, 0, 0);
-        pushNote.Bind(Visual.IsVisibleProperty, new Binding("NotifyPush"));
+        pushNote.Bind(Visual.IsVisibleProperty, new Binding("App"));
 
         return Stack(8, Step("کجا خبر داده شود؟"),
             Muted("هر هشدار همیشه در «هشدارهای اخیر» همین صفحه ثبت می\u200Cشود."),
             messenger,
             needsModule,
             messengerOptions,
-            Check("نمای زنده (رابط محلی و وب)", "NotifyLiveView"),
+            Check("نمای زنده (رابط محلی و وب)", "Live"),
             liveOptions,
-            Check("اعلان در اپ گوشی (Gallenia)", "NotifyPush"),
+            Check("اعلان در اپ گوشی (Gallenia)", "App"),
             pushNote);
     }
 
     private static Control BuildRepeatSection()
     {
-        var dailyCap = Field("سقف روزانه", "DailyCapText");
+        var dailyCap = Field("سقف روزانه", "Cap");
         Grid.SetColumn(dailyCap, 1);
 
         var limits = new Grid
@@ -462,13 +457,13 @@ public partial class AlarmsView : UserControl
             ColumnDefinitions = new ColumnDefinitions("*,*"),
             ColumnSpacing = 12,
             RowSpacing = 10,
-            Children = { Field("فاصلهٔ تکرار برای هر دوربین، ثانیه", "CooldownSecondsText"), dailyCap }
+            Children = { Field("فاصلهٔ تکرار برای هر دوربین، ثانیه", "Cooldown"), dailyCap }
         };
         Adapt.SetCollapse(limits, "phone:1");
 
-        var offline = Bound(Field("هشدار پس از چند دقیقه قطعی", "OfflineMinutesText"), Visual.IsVisibleProperty, "ShowOfflineMinutes");
-        var faces = Bound(Field("گروه\u200Cهای افراد آشنا؛ خالی یعنی همه", "FaceGroupsText", "کارکنان، خانواده"), Visual.IsVisibleProperty, "ShowFaceGroups");
-        var plates = Bound(Field("فهرست پلاک؛ جداشده با ویرگول، خالی یعنی همه", "PlateListText"), Visual.IsVisibleProperty, "ShowPlateList");
+        var offline = Bound(Field("هشدار پس از چند دقیقه قطعی", "OfflineMinutes"), Visual.IsVisibleProperty, "ShowOffline");
+        var faces = Bound(Field("گروه\u200Cهای افراد آشنا؛ خالی یعنی همه", "FaceGroupsText", "کارکنان، خانواده"), Visual.IsVisibleProperty, "ShowGroups");
+        var plates = Bound(Field("فهرست پلاک؛ جداشده با ویرگول، خالی یعنی همه", "Plates"), Visual.IsVisibleProperty, "ShowPlates");
 
         return Stack(10, Step("تکرار"), limits, offline, faces, plates);
     }
@@ -482,7 +477,7 @@ public partial class AlarmsView : UserControl
 
     private static Button FilterButton(string content, string filter, string activePath)
     {
-        var button = CommandButton(content, "SetCameraFilterCommand", "segment", "compact");
+        var button = CommandButton(content, "ShowCamerasCommand", "segment", "compact");
         // All three segments share one command. The parameter ("live", "selected" or "all") tells
         // it which filter to apply and must be a value the command accepts.
         button.CommandParameter = filter;

@@ -13,7 +13,7 @@ public partial class AlarmsView : UserControl
 {
     public AlarmsView()
     {
-        AvaloniaXamlLoader.Load(this);
+        InitializeComponent();
     }
 
     /// <summary>

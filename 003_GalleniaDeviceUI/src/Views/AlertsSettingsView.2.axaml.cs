@@ -121,7 +121,7 @@ public partial class AlertsSettingsView : UserControl {
             },
         });
 
-        Resources.AddDeferred("ScheduleRow", _ => CreateScheduleRowTemplate());
+        ((ResourceDictionary)Resources).AddDeferred("ScheduleRow", _ => CreateScheduleRowTemplate());
 
         var root = new StackPanel { Spacing = 16 };
         Content = root;
@@ -140,13 +140,13 @@ public partial class AlertsSettingsView : UserControl {
         header.Children.Add(headerText);
         var refreshButton = new Button { Classes = { "ghost", "compact" } };
         Grid.SetColumn(refreshButton, 2);
-        refreshButton.Bind(Button.CommandProperty, new Binding("RefreshCommand"));
+        refreshButton.Bind(Button.CommandProperty, new Binding("RefreshAlertsCommand"));
         refreshButton.Content = "تازه\u200Cسازی";
         header.Children.Add(refreshButton);
 
         // Alarms (licensed devices)
         var alarmsHost = new Panel();
-        alarmsHost.Bind(IsVisibleProperty, new Binding("IsAlertingLicensed"));
+        alarmsHost.Bind(IsVisibleProperty, new Binding("Alarms.Licensed"));
         var alarmsPanel = new AlarmsView { Name = "AlarmsPanel" };
         nameScope.Register("AlarmsPanel", alarmsPanel);
         alarmsPanel.Bind(DataContextProperty, new Binding("Alarms"));
@@ -156,7 +156,7 @@ public partial class AlertsSettingsView : UserControl {
         // Licence notice
         var alarmsLock = new Border { Name = "AlarmsLock", Classes = { "a-inset" }, Padding = new Thickness(14, 14, 14, 14) };
         nameScope.Register("AlarmsLock", alarmsLock);
-        alarmsLock.Bind(IsVisibleProperty, new Binding("IsAlertingLocked"));
+        alarmsLock.Bind(IsVisibleProperty, new Binding("!Alarms.Licensed"));
         var lockGrid = new Grid { ColumnDefinitions = new ColumnDefinitions("Auto,*,Auto"), ColumnSpacing = 14, RowSpacing = 10 };
         Adapt.SetCollapse(lockGrid, "phone:1");
         alarmsLock.Child = lockGrid;
@@ -176,14 +176,14 @@ public partial class AlertsSettingsView : UserControl {
         lockGrid.Children.Add(lockText);
         var licenseButton = new Button { Classes = { "compact" }, Content = "مجوز دستگاه" };
         Grid.SetColumn(licenseButton, 2);
-        licenseButton.Bind(Button.CommandProperty, new Binding("Alarms.ShowLicenseCommand"));
+        licenseButton.Bind(Button.CommandProperty, new Binding("Alarms.OpenLicenseCommand"));
         licenseButton.VerticalAlignment = VerticalAlignment.Center;
         lockGrid.Children.Add(licenseButton);
         root.Children.Add(alarmsLock);
 
         // Per-camera notification matrix
         var matrixPanel = new Border { Classes = { "a-panel" }, Padding = new Thickness(16, 14, 16, 14) };
-        matrixPanel.Bind(IsVisibleProperty, new Binding("IsAlertingLocked"));
+        matrixPanel.Bind(IsVisibleProperty, new Binding("!Alarms.Licensed"));
         var matrixStack = new StackPanel { Spacing = 12 };
         matrixPanel.Child = matrixStack;
 
@@ -200,25 +200,25 @@ public partial class AlertsSettingsView : UserControl {
         Grid.SetColumn(saveMatrixButton, 1);
         nameScope.Register("SaveAlertMatrixButton", saveMatrixButton);
         saveMatrixButton.VerticalAlignment = VerticalAlignment.Top;
-        saveMatrixButton.Bind(Button.CommandProperty, new Binding("SaveCommand"));
-        saveMatrixButton.Bind(IsEnabledProperty, new Binding("CanSave"));
+        saveMatrixButton.Bind(Button.CommandProperty, new Binding("SaveAlertsCommand"));
+        saveMatrixButton.Bind(IsEnabledProperty, new Binding("!ModuleBusy"));
         saveMatrixButton.Content = "ذخیره";
         matrixHeader.Children.Add(saveMatrixButton);
         matrixStack.Children.Add(matrixHeader);
 
         var noCamerasText = new TextBlock { Text = "هنوز دوربینی اضافه نشده است" };
-        noCamerasText.Bind(IsVisibleProperty, new Binding("HasNoCameras"));
+        noCamerasText.Bind(IsVisibleProperty, new Binding("NoAlertCameras"));
         noCamerasText.Classes.Add("muted");
         noCamerasText.HorizontalAlignment = HorizontalAlignment.Center;
         noCamerasText.Margin = new Thickness(0, 12, 0, 12);
         matrixStack.Children.Add(noCamerasText);
 
         var toolbar = new Grid { ColumnDefinitions = new ColumnDefinitions("*,240,Auto"), ColumnSpacing = 10 };
-        toolbar.Bind(IsVisibleProperty, new Binding("!HasNoCameras"));
+        toolbar.Bind(IsVisibleProperty, new Binding("!NoAlertCameras"));
         Adapt.SetCollapse(toolbar, "phone:1");
         var searchBox = new TextBox { Name = "AlertSearchBox" };
         nameScope.Register("AlertSearchBox", searchBox);
-        searchBox.Bind(TextBox.TextProperty, new Binding("AlertSearchText"));
+        searchBox.Bind(TextBox.TextProperty, new Binding("AlertSearch"));
         searchBox.Classes.Add("a-input");
         searchBox.Watermark = "جست\u200Cوجوی نام، نشانی IP یا شمارهٔ کانال";
         AutomationProperties.SetName(searchBox, "جست\u200Cوجوی دوربین");
@@ -231,7 +231,7 @@ public partial class AlertsSettingsView : UserControl {
         nameScope.Register("AlertFilterBox", filterBox);
         Grid.SetColumn(filterBox, 1);
         filterBox.Bind(ItemsControl.ItemsSourceProperty, new Binding("AlertFilters"));
-        filterBox.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedAlertFilter"));
+        filterBox.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("AlertFilter"));
         filterBox.HorizontalAlignment = HorizontalAlignment.Stretch;
         filterBox.Height = 38;
         AutomationProperties.SetName(filterBox, "فیلتر دوربین\u200Cها");
@@ -240,13 +240,13 @@ public partial class AlertsSettingsView : UserControl {
         var summaryChip = new Border { Classes = { "chip" }, VerticalAlignment = VerticalAlignment.Center };
         Grid.SetColumn(summaryChip, 2);
         var summaryText = new TextBlock();
-        summaryText.Bind(TextBlock.TextProperty, new Binding("AlertMatrixSummary"));
+        summaryText.Bind(TextBlock.TextProperty, new Binding("AlertMatchText"));
         summaryChip.Child = summaryText;
         toolbar.Children.Add(summaryChip);
         matrixStack.Children.Add(toolbar);
 
         var noMatchText = new TextBlock { Text = "دوربینی با این جست\u200Cوجو یا فیلتر پیدا نشد" };
-        noMatchText.Bind(IsVisibleProperty, new Binding("HasNoAlertMatches"));
+        noMatchText.Bind(IsVisibleProperty, new Binding("NoAlertMatches"));
         noMatchText.Classes.Add("muted");
         noMatchText.HorizontalAlignment = HorizontalAlignment.Center;
         noMatchText.Margin = new Thickness(0, 12, 0, 12);
@@ -256,7 +256,7 @@ public partial class AlertsSettingsView : UserControl {
             HorizontalScrollBarVisibility = ScrollBarVisibility.Auto,
             VerticalScrollBarVisibility = ScrollBarVisibility.Disabled,
         };
-        matrixScroll.Bind(IsVisibleProperty, new Binding("!HasNoCameras"));
+        matrixScroll.Bind(IsVisibleProperty, new Binding("!NoAlertCameras"));
         var matrixBody = new StackPanel { Spacing = 4, HorizontalAlignment = HorizontalAlignment.Left };
         matrixScroll.Content = matrixBody;
 
@@ -295,7 +295,7 @@ public partial class AlertsSettingsView : UserControl {
             },
         });
         var alertColumns = new ItemsControl();
-        alertColumns.Bind(ItemsControl.ItemsSourceProperty, new Binding("AlertColumns"));
+        alertColumns.Bind(ItemsControl.ItemsSourceProperty, new Binding("AlertMatrixColumns"));
         alertColumns.ItemsPanel = new FuncTemplate<Panel?>(CreateAlertColumnsPanel);
         alertColumns.ItemTemplate = new FuncDataTemplate<AlertRuleRow>(BuildAlertColumnHeader);
         columnHeads.Children.Add(alertColumns);
@@ -305,16 +305,16 @@ public partial class AlertsSettingsView : UserControl {
 
         var matrixList = new ItemsControl { Name = "AlertMatrixList" };
         nameScope.Register("AlertMatrixList", matrixList);
-        matrixList.Bind(ItemsControl.ItemsSourceProperty, new Binding("AlertMatrixRows"));
+        matrixList.Bind(ItemsControl.ItemsSourceProperty, new Binding("AlertMatrixPage"));
         matrixList.ItemTemplate = new FuncDataTemplate<AlertMatrixRow>(BuildAlertMatrixRow);
         matrixBody.Children.Add(matrixList);
         matrixStack.Children.Add(matrixScroll);
 
         var pager = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 10, HorizontalAlignment = HorizontalAlignment.Center };
-        pager.Bind(IsVisibleProperty, new Binding("HasMultipleAlertPages"));
+        pager.Bind(IsVisibleProperty, new Binding("HasAlertPages"));
         var previousButton = new Button { Classes = { "icon", "subtle" } };
         previousButton.Bind(Button.CommandProperty, new Binding("PreviousAlertPageCommand"));
-        previousButton.Bind(IsEnabledProperty, new Binding("CanGoToPreviousAlertPage"));
+        previousButton.Bind(IsEnabledProperty, new Binding("CanPreviousAlertPage"));
         ToolTip.SetTip(previousButton, "صفحهٔ قبل");
         AutomationProperties.SetName(previousButton, "صفحهٔ قبل");
         var previousIcon = CreateSymbol("IconPrevious");
@@ -331,7 +331,7 @@ public partial class AlertsSettingsView : UserControl {
         pager.Children.Add(pageText);
         var nextButton = new Button { Classes = { "icon", "subtle" } };
         nextButton.Bind(Button.CommandProperty, new Binding("NextAlertPageCommand"));
-        nextButton.Bind(IsEnabledProperty, new Binding("CanGoToNextAlertPage"));
+        nextButton.Bind(IsEnabledProperty, new Binding("CanNextAlertPage"));
         ToolTip.SetTip(nextButton, "صفحهٔ بعد");
         AutomationProperties.SetName(nextButton, "صفحهٔ بعد");
         var nextIcon = CreateSymbol("IconNext");
@@ -372,7 +372,7 @@ public partial class AlertsSettingsView : UserControl {
             Content = quietHours,
         });
         var quietHoursCheck = new CheckBox { Content = "توقف ارسال در این ساعت\u200Cها" };
-        quietHoursCheck.Bind(ToggleButton.IsCheckedProperty, new Binding("QuietHoursEnabled"));
+        quietHoursCheck.Bind(ToggleButton.IsCheckedProperty, new Binding("QuietEnabled"));
         quietHours.Children.Add(quietHoursCheck);
         quietHours.Children.Add(new TextBlock {
             Text = "به وقت تهران؛ پایان زودتر از آغاز یعنی روز بعد",
@@ -380,20 +380,20 @@ public partial class AlertsSettingsView : UserControl {
             TextWrapping = TextWrapping.Wrap,
         });
         var quietHoursList = new ItemsControl();
-        quietHoursList.Bind(ItemsControl.ItemsSourceProperty, new Binding("QuietHours"));
+        quietHoursList.Bind(ItemsControl.ItemsSourceProperty, new Binding("QuietSchedule"));
         quietHoursList.ItemTemplate = (IDataTemplate?)FindStaticResource("ScheduleRow");
-        quietHoursList.Bind(IsVisibleProperty, new Binding("QuietHoursEnabled"));
+        quietHoursList.Bind(IsVisibleProperty, new Binding("QuietEnabled"));
         quietHours.Children.Add(quietHoursList);
 
         var saveDeviceButton = new Button { Classes = { "primary", "compact" }, HorizontalAlignment = HorizontalAlignment.Left };
-        saveDeviceButton.Bind(Button.CommandProperty, new Binding("SaveCommand"));
-        saveDeviceButton.Bind(IsEnabledProperty, new Binding("CanSave"));
-        saveDeviceButton.Bind(IsVisibleProperty, new Binding("IsAlertingLicensed"));
+        saveDeviceButton.Bind(Button.CommandProperty, new Binding("SaveAlertsCommand"));
+        saveDeviceButton.Bind(IsEnabledProperty, new Binding("!ModuleBusy"));
+        saveDeviceButton.Bind(IsVisibleProperty, new Binding("Alarms.Licensed"));
         saveDeviceButton.Content = "ذخیرهٔ نام دستگاه و ساعت\u200Cهای سکوت";
         settingsColumn.Children.Add(saveDeviceButton);
 
         var categoryHeader = new StackPanel { Spacing = 4, Margin = new Thickness(2, 4, 2, 0) };
-        categoryHeader.Bind(IsVisibleProperty, new Binding("IsAlertingLocked"));
+        categoryHeader.Bind(IsVisibleProperty, new Binding("!Alarms.Licensed"));
         categoryHeader.Children.Add(new TextBlock { Text = "تنظیمات هر اعلان", Classes = { "section-title" } });
         categoryHeader.Children.Add(new TextBlock {
             Text = "زمان\u200Cبندی، فاصلهٔ ارسال و تصویر همراه پیام؛ اعلان\u200Cهای دستگاه را همین\u200Cجا روشن کنید.",
@@ -404,17 +404,17 @@ public partial class AlertsSettingsView : UserControl {
 
         var categoryList = new ItemsControl { Name = "AlertCategoryList" };
         nameScope.Register("AlertCategoryList", categoryList);
-        categoryList.Bind(ItemsControl.ItemsSourceProperty, new Binding("AlertCategories"));
-        categoryList.Bind(IsVisibleProperty, new Binding("IsAlertingLocked"));
+        categoryList.Bind(ItemsControl.ItemsSourceProperty, new Binding("AlertRules"));
+        categoryList.Bind(IsVisibleProperty, new Binding("!Alarms.Licensed"));
         categoryList.ItemTemplate = new FuncDataTemplate<AlertRuleRow>(BuildAlertCategory);
         settingsColumn.Children.Add(categoryList);
 
         var saveRulesButton = new Button { Name = "SaveAlertRulesButton", Classes = { "primary", "compact" } };
         nameScope.Register("SaveAlertRulesButton", saveRulesButton);
         saveRulesButton.HorizontalAlignment = HorizontalAlignment.Left;
-        saveRulesButton.Bind(Button.CommandProperty, new Binding("SaveCommand"));
-        saveRulesButton.Bind(IsEnabledProperty, new Binding("CanSave"));
-        saveRulesButton.Bind(IsVisibleProperty, new Binding("IsAlertingLocked"));
+        saveRulesButton.Bind(Button.CommandProperty, new Binding("SaveAlertsCommand"));
+        saveRulesButton.Bind(IsEnabledProperty, new Binding("!ModuleBusy"));
+        saveRulesButton.Bind(IsVisibleProperty, new Binding("!Alarms.Licensed"));
         saveRulesButton.Content = "ذخیرهٔ قانون\u200Cهای اعلان";
         settingsColumn.Children.Add(saveRulesButton);
         lower.Children.Add(settingsColumn);
@@ -427,7 +427,7 @@ public partial class AlertsSettingsView : UserControl {
         history.Children.Add(new TextBlock { Text = "هشدارهای اخیر", Classes = { "section-title" } });
         history.Children.Add(new TextBlock { Text = "هشدارها و اعلان\u200Cهای اخیر، با تصویر و وضعیت ارسال", Classes = { "muted" } });
         var noHistoryText = new TextBlock { Text = "هنوز هشداری ثبت نشده است" };
-        noHistoryText.Bind(IsVisibleProperty, new Binding("HasNoAlertHistory"));
+        noHistoryText.Bind(IsVisibleProperty, new Binding("NoAlertHistory"));
         noHistoryText.Classes.Add("muted");
         history.Children.Add(noHistoryText);
         var historyList = new ListBox { Name = "AlertHistoryList" };
@@ -441,12 +441,12 @@ public partial class AlertsSettingsView : UserControl {
 
         // Messages
         var errorText = new TextBlock();
-        errorText.Bind(TextBlock.TextProperty, new Binding("AlertsError"));
+        errorText.Bind(TextBlock.TextProperty, new Binding("ModuleError"));
         errorText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("Danger"));
         errorText.TextWrapping = TextWrapping.Wrap;
         root.Children.Add(errorText);
         var statusText = new TextBlock();
-        statusText.Bind(TextBlock.TextProperty, new Binding("AlertsStatus"));
+        statusText.Bind(TextBlock.TextProperty, new Binding("ModuleMessage"));
         statusText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("Success"));
         statusText.TextWrapping = TextWrapping.Wrap;
         root.Children.Add(statusText);

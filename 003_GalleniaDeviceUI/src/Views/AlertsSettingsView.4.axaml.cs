@@ -12,8 +12,6 @@ namespace Gallenia.Device.UI.Views;
 
 public partial class AlertsSettingsView : UserControl
 {
-    public AlertsSettingsView() => AvaloniaXamlLoader.Load(this);
-
     /// <summary>
     /// Builds one camera row in code. Every binding is relative, so the row takes its values from
     /// whatever DataContext it inherits. The fixed cells add up to 56+84+180+120+76 = 516 px, plus
@@ -89,7 +87,7 @@ public partial class AlertsSettingsView : UserControl
 
         var locationText = new TextBlock();
         nameStack.Children.Add(locationText);
-        locationText.Bind(TextBlock.TextProperty, new Binding("Location"));
+        locationText.Bind(TextBlock.TextProperty, new Binding("ChannelText"));
         locationText.Classes.Add("muted");
         locationText.FontSize = 11;
 
@@ -97,7 +95,7 @@ public partial class AlertsSettingsView : UserControl
         columns.Children.Add(addressCell);
         var addressText = new TextBlock();
         addressCell.Child = addressText;
-        addressText.Bind(TextBlock.TextProperty, new Binding("Address"));
+        addressText.Bind(TextBlock.TextProperty, new Binding("HostText"));
         addressText.Classes.Add("latin");
         addressText.Classes.Add("muted");
         addressText.FontSize = 12;
@@ -106,7 +104,7 @@ public partial class AlertsSettingsView : UserControl
 
         var ticks = new TickStrip();
         columns.Children.Add(ticks);
-        ticks.Bind(TickStrip.ItemsProperty, new Binding("Rules"));
+        ticks.Bind(TickStrip.ItemsProperty, new Binding("CellItems"));
         ticks.CellWidth = 100;
         ticks.Height = 44;
         // Giving the strip the camera name tells assistive tools which camera its toggles belong
@@ -122,7 +120,7 @@ public partial class AlertsSettingsView : UserControl
         var allToggle = new CheckBox();
         allCell.Children.Add(allToggle);
         allToggle.Classes.Add("am-tick");
-        allToggle.Bind(CheckBox.IsCheckedProperty, new Binding("AllEnabled"));
+        allToggle.Bind(CheckBox.IsCheckedProperty, new Binding("AllSelected"));
         ToolTip.SetTip(allToggle, "همهٔ اعلان\u200Cهای این دوربین");
         allToggle.Bind(AutomationProperties.NameProperty, new Binding("Name"));
 

@@ -3,16 +3,8 @@ using Avalonia.Controls;
 using Avalonia.Data;
 using Avalonia.Themes.Fluent;
 using Gallenia.Device.Contracts;
-using Gallenia.Device.Contracts.Export;
-using Gallenia.Device.Contracts.Messaging;
-using Gallenia.Device.Contracts.Transports;
 using Gallenia.Device.UI.ViewModels;
 using Gallenia.Device.UI.Services;
-using Gallenia.Device.UI.Services.Diagnostics;
-using Gallenia.Device.UI.Contracts.Diagnostics;
-using Gallenia.Device.UI.Services.Commands;
-using Gallenia.Device.UI.Services.Transactions;
-using Gallenia.Device.UI.Services.Session;
 
 namespace Gallenia.Device.UI.Views;
 

@@ -21,17 +21,17 @@ public partial class AlertsSettingsView : UserControl
         var details = new StackPanel { Name = "AlertRuleDetails", Spacing = 12 };
 
         var always = new CheckBox { Content = "همیشه" };
-        always[!ToggleButton.IsCheckedProperty] = new Binding("AlwaysOn");
+        always[!ToggleButton.IsCheckedProperty] = new Binding("Always");
         details.Children.Add(always);
 
         var schedule = new StackPanel { Spacing = 6 };
-        // The leading "!" negates AlwaysOn, so the schedule rows show only while the always-on box
+        // The leading "!" negates Always, so the schedule rows show only while the always-on box
         // is unchecked.
-        schedule[!Visual.IsVisibleProperty] = new Binding("!AlwaysOn");
+        schedule[!Visual.IsVisibleProperty] = new Binding("!Always");
         schedule.Children.Add(Text("ساعت\u200Cهای مشخص، تهران", "label"));
         schedule.Children.Add(Text("پایان زودتر از آغاز، تا صبح روز بعد ادامه دارد", "muted"));
         var scheduleRows = new ItemsControl();
-        scheduleRows[!ItemsControl.ItemsSourceProperty] = new Binding("ScheduleRows");
+        scheduleRows[!ItemsControl.ItemsSourceProperty] = new Binding("Schedule");
         // If no "ScheduleRow" resource is found, or it is not an IDataTemplate, ItemTemplate stays
         // null and rows use the default item presentation.
         if (this.TryFindResource("ScheduleRow", out var rowTemplate))
@@ -41,46 +41,46 @@ public partial class AlertsSettingsView : UserControl
 
         var limits = new Grid { ColumnDefinitions = new ColumnDefinitions("*,*"), ColumnSpacing = 12 };
         Adapt.SetCollapse(limits, "phone:1");
-        limits.Children.Add(Field("فاصلهٔ اعلان، ثانیه", Input("IntervalSeconds")));
-        var dailyCap = Field("سقف روزانهٔ این دسته", Input("DailyCap"));
+        limits.Children.Add(Field("فاصلهٔ اعلان، ثانیه", Input("Cooldown")));
+        var dailyCap = Field("سقف روزانهٔ این دسته", Input("Cap"));
         // The interval field keeps the default column 0. Only the cap is moved to column 1.
         Grid.SetColumn(dailyCap, 1);
         limits.Children.Add(dailyCap);
         details.Children.Add(limits);
 
         var offline = Field("اعلان پس از چند دقیقه قطعی", Input("OfflineMinutes"));
-        offline[!Visual.IsVisibleProperty] = new Binding("ShowOfflineMinutes");
+        offline[!Visual.IsVisibleProperty] = new Binding("IsOffline");
         details.Children.Add(offline);
 
         var snapshot = new CheckBox { Content = "تصویر همراه پیام" };
-        snapshot[!Visual.IsVisibleProperty] = new Binding("SupportsSnapshot");
-        snapshot[!ToggleButton.IsCheckedProperty] = new Binding("AttachSnapshot");
+        snapshot[!Visual.IsVisibleProperty] = new Binding("HasMedia");
+        snapshot[!ToggleButton.IsCheckedProperty] = new Binding("Photo");
         details.Children.Add(snapshot);
 
         var clip = new Grid { ColumnDefinitions = new ColumnDefinitions("*,180"), ColumnSpacing = 12 };
         Adapt.SetCollapse(clip, "phone:1");
-        clip[!Visual.IsVisibleProperty] = new Binding("SupportsClip");
+        clip[!Visual.IsVisibleProperty] = new Binding("HasMedia");
         var clipLabel = Text("کلیپ پس از رویداد", "label");
         clipLabel.VerticalAlignment = VerticalAlignment.Center;
         clip.Children.Add(clipLabel);
         var clipChoices = new ComboBox { Height = 38 };
         Grid.SetColumn(clipChoices, 1);
-        clipChoices[!ItemsControl.ItemsSourceProperty] = new Binding("ClipChoices");
-        clipChoices[!SelectingItemsControl.SelectedItemProperty] = new Binding("SelectedClip");
+        clipChoices[!ItemsControl.ItemsSourceProperty] = new Binding("Clips");
+        clipChoices[!SelectingItemsControl.SelectedItemProperty] = new Binding("Clip");
         // The template is typed, so only AlertClipChoice items are rendered through
         // BuildClipChoiceItem.
         clipChoices.ItemTemplate = new FuncDataTemplate<AlertClipChoice>((choice, _) => BuildClipChoiceItem(choice));
         clip.Children.Add(clipChoices);
         details.Children.Add(clip);
 
-        var groupsInput = Input("GroupsText");
+        var groupsInput = Input("Groups");
         groupsInput.Watermark = "کارکنان، خانواده";
         var groups = Field("گروه\u200Cهای منتخب؛ خالی یعنی همه", groupsInput);
-        groups[!Visual.IsVisibleProperty] = new Binding("SupportsGroups");
+        groups[!Visual.IsVisibleProperty] = new Binding("IsKnown");
         details.Children.Add(groups);
 
-        var plates = Field("فهرست پلاک؛ جداشده با ویرگول، خالی یعنی همه", Input("PlatesText"));
-        plates[!Visual.IsVisibleProperty] = new Binding("SupportsPlates");
+        var plates = Field("فهرست پلاک؛ جداشده با ویرگول، خالی یعنی همه", Input("Plates"));
+        plates[!Visual.IsVisibleProperty] = new Binding("IsPlate");
         details.Children.Add(plates);
 
         return details;

@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
 using Avalonia.Markup.Xaml;
@@ -15,8 +16,10 @@ public partial class AnalyticsEventsView : UserControl
     {
         // Registered before InitializeComponent because the XAML's StaticResource IsTechnicalText
         // lookups resolve while the markup loads.
-        Resources.Add("IsTechnicalText", new FuncValueConverter<AnalyticsEventViewModel?, bool>(item => item is not null && string.Equals(item.Type, "LicensePlate", StringComparison.OrdinalIgnoreCase)));
+        Resources.Add("IsTechnicalText", new FuncValueConverter<AnalyticsEventViewModel?, bool>(item => item is { IsPlate: true }));
 
         InitializeComponent();
+        CameraList.ItemTemplate = new FuncDataTemplate<AnalyticsCameraViewModel>((_, _) => BuildCameraRow());
+        TimelineList.ItemTemplate = new FuncDataTemplate<AnalyticsEventViewModel>((_, _) => BuildEventRow());
     }
 }

@@ -7,11 +7,6 @@ namespace Gallenia.Device.UI.Views;
 
 public partial class AnalyticsEventsView : UserControl
 {
-    public AnalyticsEventsView()
-    {
-        InitializeComponent();
-    }
-
     private void OnOpenEvent(object? sender, Avalonia.Input.TappedEventArgs e)
     {
         // Taps that start inside a Button, or any visual nested in one, belong to that button, so

@@ -21,7 +21,7 @@ namespace Gallenia.Device.UI.Views
         private Control BuildEventRow()
         {
             var reveal = new AnalyticsReveal();
-            reveal.Bind(AnalyticsReveal.IndexProperty, new Binding("Index"));
+            reveal.Bind(AnalyticsReveal.IndexProperty, new Binding("EntryIndex"));
 
             var content = new StackPanel();
             reveal.Child = content;
@@ -35,11 +35,11 @@ namespace Gallenia.Device.UI.Views
             content.Children.Add(header);
             // Each item carries its own header and shows it only when ShowGroupHeader is true.
             // Grouping therefore depends on the item flags, not on a separate header item.
-            header.Bind(Visual.IsVisibleProperty, new Binding("ShowGroupHeader"));
+            header.Bind(Visual.IsVisibleProperty, new Binding("ShowTimeGroup"));
 
             var headerText = new TextBlock();
             header.Children.Add(headerText);
-            headerText.Bind(TextBlock.TextProperty, new Binding("GroupTitle"));
+            headerText.Bind(TextBlock.TextProperty, new Binding("RelativeGroup"));
             headerText.Classes.Add("label");
 
             var headerLine = new Border();
@@ -96,7 +96,7 @@ namespace Gallenia.Device.UI.Views
             // The image is added after the icon so it draws on top. The icon shows through only
             // while there is no Thumbnail.
             facePanel.Children.Add(faceImage);
-            faceImage.Bind(Image.SourceProperty, new Binding("Thumbnail"));
+            faceImage.Bind(Image.SourceProperty, new Binding("Image"));
             // UniformToFill crops the face to fill the rounded frame. The plate below uses Uniform
             // so the whole plate stays visible.
             faceImage.Stretch = Stretch.UniformToFill;
@@ -123,7 +123,7 @@ namespace Gallenia.Device.UI.Views
 
             var plateImage = new Image();
             platePanel.Children.Add(plateImage);
-            plateImage.Bind(Image.SourceProperty, new Binding("Thumbnail"));
+            plateImage.Bind(Image.SourceProperty, new Binding("Image"));
             plateImage.Stretch = Stretch.Uniform;
             plateImage.FlowDirection = FlowDirection.LeftToRight;
 
@@ -135,12 +135,12 @@ namespace Gallenia.Device.UI.Views
 
             var title = new TextBlock();
             details.Children.Add(title);
-            title.Bind(TextBlock.TextProperty, new Binding("Title"));
+            title.Bind(TextBlock.TextProperty, new Binding("DisplayPersonName"));
             // Plate events hide this title and show the plate badge instead.
             title.Bind(Visual.IsVisibleProperty, new Binding("!IsPlate"));
             title.FontWeight = FontWeight.Bold;
             title.TextTrimming = TextTrimming.CharacterEllipsis;
-            var latinBinding = new Binding("Title")
+            var latinBinding = new Binding("DisplayPersonName")
             {
                 Converter = this.FindResource("IsTechnicalText") as IValueConverter,
             };
@@ -163,16 +163,16 @@ namespace Gallenia.Device.UI.Views
 
             var sourceText = new TextBlock();
             sourceBox.Child = sourceText;
-            sourceText.Bind(TextBlock.TextProperty, new Binding("SourceName"));
+            sourceText.Bind(TextBlock.TextProperty, new Binding("KindText"));
             sourceText.FontSize = 11;
             sourceText.Bind(TextBlock.ForegroundProperty, sourceText.GetResourceObservable("TextSecondary"));
 
             var timeText = new TextBlock();
             meta.Children.Add(timeText);
-            timeText.Bind(TextBlock.TextProperty, new Binding("TimeText"));
+            timeText.Bind(TextBlock.TextProperty, new Binding("ClockLabel"));
             timeText.Classes.Add("label");
             timeText.VerticalAlignment = VerticalAlignment.Center;
-            timeText.Bind(ToolTip.TipProperty, new Binding("TimeTooltip"));
+            timeText.Bind(ToolTip.TipProperty, new Binding("TimeLabel"));
 
             var enrollButton = new Button();
             rowGrid.Children.Add(enrollButton);

@@ -8,7 +8,7 @@ public partial class AnalyticsPlateBadge : UserControl
 {
     public AnalyticsPlateBadge()
     {
-        // Loads the AXAML layout, whose bindings expect an AnalyticsPlateViewModel DataContext.
+        // Loads the AXAML layout, whose bindings expect the AnalyticsEventViewModel of the row it sits in.
         InitializeComponent();
     }
 }

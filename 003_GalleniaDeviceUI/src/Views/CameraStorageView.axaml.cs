@@ -5,7 +5,7 @@ namespace Gallenia.Device.UI.Views;
 public partial class CameraStorageView : UserControl
 {
     /// <summary>
-    /// Bindings are compiled against CameraPageViewModel, so the DataContext must be one.
+    /// Bindings are compiled against WorkspaceViewModel, so the DataContext must be one.
     /// </summary>
     public CameraStorageView()
     {

@@ -5,19 +5,11 @@ using Avalonia.Interactivity;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;
-using Gallenia.Device.UI.ViewModel;
 
 namespace Gallenia.Device.UI.Views;
 
 public partial class ExportSheet : UserControl
 {
-    public ExportSheet()
-    {
-        AvaloniaXamlLoader.Load(this);
-    }
-
-    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
-
     private static Control BuildExportItem()
     {
         var item = new CheckBox
@@ -25,7 +17,7 @@ public partial class ExportSheet : UserControl
             Margin = new Thickness(0, 0, 0, 4),
         };
         // Ticking writes back to IsSelected.
-        item.Bind(CheckBox.IsCheckedProperty, new Binding("IsSelected"));
+        item.Bind(CheckBox.IsCheckedProperty, new Binding("Selected"));
 
         var grid = new Grid
         {
@@ -57,7 +49,7 @@ public partial class ExportSheet : UserControl
             HorizontalAlignment = HorizontalAlignment.Center,
             VerticalAlignment = VerticalAlignment.Center,
         };
-        initials.Bind(TextBlock.TextProperty, new Binding("Initials"));
+        initials.Bind(TextBlock.TextProperty, new Binding("Initial"));
         // Shown only when HasAvatar is false, the opposite of the picture below, so one of the two
         // fills the circle.
         initials.Bind(Visual.IsVisibleProperty, new Binding("!HasAvatar"));
@@ -80,7 +72,7 @@ public partial class ExportSheet : UserControl
         grid.Children.Add(textPanel);
 
         var name = new TextBlock();
-        name.Bind(TextBlock.TextProperty, new Binding("DisplayName"));
+        name.Bind(TextBlock.TextProperty, new Binding("Name"));
         textPanel.Children.Add(name);
 
         // MaxWidth bounds the line so a long detail ends in an ellipsis instead of widening the
@@ -91,7 +83,7 @@ public partial class ExportSheet : UserControl
             TextTrimming = TextTrimming.CharacterEllipsis,
             MaxWidth = 260,
         };
-        detail.Bind(TextBlock.TextProperty, new Binding("Detail"));
+        detail.Bind(TextBlock.TextProperty, new Binding("DisplayId"));
         detail.Classes.Add("latin");
         detail.Classes.Add("muted");
         textPanel.Children.Add(detail);

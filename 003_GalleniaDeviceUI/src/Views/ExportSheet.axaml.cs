@@ -13,8 +13,7 @@ public partial class ExportSheet : UserControl
 {
     public ExportSheet()
     {
-        // Loads the controls declared in ExportSheet.axaml; named controls stay null until this
-        // runs.
-        InitializeComponent();
+        // Builds the sheet's controls in code; named controls are registered in its name scope.
+        InitializeComponent(null!, this);
     }
 }

@@ -25,7 +25,7 @@ public partial class ExportSheet : UserControl
     private static readonly IDataTemplate ExportItemTemplate = new FuncDataTemplate<object>((_, _) =>
     {
         var text = new TextBlock { TextTrimming = TextTrimming.CharacterEllipsis };
-        text.Bind(TextBlock.TextProperty, new Binding("Title"));
+        text.Bind(TextBlock.TextProperty, new Binding("Label"));
         return text;
     });
 
@@ -33,12 +33,12 @@ public partial class ExportSheet : UserControl
     {
         var chip = new ToggleButton();
         chip.Classes.Add("cam-chip");
-        // IsChecked binds two-way by default, so tapping a chip writes IsIncluded back to its
+        // IsChecked binds two-way by default, so tapping a chip writes ExportSelected back to its
         // item.
-        chip.Bind(ToggleButton.IsCheckedProperty, new Binding("IsIncluded"));
+        chip.Bind(ToggleButton.IsCheckedProperty, new Binding("ExportSelected"));
         // The chip's content is a panel, so the accessible name is set explicitly from
-        // DisplayName.
-        chip.Bind(AutomationProperties.NameProperty, new Binding("DisplayName"));
+        // Title.
+        chip.Bind(AutomationProperties.NameProperty, new Binding("Title"));
         ToolTip.SetTip(chip, "برای حذف یا افزودن به خروجی بزنید");
 
         var content = new StackPanel
@@ -58,7 +58,7 @@ public partial class ExportSheet : UserControl
         content.Children.Add(dot);
 
         var label = new TextBlock();
-        label.Bind(TextBlock.TextProperty, new Binding("DisplayName"));
+        label.Bind(TextBlock.TextProperty, new Binding("Title"));
         label.FontSize = 13;
         label.VerticalAlignment = VerticalAlignment.Center;
         content.Children.Add(label);
@@ -70,9 +70,9 @@ public partial class ExportSheet : UserControl
         check.Classes.Add("small");
         check.Classes.Add("accent");
         check.VerticalAlignment = VerticalAlignment.Center;
-        // Bound to the same IsIncluded as the toggle, so the check mark only shows while the
+        // Bound to the same ExportSelected as the toggle, so the check mark only shows while the
         // camera is included.
-        check.Bind(Visual.IsVisibleProperty, new Binding("IsIncluded"));
+        check.Bind(Visual.IsVisibleProperty, new Binding("ExportSelected"));
         content.Children.Add(check);
 
         return chip;

@@ -12,7 +12,6 @@ using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Media;
 using Gallenia.Device.UI.Controls;
-using Gallenia.Device.UI.Models;
 using Gallenia.Device.UI.ViewModels;
 
 namespace Gallenia.Device.UI.Views;
@@ -52,7 +51,7 @@ public partial class ExportSheet : UserControl
         Grid.SetColumn(close, 2);
         close.Classes.Add("icon");
         close.Classes.Add("subtle");
-        close.Bind(Button.CommandProperty, new Binding("CloseCommand"));
+        close.Bind(Button.CommandProperty, new Binding("CloseExportSheetCommand"));
         ToolTip.SetTip(close, "بستن");
         AutomationProperties.SetName(close, "بستن خروجی");
         header.Children.Add(close);
@@ -139,7 +138,7 @@ public partial class ExportSheet : UserControl
         scope.Register("ExportAudioOnlyCheck", audioOnly);
         Grid.SetColumn(audioOnly, 1);
         audioOnly.Bind(ToggleButton.IsCheckedProperty, new Binding("ExportAudioOnly"));
-        audioOnly.Bind(InputElement.IsEnabledProperty, new Binding("CanExportAudioOnly"));
+        audioOnly.Bind(InputElement.IsEnabledProperty, new Binding("CanExportAudio"));
         AutomationProperties.SetName(audioOnly, "خروجی فقط صدا با قالب MP3");
         audioRow.Children.Add(audioOnly);
 
@@ -151,7 +150,7 @@ public partial class ExportSheet : UserControl
         // Cameras
         var camerasPanel = new StackPanel { Name = "ExportCamerasPanel", Spacing = 10 };
         scope.Register("ExportCamerasPanel", camerasPanel);
-        camerasPanel.Bind(Visual.IsVisibleProperty, new Binding("HasMultipleExportCameras"));
+        camerasPanel.Bind(Visual.IsVisibleProperty, new Binding("IsMultiPlayback"));
         body.Children.Add(camerasPanel);
 
         var camerasTitle = Text("دوربین\u200Cها");
@@ -165,7 +164,7 @@ public partial class ExportSheet : UserControl
             ItemTemplate = new FuncDataTemplate<PlaybackStreamViewModel>(CreateCameraItem)
         };
         scope.Register("ExportCameraList", cameraList);
-        cameraList.Bind(ItemsControl.ItemsSourceProperty, new Binding("ExportCameras"));
+        cameraList.Bind(ItemsControl.ItemsSourceProperty, new Binding("PlaybackLanes"));
         camerasPanel.Children.Add(cameraList);
 
         var layoutChoices = new Grid { ColumnDefinitions = new ColumnDefinitions("*,*"), ColumnSpacing = 10 };
@@ -174,7 +173,7 @@ public partial class ExportSheet : UserControl
         var separate = new RadioButton { Name = "ExportSeparateChoice" };
         scope.Register("ExportSeparateChoice", separate);
         separate.Classes.Add("layout-option");
-        separate.Bind(ToggleButton.IsCheckedProperty, new Binding("ExportSeparateFiles"));
+        separate.Bind(ToggleButton.IsCheckedProperty, new Binding("ExportSeparate"));
         AutomationProperties.SetName(separate, "فایل جدا برای هر دوربین");
         layoutChoices.Children.Add(separate);
 
@@ -251,7 +250,7 @@ public partial class ExportSheet : UserControl
         var downloadCard = new Border();
         downloadCard.Classes.Add("p-destination");
         downloadCard.BindClass("selected", new Binding("ExportToDownload"), null);
-        downloadCard.Bind(Visual.IsVisibleProperty, new Binding("IsRemoteClient"));
+        downloadCard.Bind(Visual.IsVisibleProperty, new Binding("IsBrowser"));
         body.Children.Add(downloadCard);
 
         var downloadStack = new StackPanel { Spacing = 6 };
@@ -266,7 +265,7 @@ public partial class ExportSheet : UserControl
         Grid.SetColumn(download, 1);
         download.Bind(ContentControl.ContentProperty, new Binding("ExportDownloadLabel"));
         download.Bind(ToggleButton.IsCheckedProperty, new Binding("ExportToDownload"));
-        download.Bind(InputElement.IsEnabledProperty, new Binding("CanEditExportDestinations"));
+        download.Bind(InputElement.IsEnabledProperty, new Binding("!ModuleBusy"));
         downloadRow.Children.Add(download);
 
         var downloadHint = BoundText("ExportDownloadHint", "muted");
@@ -280,7 +279,7 @@ public partial class ExportSheet : UserControl
             ColumnSpacing = 8
         };
         scope.Register("ExportDownloadFolder", downloadFolder);
-        downloadFolder.Bind(Visual.IsVisibleProperty, new Binding("ShowExportDownloadFolder"));
+        downloadFolder.Bind(Visual.IsVisibleProperty, new Binding("SavesToComputer"));
         downloadStack.Children.Add(downloadFolder);
 
         var folderField = new Border { Padding = new Thickness(10, 0, 10, 0), MinHeight = 34 };
@@ -298,15 +297,15 @@ public partial class ExportSheet : UserControl
         folderPath.FontSize = 12;
         folderPath.TextTrimming = TextTrimming.CharacterEllipsis;
         folderPath.VerticalAlignment = VerticalAlignment.Center;
-        folderPath.Bind(ToolTip.TipProperty, new Binding("ExportDownloadFolderPath"));
+        folderPath.Bind(ToolTip.TipProperty, new Binding("DownloadFolderLabel"));
         folderRow.Children.Add(folderPath);
 
         var pickFolder = new Button { Content = "انتخاب پوشه…" };
         Grid.SetColumn(pickFolder, 1);
         pickFolder.Classes.Add("ghost");
         pickFolder.Classes.Add("compact");
-        pickFolder.Bind(Button.CommandProperty, new Binding("PickExportFolderCommand"));
-        pickFolder.Bind(InputElement.IsEnabledProperty, new Binding("CanEditExportDestinations"));
+        pickFolder.Bind(Button.CommandProperty, new Binding("ChooseDownloadFolderCommand"));
+        pickFolder.Bind(InputElement.IsEnabledProperty, new Binding("!ModuleBusy"));
         ToolTip.SetTip(pickFolder, "انتخاب پوشهٔ دانلود");
         AutomationProperties.SetName(pickFolder, "انتخاب پوشهٔ دانلود");
         downloadFolder.Children.Add(pickFolder);
@@ -315,7 +314,7 @@ public partial class ExportSheet : UserControl
         var usbCard = new Border();
         usbCard.Classes.Add("p-destination");
         usbCard.BindClass("selected", new Binding("ExportToUsb"), null);
-        usbCard.Bind(Visual.IsVisibleProperty, new Binding("!IsRemoteClient"));
+        usbCard.Bind(Visual.IsVisibleProperty, new Binding("!IsBrowser"));
         body.Children.Add(usbCard);
 
         var usbStack = new StackPanel { Spacing = 10 };
@@ -328,16 +327,16 @@ public partial class ExportSheet : UserControl
         var usb = new CheckBox { Content = "فلش USB" };
         Grid.SetColumn(usb, 1);
         usb.Bind(ToggleButton.IsCheckedProperty, new Binding("ExportToUsb"));
-        usb.Bind(InputElement.IsEnabledProperty, new Binding("CanEditExportDestinations"));
+        usb.Bind(InputElement.IsEnabledProperty, new Binding("!ModuleBusy"));
         usbRow.Children.Add(usb);
 
         var refreshUsb = new Button { Content = Icon("IconRefresh", "small") };
         Grid.SetColumn(refreshUsb, 2);
         refreshUsb.Classes.Add("icon");
         refreshUsb.Classes.Add("subtle");
-        refreshUsb.Bind(Button.CommandProperty, new Binding("RefreshUsbDrivesCommand"));
-        refreshUsb.Bind(Visual.IsVisibleProperty, new Binding("!IsRemoteClient"));
-        refreshUsb.Bind(InputElement.IsEnabledProperty, new Binding("!IsExporting"));
+        refreshUsb.Bind(Button.CommandProperty, new Binding("RefreshUsbCommand"));
+        refreshUsb.Bind(Visual.IsVisibleProperty, new Binding("!IsBrowser"));
+        refreshUsb.Bind(InputElement.IsEnabledProperty, new Binding("!ModuleBusy"));
         ToolTip.SetTip(refreshUsb, "تازه\u200Cسازی فلش\u200Cها");
         AutomationProperties.SetName(refreshUsb, "تازه\u200Cسازی فلش\u200Cها");
         usbRow.Children.Add(refreshUsb);
@@ -350,11 +349,11 @@ public partial class ExportSheet : UserControl
             ItemTemplate = new FuncDataTemplate<UsbChoice>(CreateUsbChoiceItem)
         };
         scope.Register("ExportUsbPicker", usbPicker);
-        usbPicker.Bind(Visual.IsVisibleProperty, new Binding("!IsRemoteClient"));
+        usbPicker.Bind(Visual.IsVisibleProperty, new Binding("!IsBrowser"));
         usbPicker.Classes.Add("a-input");
-        usbPicker.Bind(ItemsControl.ItemsSourceProperty, new Binding("UsbChoices"));
-        usbPicker.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedUsbChoice"));
-        usbPicker.Bind(InputElement.IsEnabledProperty, new Binding("CanEditExportDestinations"));
+        usbPicker.Bind(ItemsControl.ItemsSourceProperty, new Binding("UsbDevices"));
+        usbPicker.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedUsb"));
+        usbPicker.Bind(InputElement.IsEnabledProperty, new Binding("!ModuleBusy"));
         AutomationProperties.SetName(usbPicker, "فلش مقصد");
         usbStack.Children.Add(usbPicker);
 
@@ -378,12 +377,12 @@ public partial class ExportSheet : UserControl
         var cloud = new CheckBox { Content = "فضای ابری پاتیکا" };
         Grid.SetColumn(cloud, 1);
         cloud.Bind(ToggleButton.IsCheckedProperty, new Binding("ExportToCloud"));
-        cloud.Bind(InputElement.IsEnabledProperty, new Binding("CanExportToCloud"));
+        cloud.Bind(InputElement.IsEnabledProperty, new Binding("CanUseCloud"));
         cloudRow.Children.Add(cloud);
 
         var cloudLock = Icon("IconLock", "small");
         Grid.SetColumn(cloudLock, 2);
-        cloudLock.Bind(Visual.IsVisibleProperty, new Binding("!IsCloudAvailable"));
+        cloudLock.Bind(Visual.IsVisibleProperty, new Binding("!CanUseCloud"));
         cloudRow.Children.Add(cloudLock);
 
         var cloudMeter = new ProgressBar { Name = "ExportCloudMeter", Maximum = 100, Height = 5 };
@@ -416,12 +415,12 @@ public partial class ExportSheet : UserControl
         var melbelia = new CheckBox { Content = "ویسپا" };
         Grid.SetColumn(melbelia, 1);
         melbelia.Bind(ToggleButton.IsCheckedProperty, new Binding("ExportToMelbelia"));
-        melbelia.Bind(InputElement.IsEnabledProperty, new Binding("CanExportToMelbelia"));
+        melbelia.Bind(InputElement.IsEnabledProperty, new Binding("MelbeliaLicensed"));
         melbeliaRow.Children.Add(melbelia);
 
         var melbeliaLock = Icon("IconLock", "small");
         Grid.SetColumn(melbeliaLock, 2);
-        melbeliaLock.Bind(Visual.IsVisibleProperty, new Binding("!CanExportToMelbelia"));
+        melbeliaLock.Bind(Visual.IsVisibleProperty, new Binding("!MelbeliaLicensed"));
         melbeliaRow.Children.Add(melbeliaLock);
 
         var melbeliaStatus = BoundText("MelbeliaStatusText", "muted");
@@ -429,7 +428,7 @@ public partial class ExportSheet : UserControl
         melbeliaStack.Children.Add(melbeliaStatus);
 
         var recipientsPanel = new StackPanel { Spacing = 4 };
-        recipientsPanel.Bind(Visual.IsVisibleProperty, new Binding("HasMelbeliaRecipients"));
+        recipientsPanel.Bind(Visual.IsVisibleProperty, new Binding("ShowExportMelbeliaRecipients"));
         melbeliaStack.Children.Add(recipientsPanel);
         recipientsPanel.Children.Add(Text("گیرنده", "label"));
 
@@ -450,7 +449,7 @@ public partial class ExportSheet : UserControl
         var error = BoundText("ExportError");
         error.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("Danger"));
         error.TextWrapping = TextWrapping.Wrap;
-        error.Bind(Visual.IsVisibleProperty, new Binding("ExportError") { Converter = ObjectConverters.IsNotNull });
+        error.Bind(Visual.IsVisibleProperty, new Binding("ModuleError") { Converter = ObjectConverters.IsNotNull });
         body.Children.Add(error);
 
         // Footer
@@ -460,8 +459,8 @@ public partial class ExportSheet : UserControl
 
         var start = new Button { HorizontalAlignment = HorizontalAlignment.Stretch };
         start.Classes.Add("primary");
-        start.Bind(Button.CommandProperty, new Binding("StartExportCommand"));
-        start.Bind(InputElement.IsEnabledProperty, new Binding("!IsExporting"));
+        start.Bind(Button.CommandProperty, new Binding("CreateExportCommand"));
+        start.Bind(InputElement.IsEnabledProperty, new Binding("!ModuleBusy"));
         var startContent = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 8 };
         startContent.Children.Add(Icon("IconDownload"));
         startContent.Children.Add(new TextBlock { Text = "ساخت و ارسال کلیپ" });
@@ -471,7 +470,7 @@ public partial class ExportSheet : UserControl
         var back = new Button { Content = "بازگشت" };
         Grid.SetColumn(back, 1);
         back.Classes.Add("ghost");
-        back.Bind(Button.CommandProperty, new Binding("CloseCommand"));
+        back.Bind(Button.CommandProperty, new Binding("CloseExportSheetCommand"));
         footer.Children.Add(back);
 
         NameScope.SetNameScope(sheet, scope);

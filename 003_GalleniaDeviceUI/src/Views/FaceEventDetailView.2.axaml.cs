@@ -12,8 +12,6 @@ namespace Gallenia.Device.UI.Views
 {
     public partial class FaceEventDetailView : UserControl
     {
-        public FaceEventDetailView() => InitializeComponent();
-
         private static IsTechnicalTextConverter CreateIsTechnicalTextConverter() => new IsTechnicalTextConverter();
 
         /// <summary>

@@ -6,7 +6,6 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Threading;
 using Gallenia.Device.UI.Controls;
-using Gallenia.Device.UI.Models;
 using Gallenia.Device.UI.ViewModels;
 
 namespace Gallenia.Device.UI.Views;

@@ -172,9 +172,40 @@ public partial class HomeView : UserControl
                 }
                 CloseMenu();
                 break;
-            case "change":
+            case "change" or "add":
                 menu.SnapshotStatus = "";
                 _home?.OpenTilePicker(menu.Tile); break;
+            case "playback":
+                CloseMenu();
+                _home?.OpenPlaybackForTile(menu.Channel);
+                break;
+            case "instant":
+                CloseMenu();
+                _home?.OpenPlaybackForTile(menu.Channel, new PlaybackRange(DateTimeOffset.Now.AddSeconds(-10), DateTimeOffset.Now, true));
+                break;
+            case "range-1" or "range-3" or "range-7" or "range-month":
+                var now = DateTimeOffset.Now;
+                var from = action switch { "range-1" => now.AddDays(-1), "range-3" => now.AddDays(-3), "range-7" => now.AddDays(-7), _ => now.AddMonths(-1) };
+                CloseMenu();
+                _home?.OpenPlaybackForTile(menu.Channel, new PlaybackRange(from, now));
+                break;
+            case "range-apply":
+                if (menu.ReadPlaybackRange() is not { } range) break;
+                CloseMenu();
+                _home?.OpenPlaybackForTile(menu.Channel, range);
+                break;
+            case "edit":
+                CloseMenu();
+                _shell.OpenCameraEditorFor(menu.Channel);
+                break;
+            case "login":
+                CloseMenu();
+                _shell.ShowLoginForLive();
+                break;
+            case "focus":
+                _home?.ToggleFocusCommand.Execute(menu.Tile);
+                CloseMenu();
+                break;
             case "remove":
                 _home?.RemoveTile(menu.Tile); CloseMenu(); break;
             case "snapshot":

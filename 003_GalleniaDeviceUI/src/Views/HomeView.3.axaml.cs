@@ -21,7 +21,7 @@ public partial class HomeView : UserControl
 
     public HomeView()
     {
-        AvaloniaXamlLoader.Load(this);
+        InitializeComponent();
     }
 
     private static Panel BuildDeviceGrid()

@@ -19,7 +19,7 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Controls;
-using Gallenia.Device.UI.Controls.Responsive;
+using static Gallenia.Device.UI.Controls.Responsive;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
 

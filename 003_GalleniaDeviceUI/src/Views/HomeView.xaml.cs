@@ -8,7 +8,6 @@ using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;
 using Avalonia.Threading;
-using Gallenia.Device.Contracts.Models;
 using Gallenia.Device.UI.Controls;
 using Gallenia.Device.UI.ViewModels;
 

@@ -34,20 +34,20 @@ public partial class MainView : UserControl
     {
         var stripe = new Border();
         stripe.Classes.Add("notice-stripe");
-        stripe.BindClass("critical", new Binding("IsCritical"), null!);
-        stripe.BindClass("normal", new Binding("IsNormal"), null!);
+        stripe.BindClass("critical", new Binding("Critical"), null!);
+        stripe.BindClass("normal", new Binding("Normal"), null!);
 
         var placeholder = new Symbol();
         placeholder.SetValue(Symbol.DataProperty, this.FindResource("IconCamera"));
         placeholder.Classes.Add("muted");
         placeholder.HorizontalAlignment = HorizontalAlignment.Center;
         placeholder.VerticalAlignment = VerticalAlignment.Center;
-        placeholder.Bind(IsVisibleProperty, new Binding("!HasSnapshot"));
+        placeholder.Bind(IsVisibleProperty, new Binding("!HasThumbnail"));
 
         var snapshot = new Image();
-        snapshot.Bind(Image.SourceProperty, new Binding("Snapshot"));
+        snapshot.Bind(Image.SourceProperty, new Binding("Thumbnail"));
         snapshot.Stretch = Stretch.UniformToFill;
-        snapshot.Bind(IsVisibleProperty, new Binding("HasSnapshot"));
+        snapshot.Bind(IsVisibleProperty, new Binding("HasThumbnail"));
 
         // 112×63 is about 1.78:1, a 16:9 frame. The placeholder and snapshot overlap in it, and
         // their visibility bindings are opposite, so one shows at a time.
@@ -66,8 +66,8 @@ public partial class MainView : UserControl
         var severityIcon = new Symbol();
         severityIcon.SetValue(Symbol.DataProperty, this.FindResource("IconShield"));
         severityIcon.Classes.Add("small");
-        severityIcon.BindClass("danger", new Binding("IsCritical"), null!);
-        severityIcon.BindClass("warning", new Binding("IsWarning"), null!);
+        severityIcon.BindClass("danger", new Binding("Critical"), null!);
+        severityIcon.BindClass("warning", new Binding("Important"), null!);
 
         var title = new TextBlock
         {
@@ -104,7 +104,7 @@ public partial class MainView : UserControl
         closeButton.Classes.Add("small");
         closeButton.Classes.Add("subtle");
         Grid.SetColumn(closeButton, 1);
-        closeButton.Bind(Button.CommandProperty, MainRootBinding("DismissAlarmCommand"));
+        closeButton.Bind(Button.CommandProperty, MainRootBinding("CloseAlarmNoticeCommand"));
         // An empty Binding passes the card's DataContext, the alarm item itself, so the command
         // knows which alarm to dismiss.
         closeButton.Bind(Button.CommandParameterProperty, new Binding());
@@ -118,7 +118,7 @@ public partial class MainView : UserControl
             Margin = new Thickness(0, 2, 0, 0),
         };
         message.Classes.Add("muted");
-        message.Bind(TextBlock.TextProperty, new Binding("Message"));
+        message.Bind(TextBlock.TextProperty, new Binding("Detail"));
         Grid.SetRow(message, 1);
         Grid.SetColumnSpan(message, 2);
 
@@ -128,14 +128,14 @@ public partial class MainView : UserControl
             VerticalAlignment = VerticalAlignment.Center,
         };
         time.Classes.Add("muted");
-        time.Bind(TextBlock.TextProperty, new Binding("TimeText"));
+        time.Bind(TextBlock.TextProperty, new Binding("Time"));
 
         var liveButton = new Button { Content = "مشاهدهٔ زنده" };
         liveButton.Classes.Add("primary");
         liveButton.Classes.Add("compact");
         Grid.SetColumn(liveButton, 1);
-        liveButton.Bind(IsVisibleProperty, new Binding("CanViewLive"));
-        liveButton.Bind(Button.CommandProperty, MainRootBinding("ViewLiveCommand"));
+        liveButton.Bind(IsVisibleProperty, new Binding("HasCamera"));
+        liveButton.Bind(Button.CommandProperty, MainRootBinding("OpenAlarmNoticeCommand"));
         // As with the close button, the alarm item is the command parameter.
         liveButton.Bind(Button.CommandParameterProperty, new Binding());
 

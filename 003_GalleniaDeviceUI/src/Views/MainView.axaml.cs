@@ -1,3 +1,4 @@
+using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Layout;
@@ -9,4 +10,15 @@ namespace Gallenia.Device.UI.Views;
 
 public partial class MainView : UserControl
 {
+    /// <summary>The width the header needs with brand, navigation and utilities on one row, margins included.</summary>
+    double SingleRowHeaderWidth()
+    {
+        double width = TopChrome.Margin.Left + TopChrome.Margin.Right + 2 * TopChrome.ColumnSpacing;
+        foreach (var part in TopChrome.Children.Where(c => c.IsVisible))
+        {
+            part.Measure(Size.Infinity);
+            width += part.DesiredSize.Width;
+        }
+        return width;
+    }
 }

@@ -109,6 +109,8 @@ namespace Gallenia.Device.UI.Views {
 
         public MainView() {
             InitializeComponent();
+            AlarmNoticeItems.ItemTemplate = new Avalonia.Controls.Templates.FuncDataTemplate<AlarmNotice>((_, _) => BuildAlarmNotice());
+            InfoSheet.CloseRequested += (_, _) => (DataContext as ShellViewModel)?.CloseInfoCommand.Execute(null);
             DeveloperAboutOverlay.AddHandler(InputElement.KeyDownEvent, (_, e) => { if (e.Key == Key.Escape) { CloseDeveloperAbout(this, e); e.Handled = true; } }, RoutingStrategies.Tunnel);
             // Tunnelling on the card sees Enter before the text box does, and handledEventsToo
             // keeps it even if an earlier handler marked it handled.

@@ -11,7 +11,7 @@ public partial class MelbeliaSettingsView : UserControl
 {
 
     /// <summary>
-    /// Compiled bindings expect a PlaybackViewModel as DataContext; the view holds no logic.
+    /// Compiled bindings expect the WorkspaceViewModel, which holds the Melbelia settings, as DataContext; the view holds no logic.
     /// </summary>
     public MelbeliaSettingsView()
 

@@ -16,15 +16,15 @@ public partial class NetworkDiskAddView : UserControl
     private static Control BuildDiskRow()
     {
         var name = new TextBlock { FontWeight = FontWeight.SemiBold };
-        name.Bind(TextBlock.TextProperty, new Binding("Name"));
+        name.Bind(TextBlock.TextProperty, new Binding("Adapter"));
 
         var host = new TextBlock();
-        host.Bind(TextBlock.TextProperty, new Binding("Host"));
+        host.Bind(TextBlock.TextProperty, new Binding("Source"));
         host.Classes.Add("latin");
         host.Classes.Add("muted");
 
         var path = new TextBlock();
-        path.Bind(TextBlock.TextProperty, new Binding("Path"));
+        path.Bind(TextBlock.TextProperty, new Binding("Role"));
         path.Classes.Add("latin");
         path.Classes.Add("muted");
 
@@ -53,7 +53,7 @@ public partial class NetworkDiskAddView : UserControl
         Grid.SetColumn(selectedChip, 1);
         selectedChip.Classes.Add("chip");
         selectedChip.Classes.Add("success");
-        selectedChip.Bind(Visual.IsVisibleProperty, new Binding("IsSelected"));
+        selectedChip.Bind(Visual.IsVisibleProperty, new Binding("Selected"));
 
         var headerGrid = new Grid
         {
@@ -64,15 +64,15 @@ public partial class NetworkDiskAddView : UserControl
         headerGrid.Children.Add(selectedChip);
 
         var status = new TextBlock { TextWrapping = TextWrapping.Wrap };
-        status.Bind(TextBlock.TextProperty, new Binding("StatusText"));
+        status.Bind(TextBlock.TextProperty, new Binding("Route"));
         // Both classes can be applied at once when IsReachable and HasError are both true.
-        status.BindClass("muted", new Binding("IsReachable"), null);
-        status.BindClass("danger", new Binding("HasError"), null);
+        status.BindClass("muted", new Binding("Reachable"), null);
+        status.BindClass("danger", new Binding("Unreachable"), null);
 
         var pingLabel = new TextBlock { Text = "پینگ" };
         pingLabel.Classes.Add("label");
         var pingValue = new TextBlock();
-        pingValue.Bind(TextBlock.TextProperty, new Binding("PingText"));
+        pingValue.Bind(TextBlock.TextProperty, new Binding("Ping"));
         pingValue.Classes.Add("latin");
         var ping = new StackPanel
         {
@@ -85,7 +85,7 @@ public partial class NetworkDiskAddView : UserControl
         var connectLabel = new TextBlock { Text = "زمان اتصال" };
         connectLabel.Classes.Add("label");
         var connectValue = new TextBlock();
-        connectValue.Bind(TextBlock.TextProperty, new Binding("ConnectTimeText"));
+        connectValue.Bind(TextBlock.TextProperty, new Binding("Connect"));
         connectValue.Classes.Add("latin");
         var connect = new StackPanel
         {
@@ -103,7 +103,7 @@ public partial class NetworkDiskAddView : UserControl
         };
         // This uses the same flag that mutes the status line, so the metrics show only for
         // reachable servers.
-        metrics.Bind(Visual.IsVisibleProperty, new Binding("IsReachable"));
+        metrics.Bind(Visual.IsVisibleProperty, new Binding("Reachable"));
         metrics.Children.Add(ping);
         metrics.Children.Add(connect);
 

@@ -67,10 +67,10 @@ public partial class NetworkDiskAddView : UserControl
         // SuccessMessage, WarningMessage and ErrorMessage banners show whenever their message is
         // not null, so an empty string still shows an empty banner. The save result banner is the
         // only one driven by a separate flag, IsSaveResultVisible.
-        root.Children.Add(Banner("success", NotNull("SuccessMessage"), "SuccessMessage"));
-        root.Children.Add(Banner("warning", NotNull("WarningMessage"), "WarningMessage"));
-        root.Children.Add(Banner("success", new Binding("IsSaveResultVisible"), "SaveResultMessage"));
-        root.Children.Add(Banner("danger", NotNull("ErrorMessage"), "ErrorMessage"));
+        root.Children.Add(Banner("success", NotNull("NetworkDiskResult"), "NetworkDiskResult"));
+        root.Children.Add(Banner("warning", NotNull("NetworkDiskWarning"), "NetworkDiskWarning"));
+        root.Children.Add(Banner("success", new Binding("NetworkDiskAdded"), "NetworkDiskDoneText"));
+        root.Children.Add(Banner("danger", NotNull("NetworkDiskError"), "NetworkDiskError"));
         root.Children.Add(BuildButtons(names));
 
         // The scope is attached only after every child has registered, and Complete() closes it.
@@ -99,13 +99,13 @@ public partial class NetworkDiskAddView : UserControl
 
         var titles = new StackPanel { Spacing = 4, VerticalAlignment = VerticalAlignment.Center };
         Grid.SetColumn(titles, 1);
-        var title = new TextBlock { [!TextBlock.TextProperty] = new Binding("Title") };
+        var title = new TextBlock { [!TextBlock.TextProperty] = new Binding("NetworkDiskTitle") };
         title.Classes.Add("title");
         titles.Children.Add(title);
         var subtitle = new TextBlock
         {
             TextWrapping = TextWrapping.Wrap,
-            [!TextBlock.TextProperty] = new Binding("Subtitle"),
+            [!TextBlock.TextProperty] = new Binding("NetworkDiskIntro"),
         };
         subtitle.Classes.Add("muted");
         titles.Children.Add(subtitle);
@@ -116,46 +116,46 @@ public partial class NetworkDiskAddView : UserControl
 
     private static Control BuildForm(NameScope names)
     {
-        // "!IsBusy" is a negating binding. Every input in the form is disabled while a test or
+        // "!NetworkDiskBusy" is a negating binding. Every input in the form is disabled while a test or
         // save runs, and the whole form is hidden when IsFormVisible is false.
         var form = new StackPanel
         {
             Spacing = 14,
-            [!Visual.IsVisibleProperty] = new Binding("IsFormVisible"),
-            [!InputElement.IsEnabledProperty] = new Binding("!IsBusy"),
+            [!Visual.IsVisibleProperty] = new Binding("NetworkDiskFormVisible"),
+            [!InputElement.IsEnabledProperty] = new Binding("!NetworkDiskBusy"),
         };
 
         var typeGrid = TwoColumns(12, "phone:1");
         // The SMB/FTP choice is hidden when CanChooseType is false. The bound IsSmb/IsFtp values
         // still control which panels appear.
-        typeGrid[!Visual.IsVisibleProperty] = new Binding("CanChooseType");
+        typeGrid[!Visual.IsVisibleProperty] = new Binding("CanChooseNetworkDiskKind");
         // Both radio buttons share one parent grid and have no GroupName, so checking one unchecks
         // the other. Each writes its state back two-way to its own flag (IsSmb, IsFtp). The same
         // pattern is used for the data mode and route choices.
-        typeGrid.Children.Add(Choice(names, "NetworkDiskSmbChoice", "IsSmb", 0,
+        typeGrid.Children.Add(Choice(names, "NetworkDiskSmbChoice", "NetworkDiskIsSmb", 0,
             "پوشهٔ اشتراکی (SMB)", "ویندوز، ذخیره\u200Cساز شبکه (NAS)", "پوشهٔ اشتراکی (SMB)"));
-        typeGrid.Children.Add(Choice(names, "NetworkDiskFtpChoice", "IsFtp", 1,
+        typeGrid.Children.Add(Choice(names, "NetworkDiskFtpChoice", "NetworkDiskIsFtp", 1,
             "سرور FTP", "هر سروری که FTP دارد", "سرور FTP"));
         form.Children.Add(typeGrid);
 
-        var addressLabel = new TextBlock { [!TextBlock.TextProperty] = new Binding("AddressLabel") };
+        var addressLabel = new TextBlock { [!TextBlock.TextProperty] = new Binding("NetworkDiskAddressLabel") };
         addressLabel.Classes.Add("label");
-        var addressBox = Field(names, "NetworkDiskAddressBox", "Address", 400, latin: true);
-        addressBox[!TextBox.WatermarkProperty] = new Binding("AddressWatermark");
-        addressBox[!AutomationProperties.NameProperty] = new Binding("AddressLabel");
+        var addressBox = Field(names, "NetworkDiskAddressBox", "NetworkDiskAddress", 400, latin: true);
+        addressBox[!TextBox.WatermarkProperty] = new Binding("NetworkDiskAddressHint");
+        addressBox[!AutomationProperties.NameProperty] = new Binding("NetworkDiskAddressLabel");
         var address = new StackPanel { Spacing = 6 };
         address.Children.Add(addressLabel);
         address.Children.Add(addressBox);
         form.Children.Add(address);
 
         var credentials = TwoColumns(14, "phone:1;narrow:2");
-        var userBox = Field(names, "NetworkDiskUserBox", "UserName", 104, latin: true);
+        var userBox = Field(names, "NetworkDiskUserBox", "NetworkDiskUsername", 104, latin: true);
         AutomationProperties.SetName(userBox, "نام کاربری");
         credentials.Children.Add(Labeled("نام کاربری", userBox, 0));
-        var passwordBox = Field(names, "NetworkDiskPasswordBox", "Password", 256, latin: true);
+        var passwordBox = Field(names, "NetworkDiskPasswordBox", "NetworkDiskPassword", 256, latin: true);
         // The password is masked on screen only; it is still bound as plain text to Password.
         passwordBox.PasswordChar = '•';
-        passwordBox[!TextBox.WatermarkProperty] = new Binding("PasswordWatermark");
+        passwordBox[!TextBox.WatermarkProperty] = new Binding("NetworkDiskPasswordHint");
         AutomationProperties.SetName(passwordBox, "رمز عبور");
         credentials.Children.Add(Labeled("رمز عبور", passwordBox, 1));
         form.Children.Add(credentials);
@@ -165,7 +165,7 @@ public partial class NetworkDiskAddView : UserControl
 
         // The display name is the one free-text field left to follow the view's flow direction,
         // because it may be typed in either script.
-        var nameBox = Field(names, "NetworkDiskNameBox", "DisplayName", 40, latin: false);
+        var nameBox = Field(names, "NetworkDiskNameBox", "NetworkDiskName", 40, latin: false);
         AutomationProperties.SetName(nameBox, "نام نمایشی");
         var displayName = new StackPanel { Spacing = 6 };
         displayName.Children.Add(Label("نام نمایشی (اختیاری)"));
@@ -175,7 +175,7 @@ public partial class NetworkDiskAddView : UserControl
         var changeWarning = Note("اگر نشانی یا پوشه را عوض کنید، ضبط\u200Cهای پوشهٔ قبلی دیگر در بازپخش دیده نمی\u200Cشوند، مگر این\u200Cکه همان پوشه به نشانی تازه منتقل شده باشد. هنگام ذخیره، ضبط روی این هارد چند ثانیه قطع می\u200Cشود.");
         // This warning about losing playback of older recordings shows only while editing an
         // existing disk.
-        changeWarning[!Visual.IsVisibleProperty] = new Binding("IsEditing");
+        changeWarning[!Visual.IsVisibleProperty] = new Binding("NetworkDiskEditing");
         form.Children.Add(changeWarning);
 
         form.Children.Add(Note("دستگاه از هر کارت شبکه (اول شبکهٔ دوربین\u200Cها، بعد شبکهٔ اینترنت) تأخیر رسیدن به سرور را می\u200Cسنجد و مسیر مستقیم\u200Cتر و سریع\u200Cتر را برای ضبط انتخاب می\u200Cکند. بهتر است پوشه فقط برای این دستگاه باشد."));
@@ -187,13 +187,13 @@ public partial class NetworkDiskAddView : UserControl
     {
         // Hiding the FTP panel does not clear its bound values. Port, capacity and data mode keep
         // whatever was typed while IsFtp was true.
-        var ftp = new StackPanel { Spacing = 14, [!Visual.IsVisibleProperty] = new Binding("IsFtp") };
+        var ftp = new StackPanel { Spacing = 14, [!Visual.IsVisibleProperty] = new Binding("NetworkDiskIsFtp") };
 
         var limits = TwoColumns(14, "phone:1;narrow:2");
         // MaxLength limits only how many characters can be typed: 5 for the port, which fits
         // 65535. The value reaches the view model as text in PortText, so parsing and range checks
         // are not done here.
-        var portBox = Field(names, "NetworkDiskPortBox", "PortText", 5, latin: true);
+        var portBox = Field(names, "NetworkDiskPortBox", "NetworkDiskPort", 5, latin: true);
         // Watermarks show only while a box is empty and are never written to the bound property.
         // An empty port box submits no text, not 21.
         portBox.Watermark = "21";
@@ -201,7 +201,7 @@ public partial class NetworkDiskAddView : UserControl
         limits.Children.Add(Labeled("درگاه (پورت)", portBox, 0));
         // Seven characters allow up to 9,999,999 GB to be typed. The value is passed on as text,
         // unparsed.
-        var capacityBox = Field(names, "NetworkDiskCapacityBox", "CapacityGbText", 7, latin: true);
+        var capacityBox = Field(names, "NetworkDiskCapacityBox", "NetworkDiskCapacityGb", 7, latin: true);
         capacityBox.Watermark = "500";
         AutomationProperties.SetName(capacityBox, "فضای قابل استفاده (گیگابایت)");
         limits.Children.Add(Labeled("فضای قابل استفاده (گیگابایت)", capacityBox, 1));
@@ -210,9 +210,9 @@ public partial class NetworkDiskAddView : UserControl
         ftp.Children.Add(Note("سرور FTP فضای آزاد خود را اعلام نمی\u200Cکند؛ دستگاه حداکثر همین مقدار را پر می\u200Cکند و بعد طبق سیاست ضبط، قدیمی\u200Cترین ضبط\u200Cها را پاک می\u200Cکند. مقداری کمتر از فضای آزاد واقعی سرور بدهید."));
 
         var modeGrid = TwoColumns(12, "phone:1");
-        modeGrid.Children.Add(Choice(names, "NetworkDiskPassiveChoice", "IsPassive", 0,
+        modeGrid.Children.Add(Choice(names, "NetworkDiskPassiveChoice", "NetworkDiskPassive", 0,
             "پسیو (پیشنهادی)", "دستگاه به سرور وصل می\u200Cشود؛ برای بیشتر شبکه\u200Cها و سرورهای پشت NAT", "پسیو"));
-        modeGrid.Children.Add(Choice(names, "NetworkDiskActiveChoice", "IsActive", 1,
+        modeGrid.Children.Add(Choice(names, "NetworkDiskActiveChoice", "NetworkDiskActive", 1,
             "اکتیو", "سرور به دستگاه وصل می\u200Cشود؛ وقتی درگاه\u200Cهای پسیو سرور بسته است", "اکتیو"));
         var mode = new StackPanel { Spacing = 6 };
         mode.Children.Add(Label("حالت اتصال داده"));
@@ -228,24 +228,24 @@ public partial class NetworkDiskAddView : UserControl
         route.Children.Add(Label("مسیر شبکه"));
 
         var routeGrid = TwoColumns(12, "phone:1");
-        routeGrid.Children.Add(Choice(names, "NetworkDiskAutoPathChoice", "IsAutoPath", 0,
+        routeGrid.Children.Add(Choice(names, "NetworkDiskAutoPathChoice", "NetworkDiskAutoPath", 0,
             "خودکار", "دستگاه مستقیم\u200Cترین و سریع\u200Cترین کارت را انتخاب می\u200Cکند", "مسیر خودکار"));
-        routeGrid.Children.Add(Choice(names, "NetworkDiskManualPathChoice", "IsManualPath", 1,
+        routeGrid.Children.Add(Choice(names, "NetworkDiskManualPathChoice", "NetworkDiskManualPath", 1,
             "انتخاب کارت", "کارت اصلی و کارت جایگزین را خودتان تعیین کنید", "انتخاب کارت شبکه"));
         route.Children.Add(routeGrid);
 
         // The adapter and failover fields are only hidden, not reset, when the automatic route is
         // chosen.
-        var manual = new StackPanel { Spacing = 12, [!Visual.IsVisibleProperty] = new Binding("IsManualPath") };
+        var manual = new StackPanel { Spacing = 12, [!Visual.IsVisibleProperty] = new Binding("NetworkDiskManualPath") };
 
         var adapters = TwoColumns(14, "phone:1;narrow:2");
         // The primary and failover boxes read separate lists (Adapters and FailoverAdapters). The
         // template only renders NetworkDiskAdapterOption items.
-        var primaryBox = AdapterBox(names, "NetworkDiskPrimaryBox", "Adapters", "PrimaryAdapter");
+        var primaryBox = AdapterBox(names, "NetworkDiskPrimaryBox", "NetworkDiskAdapters", "NetworkDiskPrimary");
         primaryBox.PlaceholderText = "انتخاب کنید";
         AutomationProperties.SetName(primaryBox, "کارت اصلی");
         adapters.Children.Add(Labeled("کارت اصلی", primaryBox, 0));
-        var failoverBox = AdapterBox(names, "NetworkDiskFailoverBox", "FailoverAdapters", "FailoverAdapter");
+        var failoverBox = AdapterBox(names, "NetworkDiskFailoverBox", "NetworkDiskFailoverOptions", "NetworkDiskFailover");
         AutomationProperties.SetName(failoverBox, "کارت جایگزین");
         adapters.Children.Add(Labeled("کارت جایگزین (اختیاری)", failoverBox, 1));
         manual.Children.Add(adapters);
@@ -253,7 +253,7 @@ public partial class NetworkDiskAddView : UserControl
         var failover = TwoColumns(14, "phone:1;narrow:2");
         // Four characters allow up to 9999 ms. Like the other numeric fields, the value is bound
         // as text.
-        var latencyBox = Field(names, "NetworkDiskLatencyBox", "LatencyThresholdText", 4, latin: true);
+        var latencyBox = Field(names, "NetworkDiskLatencyBox", "NetworkDiskMaxLatency", 4, latin: true);
         latencyBox.Watermark = "100";
         AutomationProperties.SetName(latencyBox, "حد تأخیر کارت اصلی");
         failover.Children.Add(Labeled("حد تأخیر کارت اصلی (میلی\u200Cثانیه)", latencyBox, 0));
@@ -263,7 +263,7 @@ public partial class NetworkDiskAddView : UserControl
         {
             Name = "NetworkDiskFailbackBox",
             VerticalAlignment = VerticalAlignment.Bottom,
-            [!ToggleButton.IsCheckedProperty] = new Binding("FailbackEnabled"),
+            [!ToggleButton.IsCheckedProperty] = new Binding("NetworkDiskFailback"),
             Content = "برگشت خودکار به کارت اصلی",
         };
         names.Register("NetworkDiskFailbackBox", failbackBox);
@@ -279,11 +279,11 @@ public partial class NetworkDiskAddView : UserControl
 
     private static Control BuildBusyPanel()
     {
-        var busy = new StackPanel { Spacing = 8, [!Visual.IsVisibleProperty] = new Binding("IsBusy") };
+        var busy = new StackPanel { Spacing = 8, [!Visual.IsVisibleProperty] = new Binding("NetworkDiskBusy") };
         busy.Children.Add(new TextBlock
         {
             TextWrapping = TextWrapping.Wrap,
-            [!TextBlock.TextProperty] = new Binding("BusyText"),
+            [!TextBlock.TextProperty] = new Binding("NetworkDiskBusyText"),
         });
         busy.Children.Add(new ProgressBar { IsIndeterminate = true, Height = 4 });
         return busy;
@@ -291,19 +291,15 @@ public partial class NetworkDiskAddView : UserControl
 
     private static Control BuildPathsPanel(NameScope names)
     {
-        // The tested paths list appears only when HasPaths is true. Each NetworkDiskPathRow shows
-        // its Display text, wrapped.
-        var paths = new StackPanel { Spacing = 8, [!Visual.IsVisibleProperty] = new Binding("HasPaths") };
+        // The tested paths list appears only when HasNetworkDiskPaths is true. Each NetworkDiskPathRow shows
+        // as a path row.
+        var paths = new StackPanel { Spacing = 8, [!Visual.IsVisibleProperty] = new Binding("HasNetworkDiskPaths") };
         paths.Children.Add(Label("مسیرهای بررسی\u200Cشده"));
         var list = new ItemsControl
         {
             Name = "NetworkDiskPathList",
-            [!ItemsControl.ItemsSourceProperty] = new Binding("Paths"),
-            ItemTemplate = new FuncDataTemplate<NetworkDiskPathRow>((_, _) => new TextBlock
-            {
-                TextWrapping = TextWrapping.Wrap,
-                [!TextBlock.TextProperty] = new Binding("Display"),
-            }),
+            [!ItemsControl.ItemsSourceProperty] = new Binding("NetworkDiskPaths"),
+            ItemTemplate = new FuncDataTemplate<NetworkDiskPathRow>((_, _) => BuildDiskRow()),
         };
         names.Register("NetworkDiskPathList", list);
         paths.Children.Add(list);
@@ -320,8 +316,8 @@ public partial class NetworkDiskAddView : UserControl
         {
             Name = "NetworkDiskTestButton",
             Content = "تست اتصال",
-            [!Button.CommandProperty] = new Binding("TestCommand"),
-            [!Visual.IsVisibleProperty] = new Binding("IsFormVisible"),
+            [!Button.CommandProperty] = new Binding("TestNetworkDiskCommand"),
+            [!Visual.IsVisibleProperty] = new Binding("NetworkDiskFormVisible"),
         };
         test.Classes.Add("secondary");
         names.Register("NetworkDiskTestButton", test);
@@ -330,9 +326,9 @@ public partial class NetworkDiskAddView : UserControl
         var confirm = new Button
         {
             Name = "NetworkDiskConfirmButton",
-            [!ContentControl.ContentProperty] = new Binding("ConfirmText"),
-            [!Button.CommandProperty] = new Binding("SaveCommand"),
-            [!Visual.IsVisibleProperty] = new Binding("IsFormVisible"),
+            [!ContentControl.ContentProperty] = new Binding("NetworkDiskConfirmText"),
+            [!Button.CommandProperty] = new Binding("AddNetworkDiskCommand"),
+            [!Visual.IsVisibleProperty] = new Binding("NetworkDiskFormVisible"),
         };
         confirm.Classes.Add("primary");
         names.Register("NetworkDiskConfirmButton", confirm);
@@ -343,8 +339,8 @@ public partial class NetworkDiskAddView : UserControl
         var cancel = new Button
         {
             Name = "NetworkDiskCancelButton",
-            [!ContentControl.ContentProperty] = new Binding("CancelText"),
-            [!Button.CommandProperty] = new Binding("CancelCommand"),
+            [!ContentControl.ContentProperty] = new Binding("NetworkDiskDismissText"),
+            [!Button.CommandProperty] = new Binding("CloseNetworkDiskCommand"),
         };
         cancel.Classes.Add("ghost");
         names.Register("NetworkDiskCancelButton", cancel);
@@ -428,7 +424,7 @@ public partial class NetworkDiskAddView : UserControl
             MinHeight = 40,
             ItemTemplate = new FuncDataTemplate<NetworkDiskAdapterOption>((_, _) => new TextBlock
             {
-                [!TextBlock.TextProperty] = new Binding("Display"),
+                [!TextBlock.TextProperty] = new Binding("Label"),
             }),
         };
         names.Register(name, box);

@@ -14,7 +14,7 @@ public partial class WizardView : UserControl
 {
     /// <summary>
     /// Builds a new panel for each item it templates and ignores the item itself. All bindings
-    /// resolve against the DataContext, which must expose Title, Progress, ErrorMessage and
+    /// resolve against the DataContext, which must expose Status, Progress, Error and
     /// RetryCommand.
     /// </summary>
     public static IDataTemplate ProgressTemplate { get; } =
@@ -22,11 +22,6 @@ public partial class WizardView : UserControl
 
     public static ITemplate<Panel?> ListItemsPanel { get; } =
         new FuncTemplate<Panel?>(() => new StackPanel { Spacing = 8 });
-
-    public WizardView()
-    {
-        AvaloniaXamlLoader.Load(this);
-    }
 
     private static Control BuildProgressPanel()
     {
@@ -47,14 +42,14 @@ public partial class WizardView : UserControl
         badge.Child = checkIcon;
         panel.Children.Add(badge);
 
-        // Title
+        // Status
         var title = new TextBlock
         {
             FontSize = 20,
             FontWeight = FontWeight.Bold,
             HorizontalAlignment = HorizontalAlignment.Center
         };
-        title.Bind(TextBlock.TextProperty, new Binding("Title"));
+        title.Bind(TextBlock.TextProperty, new Binding("Status"));
         panel.Children.Add(title);
 
         // Progress
@@ -73,19 +68,19 @@ public partial class WizardView : UserControl
             TextWrapping = TextWrapping.Wrap,
             HorizontalAlignment = HorizontalAlignment.Center
         };
-        error.Bind(TextBlock.TextProperty, new Binding("ErrorMessage"));
+        error.Bind(TextBlock.TextProperty, new Binding("Error"));
         // Uses a resource observable so the colour follows later changes to the Danger resource.
         error.Bind(TextBlock.ForegroundProperty, error.GetResourceObservable("Danger"));
-        // IsNotNull, not IsNullOrEmpty, so an empty ErrorMessage still shows this text and the
+        // IsNotNull, not IsNullOrEmpty, so an empty Error still shows this text and the
         // retry button.
-        error.Bind(Visual.IsVisibleProperty, new Binding("ErrorMessage") { Converter = ObjectConverters.IsNotNull });
+        error.Bind(Visual.IsVisibleProperty, new Binding("Error") { Converter = ObjectConverters.IsNotNull });
         panel.Children.Add(error);
 
         // Retry button
         var retry = new Button { HorizontalAlignment = HorizontalAlignment.Center };
         retry.Classes.Add("primary");
         retry.Bind(Button.CommandProperty, new Binding("RetryCommand"));
-        retry.Bind(Visual.IsVisibleProperty, new Binding("ErrorMessage") { Converter = ObjectConverters.IsNotNull });
+        retry.Bind(Visual.IsVisibleProperty, new Binding("Error") { Converter = ObjectConverters.IsNotNull });
         var retryContent = new StackPanel
         {
             Orientation = Orientation.Horizontal,

@@ -8,6 +8,7 @@ using Avalonia.Data.Converters;
 using Avalonia.Layout;
 using Avalonia.Media;
 using Gallenia.Device.UI.Controls;
+using Gallenia.Device.UI.Converters;
 using Gallenia.Device.UI.ViewModels;
 
 namespace Gallenia.Device.UI.Views;
@@ -23,19 +24,19 @@ public partial class WizardView : UserControl
         // Run this method only once: Add throws on a key that already exists. These converters
         // must be registered before the bindings below look them up, or the icon binding gets a
         // null converter.
-        Resources.Add("IsTechnicalText", CreateIsTechnicalTextConverter());
-        Resources.Add("PersianAwareDisplayText", CreatePersianAwareDisplayTextConverter());
-        Resources.Add("Presentation", CreatePresentationConverter());
+        Resources.Add("IsTechnicalText", new IsTechnicalTextConverter());
+        Resources.Add("PersianAwareDisplayText", new PersianAwareDisplayTextConverter());
+        Resources.Add("Presentation", new PresentationConverter());
 
         // The step content control picks its view from these templates by the runtime type of
         // CurrentStep.
-        DataTemplates.Add(new FuncDataTemplate<LanguageStepViewModel>((_, _) => BuildLanguageStepView()));
-        DataTemplates.Add(new FuncDataTemplate<WelcomeStepViewModel>((_, _) => BuildWelcomeStepView()));
-        DataTemplates.Add(new FuncDataTemplate<DisksStepViewModel>((_, _) => BuildDisksStepView()));
-        DataTemplates.Add(new FuncDataTemplate<CamerasStepViewModel>((_, _) => BuildCamerasStepView()));
-        DataTemplates.Add(new FuncDataTemplate<LicenseStepViewModel>((_, _) => BuildLicenseStepView()));
-        DataTemplates.Add(new FuncDataTemplate<AdminStepViewModel>((_, _) => BuildAdminStepView()));
-        DataTemplates.Add(new FuncDataTemplate<FinishStepViewModel>((_, _) => BuildFinishStepView()));
+        DataTemplates.Add(new FuncDataTemplate<LanguageStepViewModel>((_, _) => BuildLanguagePicker()));
+        DataTemplates.Add(new FuncDataTemplate<WelcomeStepViewModel>((_, _) => BuildRulesStep()));
+        DataTemplates.Add(new FuncDataTemplate<DisksStepViewModel>((_, _) => BuildDiskSelectionPage()));
+        DataTemplates.Add(new FuncDataTemplate<CamerasStepViewModel>((_, _) => BuildCamerasStep()));
+        DataTemplates.Add(new FuncDataTemplate<LicenseStepViewModel>((_, _) => BuildLicenseStep()));
+        DataTemplates.Add(new FuncDataTemplate<AdminStepViewModel>((_, _) => BuildPasswordAndTimeZoneStep()));
+        DataTemplates.Add(new FuncDataTemplate<FinishStepViewModel>((_, _) => BuildProgressPanel()));
 
         var root = new Grid
         {
@@ -114,7 +115,7 @@ public partial class WizardView : UserControl
         nextIcon.SetValue(Symbol.DataProperty, Application.Current?.FindResource("IconCheck") as Geometry);
 
         var nextText = new TextBlock();
-        nextText.Bind(TextBlock.TextProperty, new Binding("CurrentStep.NextText"));
+        nextText.Bind(TextBlock.TextProperty, new Binding("CurrentStep.NextLabel"));
 
         var nextContent = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 8 };
         nextContent.Children.Add(nextIcon);

@@ -13,11 +13,6 @@ namespace Gallenia.Device.UI.Views;
 
 public partial class WizardView : UserControl
 {
-    public WizardView()
-    {
-        AvaloniaXamlLoader.Load(this);
-    }
-
     private static FuncTemplate<Panel?> CreateWrapItemsPanel() =>
         new(() => new WrapPanel());
 
@@ -65,7 +60,7 @@ public partial class WizardView : UserControl
         content.Children.Add(title);
 
         var values = new ItemsControl();
-        values.Bind(ItemsControl.ItemsSourceProperty, new Binding("Items"));
+        values.Bind(ItemsControl.ItemsSourceProperty, new Binding("Ipv4Addresses"));
         // Values stay left-to-right even when the surrounding layout flows right-to-left.
         values.FlowDirection = FlowDirection.LeftToRight;
         values.ItemTemplate = CreateValueTemplate();

@@ -7,25 +7,12 @@ using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;
 using Gallenia.Device.UI.Converters;
-using Gallenia.Device.UI.Router;
 using Gallenia.Device.UI.ViewModels;
 
 namespace Gallenia.Device.UI.Views;
 
 public partial class WizardView : UserControl
 {
-    public WizardView()
-    {
-        // These resources are registered before the XAML is loaded, because static resource
-        // lookups in the XAML resolve during the load and would not find entries added afterwards.
-        Resources["IsTechnicalTextConverter"] = new IsTechnicalTextConverter();
-        Resources["PersianAwareDisplayTextConverter"] = new PersianAwareDisplayTextConverter();
-        Resources["PresentationConverter"] = new PresentationConverter();
-        // Each use of the template builds a fresh grid.
-        Resources["LanguagePickerTemplate"] = new FuncTemplate<Control>(BuildLanguagePicker);
-        AvaloniaXamlLoader.Load(this);
-    }
-
     private static Control BuildLanguagePicker()
     {
         var grid = new UniformGrid
@@ -36,9 +23,9 @@ public partial class WizardView : UserControl
             MaxWidth = 900
         };
 
-        grid.Children.Add(BuildLanguageButton("fa", "IsPersianSelected", "PersianTitle", "Persian"));
-        grid.Children.Add(BuildLanguageButton("en", "IsEnglishSelected", "EnglishTitle", "English"));
-        grid.Children.Add(BuildLanguageButton("ar", "IsArabicSelected", "ArabicTitle", "Arabic"));
+        grid.Children.Add(BuildLanguageButton("fa", "IsFa", "FaName", "Persian"));
+        grid.Children.Add(BuildLanguageButton("en", "IsEn", "EnName", "English"));
+        grid.Children.Add(BuildLanguageButton("ar", "IsAr", "ArName", "Arabic"));
 
         return grid;
     }
@@ -55,10 +42,10 @@ public partial class WizardView : UserControl
         };
         button.Classes.Add("glass-row");
         // Bindings without a source resolve against the inherited DataContext, so the view model
-        // must expose this bool and SelectLanguageCommand. The "primary" class is present only
+        // must expose this bool and SelectCommand. The "primary" class is present only
         // while the bool is true.
         button.BindClass("primary", new Binding(selectedPath), null);
-        button.Bind(Button.CommandProperty, new Binding("SelectLanguageCommand"));
+        button.Bind(Button.CommandProperty, new Binding("SelectCommand"));
 
         var title = new TextBlock
         {

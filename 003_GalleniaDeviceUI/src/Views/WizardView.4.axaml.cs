@@ -10,22 +10,6 @@ namespace Gallenia.Device.UI.Views;
 
 public partial class WizardView : UserControl
 {
-    public WizardView()
-    {
-        InitializeComponent();
-    }
-
-    private void OnAccept(object? sender, RoutedEventArgs e)
-    {
-        if (DataContext is WizardViewModel vm)
-        {
-            // Accepted is set before Confirm runs so the command sees the box as ticked; with any
-            // other DataContext the click does nothing.
-            vm.Accepted = true;
-            vm.Confirm.Execute(null);
-        }
-    }
-
     private static Control BuildRulesStep()
     {
         var root = new DockPanel();
@@ -48,7 +32,7 @@ public partial class WizardView : UserControl
             FontSize = 15,
             LineHeight = 32
         };
-        rulesText.Bind(TextBlock.TextProperty, new Binding("RulesText"));
+        rulesText.Bind(TextBlock.TextProperty, new Binding("Terms"));
 
         var border = new Border
         {

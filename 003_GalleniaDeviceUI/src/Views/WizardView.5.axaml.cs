@@ -14,8 +14,8 @@ public partial class WizardView : UserControl
 {
     /// <summary>
     /// Builds the page in code. All bindings are by property name against the inherited
-    /// DataContext, so the view model must expose HasSelectedDisks, WipeConfirmed,
-    /// SelectionSummary, RefreshDisksCommand, DiskError, IsScanning and Disks.
+    /// DataContext, so the view model must expose HasExistingData, EraseConfirmed,
+    /// Summary, RefreshCommand, Error, Loading and Disks.
     /// </summary>
     private Control BuildDiskSelectionPage()
     {
@@ -39,7 +39,7 @@ public partial class WizardView : UserControl
         warning.Bind(Border.BorderBrushProperty, warning.GetResourceObservable("DangerEdge"));
         // The confirmation checkbox sits inside this border, so it is hidden while no disk is
         // selected.
-        warning.Bind(Visual.IsVisibleProperty, new Binding("HasSelectedDisks"));
+        warning.Bind(Visual.IsVisibleProperty, new Binding("HasExistingData"));
         footer.Children.Add(warning);
 
         var warningContent = new StackPanel { Spacing = 12 };
@@ -58,7 +58,7 @@ public partial class WizardView : UserControl
             FontSize = 15,
             Content = "حذف همهٔ اطلاعات هاردهای انتخاب\u200Cشده را تأیید می\u200Cکنم"
         };
-        confirm.Bind(CheckBox.IsCheckedProperty, new Binding("WipeConfirmed"));
+        confirm.Bind(CheckBox.IsCheckedProperty, new Binding("EraseConfirmed"));
         warningContent.Children.Add(confirm);
 
         var summaryRow = new Grid
@@ -72,14 +72,14 @@ public partial class WizardView : UserControl
             FontSize = 15,
             VerticalAlignment = VerticalAlignment.Center
         };
-        summary.Bind(TextBlock.TextProperty, new Binding("SelectionSummary"));
+        summary.Bind(TextBlock.TextProperty, new Binding("Summary"));
         summary.Classes.Add("muted");
         summaryRow.Children.Add(summary);
 
         var refresh = new Button();
         Grid.SetColumn(refresh, 1);
         refresh.Classes.Add("ghost");
-        refresh.Bind(Button.CommandProperty, new Binding("RefreshDisksCommand"));
+        refresh.Bind(Button.CommandProperty, new Binding("RefreshCommand"));
         summaryRow.Children.Add(refresh);
 
         var refreshContent = new StackPanel
@@ -103,10 +103,10 @@ public partial class WizardView : UserControl
         });
 
         var error = new TextBlock();
-        error.Bind(TextBlock.TextProperty, new Binding("DiskError"));
+        error.Bind(TextBlock.TextProperty, new Binding("Error"));
         error.Bind(TextBlock.ForegroundProperty, error.GetResourceObservable("Danger"));
-        // The error line shows whenever DiskError is non-null.
-        error.Bind(Visual.IsVisibleProperty, new Binding("DiskError") { Converter = ObjectConverters.IsNotNull });
+        // The error line shows whenever Error is non-null.
+        error.Bind(Visual.IsVisibleProperty, new Binding("Error") { Converter = ObjectConverters.IsNotNull });
         footer.Children.Add(error);
 
         // Panel places the progress bar and the scroller in the same area. The progress bar is
@@ -119,7 +119,7 @@ public partial class WizardView : UserControl
             IsIndeterminate = true,
             VerticalAlignment = VerticalAlignment.Top
         };
-        progress.Bind(Visual.IsVisibleProperty, new Binding("IsScanning"));
+        progress.Bind(Visual.IsVisibleProperty, new Binding("Loading"));
         body.Children.Add(progress);
 
         var scroller = new ScrollViewer();

@@ -14,8 +14,6 @@ namespace Gallenia.Device.UI.Views;
 
 public partial class WizardView : UserControl
 {
-    public WizardView() => InitializeComponent();
-
     // License step: capacity header, dongle check / activation request form,
     // warning and error lines, then the camera list filling the rest.
     private Control BuildLicenseStep()
@@ -34,7 +32,7 @@ public partial class WizardView : UserControl
         var capacityRun = new Run();
         // The fallback shows "0" while License is null or the path cannot resolve, so the header
         // never shows an empty count.
-        capacityRun.Bind(Run.TextProperty, new Binding("License.MaxChannels") { FallbackValue = "0" });
+        capacityRun.Bind(Run.TextProperty, new Binding("License.TotalChannels") { FallbackValue = "0" });
         capacity.Inlines.Add(capacityRun);
         capacity.Inlines.Add(" ");
         capacity.Inlines.Add(new Run(" کانال"));
@@ -45,7 +43,7 @@ public partial class WizardView : UserControl
         deviceId.Inlines!.Add(new Run("Device ID سخت\u200Cافزاری: "));
         deviceId.Inlines.Add(" ");
         var deviceIdRun = new Run();
-        deviceIdRun.Bind(Run.TextProperty, new Binding("HardwareId"));
+        deviceIdRun.Bind(Run.TextProperty, new Binding("DeviceSerialText"));
         deviceId.Inlines.Add(deviceIdRun);
         headerText.Children.Add(deviceId);
         headerGrid.Children.Add(headerText);
@@ -57,7 +55,7 @@ public partial class WizardView : UserControl
         trial.Bind(TextBlock.ForegroundProperty, trial.GetResourceObservable("Warning"));
         trial.VerticalAlignment = VerticalAlignment.Center;
         // Falls back to hidden, so the trial notice never shows while License is null.
-        trial.Bind(Visual.IsVisibleProperty, new Binding("License.IsTrial") { FallbackValue = false });
+        trial.Bind(Visual.IsVisibleProperty, new Binding("License.IsDevelopmentLicense") { FallbackValue = false });
         headerGrid.Children.Add(trial);
 
         header.Child = headerGrid;
@@ -68,7 +66,7 @@ public partial class WizardView : UserControl
         activation.Classes.Add("glass-row");
         // Paths here are plain strings, so renaming a view model property silently breaks the
         // binding instead of failing the build.
-        activation.Bind(Visual.IsVisibleProperty, new Binding("NeedsActivation"));
+        activation.Bind(Visual.IsVisibleProperty, new Binding("ShowActivation"));
 
         var steps = new StackPanel { Spacing = 10 };
         steps.Children.Add(new TextBlock
@@ -78,7 +76,7 @@ public partial class WizardView : UserControl
         });
 
         var checkButton = new Button { Content = "بررسی فلش و مجوز" };
-        checkButton.Bind(Button.CommandProperty, new Binding("CheckLicenseCommand"));
+        checkButton.Bind(Button.CommandProperty, new Binding("RefreshLicenseCommand"));
         checkButton.HorizontalAlignment = HorizontalAlignment.Left;
         steps.Children.Add(checkButton);
 
@@ -100,7 +98,7 @@ public partial class WizardView : UserControl
         var customerPhone = new TextBox();
         Grid.SetColumn(customerPhone, 1);
         customerPhone.Watermark = "شمارهٔ تماس";
-        customerPhone.Bind(TextBox.TextProperty, new Binding("CustomerPhone"));
+        customerPhone.Bind(TextBox.TextProperty, new Binding("CustomerMobile"));
         customerPhone.Classes.Add("latin");
         requestGrid.Children.Add(customerPhone);
 
@@ -115,11 +113,11 @@ public partial class WizardView : UserControl
         steps.Children.Add(requestGrid);
 
         var dongle = new CheckBox { Content = "درخواست مجوز با فلش دائمی (در غیر این صورت آنلاین)" };
-        dongle.Bind(CheckBox.IsCheckedProperty, new Binding("RequestDongle"));
+        dongle.Bind(CheckBox.IsCheckedProperty, new Binding("RequestUsb"));
         steps.Children.Add(dongle);
 
         var submitButton = new Button { Content = "ثبت درخواست در پنل" };
-        submitButton.Bind(Button.CommandProperty, new Binding("SubmitActivationRequestCommand"));
+        submitButton.Bind(Button.CommandProperty, new Binding("SubmitLicenseRequestCommand"));
         submitButton.HorizontalAlignment = HorizontalAlignment.Left;
         steps.Children.Add(submitButton);
 
@@ -130,7 +128,7 @@ public partial class WizardView : UserControl
         });
 
         var activationStatus = new TextBlock();
-        activationStatus.Bind(TextBlock.TextProperty, new Binding("ActivationStatus"));
+        activationStatus.Bind(TextBlock.TextProperty, new Binding("RequestStatus"));
         activationStatus.Classes.Add("muted");
         activationStatus.TextWrapping = TextWrapping.Wrap;
         steps.Children.Add(activationStatus);
@@ -146,9 +144,9 @@ public partial class WizardView : UserControl
         warning.Margin = new Thickness(0, 0, 0, 12);
         // IsNotNull hides the warning only for null; an empty string still shows an empty tinted
         // border, so the view model must clear the message to null.
-        warning.Bind(Visual.IsVisibleProperty, new Binding("WarningMessage") { Converter = ObjectConverters.IsNotNull });
+        warning.Bind(Visual.IsVisibleProperty, new Binding("Shortfall") { Converter = ObjectConverters.IsNotNull });
         var warningText = new TextBlock();
-        warningText.Bind(TextBlock.TextProperty, new Binding("WarningMessage"));
+        warningText.Bind(TextBlock.TextProperty, new Binding("Shortfall"));
         warningText.TextWrapping = TextWrapping.Wrap;
         warningText.FontSize = 15;
         warning.Child = warningText;
@@ -156,14 +154,14 @@ public partial class WizardView : UserControl
 
         var error = new TextBlock();
         DockPanel.SetDock(error, Dock.Top);
-        error.Bind(TextBlock.TextProperty, new Binding("ErrorMessage"));
+        error.Bind(TextBlock.TextProperty, new Binding("Error"));
         error.Bind(TextBlock.ForegroundProperty, error.GetResourceObservable("Danger"));
-        // Same rule as the warning: only a null ErrorMessage hides this line.
-        error.Bind(Visual.IsVisibleProperty, new Binding("ErrorMessage") { Converter = ObjectConverters.IsNotNull });
+        // Same rule as the warning: only a null Error hides this line.
+        error.Bind(Visual.IsVisibleProperty, new Binding("Error") { Converter = ObjectConverters.IsNotNull });
         root.Children.Add(error);
 
         var cameras = new ItemsControl();
-        cameras.Bind(ItemsControl.ItemsSourceProperty, new Binding("Cameras"));
+        cameras.Bind(ItemsControl.ItemsSourceProperty, new Binding("Channels"));
         // A factory, because each items host needs its own panel instance.
         cameras.ItemsPanel = new FuncTemplate<Panel?>(() => BuildCameraItemsPanel());
         // This template only matches CameraItemViewModel items. The builder ignores the item and

@@ -27,7 +27,7 @@ public partial class WizardView : UserControl
         _licensePoll = new DispatcherTimer(TimeSpan.FromSeconds(3), DispatcherPriority.Background, async (_, _) =>
         {
             if (_polling) return;
-            if (DataContext is not WizardViewModel wizard || wizard.Current is not LicenseStepViewModel license)
+            if (DataContext is not WizardViewModel wizard || wizard.CurrentStep is not LicenseStepViewModel license)
                 return;
 
             _polling = true;

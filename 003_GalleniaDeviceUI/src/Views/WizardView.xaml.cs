@@ -36,7 +36,7 @@ namespace Gallenia.Device.UI.Views
                 FontSize = 15d
             };
             passwordBox.Classes.Add("revealPasswordButton");
-            passwordBox.Bind(TextBox.TextProperty, new Binding("AdminPassword"));
+            passwordBox.Bind(TextBox.TextProperty, new Binding("Password"));
             panel.Children.Add(passwordBox);
 
             var confirmLabel = new TextBlock { Text = "تکرار رمز" };
@@ -49,15 +49,15 @@ namespace Gallenia.Device.UI.Views
                 FontSize = 15d
             };
             confirmBox.Classes.Add("revealPasswordButton");
-            confirmBox.Bind(TextBox.TextProperty, new Binding("AdminPasswordConfirm"));
+            confirmBox.Bind(TextBox.TextProperty, new Binding("Confirm"));
             panel.Children.Add(confirmBox);
 
             var errorText = new TextBlock();
-            errorText.Bind(TextBlock.TextProperty, new Binding("PasswordError"));
+            errorText.Bind(TextBlock.TextProperty, new Binding("Hint"));
             // A dynamic resource makes the colour follow theme changes after the control is built.
             errorText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("Warning"));
-            // The warning line is hidden only while PasswordError is null.
-            errorText.Bind(Visual.IsVisibleProperty, new Binding("PasswordError")
+            // The warning line is hidden only while Hint is null.
+            errorText.Bind(Visual.IsVisibleProperty, new Binding("Hint")
             {
                 Converter = ObjectConverters.IsNotNull
             });
@@ -80,8 +80,8 @@ namespace Gallenia.Device.UI.Views
                 HorizontalAlignment = HorizontalAlignment.Left
             };
             timeZoneBox.Bind(ItemsControl.ItemsSourceProperty, new Binding("TimeZones"));
-            // SelectedTimeZone must be an item of TimeZones, or nothing appears selected.
-            timeZoneBox.Bind(ComboBox.SelectedItemProperty, new Binding("SelectedTimeZone"));
+            // TimeZone must be an item of TimeZones, or nothing appears selected.
+            timeZoneBox.Bind(ComboBox.SelectedItemProperty, new Binding("TimeZone"));
             timeZoneBox.Classes.Add("latin");
             panel.Children.Add(timeZoneBox);
 

@@ -56,6 +56,7 @@ public partial class WorkspaceView : UserControl
     public WorkspaceView()
     {
         InitializeComponent();
+        WireSections();
     }
 
     private static Control BuildInfoRow()

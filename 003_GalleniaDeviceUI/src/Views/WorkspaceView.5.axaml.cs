@@ -4,6 +4,7 @@ using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
+using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Media;
@@ -45,7 +46,7 @@ public partial class WorkspaceView : UserControl
             ColumnSpacing = 14,
         };
         Adapt.SetCollapse(versionsGrid, "phone:1;narrow:2");
-        versionsGrid.Children.Add(BuildVersionColumn("نسخهٔ نصب\u200Cشده", "InstalledVersion", 0));
+        versionsGrid.Children.Add(BuildVersionColumn("نسخهٔ نصب\u200Cشده", "CurrentVersion", 0));
         versionsGrid.Children.Add(BuildVersionColumn("نسخهٔ آمادهٔ نصب", "AvailableVersion", 1));
         var versionsRow = new Border
         {
@@ -58,20 +59,20 @@ public partial class WorkspaceView : UserControl
         AlignToLocale(baselineLabel);
         var baselineValue = new TextBlock
         {
-            [!TextBlock.TextProperty] = new Binding("BaselineVersion"),
+            [!TextBlock.TextProperty] = new Binding("BuiltInVersion"),
             Classes = { "latin" },
         };
         AlignToLocale(baselineValue);
         var baselinePanel = new StackPanel
         {
-            [!Visual.IsVisibleProperty] = new Binding("HasBaselineVersion"),
+            [!Visual.IsVisibleProperty] = new Binding("ShowBuiltInVersion"),
             Spacing = 4,
             Children = { baselineLabel, baselineValue },
         };
 
         var status = new TextBlock
         {
-            [!TextBlock.TextProperty] = new Binding("StatusText"),
+            [!TextBlock.TextProperty] = new Binding("Summary"),
         };
         AlignToLocale(status);
         status.TextWrapping = TextWrapping.Wrap;
@@ -83,17 +84,17 @@ public partial class WorkspaceView : UserControl
         // the bar. While IsProgressIndeterminate is true, the value is not shown.
         var progress = new ProgressBar
         {
-            [!Visual.IsVisibleProperty] = new Binding("IsBusy"),
-            [!ProgressBar.IsIndeterminateProperty] = new Binding("IsProgressIndeterminate"),
+            [!Visual.IsVisibleProperty] = new Binding("Working"),
+            [!ProgressBar.IsIndeterminateProperty] = new Binding("IsIndeterminate"),
             Minimum = 0,
             Maximum = 100,
-            [!RangeBase.ValueProperty] = new Binding("ProgressPercent"),
+            [!RangeBase.ValueProperty] = new Binding("ProgressValue"),
             Height = 8,
         };
 
         var progressDetail = new TextBlock
         {
-            [!TextBlock.TextProperty] = new Binding("ProgressDetail"),
+            [!TextBlock.TextProperty] = new Binding("StepText"),
             Classes = { "muted" },
             FontSize = 12,
             TextWrapping = TextWrapping.Wrap,
@@ -102,7 +103,7 @@ public partial class WorkspaceView : UserControl
         var progressPercent = new TextBlock
         {
             [Grid.ColumnProperty] = 1,
-            [!TextBlock.TextProperty] = new Binding("ProgressPercentText"),
+            [!TextBlock.TextProperty] = new Binding("ProgressText"),
             FontWeight = FontWeight.SemiBold,
             FontSize = 14,
         };
@@ -110,7 +111,7 @@ public partial class WorkspaceView : UserControl
         var progressDetails = new Grid
         {
             ColumnDefinitions = new ColumnDefinitions("*,Auto"),
-            [!Visual.IsVisibleProperty] = new Binding("HasProgressDetails"),
+            [!Visual.IsVisibleProperty] = new Binding("ShowSteps"),
             Children = { progressDetail, progressPercent },
         };
 
@@ -118,8 +119,8 @@ public partial class WorkspaceView : UserControl
         // so the colour follows theme changes.
         var error = new TextBlock
         {
-            [!TextBlock.TextProperty] = new Binding("ErrorText"),
-            [!Visual.IsVisibleProperty] = new Binding("ErrorText") { Converter = StringConverters.IsNotNullOrEmpty },
+            [!TextBlock.TextProperty] = new Binding("Error"),
+            [!Visual.IsVisibleProperty] = new Binding("Error") { Converter = StringConverters.IsNotNullOrEmpty },
             [!TextBlock.ForegroundProperty] = new DynamicResourceExtension("Danger"),
             TextWrapping = TextWrapping.Wrap,
         };
@@ -155,8 +156,8 @@ public partial class WorkspaceView : UserControl
         var downloadButton = new Button
         {
             Classes = { "primary", "compact" },
-            [!Button.CommandProperty] = new Binding("DownloadCommand"),
-            [!Visual.IsVisibleProperty] = new Binding("IsUpdateAvailable"),
+            [!Button.CommandProperty] = new Binding("ConfirmCommand"),
+            [!Visual.IsVisibleProperty] = new Binding("CanInstall"),
             Content = "دریافت و نصب",
         };
         // The action buttons and the confirmation row bind to the same flag, one of them negated
@@ -164,7 +165,7 @@ public partial class WorkspaceView : UserControl
         var actions = new WrapPanel
         {
             Orientation = Orientation.Horizontal,
-            [!Visual.IsVisibleProperty] = new Binding("!IsConfirmingInstall"),
+            [!Visual.IsVisibleProperty] = new Binding("!Confirming"),
             Children = { checkButton, downloadButton },
         };
 
@@ -180,7 +181,7 @@ public partial class WorkspaceView : UserControl
         {
             Classes = { "glass-row" },
             Padding = new Thickness(14),
-            [!Visual.IsVisibleProperty] = new Binding("IsConfirmingInstall"),
+            [!Visual.IsVisibleProperty] = new Binding("Confirming"),
             Child = new StackPanel
             {
                 Spacing = 10,
@@ -203,7 +204,7 @@ public partial class WorkspaceView : UserControl
                             new Button
                             {
                                 Classes = { "compact" },
-                                [!Button.CommandProperty] = new Binding("CancelInstallCommand"),
+                                [!Button.CommandProperty] = new Binding("CancelCommand"),
                                 Content = "انصراف",
                             },
                         },
@@ -212,14 +213,13 @@ public partial class WorkspaceView : UserControl
             },
         };
 
-        // Every relative binding path inside the card, such as StatusText or CheckCommand,
-        // resolves against the Update object, not against this view's own data context.
+        // Every relative binding path inside the card, such as Summary or CheckCommand, resolves
+        // against the SystemUpdateViewModel the tab host hands down.
         var card = new Border
         {
             Classes = { "glass", "settings-card" },
             MaxWidth = 920,
             VerticalAlignment = VerticalAlignment.Top,
-            [!StyledElement.DataContextProperty] = new Binding("Update"),
             Child = new StackPanel
             {
                 Spacing = 14,

@@ -9,11 +9,6 @@ namespace Gallenia.Device.UI.Views;
 
 public partial class WorkspaceView : UserControl
 {
-    public WorkspaceView()
-    {
-        InitializeComponent();
-    }
-
     private static Control BuildSelectableEntry()
     {
         var checkBox = new CheckBox

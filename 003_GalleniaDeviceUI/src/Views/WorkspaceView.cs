@@ -19,8 +19,6 @@ namespace Gallenia.Device.UI.Views
 
         private static object CreatePresentationConverter() => new PresentationConverter();
 
-        private static object CreateStorageSummaryConverter() => new StorageSummaryConverter();
-
         private static object CreateLayoutSelectedConverter() => new LayoutSelectedConverter();
 
         private static IDataTemplate CreateCameraStreamMetricsTemplate()
@@ -148,6 +146,30 @@ namespace Gallenia.Device.UI.Views
         private static IDataTemplate CreatePlaybackStreamTemplate()
         {
             return new FuncDataTemplate<PlaybackStreamViewModel>((_, _) => CreatePlaybackStreamContent());
+        }
+
+        // One synced camera: its lane colour, its title and a button that takes it off.
+        private static Control CreatePlaybackStreamContent()
+        {
+            var remove = new Button
+            {
+                Classes = { "icon", "small", "subtle" },
+                Content = CreateSmallSymbol("IconClose"),
+                [!Button.CommandProperty] = new Binding("RemoveCommand"),
+                [!Visual.IsVisibleProperty] = new Binding("CanRemove")
+            };
+            ToolTip.SetTip(remove, "برداشتن از پخش هم‌زمان");
+            return new StackPanel
+            {
+                Orientation = Orientation.Horizontal,
+                Spacing = 8d,
+                Children =
+                {
+                    new Border { Width = 10d, Height = 10d, CornerRadius = new CornerRadius(5d), [!Border.BackgroundProperty] = new Binding("Brush"), VerticalAlignment = VerticalAlignment.Center },
+                    new TextBlock { [!TextBlock.TextProperty] = new Binding("Title"), VerticalAlignment = VerticalAlignment.Center, TextTrimming = TextTrimming.CharacterEllipsis },
+                    remove
+                }
+            };
         }
 
         private static Symbol CreateSmallSymbol(string iconKey)

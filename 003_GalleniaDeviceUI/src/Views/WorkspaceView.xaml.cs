@@ -11,7 +11,6 @@ using Avalonia.Media;
 using Avalonia.Platform.Storage;
 using Gallenia.Device.UI.Controls;
 using Gallenia.Device.UI.ViewModels;
-using Gallenia.Device.UI.ViewModels.Workspaces;
 
 namespace Gallenia.Device.UI.Views;
 

@@ -21,12 +21,12 @@ public sealed record DisplayPlan(string? Main, IReadOnlyList<string> Walls)
             ?? (connected.Length > 0 && connected.All(p => settings.RoleOf(p) == DisplayRole.Off) ? connected[0] : null);
         // Main uses one output, e.g. maxOutputs 4 leaves 3 wall slots.
         int budget = Math.Max(0, maxOutputs - (main != null ? 1 : 0));
-        // Pinned walls come first by number, with ties in connection order. Other ports follow in
-        // connection order until the budget runs out.
+        // Pinned walls come first by number, with ties in connection order. Auto ports follow in
+        // connection order until the budget runs out; an Off port shows nothing.
         var walls = connected
             .Where(p => p != main && settings.RoleOf(p) == DisplayRole.Wall)
             .OrderBy(settings.NumberOf)
-            .Concat(connected.Where(p => p != main && settings.RoleOf(p) is DisplayRole.Auto or DisplayRole.Off))
+            .Concat(connected.Where(p => p != main && settings.RoleOf(p) == DisplayRole.Auto))
             .Take(budget).ToArray();
         return new DisplayPlan(main, walls);
     }

@@ -60,6 +60,9 @@ public sealed partial class CameraCardDrag
     public FolderChoice? TargetFolder { get; private set; }
     public int? TargetChannel { get; private set; }
 
+    /// <summary>True while the pointer is over a folder or a channel the cameras can be dropped on.</summary>
+    private bool Allowed => TargetFolder is not null || TargetChannel is not null;
+
     private CameraRowViewModel? Row => _card.DataContext as CameraRowViewModel;
 
     /// <summary>

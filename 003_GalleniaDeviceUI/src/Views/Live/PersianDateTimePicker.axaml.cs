@@ -7,7 +7,7 @@ public partial class PersianDateTimePicker : UserControl
 {
     public PersianDateTimePicker()
     {
-        // Loads the XAML; its compiled bindings expect a PersianDateTimePickerViewModel
+        // Loads the XAML; its compiled bindings expect a PersianDateTimeSelection
         // DataContext.
         InitializeComponent();
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
@@ -25,7 +26,22 @@ public partial class PtzPanelView : UserControl
     /// <summary>Raised when the operator closes/dismisses the panel (close button or Esc).</summary>
     public event Action? CloseRequested;
 
-    public PtzPanelView() => InitializeComponent();
+    public PtzPanelView()
+    {
+        InitializeComponent();
+        // The press-hold buttons, the arrow keys, focus loss and the joystick drive the motion.
+        WireDirection(Up, 0, 1);
+        WireDirection(Down, 0, -1);
+        WireDirection(Left, -1, 0);
+        WireDirection(Right, 1, 0);
+        WireZoom(ZoomIn, 1);
+        WireZoom(ZoomOut, -1);
+        AddHandler(KeyDownEvent, OnDirectionKey, RoutingStrategies.Tunnel);
+        AddHandler(KeyUpEvent, OnDirectionKeyUp, RoutingStrategies.Tunnel);
+        LostFocus += OnFocusWithinLost;
+        Joystick.Moved += OnJoystickMoved;
+        Joystick.Released += OnJoystickReleased;
+    }
 
     private LivePtzViewModel? Model => DataContext as LivePtzViewModel;
 

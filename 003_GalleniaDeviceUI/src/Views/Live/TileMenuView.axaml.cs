@@ -155,9 +155,9 @@ public partial class TileMenuView : UserControl
                             },
                             new TextBlock
                             {
-                                [!TextBlock.TextProperty] = new Binding("Subtitle"),
+                                [!TextBlock.TextProperty] = new Binding("ChannelLabel"),
                                 Classes = { "muted" },
-                                [!Visual.IsVisibleProperty] = new Binding("HasSubtitle")
+                                [!Visual.IsVisibleProperty] = new Binding("ShowChannelLabel")
                             },
                             new StackPanel
                             {
@@ -168,7 +168,7 @@ public partial class TileMenuView : UserControl
                                     StateDot,
                                     new TextBlock
                                     {
-                                        [!TextBlock.TextProperty] = new Binding("StatusText"),
+                                        [!TextBlock.TextProperty] = new Binding("StateText"),
                                         Classes = { "muted" },
                                         TextWrapping = TextWrapping.Wrap,
                                         MaxWidth = 320
@@ -188,7 +188,7 @@ public partial class TileMenuView : UserControl
         // whereas the edit row is hidden outright.
         var addButton = CreateMenuRow("add", CreateIconLabel("IconPlus", "افزودن دوربین"), "افزودن دوربین");
         addButton[!Visual.IsVisibleProperty] = new Binding("!HasCamera");
-        addButton[!InputElement.IsEnabledProperty] = new Binding("CanManageCameras");
+        addButton[!InputElement.IsEnabledProperty] = new Binding("CanEdit");
         return addButton;
     }
 
@@ -236,7 +236,7 @@ public partial class TileMenuView : UserControl
         var customRange = new StackPanel
         {
             Spacing = 5,
-            [!Visual.IsVisibleProperty] = new Binding("IsCustomRangeOpen"),
+            [!Visual.IsVisibleProperty] = new Binding("CustomPlaybackExpanded"),
             Children =
             {
                 new TextBlock { Text = "شروع (شمسی)", FontSize = 11 },
@@ -260,7 +260,7 @@ public partial class TileMenuView : UserControl
         {
             Classes = { "glass-row" },
             Padding = new Thickness(4),
-            [!Visual.IsVisibleProperty] = new Binding("IsPlaybackMenuOpen"),
+            [!Visual.IsVisibleProperty] = new Binding("PlaybackExpanded"),
             Child = new StackPanel
             {
                 Spacing = 4,
@@ -287,7 +287,7 @@ public partial class TileMenuView : UserControl
 
         var editButton = CreateMenuRow("edit", CreateIconLabel("IconEdit", "ویرایش دوربین"), "ویرایش دوربین");
         // Hidden, not just disabled, for users who cannot manage cameras.
-        editButton[!Visual.IsVisibleProperty] = new Binding("CanManageCameras");
+        editButton[!Visual.IsVisibleProperty] = new Binding("CanEdit");
 
         var fullscreenButton = CreateMenuRow("fullscreen", CreateIconLabel("IconFullscreen", new Binding("FullscreenLabel")));
         // CreateMenuRow only accepts a fixed name. Bound labels therefore bind the automation name
@@ -322,15 +322,15 @@ public partial class TileMenuView : UserControl
         loginButton.Height = 30;
         // Login shows only while logged out, and the orientation panel only while logged in, so
         // the two replace each other.
-        loginButton[!Visual.IsVisibleProperty] = new Binding("!IsLoggedIn");
+        loginButton[!Visual.IsVisibleProperty] = new Binding("!CanControl");
 
         var ptzButton = CreateMenuRow("ptz", CreateIconLabel("IconPtzControl", "کنترل PTZ"), "کنترل PTZ");
-        ptzButton[!Visual.IsVisibleProperty] = new Binding("SupportsPtz");
+        ptzButton[!Visual.IsVisibleProperty] = new Binding("ShowPtz");
 
         var snapshotButton = CreateMenuRow("snapshot", CreateIconLabel("IconDownload", "عکس لحظه\u200Cای"), "عکس لحظه\u200Cای");
         snapshotButton[!Visual.IsVisibleProperty] = new Binding("CanSnapshot");
         // Disabled while a snapshot is in progress, so a click cannot start a second capture.
-        snapshotButton[!InputElement.IsEnabledProperty] = new Binding("!IsSnapshotBusy");
+        snapshotButton[!InputElement.IsEnabledProperty] = new Binding("!SnapshotBusy");
 
         // Message lines here and in the other panels are hidden only while their text is null.
         return new StackPanel
@@ -360,11 +360,11 @@ public partial class TileMenuView : UserControl
                 snapshotButton,
                 new TextBlock
                 {
-                    [!TextBlock.TextProperty] = new Binding("SnapshotMessage"),
+                    [!TextBlock.TextProperty] = new Binding("SnapshotStatus"),
                     Classes = { "muted" },
                     Margin = new Thickness(12, 0),
                     TextWrapping = TextWrapping.Wrap,
-                    [!Visual.IsVisibleProperty] = new Binding("SnapshotMessage") { Converter = ObjectConverters.IsNotNull }
+                    [!Visual.IsVisibleProperty] = new Binding("SnapshotStatus") { Converter = ObjectConverters.IsNotNull }
                 },
                 CreateDetailsButton(),
                 CreateDetailsPanel()
@@ -379,15 +379,15 @@ public partial class TileMenuView : UserControl
     private Border CreateOrientationPanel()
     {
         var mirrorButton = CreateOrientationButton("mirror", "آینه افقی", "IconMirrorImage", "segment");
-        mirrorButton.BindClass("active", new Binding("Orientation.IsMirrored"), null);
+        mirrorButton.BindClass("active", new Binding("Orientation.Mirror"), null);
 
         var flipButton = CreateOrientationButton("flip", "وارونگی عمودی", "IconFlipImage", "segment");
-        flipButton.BindClass("active", new Binding("Orientation.IsFlipped"), null);
+        flipButton.BindClass("active", new Binding("Orientation.Flip"), null);
 
         return new Border
         {
             Padding = new Thickness(6, 3),
-            [!Visual.IsVisibleProperty] = new Binding("IsLoggedIn"),
+            [!Visual.IsVisibleProperty] = new Binding("CanControl"),
             Child = new StackPanel
             {
                 Spacing = 8,
@@ -404,7 +404,7 @@ public partial class TileMenuView : UserControl
                             new TextBlock
                             {
                                 [Grid.ColumnProperty] = 1,
-                                [!TextBlock.TextProperty] = new Binding("OrientationSummary"),
+                                [!TextBlock.TextProperty] = new Binding("RotationLabel"),
                                 FontSize = 12,
                                 Classes = { "muted" }
                             }
@@ -415,7 +415,7 @@ public partial class TileMenuView : UserControl
                         Orientation = Orientation.Horizontal,
                         ItemSpacing = 3,
                         LineSpacing = 6,
-                        [!InputElement.IsEnabledProperty] = new Binding("!IsOrientationBusy"),
+                        [!InputElement.IsEnabledProperty] = new Binding("!OrientationBusy"),
                         Children =
                         {
                             CreateOrientationButton("rotate-left", "چرخش به چپ", "IconRotateLeft", "subtle"),
@@ -427,10 +427,10 @@ public partial class TileMenuView : UserControl
                     },
                     new TextBlock
                     {
-                        [!TextBlock.TextProperty] = new Binding("OrientationMessage"),
+                        [!TextBlock.TextProperty] = new Binding("OrientationStatus"),
                         Classes = { "muted" },
                         TextWrapping = TextWrapping.Wrap,
-                        [!Visual.IsVisibleProperty] = new Binding("OrientationMessage") { Converter = ObjectConverters.IsNotNull }
+                        [!Visual.IsVisibleProperty] = new Binding("OrientationStatus") { Converter = ObjectConverters.IsNotNull }
                     }
                 }
             }
@@ -445,11 +445,11 @@ public partial class TileMenuView : UserControl
         var expandIcon = CreateSymbol("IconPlus", small: true);
         // The icon would otherwise land in column 0 on top of the info symbol.
         Grid.SetColumn(expandIcon, 2);
-        expandIcon[!Visual.IsVisibleProperty] = new Binding("!IsDetailsOpen");
+        expandIcon[!Visual.IsVisibleProperty] = new Binding("!DetailsExpanded");
 
         var collapseIcon = CreateSymbol("IconMinus", small: true);
         Grid.SetColumn(collapseIcon, 2);
-        collapseIcon[!Visual.IsVisibleProperty] = new Binding("IsDetailsOpen");
+        collapseIcon[!Visual.IsVisibleProperty] = new Binding("DetailsExpanded");
 
         return CreateMenuRow(
             "details",
@@ -481,7 +481,7 @@ public partial class TileMenuView : UserControl
     {
         return new Border
         {
-            [!Visual.IsVisibleProperty] = new Binding("IsDetailsOpen"),
+            [!Visual.IsVisibleProperty] = new Binding("DetailsExpanded"),
             [!Border.BackgroundProperty] = new DynamicResourceExtension("SurfaceRaised"),
             CornerRadius = new CornerRadius(12),
             Padding = new Thickness(12),
@@ -491,12 +491,12 @@ public partial class TileMenuView : UserControl
                 Spacing = 5,
                 Children =
                 {
-                    CreateDetailRow("نشانی دوربین", "Address"),
-                    CreateDetailRow("سازنده", "Manufacturer"),
+                    CreateDetailRow("نشانی دوربین", "Host"),
+                    CreateDetailRow("سازنده", "Vendor"),
                     CreateDetailRow("مدل", "Model"),
-                    CreateDetailRow("نسخه فریمور", "FirmwareVersion", wrap: true),
-                    CreateDetailRow("شماره سریال", "SerialNumber", wrap: true),
-                    CreateDetailRow("نشانی MAC", "MacAddress"),
+                    CreateDetailRow("نسخه فریمور", "Firmware", wrap: true),
+                    CreateDetailRow("شماره سریال", "Serial", wrap: true),
+                    CreateDetailRow("نشانی MAC", "Mac"),
                     CreateDetailRow("وضوح تصویر", "Resolution"),
                     CreateDetailRow("کدک", "Codec"),
                     new Border
@@ -504,15 +504,15 @@ public partial class TileMenuView : UserControl
                         Height = 1,
                         [!Border.BackgroundProperty] = new DynamicResourceExtension("ButtonEdge")
                     },
-                    CreateDetailRow("وضعیت ضبط", "RecordingStatus", latin: false),
-                    CreateDetailRow("روزهای ضبط", "RecordingDays", latin: false),
-                    CreateDetailRow("حجم ضبط", "RecordingSize", latin: false),
+                    CreateDetailRow("وضعیت ضبط", "Recording", latin: false),
+                    CreateDetailRow("روزهای ضبط", "RecordedDays", latin: false),
+                    CreateDetailRow("حجم ضبط", "RecordedSize", latin: false),
                     new TextBlock
                     {
-                        [!TextBlock.TextProperty] = new Binding("DetailsMessage"),
+                        [!TextBlock.TextProperty] = new Binding("DetailsStatus"),
                         Classes = { "muted" },
                         TextWrapping = TextWrapping.Wrap,
-                        [!Visual.IsVisibleProperty] = new Binding("DetailsMessage") { Converter = ObjectConverters.IsNotNull }
+                        [!Visual.IsVisibleProperty] = new Binding("DetailsStatus") { Converter = ObjectConverters.IsNotNull }
                     }
                 }
             }

@@ -7,18 +7,11 @@ using Avalonia.Media;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.Collections;
 using Gallenia.Device.UI.Controls;
-using Gallenia.Device.UI.Resources;
-using Gallenia.Device.UI.ViewModels.SystemSettings;
 
 namespace Gallenia.Device.UI.Views.SystemSettings
 {
     public partial class BandwidthMonitorView : UserControl
     {
-        public BandwidthMonitorView()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Every binding here resolves against the row's inherited DataContext, so the item must
         /// expose Icon, Accent, Name, Detail, Route, RouteBrush, Segments and Rate.

@@ -4,9 +4,7 @@ using Avalonia.Controls;
 using Avalonia.Controls.Templates;
 using Avalonia.Interactivity;
 using Avalonia.VisualTree;
-using Gallenia.Device.Contracts.Models;
 using Gallenia.Device.UI.Controls;
-using Gallenia.Device.UI.ViewModels.SystemSettings;
 
 namespace Gallenia.Device.UI.Views.SystemSettings;
 

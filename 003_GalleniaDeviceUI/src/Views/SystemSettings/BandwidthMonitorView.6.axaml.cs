@@ -15,15 +15,6 @@ namespace Gallenia.Device.UI.Views.SystemSettings
     /// </summary>
     public partial class BandwidthMonitorView : UserControl
     {
-        public BandwidthMonitorView()
-        {
-            InitializeComponent();
-        }
-        private void InitializeComponent()
-        {
-            global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
-        }
-
         /// <summary>
         /// Builds one slot row. All bindings are relative paths, so they resolve against the row's
         /// inherited DataContext, which is expected to be a single slot item.

@@ -21,11 +21,6 @@ namespace Gallenia.Device.UI.Views.SystemSettings
     /// </summary>
     public partial class BandwidthMonitorView : UserControl
     {
-        public BandwidthMonitorView()
-        {
-            AvaloniaXamlLoader.Load(this);
-        }
-
         /// <summary>
         /// One selectable camera row: preview, name/address/warning,
         /// current RX/TX rates and the RX/TX history sparkline.

@@ -30,7 +30,7 @@ public partial class LicenseView : UserControl
 
         AddStyles();
 
-        var licenseEntry = BuildLicenseEntryTemplate();
+        var licenseEntry = CreateLicenseEntryTemplate();
         Resources.Add("LicenseEntry", licenseEntry);
 
         var header = new Grid
@@ -70,7 +70,7 @@ public partial class LicenseView : UserControl
                         new TextBlock { Text = "شناسهٔ دستگاه", Classes = { "muted" }, FontSize = 11 },
                         new SelectableTextBlock
                         {
-                            [!TextBlock.TextProperty] = new Binding("Status.DeviceId") { FallbackValue = "" },
+                            [!TextBlock.TextProperty] = new Binding("License.DeviceSerial") { FallbackValue = "" },
                             Classes = { "latin" },
                             FontSize = 13,
                             FontWeight = FontWeight.SemiBold,
@@ -102,7 +102,7 @@ public partial class LicenseView : UserControl
                     },
                     new TextBlock
                     {
-                        [!TextBlock.TextProperty] = new Binding("ChannelSummary"),
+                        [!TextBlock.TextProperty] = new Binding("LicenseChannelsText"),
                         FontSize = 80,
                         FontWeight = FontWeight.Bold,
                         [!TextBlock.ForegroundProperty] = new DynamicResourceExtension("GalleniaTealBrush"),
@@ -111,7 +111,7 @@ public partial class LicenseView : UserControl
                     },
                     new TextBlock
                     {
-                        [!TextBlock.TextProperty] = new Binding("ChannelTier"),
+                        [!TextBlock.TextProperty] = new Binding("LicenseChannelsDetail"),
                         Classes = { "muted" },
                         FontSize = 12,
                         HorizontalAlignment = HorizontalAlignment.Center,
@@ -125,7 +125,7 @@ public partial class LicenseView : UserControl
         var featureList = new ItemsControl
         {
             Name = "LicenseFeatureList",
-            [!ItemsControl.ItemsSourceProperty] = new Binding("Features"),
+            [!ItemsControl.ItemsSourceProperty] = new Binding("LicenseFeatureTiles"),
             ItemsPanel = new FuncTemplate<Panel?>(() => new WrapPanel()),
             ItemTemplate = new FuncDataTemplate<LicenseFeatureTile>((_, _) => BuildFeatureTile()),
         };
@@ -157,7 +157,7 @@ public partial class LicenseView : UserControl
                                 new TextBlock
                                 {
                                     [Grid.ColumnProperty] = 1,
-                                    [!TextBlock.TextProperty] = new Binding("RangeText"),
+                                    [!TextBlock.TextProperty] = new Binding("LicenseFeaturesSummary"),
                                     Classes = { "muted" },
                                     FontSize = 12,
                                     VerticalAlignment = VerticalAlignment.Center,
@@ -174,7 +174,7 @@ public partial class LicenseView : UserControl
         var itemList = new ItemsControl
         {
             Name = "LicenseItemList",
-            [!ItemsControl.ItemsSourceProperty] = new Binding("ApplicableItems"),
+            [!ItemsControl.ItemsSourceProperty] = new Binding("LicenseItemRows"),
             ItemTemplate = new FuncDataTemplate<LicenseItemRow>((_, _) => BuildItemRow()),
         };
 
@@ -283,7 +283,7 @@ public partial class LicenseView : UserControl
                                 Classes = { "chip" },
                                 Child = new TextBlock
                                 {
-                                    [!TextBlock.TextProperty] = new Binding("OnlineLicenseSummary"),
+                                    [!TextBlock.TextProperty] = new Binding("OnlineLicensesSummary"),
                                 },
                             },
                         },
@@ -293,7 +293,7 @@ public partial class LicenseView : UserControl
                         Text = "مجوز آنلاینی ثبت نشده است",
                         Classes = { "muted" },
                         FontSize = 12,
-                        [!IsVisibleProperty] = new Binding("OnlineLicenseEmpty"),
+                        [!IsVisibleProperty] = new Binding("NoOnlineLicenses"),
                         Margin = new Thickness(0, 4, 0, 4),
                     },
                     new ItemsControl
@@ -308,7 +308,7 @@ public partial class LicenseView : UserControl
         var usbList = new ItemsControl
         {
             Name = "LicenseUsbList",
-            [!ItemsControl.ItemsSourceProperty] = new Binding("UsbCards"),
+            [!ItemsControl.ItemsSourceProperty] = new Binding("LicenseUsbKeys"),
             ItemTemplate = new FuncDataTemplate<LicenseUsbCard>((_, _) => BuildUsbCard()),
         };
 
@@ -355,7 +355,7 @@ public partial class LicenseView : UserControl
                                 Classes = { "chip" },
                                 Child = new TextBlock
                                 {
-                                    [!TextBlock.TextProperty] = new Binding("OfflineLicenseSummary"),
+                                    [!TextBlock.TextProperty] = new Binding("OfflineLicensesSummary"),
                                 },
                             },
                         },
@@ -365,7 +365,7 @@ public partial class LicenseView : UserControl
                         Text = "هیچ فلش مجوزی به دستگاه وصل نیست",
                         Classes = { "muted" },
                         FontSize = 12,
-                        [!IsVisibleProperty] = new Binding("UsbEmpty"),
+                        [!IsVisibleProperty] = new Binding("NoUsbKeys"),
                         Margin = new Thickness(0, 4, 0, 4),
                     },
                     usbList,
@@ -397,22 +397,22 @@ public partial class LicenseView : UserControl
 
         var blockedIssues = new ItemsControl
         {
-            [!ItemsControl.ItemsSourceProperty] = new Binding("Status.BlockedIssues") { FallbackValue = null },
-            [!IsVisibleProperty] = new Binding("HasBlocked"),
+            [!ItemsControl.ItemsSourceProperty] = new Binding("License.Issues") { FallbackValue = null },
+            [!IsVisibleProperty] = new Binding("LicenseHasIssues"),
             ItemTemplate = new FuncDataTemplate<LicenseIssue>((_, _) => BuildIssueBanner()),
         };
 
         var bundleInput = new StackPanel
         {
             Spacing = 4,
-            [!IsVisibleProperty] = new Binding("BlockedAny"),
+            [!IsVisibleProperty] = new Binding("LicenseManual"),
             Children =
             {
                 new TextBlock { Text = "افزودن بستهٔ مجوز", FontWeight = FontWeight.SemiBold },
                 new TextBlock { Text = "متن بسته را در کادر زیر جای\u200Cگذاری کنید.", Classes = { "muted" }, FontSize = 12 },
                 new TextBox
                 {
-                    [!TextBox.TextProperty] = new Binding("ActivationCodeInput"),
+                    [!TextBox.TextProperty] = new Binding("LicensePackText"),
                     AcceptsReturn = true,
                     MinHeight = 72,
                     Height = 72,
@@ -432,7 +432,7 @@ public partial class LicenseView : UserControl
                     [!Button.CommandProperty] = new Binding("ActivateDemoCommand"),
                     VerticalAlignment = VerticalAlignment.Center,
                     Margin = new Thickness(0, 0, 10, 6),
-                    [!IsVisibleProperty] = new Binding("Status.NeedsDemoActivation") { FallbackValue = "False" },
+                    [!IsVisibleProperty] = new Binding("License.DemoAvailable") { FallbackValue = "False" },
                     Content = new TextBlock
                     {
                         Text = "فعال\u200Cسازی لایسنس دمو",
@@ -442,10 +442,10 @@ public partial class LicenseView : UserControl
                 new Button
                 {
                     Classes = { "primary", "compact" },
-                    [!Button.CommandProperty] = new Binding("ActivateCommand"),
+                    [!Button.CommandProperty] = new Binding("SyncLicenseCommand"),
                     VerticalAlignment = VerticalAlignment.Center,
                     Margin = new Thickness(0, 0, 10, 6),
-                    [!IsVisibleProperty] = new Binding("!BlockedAny"),
+                    [!IsVisibleProperty] = new Binding("!LicenseManual"),
                     Content = new StackPanel
                     {
                         Orientation = Orientation.Horizontal,
@@ -468,10 +468,10 @@ public partial class LicenseView : UserControl
                 new Button
                 {
                     Classes = { "primary", "compact" },
-                    [!Button.CommandProperty] = new Binding("InstallLicenseCommand"),
+                    [!Button.CommandProperty] = new Binding("InstallPackCommand"),
                     VerticalAlignment = VerticalAlignment.Center,
                     Margin = new Thickness(0, 0, 10, 6),
-                    [!IsVisibleProperty] = new Binding("BlockedAny"),
+                    [!IsVisibleProperty] = new Binding("LicenseManual"),
                     Content = new StackPanel
                     {
                         Orientation = Orientation.Horizontal,
@@ -492,7 +492,7 @@ public partial class LicenseView : UserControl
                 },
                 new TextBlock
                 {
-                    [!TextBlock.TextProperty] = new Binding("ActivationStatus"),
+                    [!TextBlock.TextProperty] = new Binding("LicensePackResult"),
                     Classes = { "muted" },
                     FontSize = 13,
                     VerticalAlignment = VerticalAlignment.Center,
@@ -502,10 +502,13 @@ public partial class LicenseView : UserControl
             },
         };
 
-        Content = new StackPanel
+        Content = new ScrollViewer
         {
-            Spacing = 16,
-            Children = { header, channels, items, licenses, blockedIssues, bundleInput, actions },
+            Content = new StackPanel
+            {
+                Spacing = 16,
+                Children = { header, channels, items, licenses, blockedIssues, bundleInput, actions },
+            },
         };
 
         nameScope.Register("LicenseChannelsHero", hero);

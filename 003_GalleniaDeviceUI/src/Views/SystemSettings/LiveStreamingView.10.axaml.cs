@@ -2,6 +2,7 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Shapes;
 using Avalonia.Data;
+using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;
@@ -9,8 +10,6 @@ using Gallenia.Device.UI.Controls;
 namespace Gallenia.Device.UI.Views.SystemSettings;
 public partial class LiveStreamingView : UserControl
 {
-    public LiveStreamingView() => AvaloniaXamlLoader.Load(this);
-
     /// <summary>
     /// Builds one destination card. Every binding is relative to the card's DataContext, so the
     /// same tree serves any destination item; nothing here holds per-destination state.

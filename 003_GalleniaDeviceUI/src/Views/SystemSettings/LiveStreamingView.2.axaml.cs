@@ -1,6 +1,7 @@
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Presenters;
+using Avalonia.Controls.Primitives;
 using Avalonia.Controls.Shapes;
 using Avalonia.Controls.Templates;
 using Avalonia.Data;
@@ -42,11 +43,11 @@ public partial class LiveStreamingView : UserControl
 
         AddStyles();
 
-        Resources.Add("BrandMark", CreateBrandMark());
+        Resources.Add("BrandMark", CreateStreamBrandTemplate());
         // BuildHeader fetches "BrandMark" with FindResource, which looks it up only once at that
         // moment. Both resources must therefore be in Resources before BuildHeader runs, or the
         // brand mark gets no template.
-        Resources.Add("StreamTestPanel", CreateStreamTestPanel());
+        Resources.Add("StreamTestPanel", CreateStreamTestTemplate());
 
         // MaxWidth keeps lines and cards readable on wide screens. The panel never grows past 1240
         // units.
@@ -58,9 +59,9 @@ public partial class LiveStreamingView : UserControl
         // The error line is bound to HasError, so it takes no space unless the view model reports
         // an error.
         var error = new TextBlock { TextWrapping = TextWrapping.Wrap };
-        error.Bind(TextBlock.TextProperty, Vm("ErrorMessage"));
+        error.Bind(TextBlock.TextProperty, Vm("Notice"));
         error.Bind(TextBlock.ForegroundProperty, Dyn("Danger"));
-        error.Bind(IsVisibleProperty, Vm("HasError"));
+        error.Bind(IsVisibleProperty, Vm("HasNotice"));
         root.Children.Add(error);
 
         root.Children.Add(BuildLicenseCard());
@@ -73,13 +74,15 @@ public partial class LiveStreamingView : UserControl
             ContentTemplate = new FuncDataTemplate<StreamEditorViewModel>((model, _) => BuildStreamEditor(model)),
         };
         editor.Bind(ContentControl.ContentProperty, Vm("Editor"));
+        // A set ContentTemplate is built even for null content, so the closed editor is hidden.
+        editor.Bind(IsVisibleProperty, Vm("EditorOpen"));
         root.Children.Add(editor);
 
         var streams = new ItemsControl
         {
             ItemTemplate = new FuncDataTemplate<StreamCardViewModel>((card, _) => BuildStreamCard(card)),
         };
-        streams.Bind(ItemsControl.ItemsSourceProperty, Vm("Streams"));
+        streams.Bind(ItemsControl.ItemsSourceProperty, Vm("Cards"));
         root.Children.Add(streams);
 
         root.Children.Add(BuildHistoryCard());
@@ -342,7 +345,7 @@ public partial class LiveStreamingView : UserControl
         card.Child = grid;
 
         var brandMark = new ContentControl { Width = 34, Height = 34 };
-        brandMark.Bind(ContentControl.ContentProperty, Vm("Brands.Primary"));
+        brandMark.Bind(ContentControl.ContentProperty, Vm("Brands[0]"));
         // The template is a one-time lookup rather than a dynamic resource, so replacing
         // "BrandMark" later does not restyle this control.
         brandMark.SetValue(ContentControl.ContentTemplateProperty, this.FindResource("BrandMark"));
@@ -394,7 +397,7 @@ public partial class LiveStreamingView : UserControl
         chips.Children.Add(Chip("آزمایش اتصال با پیام روشن"));
 
         var summaryText = new TextBlock();
-        summaryText.Bind(TextBlock.TextProperty, Vm("LiveSummary"));
+        summaryText.Bind(TextBlock.TextProperty, Vm("EncoderText"));
         var summary = new Border
         {
             Classes = { "chip", "muted" },
@@ -403,7 +406,7 @@ public partial class LiveStreamingView : UserControl
         };
         // The summary chip is shown only when HasLiveSummary is true, so an empty LiveSummary
         // leaves no blank chip behind.
-        summary.Bind(IsVisibleProperty, Vm("HasLiveSummary"));
+        summary.Bind(IsVisibleProperty, Vm("HasEncoderText"));
         chips.Children.Add(summary);
 
         var add = new Button
@@ -414,10 +417,10 @@ public partial class LiveStreamingView : UserControl
             Content = IconAndText(Icon("IconPlus"), "افزودن مقصد پخش"),
         };
         Grid.SetColumn(add, 2);
-        add.Bind(Button.CommandProperty, Vm("AddStreamCommand"));
+        add.Bind(Button.CommandProperty, Vm("AddCommand"));
         // When adding is not allowed, the button is hidden rather than disabled, so the header has
         // no dead control.
-        add.Bind(IsVisibleProperty, Vm("CanAddStream"));
+        add.Bind(IsVisibleProperty, Vm("CanAdd"));
         grid.Children.Add(add);
 
         return card;
@@ -428,7 +431,7 @@ public partial class LiveStreamingView : UserControl
         var card = Card();
         // The licence card is only shown while the module is missing. The editor, stream list and
         // history below it get their own visibility from the view model, not from this flag.
-        card.Bind(IsVisibleProperty, Vm("IsLicenseMissing"));
+        card.Bind(IsVisibleProperty, Vm("ShowLock"));
 
         var grid = new Grid { ColumnDefinitions = new ColumnDefinitions("Auto,*,Auto"), ColumnSpacing = 16 };
         card.Child = grid;
@@ -467,7 +470,7 @@ public partial class LiveStreamingView : UserControl
     private Border BuildEmptyCard()
     {
         var card = Card();
-        card.Bind(IsVisibleProperty, Vm("IsEmpty"));
+        card.Bind(IsVisibleProperty, Vm("ShowEmpty"));
         card.Padding = new Thickness(24, 28);
 
         var icon = Icon("IconLink", "large", "accent");
@@ -543,7 +546,7 @@ public partial class LiveStreamingView : UserControl
         more.Bind(Button.CommandProperty, Vm("ShowMoreHistoryCommand"));
         // The button appears only while the view model reports more rows to load; each press runs
         // ShowMoreHistoryCommand.
-        more.Bind(IsVisibleProperty, Vm("CanShowMoreHistory"));
+        more.Bind(IsVisibleProperty, Vm("HistoryHasMore"));
         body.Children.Add(more);
 
         return card;

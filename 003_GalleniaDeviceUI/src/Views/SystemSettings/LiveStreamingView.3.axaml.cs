@@ -8,21 +8,12 @@ using Avalonia.Media;
 using Gallenia.Device.UI.ViewModels;
 using System.Net.Http;
 using System.Text.Json;
+using Path = Avalonia.Controls.Shapes.Path;
 
 namespace Gallenia.Device.UI.Views.SystemSettings
 {
     public partial class LiveStreamingView : UserControl
     {
-        public LiveStreamingView()
-        {
-            InitializeComponent();
-        }
-
-        private void InitializeComponent()
-        {
-            AvaloniaXamlLoader.Load(this);
-        }
-
         private static IDataTemplate CreateStreamBrandTemplate()
         {
             return new FuncDataTemplate<StreamBrand>((brand, _) =>

@@ -5,11 +5,8 @@ using Avalonia.Data;
 using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Media;
-using Gallenia.Device.UI.Models;
-using Gallenia.Device.UI.Localization;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
-using Gallenia.Device.UI.Views.Networks;
 using Avalonia.Threading;
 
 namespace Gallenia.Device.UI.Views.SystemSettings;

@@ -6,7 +6,7 @@ namespace Gallenia.Device.UI.Views.SystemSettings
     public partial class StartupOverlay : UserControl
     {
         /// <summary>
-        /// Expects a MainWindowViewModel DataContext; the XAML bindings are compiled against that
+        /// Expects a ShellViewModel DataContext; the XAML bindings are compiled against that
         /// type.
         /// </summary>
         public StartupOverlay()

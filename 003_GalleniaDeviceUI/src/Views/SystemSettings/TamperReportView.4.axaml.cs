@@ -17,11 +17,6 @@ public partial class TamperReportView : UserControl
     /// </summary>
     public static readonly FuncDataTemplate<object> TileTemplate = new((_, _) => BuildTile());
 
-    public TamperReportView()
-    {
-        InitializeComponent();
-    }
-
     private static Control BuildTile()
     {
         var tile = new Border();

@@ -8,8 +8,6 @@ namespace Gallenia.Device.UI.Views.SystemSettings;
 
 public partial class TamperReportView : UserControl
 {
-    public TamperReportView() => AvaloniaXamlLoader.Load(this);
-
     private static TileGrid BuildTilePanel()
     {
         var grid = new TileGrid();

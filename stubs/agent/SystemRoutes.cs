@@ -1,0 +1,312 @@
+// Stand-in for the device's agent service: the system tabs (device info, time, update, network,
+// ports, monitoring, reports, restreaming), alarms and alerts, the module-licensed analytics (not
+// licensed: refused), the cloud link (registered, no owner account or plan) and the Melbelia bot (not configured).
+using System.Security.Cryptography;
+using System.Text.Json.Nodes;
+using Gallenia.Device.Contracts;
+
+namespace Gallenia.Stubs.Agent;
+
+public static class SystemRoutes
+{
+    public static void Map(WebApplication app, Store s)
+    {
+        var started = DateTimeOffset.Now;
+        Cam[] Cams() { lock (s.Gate) return [.. s.Cameras.OrderBy(c => c.Channel)]; }
+        long RecordedBytes(Cam c) => s.Segments(c.Channel).Sum(x => x.Bytes);
+        double Bps(Cam c) => s.Segments(c.Channel).LastOrDefault() is { } x && (x.End - x.Start).TotalSeconds is > 0 and var sec ? x.Bytes * 8 / sec : 0;
+
+        // Device, time, update, power.
+        NetworkSettingsResponse Network() => new(s.Hostname,
+            [new("lo", "00:00:00:00:00:00", true, null, "loopback", "", ["127.0.0.1/8"], "", [], true, Net, "", "loopback", "uplink")],
+            new(Exposure.Discovery, false, false, "discovery is not served by the stand-in"), new(Exposure.Upnp, false, "", [], "no gateway"),
+            Pending, "lo", "lo", Routes);
+        DeviceResources Resources()
+        {
+            var drive = new DriveInfo(s.StateDir);
+            var mem = GC.GetGCMemoryInfo();
+            return new((long)(DateTimeOffset.Now - started).TotalSeconds, Environment.ProcessorCount, mem.TotalAvailableMemoryBytes, null, drive.TotalSize, drive.AvailableFreeSpace);
+        }
+        app.MapGet("/api/device/info", () => new DeviceInfoSnapshot(new SystemInfo(s.Serial, "Gallenia NVR (stand-in)", "1.0.0", s.Hostname, s.TimeZone, s.SetupCompleted),
+            Network(), Ports, Resources()));
+        app.MapGet("/api/system/resources", Resources);
+        app.MapGet("/api/system/usage", () =>
+        {
+            var drive = new DriveInfo(s.StateDir);
+            var cpu = File.ReadLines("/proc/stat").First().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(ulong.Parse).ToArray();
+            return new SystemUsageSample(cpu.Aggregate(0UL, (a, b) => a + b), cpu[3], Environment.WorkingSet, GC.GetGCMemoryInfo().TotalAvailableMemoryBytes,
+                drive.TotalSize - drive.AvailableFreeSpace, drive.TotalSize, true);
+        });
+        app.MapGet("/api/system/graphics", () => new GraphicsReport("software", "none", false, false, false, false, false, [], [], "No GPU on the stand-in; video is decoded in software."));
+        app.MapGet("/api/system/gpu", () => Api.Error(404, "GPU پیدا نشد."));
+        app.MapPost("/api/system/logs/send", () => Api.Error(409, "دستگاه به فضای ابری وصل نیست."));
+        string? operationError = null;
+        app.MapPost("/api/system/power", (PowerRequest r) => r.Action is "reboot" or "poweroff"
+            ? Results.Json(new ApiMessage("دستور پذیرفته شد.")) : Api.Error(400, "دستور ناشناخته."));
+        app.MapPost("/api/system/factory-reset", (HttpContext ctx, FactoryResetRequest r) =>
+        {
+            lock (s.Gate)
+            {
+                if (Api.UserOf(ctx) is not { Role: "admin" } u || u.Password != r.Password) return Api.Error(403, "رمز مدیر نادرست است.");
+                s.Cameras.Clear(); s.Groups.Clear(); s.Views.Clear(); s.Users.Clear(); s.Tokens.Clear(); s.Documents.Clear(); s.RecordingDisks.Clear();
+                s.SetupCompleted = false;
+                if (r.EraseRecordings) foreach (var f in s.DiskFolders()) { Directory.Delete(f, true); Directory.CreateDirectory(f); }
+            }
+            _ = s.RefreshAsync();
+            return Results.Ok();
+        });
+        app.MapGet("/api/system/operation", () => operationError is null ? Results.NoContent() : Results.Json(new ApiMessage(operationError)));
+        string ntp = "pool.ntp.org", timeMode = "ntp";
+        TimeSpan offset = TimeSpan.Zero;
+        SystemTimeStatus Time() => new(DateTimeOffset.Now + offset, s.TimeZone, false, timeMode == "ntp", false, ntp, null, offset.TotalSeconds, true);
+        app.MapGet("/api/system/time", Time);
+        app.MapPut("/api/system/time", (SystemTimeRequest r) =>
+        {
+            if (r.Mode == "manual") { if (r.ManualTime is not { } t) return Api.Error(400, "زمان را وارد کنید."); offset = t - DateTimeOffset.Now; }
+            else if (r.Mode == "ntp") { offset = TimeSpan.Zero; ntp = string.IsNullOrWhiteSpace(r.NtpServer) ? ntp : r.NtpServer; }
+            else return Api.Error(400, "حالت ساعت معتبر نیست.");
+            timeMode = r.Mode;
+            return Results.Json(Time());
+        });
+        // The stand-in's release feed holds only the installed version: a check runs and finds it current.
+        var update = new SystemUpdateStatus("current", "1.0.0", BuiltInVersion: "1.0.0");
+        app.MapGet("/api/system/update", () => update);
+        app.MapPost("/api/system/update/check", () =>
+        {
+            update = update with { Phase = "checking", Error = null };
+            _ = Task.Delay(1500).ContinueWith(_ => update = update with { Phase = "current", AvailableVersion = null });
+            return Results.Ok();
+        });
+        app.MapPost("/api/system/update/install", () => update.AvailableVersion is null ? Api.Error(409, "نسخهٔ تازه‌ای برای نصب نیست.") : Results.Ok());
+
+        // Network (loopback only) with pending changes that need confirming.
+        app.MapGet("/api/network", () => new List<NetworkInterfaceInfo> { new("lo", "00:00:00:00:00:00", true, null, ["127.0.0.1"], "", false) });
+        // A change left unconfirmed past its window is rolled back: the settings stay as they were.
+        app.MapGet("/api/network/settings", () =>
+        {
+            if (Pending is { Phase: "awaiting-confirmation" } p && p.ExpiresAt < DateTimeOffset.Now)
+                (Pending, PendingApply) = (p with { Phase = "rolled-back", Message = "تأیید نشد؛ تنظیمات قبلی برگشت." }, null);
+            return Network();
+        });
+        IResult Change(string adapter, string kind, Action apply)
+        {
+            Pending = new NetworkPendingChange(Guid.NewGuid().ToString("N")[..8], adapter, "awaiting-confirmation", DateTimeOffset.Now.AddSeconds(60), "تغییر را تأیید کنید.", "admin", kind);
+            PendingApply = apply;
+            return Results.Json(Pending);
+        }
+        app.MapPut("/api/network/adapters/{name}", (string name, NetworkAdapterSettings r) =>
+            name != "lo" ? Api.Error(404, "کارت شبکه پیدا نشد.") : Change(name, "adapter", () => Net = r));
+        app.MapPut("/api/network/hostname", (NetworkHostnameRequest r) =>
+            string.IsNullOrWhiteSpace(r.Hostname) ? Api.Error(400, "نام دستگاه را وارد کنید.") : Change("", "hostname", () => s.Hostname = r.Hostname));
+        app.MapPut("/api/network/roles", (NetworkRolesRequest r) => Change("", "roles", () => { }));
+        app.MapPut("/api/network/routes", (NetworkRoutesRequest r) => Change("", "routes", () => Routes = r.Routes ?? []));
+        app.MapPost("/api/network/confirm", (NetworkConfirmRequest r) =>
+        {
+            if (Pending is not { Phase: "awaiting-confirmation" } p || p.Id != r.Id) return Api.Error(404, "تغییری در انتظار تأیید نیست.");
+            PendingApply?.Invoke();
+            Pending = p with { Phase = "confirmed", Message = "تغییر تأیید و ذخیره شد." };
+            return Results.Ok();
+        });
+        app.MapPut("/api/network/exposure", (NetworkExposureSettings r) => { Exposure = r; return Results.Ok(); });
+        app.MapPost("/api/network/adapters/{name}/wifi/scan", (string name) => Api.Error(404, "کارت بی‌سیم پیدا نشد."));
+        app.MapPut("/api/network/adapters/{name}/wifi", (string name, NetworkWifiConnectRequest r) => Api.Error(404, "کارت بی‌سیم پیدا نشد."));
+        app.MapDelete("/api/network/adapters/{name}/wifi", (string name) => Api.Error(404, "کارت بی‌سیم پیدا نشد."));
+        PortChange? portChange = null;
+        app.MapGet("/api/network/ports", () =>
+        {
+            if (portChange is { } c && c.ExpiresAt < DateTimeOffset.Now) portChange = null;
+            return new PortsResponse(Ports, portChange);
+        });
+        app.MapPut("/api/network/ports", (PortSettings r) =>
+        {
+            int[] used = [r.Http, r.Https, r.Discovery, r.Rtsp, r.Onvif, r.Vnc];
+            if (used.Distinct().Count() != used.Length || used.Any(x => x is < 1 or > 65535)) return Api.Error(400, "پورت‌ها باید یکتا و بین ۱ و ۶۵۵۳۵ باشند.");
+            return Results.Json(portChange = new PortChange(Guid.NewGuid().ToString("N")[..8], "admin", Ports, r, DateTimeOffset.Now, DateTimeOffset.Now.AddSeconds(60), "awaiting-confirmation"));
+        });
+        app.MapPost("/api/network/ports/confirm", (NetworkConfirmRequest r) =>
+        {
+            if (portChange?.Id != r.Id) return Api.Error(404, "تغییری در انتظار تأیید نیست.");
+            Ports = portChange.After;
+            portChange = null;
+            return Results.Ok();
+        });
+
+        // Monitoring and reports, from the cameras, their recordings and the disks.
+        app.MapGet("/api/monitoring/bandwidth", (string? range) =>
+        {
+            var cams = Cams().Select(c => new BandwidthCamera(c.Channel, c.Id, c.Name, s.StateOf(c), s.Recording(c.Channel), Bps(c), 0, 15, "h264",
+                1280, 720, [], [], RecordedBytes(c), 0, [], [])).ToArray();
+            return new BandwidthSnapshot(DateTimeOffset.Now, cams.Sum(c => c.InBps), 0, range ?? "live", 5, [], [], cams.Sum(c => c.TodayInBytes), 0,
+                cams.Sum(c => c.InBps), 0, started, cams, []);
+        });
+        app.MapGet("/api/monitoring/disks", (string? range) =>
+        {
+            var disks = s.DiskFolders().Select(f => (f, d: s.Disk(f), used: Cams().SelectMany(c => s.Segments(c.Channel)).Where(x => x.File.StartsWith(f + "/")).Sum(x => x.Bytes)))
+                .Select(x => new DiskEntry(Store.VolumeId(x.f), x.d.Serial, "folder", x.d.Role.ToString().ToLowerInvariant(), x.d.Model, x.f, "ok", false,
+                    x.d.SizeBytes, x.used, 0, 0, null, null, null, "unknown", null, [], [], 0, x.used, [], [], [])).ToArray();
+            return new DiskMonitorSnapshot(DateTimeOffset.Now, 0, Cams().Where(c => s.Recording(c.Channel)).Sum(c => Bps(c)) / 8, range ?? "live", 5, [], [],
+                0, disks.Sum(d => d.TodayWriteBytes), 0, 0, started, disks);
+        });
+        QualityCamera Quality(Cam c)
+        {
+            var online = s.StateOf(c) is "recording" or "online";
+            var up = c.LastSeen is { } seen ? Math.Min(100, 100 * (seen - started).TotalSeconds / Math.Max(1, (DateTimeOffset.Now - started).TotalSeconds)) : 0;
+            return new QualityCamera(c.Channel, c.Id, c.Name, c.Host, online ? "good" : "down", online, online ? 1 : null, online ? 0 : null, online ? 1 : null,
+                online ? 0 : 100, 0, online ? 0 : (DateTimeOffset.Now - started).TotalSeconds, up, 0, []);
+        }
+        app.MapGet("/api/reports/quality", (string? range, DateTimeOffset? from, DateTimeOffset? to) =>
+            new QualityReport(DateTimeOffset.Now, range ?? "day", from ?? started, to ?? DateTimeOffset.Now, 60, started, [.. Cams().Select(Quality)]));
+        app.MapGet("/api/reports/quality/{ch:int}", (int ch, string? range, DateTimeOffset? from, DateTimeOffset? to) =>
+            Cams().FirstOrDefault(c => c.Channel == ch) is { } c
+                ? Results.Json(new QualityDetail(Quality(c), range ?? "day", from ?? started, to ?? DateTimeOffset.Now, 60, [], [], [], [], []))
+                : Api.Error(404, "دوربین پیدا نشد."));
+        app.MapGet("/api/reports/tamper", () => new TamperReport(DateTimeOffset.Now, 300,
+            [.. Cams().Select(c => new TamperCamera(c.Channel, c.Id, c.Name, "unchecked", false, null, null, null, false, null, null, false))], []));
+        app.MapGet("/api/reports/tamper/{**path}", (string path) => Api.Error(404, "تصویری ثبت نشده است."));
+        app.MapPost("/api/reports/tamper/{**path}", (string path) => Api.Error(404, "دوربین پیدا نشد."));
+        var switches = new List<TopologySwitchSetting>();
+        app.MapGet("/api/reports/topology", () => new TopologyReport(DateTimeOffset.Now, null, false, [],
+            [.. Cams().Select(c => new TopologyCamera(c.Channel, c.Id, c.Name, c.Host, Store.Mac(c.Host), c.Model, "camera", null, null, null, null, null, null))],
+            [], null, null, null, ["127.0.0.1"]));
+        app.MapGet("/api/reports/topology/switches", () => switches.ToArray());
+        app.MapPost("/api/reports/topology/switches", (TopologySwitchSetting r) =>
+        {
+            switches.RemoveAll(x => x.Address == r.Address);
+            switches.Add(r with { HasCommunity = r.Community is { Length: > 0 }, Community = null });
+            return Results.Ok();
+        });
+        app.MapDelete("/api/reports/topology/switches/{address}", (string address) => switches.RemoveAll(x => x.Address == address) > 0 ? Results.Ok() : Api.Error(404, "سوییچ پیدا نشد."));
+        app.MapPost("/api/reports/topology/scan", () => Results.Ok());
+        app.MapPost("/api/reports/topology/cameras/{ch:int}/kind", (int ch, CameraKindRequest r) => Results.Ok());
+
+        // Restreaming is a licensed module: targets can be kept but not started.
+        var targets = new List<StreamTarget>();
+        StreamStatus Stopped(StreamTarget t) => new(t.Id, "stopped", null, 0, 0, 0, "none", [], null, null, 0, null);
+        app.MapGet("/api/streams", () => new StreamOverview([.. targets.Select(t => t with { Key = "", HasKey = t.Key.Length > 0 })],
+            [.. targets.Select(Stopped)], "libx264", false, 4, 0, 4, false));
+        app.MapGet("/api/streams/status", () => targets.Select(Stopped).ToArray());
+        app.MapGet("/api/streams/history", (int? limit) => Array.Empty<StreamHistoryEntry>());
+        app.MapPost("/api/streams", (StreamTarget t) => { t = t with { Id = Guid.NewGuid().ToString("N")[..8] }; targets.Add(t); return t with { Key = "", HasKey = t.Key.Length > 0 }; });
+        app.MapPut("/api/streams/{id}", (string id, StreamTarget t) =>
+        {
+            var i = targets.FindIndex(x => x.Id == id);
+            if (i < 0) return Api.Error(404, "مقصد پیدا نشد.");
+            targets[i] = t with { Id = id, Key = t.Key is { Length: > 0 } ? t.Key : targets[i].Key };
+            return Results.Json(targets[i] with { Key = "", HasKey = targets[i].Key.Length > 0 });
+        });
+        app.MapDelete("/api/streams/{id}", (string id) => targets.RemoveAll(x => x.Id == id) > 0 ? Results.Ok() : Api.Error(404, "مقصد پیدا نشد."));
+        app.MapPost("/api/streams/{id}/start", (string id) => Api.Error(403, "مجوز پخش زنده روی دستگاه نصب نیست."));
+        app.MapPost("/api/streams/{id}/stop", (string id) => targets.Select(Stopped).ToArray());
+        // A target test checks the settings, then stops at the restreaming licence.
+        var tests = new Dictionary<string, StreamTestResult>();
+        app.MapPost("/api/streams/test", (StreamTestRequest r) =>
+        {
+            var id = Guid.NewGuid().ToString("N")[..8];
+            var urlOk = Uri.TryCreate(r.Target.ServerUrl, UriKind.Absolute, out var u) && u.Scheme is "rtmp" or "rtmps" or "srt" or "rtsp";
+            var problem = urlOk ? new StreamProblem("unlicensed", "license", "مجوز پخش زنده روی دستگاه نصب نیست.", "بستهٔ پخش زنده را نصب کنید.", [])
+                : new StreamProblem("bad-url", "settings", "نشانی سرور معتبر نیست.", "نشانی را با rtmp:// یا rtmps:// بنویسید.", []);
+            tests[id] = new StreamTestResult(id, true, false,
+                [new("settings", "تنظیمات", urlOk ? "ok" : "failed"), new("license", "مجوز", urlOk ? "failed" : "skipped")], problem, 0, 0, problem.Message);
+            return new StreamTestStarted(id);
+        });
+        app.MapGet("/api/streams/test/{id}", (string id) => tests.TryGetValue(id, out var t) ? Results.Json(t) : Api.Error(404, "آزمون پیدا نشد."));
+        app.MapGet("/api/relay/status", () => new JsonObject
+        {
+            ["port"] = s.RelayPort,
+            ["paths"] = new JsonArray([.. Cams().Where(s.Streaming).Select(c => JsonValue.Create(s.RelayPath(c)))])
+        });
+        app.MapGet("/api/walls", () => Api.Error(404, "نمایشگر دیگری وصل نیست."));
+        app.MapPost("/api/walls/command", (JsonObject o) => Api.Error(404, "نمایشگر دیگری وصل نیست."));
+        app.MapGet("/api/web/live-state", () =>
+        {
+            var run = (string f) => File.Exists(Path.Combine(s.RunDir, f)) ? JsonNode.Parse(File.ReadAllText(Path.Combine(s.RunDir, f))) : new JsonArray();
+            return new JsonObject { ["streams"] = run("streams.json"), ["status"] = run("recorder.json") };
+        });
+
+        // Alarms, alerts and motion.
+        Api.Document(app, s, "/api/alarms", () => new AlarmSettings { Armed = s.Armed });
+        Api.Document(app, s, "/api/alerts", () => new AlertSettings(), echo: false);
+        app.MapGet("/api/alarms/state", () => new AlarmArmState(s.Armed, true));
+        app.MapPost("/api/alarms/arm", (AlarmArmRequest r) => new AlarmArmState(s.Armed = r.Armed, true));
+        app.MapGet("/api/alarms/live", (long? after) => new AlarmLiveFeed(after ?? 0, false, []));
+        app.MapGet("/api/alerts/history", () => { lock (s.Gate) return s.Alerts.ToArray(); });
+        app.MapPost("/api/alerts/history/ack", (HttpContext ctx, string id) =>
+        {
+            lock (s.Gate)
+            {
+                var i = s.Alerts.FindIndex(a => a.Id == id);
+                if (i < 0) return Api.Error(404, "هشدار پیدا نشد.");
+                s.Alerts[i] = s.Alerts[i] with { State = "acked", AckBy = Api.UserOf(ctx)?.Name ?? "", AckAt = DateTimeOffset.Now };
+                return Results.Ok();
+            }
+        });
+        app.MapGet("/api/alerts/history/photo", (string id) => Api.Error(404, "تصویری ثبت نشده است."));
+        app.MapGet("/api/motion", () => new MotionSettings([.. Cams().Select(c => c.Motion ?? new MotionCamera(c.Channel) { CameraId = c.Id })]));
+        app.MapPut("/api/motion/cameras/{ch:int}", (int ch, MotionCamera m) =>
+        {
+            lock (s.Gate) return s.Cam(ch) is { } c ? Results.Ok(c.Motion = m with { Channel = ch, CameraId = c.Id }) : Api.Error(404, "دوربین پیدا نشد.");
+        });
+        app.MapGet("/api/motion/native/{ch:int}", (int ch) => new NativeMotionStatus(ch, "این دوربین رویداد حرکت نمی‌فرستد."));
+        app.MapGet("/api/motion/overlays", (string? channels) => Array.Empty<MotionEvent>());
+
+        // Analytics is behind a module licence that the device does not have.
+        app.MapGet("/api/analytics/status", () => new AnalyticsStatus(false, false, "unlicensed", "مجوز پردازش تصویر نصب نیست.", 0, []));
+        app.Map("/api/analytics/{**rest}", () => Api.Error(403, "مجوز پردازش تصویر نصب نیست."));
+
+        // Cloud: the device is registered with the cloud stand-in (CloudRoutes) but has no owner
+        // account and no storage plan, so cloud storage, speed test and account login are refused.
+        var cloudUrl = Environment.GetEnvironmentVariable("GALLENIA_CLOUD_URL") ?? "";
+        var cloud = new CloudStatus(true, cloudUrl, DateTimeOffset.Now, null, true, true);
+        app.MapGet("/api/cloud", () => cloud with { LastCheckinAt = DateTimeOffset.Now });
+        Api.Document(app, s, "/api/cloud/connection", () => new CloudConnectionSettings(), echo: false);
+        app.MapPost("/api/cloud/pairing", () => Api.Error(409, "حساب کاربری ابری به دستگاه وصل نیست."));
+        app.MapGet("/api/cloud/pairing/qr.png", () => Api.Error(404, "کد جفت‌سازی ساخته نشده است."));
+        app.MapPost("/api/cloud/speed-test", () => Api.Error(409, "اشتراک فضای ابری برای این دستگاه فعال نیست."));
+        app.MapPost("/api/cloud/account/login", (JsonObject r) => Api.Error(401, "حساب ابری با این مشخصات پیدا نشد."));
+        app.MapPost("/api/cloud/account/logout", () => cloud);
+        app.MapGet("/api/cloud/queue", () => new CloudQueueStatus(0, 0, 0, "idle", null, "صفی برای بارگذاری نیست."));
+        app.MapDelete("/api/cloud/queue/gap", () => new CloudQueueStatus(0, 0, 0, "idle", null, "صفی برای بارگذاری نیست."));
+        app.MapGet("/api/notices", () => Array.Empty<CloudNotice>());
+        app.MapGet("/api/melbelia", () => Api.Error(404, "ربات تنظیم نشده است."));
+        app.MapPut("/api/melbelia", (MelbeliaSettings m) => Api.Error(502, "سرور ربات در دسترس نیست."));
+        app.MapPost("/api/melbelia/{verb}", (string verb) => Api.Error(409, "ربات تنظیم نشده است."));
+        app.MapGet("/api/melbelia-avatars/{chatId}", (string chatId) => Api.Error(404, "تصویر پیدا نشد."));
+
+        // Phone apps and device pairing.
+        var pairing = new PhonePairing("idle");
+        string? pairingToken = null;
+        app.MapGet("/api/apps", () => new ConnectedPhonesResponse([], pairing));
+        app.MapGet("/api/apps/pairing", () => pairing);
+        app.MapGet("/api/apps/{id}/log", (string id) => Api.Error(404, "برنامه پیدا نشد."));
+        app.MapDelete("/api/apps/{id}", (string id) => Api.Error(404, "برنامه پیدا نشد."));
+        app.MapPost("/api/device/info/pairing", () =>
+        {
+            pairingToken = Store.NewToken();
+            var expires = DateTimeOffset.Now.AddMinutes(10);
+            pairing = new PhonePairing("waiting", expires);
+            return new CloudPairingResponse(s.Serial, pairingToken, expires, $"gallenia://pair?serial={s.Serial}&token={pairingToken}");
+        });
+        app.MapGet("/api/device/info/pairing/status", () => pairing.ExpiresAt < DateTimeOffset.Now ? pairing = new PhonePairing("expired") : pairing);
+        app.MapGet("/api/device/info/pairing/qr.png", (HttpContext ctx) =>
+            pairingToken is null || ctx.Request.Headers["X-Gallenia-Pairing-Token"] != pairingToken ? Api.Error(403, "کد جفت‌سازی معتبر نیست.")
+                : Results.Bytes(new QRCoder.PngByteQRCode(QRCoder.QRCodeGenerator.GenerateQrCode($"gallenia://pair?serial={s.Serial}&token={pairingToken}", QRCoder.QRCodeGenerator.ECCLevel.M)).GetGraphic(8), "image/png"));
+        app.MapGet("/api/device/info/temp-code", () =>
+        {
+            lock (s.Gate)
+                return s.TempCode.Active && s.TempCode.ExpiresAt < DateTimeOffset.Now ? s.TempCode = new TempCodeState(false)
+                    : s.TempCode with { SecondsLeft = s.TempCode.ExpiresAt is { } e ? (int)Math.Max(0, (e - DateTimeOffset.Now).TotalSeconds) : 0 };
+        });
+        app.MapPost("/api/device/info/temp-code", () =>
+        {
+            lock (s.Gate)
+                return s.TempCode = new TempCodeState(true, RandomNumberGenerator.GetInt32(100000, 1000000).ToString(), 300, DateTimeOffset.Now.AddMinutes(5), false, "cloud not registered");
+        });
+    }
+
+    static NetworkAdapterSettings Net = new(false, "127.0.0.1", "255.0.0.0");
+    static NetworkExposureSettings Exposure = new();
+    static NetworkPendingChange? Pending;
+    static Action? PendingApply;
+    static NetworkRoute[] Routes = [];
+    static PortSettings Ports = new(Http: 5080, VncEnabled: false);
+}

@@ -1,0 +1,113 @@
+using Avalonia.Headless.XUnit;
+using Gallenia.Device.Contracts;
+using Gallenia.Device.UI.ViewModels;
+
+namespace Gallenia.Tests.Cameras;
+
+public class CameraListTests
+{
+    [AvaloniaFact]
+    public async Task CamerasLoadThirtyToAPageAndTheChannelMatchesInPersianDigits()
+    {
+        var agent = new AgentFake();
+        agent.Json["GET api/cameras"] = AgentFake.Cameras(35);
+        var workspace = agent.Workspace();
+
+        await workspace.RefreshCamerasCommand.ExecuteAsync(null);
+
+        Assert.Equal(30, workspace.PagedCameras.Count());
+        Assert.Equal(2, workspace.CameraPageCount);
+        workspace.CameraPageNextCommand.Execute(null);
+        Assert.Equal(31, workspace.PagedCameras.First().Channel);
+        workspace.CameraSearch = "۱۲";
+        Assert.Equal(12, Assert.Single(workspace.FilteredCameras).Channel);
+    }
+
+    [AvaloniaFact]
+    public async Task DeletingACameraAsksFirst()
+    {
+        var agent = new AgentFake();
+        agent.Json["GET api/cameras"] = AgentFake.Cameras(2);
+        var workspace = agent.Workspace();
+        await workspace.RefreshCamerasCommand.ExecuteAsync(null);
+
+        workspace.RequestDeleteCameraCommand.Execute(workspace.Cameras[1]);
+        Assert.True(workspace.ConfirmOpen);
+        Assert.DoesNotContain(agent.Calls, call => call.StartsWith("DELETE"));
+        await workspace.ConfirmCommand.ExecuteAsync(null);
+        Assert.Contains("DELETE api/cameras/2", agent.Calls);
+    }
+
+    [AvaloniaFact]
+    public async Task AnEmptyNameIsRefusedAndATrimmedOneSaved()
+    {
+        var agent = new AgentFake();
+        agent.Json["GET api/cameras"] = AgentFake.Cameras(1);
+        var workspace = agent.Workspace();
+        await workspace.RefreshCamerasCommand.ExecuteAsync(null);
+        var row = workspace.Cameras[0];
+
+        row.Name = "   ";
+        await workspace.SaveCameraNameAsync(row);
+        Assert.Equal("Cam 1", row.Name);
+        Assert.DoesNotContain(agent.Calls, call => call.StartsWith("PUT"));
+
+        row.Name = " Gate ";
+        await workspace.SaveCameraNameAsync(row);
+        Assert.Equal("Gate", row.SavedName);
+        Assert.Contains(agent.Calls, call => call.StartsWith("PUT api/cameras/1") && call.Contains("Gate"));
+    }
+
+    [AvaloniaFact]
+    public async Task MovingACameraOntoAnotherSwapsTheirChannels()
+    {
+        var agent = new AgentFake();
+        agent.Json["GET api/cameras"] = AgentFake.Cameras(3);
+        var workspace = agent.Workspace();
+        await workspace.RefreshCamerasCommand.ExecuteAsync(null);
+        workspace.CameraOrderCapacity = 8;
+
+        workspace.PreviewCameraOrder(workspace.Cameras[0], 3);
+
+        Assert.True(workspace.CameraOrderOpen);
+        Assert.Equal(2, workspace.CameraOrderSummary.Split('\n').Length);
+        await workspace.ConfirmCameraOrderCommand.ExecuteAsync(null);
+        Assert.Contains(agent.Calls, call => call.StartsWith("PUT api/cameras/order"));
+    }
+
+    [AvaloniaFact]
+    public void PaintingADayTwiceClearsItAndCopyFillsTheWeek()
+    {
+        var workspace = new AgentFake().Workspace();
+        workspace.SetSchedulePaintCommand.Execute("2");
+        workspace.ClearScheduleCommand.Execute(null);
+
+        workspace.PaintScheduleDayCommand.Execute("1");
+        Assert.Equal(new string('0', 24) + new string('2', 24) + new string('0', 120), workspace.RecordingWeek);
+        workspace.PaintScheduleDayCommand.Execute("1");
+        Assert.Equal(new string('0', 168), workspace.RecordingWeek);
+
+        workspace.PaintScheduleDayCommand.Execute("1");
+        workspace.ScheduleCopyDay = 1;
+        workspace.CopyScheduleDayCommand.Execute(null);
+        Assert.Equal(new string('2', 168), workspace.RecordingWeek);
+    }
+
+    [AvaloniaFact]
+    public async Task AFoundCameraThatNeedsAPasswordIsAskedForOneAndThenAdded()
+    {
+        var agent = new AgentFake();
+        var workspace = agent.Workspace();
+        var found = new DiscoveredCameraViewModel(new DiscoveredCamera("127.0.0.1:8554/1", "02:00:00:00:00:01", "Test", "Cam", "", true, false, ["554"]), workspace);
+
+        await workspace.AddDiscoveredCameraCommand.ExecuteAsync(found);
+        Assert.True(found.ShowCredentials);
+        Assert.DoesNotContain(agent.Calls, call => call.StartsWith("POST api/cameras"));
+
+        found.Username = "admin";
+        found.Password = "secret";
+        await workspace.AddDiscoveredCameraCommand.ExecuteAsync(found);
+        Assert.True(found.IsAdded);
+        Assert.Contains(agent.Calls, call => call.StartsWith("POST api/cameras") && call.Contains("127.0.0.1:8554/1"));
+    }
+}

@@ -1,0 +1,211 @@
+using System.Net;
+using Avalonia.Controls;
+using Avalonia.Controls.Primitives;
+using Avalonia.Headless;
+using Avalonia.Headless.XUnit;
+using Avalonia.Input;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using Avalonia.Interactivity;
+using Gallenia.Device.Contracts;
+using Gallenia.Device.UI.Controls;
+using Gallenia.Device.UI.Services;
+using Gallenia.Device.UI.ViewModels;
+using Gallenia.Device.UI.Views;
+
+namespace Gallenia.Tests.Shell;
+
+public sealed class ShellJobTests
+{
+    static async Task Until(Func<bool> done, int ms = 5000)
+    {
+        for (var waited = 0; !done() && waited < ms; waited += 20)
+        {
+            Dispatcher.UIThread.RunJobs();
+            await Task.Delay(20);
+        }
+        Dispatcher.UIThread.RunJobs();
+        Assert.True(done());
+    }
+
+    static (ShellViewModel Shell, Window Window, FakeAgent Agent) Start(FakeAgent agent)
+    {
+        var shell = new ShellViewModel(AgentClient.CreateRemote(new Uri("http://agent/"), agent));
+        var window = new Window { Width = 1280, Height = 800, Content = new MainView { DataContext = shell } };
+        window.Show();
+        _ = shell.StartAsync();
+        return (shell, window, agent);
+    }
+
+    // Job 3: a wrong password shows the agent's error on the login card, the right one opens live,
+    // and logout returns to the signed-out live page.
+    [AvaloniaFact]
+    public async Task LoginCardSignsInWithTheRightPasswordOnly()
+    {
+        var (shell, window, _) = Start(FakeAgent.SetUpRecorder());
+        await Until(() => shell.CurrentPage is PostSetupViewModel);
+
+        shell.ShowLoginDialogCommand.Execute(null);
+        var card = window.GetVisualDescendants().OfType<Border>().Single(b => b.Name == "LoginCard");
+        Assert.True(card.IsEffectivelyVisible);
+        var boxes = card.GetVisualDescendants().OfType<TextBox>().ToArray();
+        boxes[0].Text = "admin";
+        boxes[1].Text = "wrong";
+        boxes[1].Focus();
+        window.KeyPress(Key.Enter, RawInputModifiers.None, PhysicalKey.Enter, null);
+        await Until(() => !shell.LoginBusy && shell.LoginError is { Length: > 0 });
+        Assert.Equal("نام کاربری یا رمز عبور نادرست است.", shell.LoginError);
+        Assert.True(shell.ShowLogin);
+        Assert.Null(shell.Session);
+
+        boxes[1].Text = "right-password";
+        window.KeyPress(Key.Enter, RawInputModifiers.None, PhysicalKey.Enter, null);
+        await Until(() => shell.Session is not null && !shell.LoginBusy);
+        Assert.False(shell.ShowLogin);
+        Assert.Equal("live", shell.Section);
+        Assert.Equal("", shell.LoginPassword);
+
+        await shell.LogoutCommand.ExecuteAsync(null);
+        Assert.Null(shell.Session);
+        Assert.False(shell.ShowLogin);
+    }
+
+    // Job 3: a 401 on a signed-in request ends the session and asks for the login again, and
+    // signing in returns to the section the user was on.
+    [AvaloniaFact]
+    public async Task ExpiredSessionReturnsToLoginAndBackToTheSection()
+    {
+        var agent = FakeAgent.SetUpRecorder();
+        var (shell, _, _) = Start(agent);
+        await Until(() => shell.CurrentPage is PostSetupViewModel);
+        shell.Agent.SessionExpired += () => Dispatcher.UIThread.Post(shell.HandleSessionExpired);
+        shell.NavigateCommand.Execute("users");
+        Assert.True(shell.ShowLogin);
+        shell.LoginUsername = "admin";
+        shell.LoginPassword = "right-password";
+        await shell.LoginCommand.ExecuteAsync(null);
+        Assert.Equal("users", shell.Section);
+
+        agent.Json("GET api/cameras", """{"message":"expired"}""", HttpStatusCode.Unauthorized);
+        await Assert.ThrowsAnyAsync<Exception>(() => shell.Agent.GetCamerasAsync());
+        await Until(() => shell.ShowLogin);
+        Assert.Null(shell.Session);
+        Assert.Equal("live", shell.Section);
+        Assert.False(string.IsNullOrEmpty(shell.LoginError));
+
+        await shell.LoginCommand.ExecuteAsync(null);
+        shell.LoginPassword = "right-password";
+        await shell.LoginCommand.ExecuteAsync(null);
+        Assert.Equal("users", shell.Section);
+    }
+
+    // Job 5: an admin on a recorder without any licence pack gets the licence prompt; a refused
+    // demo request shows the agent's refusal and leaves the prompt open.
+    [AvaloniaFact]
+    public async Task LicencePromptShowsTheRefusal()
+    {
+        var agent = FakeAgent.SetUpRecorder();
+        agent.Json("GET api/license", """{"deviceSerial":"GL-1","baseChannels":0,"packs":[],"totalChannels":0,"isDevelopmentLicense":false,"issues":[{"code":"none","message":"لایسنسی ثبت نشده است.","daysLeft":null}],"demoAvailable":true}""");
+        agent.Json("POST api/license/demo", """{"message":"سرور لایسنس درخواست را نپذیرفت."}""", HttpStatusCode.BadRequest);
+        var (shell, _, _) = Start(agent);
+        await Until(() => shell.CurrentPage is PostSetupViewModel);
+        shell.LoginUsername = "admin";
+        shell.LoginPassword = "right-password";
+        shell.ShowLoginDialogCommand.Execute(null);
+        await shell.LoginCommand.ExecuteAsync(null);
+        await Until(() => shell.LicensePromptOpen);
+        Assert.True(shell.HasLicenseWarning);
+        Assert.Equal("GL-1", shell.LicensePromptSerial);
+
+        await shell.ActivatePromptDemoCommand.ExecuteAsync(null);
+        Assert.Equal("سرور لایسنس درخواست را نپذیرفت.", shell.LicensePromptMessage);
+        Assert.True(shell.LicensePromptOpen);
+
+        shell.DismissLicensePromptCommand.Execute(null);
+        await shell.RefreshLicenseAsync();
+        Assert.False(shell.LicensePromptOpen);
+    }
+
+    // Job 7: restart asks for confirmation, then the progress overlay covers the UI.
+    [AvaloniaFact]
+    public async Task RestartShowsTheProgressOverlay()
+    {
+        var agent = FakeAgent.SetUpRecorder();
+        agent.Json("POST api/system/power", "{}");
+        var (shell, window, _) = Start(agent);
+        await Until(() => shell.CurrentPage is PostSetupViewModel);
+        shell.LoginUsername = "admin";
+        shell.LoginPassword = "right-password";
+        await shell.LoginCommand.ExecuteAsync(null);
+
+        shell.OpenSystemActionCommand.Execute("reboot");
+        Assert.True(shell.ShowSystemConfirmation);
+        await shell.ConfirmSystemActionCommand.ExecuteAsync(null);
+        Assert.True(shell.SystemOperationStarted);
+        Assert.Contains("POST api/system/power", agent.Calls);
+        Dispatcher.UIThread.RunJobs();
+        var overlay = window.GetVisualDescendants().OfType<Border>().Single(b => b.Name == "SystemProgressOverlay");
+        Assert.True(overlay.IsEffectivelyVisible);
+    }
+
+    // Job 10: on a console with no input devices, attaching the console input (evdev readers and
+    // software cursor) leaves the UI running, and the on-screen keyboard opens on a field and types into it.
+    [AvaloniaFact]
+    public async Task ConsoleInputWithoutDevicesKeepsTheKeyboardWorking()
+    {
+        var (shell, window, _) = Start(FakeAgent.SetUpRecorder());
+        new ConsoleUiPlatform().AttachConsoleInput((Control)window.Content!);
+        await Until(() => shell.CurrentPage is PostSetupViewModel);
+        shell.ShowLoginDialogCommand.Execute(null);
+        Dispatcher.UIThread.RunJobs();
+        var card = window.GetVisualDescendants().OfType<Border>().Single(b => b.Name == "LoginCard");
+        var password = card.GetVisualDescendants().OfType<TextBox>().Last();
+        password.Focus();
+        var keyboard = window.GetVisualDescendants().OfType<OnScreenKeyboard>().Single();
+        await Until(() => keyboard.IsVisible);
+        var one = keyboard.GetVisualDescendants().OfType<Button>().First(b => b.Content as string == "1");
+        one.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+        one.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+        Assert.Equal("11", shell.LoginPassword);
+        Assert.True(password.IsFocused);
+    }
+
+    // Job 6: a live alarm shows as a notice card on the main view, and its close button dismisses it.
+    [AvaloniaFact]
+    public async Task AlarmNoticeShowsAndCloses()
+    {
+        var (shell, window, _) = Start(FakeAgent.SetUpRecorder());
+        await Until(() => shell.CurrentPage is PostSetupViewModel);
+        shell.ShowLiveAlarms([new AlarmLiveEvent(1, DateTimeOffset.UtcNow, "door", "درِ انبار", "critical", 0, "motion")]);
+        Dispatcher.UIThread.RunJobs();
+        var notice = window.GetVisualDescendants().OfType<Border>().Single(b => b.Classes.Contains("alarm-notice"));
+        Assert.Contains(notice.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "درِ انبار");
+        var close = notice.GetVisualDescendants().OfType<Button>().First(b => b.Classes.Contains("icon"));
+        close.Command!.Execute(close.CommandParameter);
+        Assert.Empty(shell.AlarmNoticeList);
+    }
+
+    // Job 9: the info button opens the info sheet with the device's facts and service ports.
+    [AvaloniaFact]
+    public async Task InfoSheetShowsTheDeviceFacts()
+    {
+        var agent = FakeAgent.SetUpRecorder();
+        const string system = """{"deviceSerial":"GL-1","model":"NVR","firmwareVersion":"2.4","hostname":"nvr","timeZone":"UTC","setupCompleted":true}""";
+        agent.Json("GET api/device/info", "{\"system\":" + system + ""","network":{"hostname":"nvr","adapters":[]},"ports":{"http":8080},"resources":{"uptimeSeconds":3600,"cpuCores":4}}""");
+        agent.Json("GET api/network/settings", """{"hostname":"nvr","adapters":[]}""");
+        agent.Json("GET api/network/ports", """{"settings":{}}""");
+        var (shell, window, _) = Start(agent);
+        await Until(() => shell.CurrentPage is PostSetupViewModel);
+
+        shell.OpenInfoCommand.Execute(null);
+        await Until(() => shell.Info.DeviceFacts.Count > 0);
+        Assert.True(window.GetVisualDescendants().OfType<Popup>().Single(p => p.Name == "InfoPopup").IsOpen);
+        Assert.Contains(shell.Info.DeviceFacts, f => f.Value == "GL-1");
+        Assert.Contains(shell.Info.DeviceFacts, f => f.Value == "2.4");
+        Assert.Contains(shell.Info.ServicePorts, f => f.Value.StartsWith("۸۰۸۰"));
+
+        shell.CloseInfoCommand.Execute(null);
+        Assert.False(shell.ShowInfo);
+        Assert.Empty(shell.Info.DeviceFacts);
+    }
+}

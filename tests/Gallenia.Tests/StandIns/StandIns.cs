@@ -1,0 +1,46 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+
+namespace Gallenia.Tests.StandIns;
+
+/// <summary>The stand-ins (camera relay and agent) started by `stubs/run stand-ins` on free loopback ports, with
+/// the environment they print; stopped with SIGTERM so the script stops them and removes their folder.</summary>
+public sealed class StandIns : IAsyncLifetime
+{
+    private Process? _run;
+    public Dictionary<string, string> Env { get; } = [];
+
+    public async Task InitializeAsync()
+    {
+        var root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "Gallenia.slnx"))) root = Path.GetDirectoryName(root)!;
+        var psi = new ProcessStartInfo(Path.Combine(root, "stubs", "run"), "stand-ins") { WorkingDirectory = root, RedirectStandardOutput = true };
+        foreach (var name in new[] { "GALLENIA_AGENT_PORT", "GALLENIA_AGENT_TLS_PORT", "GALLENIA_RELAY_PORT", "GALLENIA_P2P_ECHO_PORT", "GALLENIA_STUB_DISCOVERY_PORT" })
+            psi.Environment[name] = FreePort().ToString();
+        _run = Process.Start(psi)!;
+        using var start = new CancellationTokenSource(TimeSpan.FromMinutes(3));
+        while (await _run.StandardOutput.ReadLineAsync(start.Token) is { } line)
+            if (line.StartsWith("stand-ins up:") && line.Split(' ').Last() is var envFile)
+            {
+                foreach (var export in File.ReadAllLines(envFile))
+                    if (export["export ".Length..].Split('=', 2) is [var key, var value]) Env[key] = value;
+                return;
+            }
+        throw new InvalidOperationException("stubs/run stand-ins did not start");
+    }
+
+    public async Task DisposeAsync()
+    {
+        if (_run is null) return;
+        using (var kill = Process.Start("kill", ["-TERM", _run.Id.ToString()])) await kill.WaitForExitAsync();
+        await _run.WaitForExitAsync();
+    }
+
+    private static int FreePort()
+    {
+        using var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        return ((IPEndPoint)listener.LocalEndpoint).Port;
+    }
+}

@@ -1,0 +1,48 @@
+using Avalonia.Headless.XUnit;
+using Gallenia.Tests.Cameras;
+
+namespace Gallenia.Tests.Storage;
+
+public class UserTests
+{
+    const string Users = """[{"username":"admin","role":"admin","channels":[],"enabled":true}]""";
+
+    [AvaloniaFact]
+    public async Task ANewOperatorIsCreatedWithTheCamerasTicked()
+    {
+        var agent = new AgentFake();
+        agent.Json["GET api/users"] = Users;
+        agent.Json["GET api/cameras"] = AgentFake.Cameras(3);
+        var workspace = agent.Workspace();
+        await workspace.ActivateAsync("users");
+        workspace.NewUserCommand.Execute(null);
+
+        workspace.UserName = "guard";
+        workspace.SetUserRoleCommand.Execute("operator");
+        workspace.UserNewPassword = workspace.UserConfirmPassword = "secret1";
+        workspace.AllCameras = false;
+        foreach (var camera in workspace.CameraAccess) camera.IsAllowed = camera.Channel == 2;
+        await workspace.SaveUserCommand.ExecuteAsync(null);
+
+        Assert.Contains(agent.Calls, call => call.StartsWith("POST api/users") && call.Contains("guard") && call.Contains("\"operator\"") && call.Contains("[2]"));
+    }
+
+    [AvaloniaFact]
+    public async Task MismatchedPasswordsAndTheLastAdminAreRefused()
+    {
+        var agent = new AgentFake();
+        agent.Json["GET api/users"] = Users;
+        var workspace = agent.Workspace();
+        await workspace.ActivateAsync("users");
+        workspace.NewUserCommand.Execute(null);
+        workspace.UserName = "guard";
+        workspace.UserNewPassword = "secret1";
+        workspace.UserConfirmPassword = "secret2";
+        await workspace.SaveUserCommand.ExecuteAsync(null);
+        Assert.DoesNotContain(agent.Calls, call => call.StartsWith("POST api/users"));
+        Assert.NotNull(workspace.Error);
+
+        workspace.RequestDeleteUserCommand.Execute(Assert.Single(workspace.Users));
+        Assert.False(workspace.ConfirmOpen);
+    }
+}

@@ -1,0 +1,18 @@
+using Avalonia;
+using Avalonia.Headless;
+using Avalonia.Media;
+
+[assembly: AvaloniaTestApplication(typeof(Gallenia.Tests.TestApp))]
+
+namespace Gallenia.Tests;
+
+/// <summary>The device UI's App on Avalonia's headless platform, drawn by Skia so the bundled fonts load,
+/// for the view tests of every area.</summary>
+public static class TestApp
+{
+    public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<Gallenia.Device.UI.App>()
+        .UseSkia()
+        .UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false })
+        .WithInterFont()
+        .With(new FontManagerOptions { DefaultFamilyName = Gallenia.Device.UI.Fonts.Persian });
+}

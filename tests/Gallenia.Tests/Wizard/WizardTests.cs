@@ -1,0 +1,125 @@
+using System.Net;
+using System.Net.Http.Json;
+using System.Text.Json;
+using Gallenia.Device.Contracts;
+using Gallenia.Device.UI.Services;
+using Gallenia.Device.UI.ViewModels;
+using Gallenia.Tests.Shell;
+
+namespace Gallenia.Tests.Wizard;
+
+public sealed class WizardTests
+{
+    private static readonly JsonSerializerOptions Web = new(JsonSerializerDefaults.Web);
+    private static string Json(object value) => JsonSerializer.Serialize(value, value.GetType(), Web);
+    private static T Body<T>(HttpRequestMessage request) => request.Content!.ReadFromJsonAsync<T>(Web).Result!;
+    private static AgentClient Client(FakeAgent agent) => AgentClient.CreateRemote(new Uri("http://127.0.0.1/"), agent);
+
+    private static DiscoveredCamera Camera(string host) => new(host, "", "Relay", "Test", "1", false, false, ["554"]);
+
+    private static DiskInfo Disk(string path, bool data = false, bool system = false) =>
+        new() { Path = path, Serial = path, Model = "Disk", Transport = "sata", SizeBytes = 1_000_000_000_000, HasData = data, IsSystemDisk = system };
+
+    private static void License(FakeAgent agent, int channels) =>
+        agent.Json("GET api/license", Json(new LicenseSummary("SERIAL", channels, [], channels, false, [])));
+
+    [Fact]
+    public async Task WholePathSendsChosenDisksCamerasAndPassword()
+    {
+        var agent = new FakeAgent();
+        PrepareDisksRequest? prepared = null;
+        CompleteSetupRequest? completed = null;
+        agent.Json("GET api/disks", Json(new[] { Disk("/dev/sda", system: true), Disk("/dev/sdb", data: true) }));
+        agent.Json("GET api/network", Json(new[] { new NetworkInterfaceInfo("eth0", "02:00:00:00:00:01", true, 1000, ["127.0.0.1/8"], "", false) }));
+        agent.Json("POST api/cameras/scan", Json(new CameraScanStatus("scan1", true, 4, 4, [Camera("127.0.0.2"), Camera("127.0.0.3")])));
+        License(agent, 1);
+        agent.Routes["POST api/disks/prepare"] = r =>
+        {
+            prepared = Body<PrepareDisksRequest>(r);
+            return FakeAgent.Reply(HttpStatusCode.OK, Json(new DiskJobStatus("job1", "running", 10, null, null)));
+        };
+        agent.Json("GET api/disks/jobs/job1", Json(new DiskJobStatus("job1", "done", 100, null, "ready")));
+        agent.Routes["POST api/setup/complete"] = r => { completed = Body<CompleteSetupRequest>(r); return FakeAgent.Reply(HttpStatusCode.OK, "{}"); };
+        var shell = new ShellViewModel(Client(agent));
+        var wizard = new WizardViewModel(shell, false);
+
+        await wizard.NextCommand.ExecuteAsync(null);                               // language
+        ((WelcomeStepViewModel)wizard.CurrentStep!).Accepted = true;
+        await wizard.NextCommand.ExecuteAsync(null);                               // terms
+        var disks = (DisksStepViewModel)wizard.CurrentStep!;
+        Assert.False(disks.CanContinue);                                           // data on the chosen disk
+        disks.EraseConfirmed = true;
+        await wizard.NextCommand.ExecuteAsync(null);
+        await wizard.NextCommand.ExecuteAsync(null);                               // cameras: both found and chosen
+        Assert.NotNull(((LicenseStepViewModel)wizard.CurrentStep!).Shortfall);     // two cameras, one channel
+        await wizard.NextCommand.ExecuteAsync(null);
+        var admin = (AdminStepViewModel)wizard.CurrentStep!;
+        admin.Password = admin.Confirm = "secret1";
+        await wizard.NextCommand.ExecuteAsync(null);                               // finish runs setup
+
+        var finish = (FinishStepViewModel)wizard.CurrentStep!;
+        Assert.True(finish.Completed, finish.Error);
+        Assert.True(shell.SetupCompleted);                                         // the shell left the wizard
+        Assert.Equal(["/dev/sdb"], prepared!.DiskPaths);
+        Assert.True(prepared.ConfirmErase);
+        Assert.Equal("secret1", completed!.AdminPassword);
+        Assert.Equal(["/dev/sdb"], completed.RecordingDisks);
+        Assert.Equal([("127.0.0.2", 1, true), ("127.0.0.3", 2, false)], completed.Cameras.Select(c => (c.Host, c.Channel, c.Enabled)));
+    }
+
+    [Theory]
+    [InlineData("12345", "12345", false)]      // too short
+    [InlineData("secret1", "secret2", false)]  // mismatch
+    [InlineData("secret1", "", false)]         // not confirmed yet: no hint, but no continue
+    [InlineData("secret1", "secret1", true)]
+    public void AdminStepAcceptsOnlyAValidConfirmedPassword(string password, string confirm, bool ok)
+    {
+        var setup = new WizardSetup();
+        var step = new AdminStepViewModel(setup) { Password = password, Confirm = confirm };
+        Assert.Equal(ok, step.CanContinue);
+        Assert.Equal(ok ? password : "", setup.AdminPassword);
+        Assert.Equal(confirm.Length > 0 && !ok, step.Hint is not null);
+    }
+
+    [Fact]
+    public async Task DiskStepKeepsSystemDisksOutAndAsksBeforeErasing()
+    {
+        var agent = new FakeAgent();
+        agent.Json("GET api/disks", Json(new[] { Disk("/dev/sda", system: true), Disk("/dev/sdb"), Disk("/dev/sdc", data: true) }));
+        var setup = new WizardSetup();
+        var step = new DisksStepViewModel(Client(agent), setup);
+        await step.OnEnterAsync();
+
+        Assert.False(step.Disks[0].IsSelected);
+        step.Disks[0].IsSelected = true;                                           // forced on: still not a target
+        Assert.Equal(["/dev/sdb", "/dev/sdc"], setup.RecordingDisks);
+        Assert.False(step.CanContinue);
+        step.EraseConfirmed = true;
+        Assert.True(step.CanContinue);
+        step.Disks[1].IsSelected = false;                                          // a new choice withdraws the consent
+        Assert.False(step.EraseConfirmed);
+        step.Disks[2].IsSelected = false;
+        Assert.True(step.CanContinue);                                             // nothing to erase: internal storage
+        Assert.Empty(setup.RecordingDisks);
+    }
+
+    [Fact]
+    public async Task LicenseStepNumbersChosenCamerasAndStopsWithoutChannels()
+    {
+        var agent = new FakeAgent();
+        License(agent, 0);
+        var setup = new WizardSetup();
+        setup.Cameras.AddRange([new CameraItemViewModel(Camera("127.0.0.2")), new CameraItemViewModel(Camera("127.0.0.3"))]);
+        var step = new LicenseStepViewModel(Client(agent), setup);
+        await step.OnEnterAsync();
+        Assert.False(step.CanContinue);
+        Assert.True(step.ShowActivation);
+        Assert.All(step.Channels, c => Assert.False(c.Licensed));
+
+        License(agent, 2);
+        await step.OnEnterAsync();
+        Assert.True(step.CanContinue);
+        Assert.Null(step.Shortfall);
+        Assert.Equal([1, 2], step.Channels.Select(c => c.Channel));
+    }
+}

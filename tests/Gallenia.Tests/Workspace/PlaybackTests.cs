@@ -1,0 +1,129 @@
+using Avalonia.Headless.XUnit;
+using Gallenia.Device.Contracts;
+using Gallenia.Device.UI.ViewModels;
+
+namespace Gallenia.Tests.Workspace;
+
+public class PlaybackTests
+{
+    // Today at a local wall-clock time, so the segments fall on one recorded day.
+    internal static DateTimeOffset At(int hour, int minute, int day = 0) =>
+        new DateTimeOffset(DateTime.Today.AddDays(day).AddHours(hour).AddMinutes(minute));
+
+    internal static async Task<WorkspaceViewModel> OpenPlaybackAsync(FakeAgent agent)
+    {
+        var shell = new ShellViewModel(agent.Client) { Session = new LoginResponse("token", "admin", "admin", [1]) };
+        var workspace = new WorkspaceViewModel(shell);
+        await workspace.ActivateAsync("playback");
+        await Until(() => !workspace.TimelineLoading && workspace.PlaybackSegments.Count > 0);
+        return workspace;
+    }
+
+    internal static async Task Until(Func<bool> done)
+    {
+        for (var i = 0; i < 200 && !done(); i++) await Task.Delay(10);
+        Assert.True(done());
+    }
+
+    [AvaloniaFact]
+    public async Task Plays_the_recorded_segment_at_the_chosen_time()
+    {
+        var agent = new FakeAgent();
+        agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
+        var workspace = await OpenPlaybackAsync(agent);
+
+        workspace.TimelineSeek(At(10, 2));
+
+        Assert.Equal("/rec/1/a.mp4", workspace.PlaybackFile);
+        Assert.Equal(120, workspace.PlaybackOffset, 3);
+        Assert.True(workspace.PlaybackPlaying);
+    }
+
+    [AvaloniaFact]
+    public async Task Lists_recorded_days_newest_first_and_opens_the_newest()
+    {
+        var agent = new FakeAgent();
+        agent.Segments.Add(new("/rec/1/old.mp4", At(9, 0, -1), At(9, 5, -1), 1000));
+        agent.Segments.Add(new("/rec/1/new.mp4", At(9, 0), At(9, 5), 1000));
+        var workspace = await OpenPlaybackAsync(agent);
+
+        Assert.Equal([DateOnly.FromDateTime(DateTime.Today), DateOnly.FromDateTime(DateTime.Today.AddDays(-1))],
+            workspace.PlaybackDays.Select(d => d.Date));
+        Assert.Equal(DateOnly.FromDateTime(DateTime.Today), workspace.SelectedPlaybackDay?.Date);
+        Assert.Equal(workspace.TimelineDayStart, workspace.TimelineStart);
+        Assert.Equal(24, workspace.TimelineHours);
+    }
+
+    [AvaloniaFact]
+    public async Task A_seek_into_a_gap_snaps_to_the_nearest_recording()
+    {
+        var agent = new FakeAgent();
+        agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
+        agent.Segments.Add(new("/rec/1/b.mp4", At(11, 0), At(11, 10), 1000));
+        var workspace = await OpenPlaybackAsync(agent);
+
+        workspace.TimelineSeek(At(10, 50));
+
+        Assert.Equal("/rec/1/b.mp4", workspace.PlaybackFile);
+        Assert.Equal(0, workspace.PlaybackOffset, 3);
+    }
+
+    [AvaloniaFact]
+    public async Task The_end_of_a_segment_goes_on_to_the_next_one()
+    {
+        var agent = new FakeAgent();
+        agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
+        agent.Segments.Add(new("/rec/1/b.mp4", At(10, 20), At(10, 30), 1000));
+        var workspace = await OpenPlaybackAsync(agent);
+        workspace.TimelineSeek(At(10, 9));
+
+        workspace.PlaybackEnded();
+
+        Assert.Equal("/rec/1/b.mp4", workspace.PlaybackFile);
+        Assert.True(workspace.PlaybackPlaying);
+    }
+
+    [AvaloniaFact]
+    public async Task Zooming_in_halves_the_window_around_the_playhead_inside_the_day()
+    {
+        var agent = new FakeAgent();
+        agent.Segments.Add(new("/rec/1/a.mp4", At(1, 0), At(1, 10), 1000));
+        var workspace = await OpenPlaybackAsync(agent);
+        workspace.TimelineSeek(At(1, 5));
+
+        workspace.ZoomTimelineCommand.Execute("in");
+
+        Assert.Equal(12, workspace.TimelineHours);
+        // Centred on 01:05 the window would start the evening before, so it is held to the day.
+        Assert.Equal(workspace.TimelineDayStart, workspace.TimelineStart);
+    }
+
+    [AvaloniaFact]
+    public async Task Quick_playback_from_live_opens_the_range_and_plays_its_start()
+    {
+        var agent = new FakeAgent();
+        agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
+        var workspace = await OpenPlaybackAsync(agent);
+
+        await workspace.OpenLivePlaybackAsync(1, default, new PlaybackRange(At(10, 2), At(10, 5)));
+
+        Assert.Equal(At(10, 2), workspace.TimelineStart);
+        Assert.Equal(0.05, workspace.TimelineHours, 6);
+        Assert.Equal("/rec/1/a.mp4", workspace.PlaybackFile);
+        Assert.Equal(120, workspace.PlaybackOffset, 3);
+    }
+
+    [AvaloniaFact]
+    public async Task An_instant_with_no_recording_plays_the_last_ten_seconds_recorded_before_it()
+    {
+        var agent = new FakeAgent();
+        agent.Segments.Add(new("/rec/1/a.mp4", At(9, 0), At(9, 30), 1000));
+        var workspace = await OpenPlaybackAsync(agent);
+
+        await workspace.OpenLivePlaybackAsync(1, default, new PlaybackRange(At(10, 0), At(10, 1), Instant: true));
+
+        Assert.Equal(new PlaybackRange(At(9, 30).AddSeconds(-10), At(9, 30), true), workspace.QuickPlaybackRange);
+        Assert.Equal(29 * 60 + 50, workspace.PlaybackOffset, 3);
+        Assert.True(workspace.PlaybackPlaying);
+    }
+}

@@ -1,0 +1,26 @@
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Gallenia.Device.UI.Controls;
+using Gallenia.Device.UI.ViewModels;
+using Gallenia.Device.UI.Views;
+using static Gallenia.Tests.Workspace.PlaybackTests;
+
+namespace Gallenia.Tests.Workspace;
+
+public class WorkspaceViewTests
+{
+    [AvaloniaFact]
+    public async Task The_playback_section_shows_its_page_and_timeline_and_the_system_tabs_follow_the_enum()
+    {
+        var agent = new FakeAgent();
+        agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
+        var workspace = await OpenPlaybackAsync(agent);
+        var view = new WorkspaceView { DataContext = workspace };
+
+        Assert.True(view.FindControl<Grid>("PlaybackPage")!.IsVisible);
+        Assert.Single(view.FindControl<TimelineControl>("Timeline")!.Segments!);
+        var tabs = view.FindControl<TabControl>("SystemTabs")!;
+        Assert.False(tabs.IsVisible);
+        Assert.True(tabs.ItemCount > (int)SystemSettingsTab.License);
+    }
+}
