@@ -68,8 +68,18 @@ class Control(http.server.BaseHTTPRequestHandler):
     def fail(self, status, reason):
         self.reply(status, json.dumps({"reason": reason}).encode())
 
+    def body(self):
+        if self.headers.get("Transfer-Encoding", "").lower() != "chunked":
+            return self.rfile.read(int(self.headers.get("Content-Length") or 0))
+        data = b""
+        while (size := int(self.rfile.readline().split(b";")[0], 16)) > 0:
+            data += self.rfile.read(size)
+            self.rfile.readline()
+        self.rfile.readline()
+        return data
+
     def do_POST(self):
-        req = json.loads(self.rfile.read(int(self.headers.get("Content-Length") or 0)) or b"{}")
+        req = json.loads(self.body() or b"{}")
         try:
             if self.path == "/probe/snapshot":
                 self.reply(200, grab(req["source"]), "image/jpeg")

@@ -64,9 +64,11 @@ public sealed class VideoTile : Control
     public bool PlaybackPlaying { get => GetValue(PlaybackPlayingProperty); set => SetValue(PlaybackPlayingProperty, value); }
     public bool PlaybackAudio { get => GetValue(PlaybackAudioProperty); set => SetValue(PlaybackAudioProperty, value); }
     public bool OriginalAspect { get => GetValue(OriginalAspectProperty); set => SetValue(OriginalAspectProperty, value); }
-    public double Zoom { get => GetValue(ZoomProperty); set => SetValue(ZoomProperty, value); }
-    public double ZoomX { get => GetValue(ZoomXProperty); set => SetValue(ZoomXProperty, value); }
-    public double ZoomY { get => GetValue(ZoomYProperty); set => SetValue(ZoomYProperty, value); }
+    // An engine reads the zoom on its decode thread, so the values are kept readable from any thread.
+    private double _zoom = 1, _zoomX, _zoomY;
+    public double Zoom { get => Volatile.Read(ref _zoom); set => SetValue(ZoomProperty, value); }
+    public double ZoomX { get => Volatile.Read(ref _zoomX); set => SetValue(ZoomXProperty, value); }
+    public double ZoomY { get => Volatile.Read(ref _zoomY); set => SetValue(ZoomYProperty, value); }
 
     private bool _isLive;
     public bool IsLive
@@ -153,6 +155,9 @@ public sealed class VideoTile : Control
     protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)
     {
         base.OnPropertyChanged(change);
+        if (change.Property == ZoomProperty) Volatile.Write(ref _zoom, change.GetNewValue<double>());
+        else if (change.Property == ZoomXProperty) Volatile.Write(ref _zoomX, change.GetNewValue<double>());
+        else if (change.Property == ZoomYProperty) Volatile.Write(ref _zoomY, change.GetNewValue<double>());
         if (change.Property == SourceProperty || change.Property == ChannelProperty
             || change.Property == PlaybackFileProperty || change.Property == PlaybackOffsetProperty
             || change.Property == PlaybackSpeedProperty || change.Property == PlaybackReverseProperty

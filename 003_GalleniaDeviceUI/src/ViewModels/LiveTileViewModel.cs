@@ -242,7 +242,7 @@ public sealed partial class LiveTileViewModel : ObservableObject
     /// <summary>Tears the arrows down and removes them from the tile.</summary>
     public void ClosePtzArrows()
     {
-        // The property is nulled before the pump is disposed, so PtzArrowsOpen goes false and the
+        // The property is nulled before the arrows are disposed, so PtzArrowsOpen goes false and the
         // view lets go of the arrows first. Calling this when already closed does nothing.
         var aimed = PtzArrows;
         PtzArrows = null;

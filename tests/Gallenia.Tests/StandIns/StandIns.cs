@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 
 namespace Gallenia.Tests.StandIns;
 
@@ -13,8 +14,7 @@ public sealed class StandIns : IAsyncLifetime
 
     public async Task InitializeAsync()
     {
-        var root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "Gallenia.slnx"))) root = Path.GetDirectoryName(root)!;
+        var root = Root();
         var psi = new ProcessStartInfo(Path.Combine(root, "stubs", "run"), "stand-ins") { WorkingDirectory = root, RedirectStandardOutput = true };
         foreach (var name in new[] { "GALLENIA_AGENT_PORT", "GALLENIA_AGENT_TLS_PORT", "GALLENIA_RELAY_PORT", "GALLENIA_P2P_ECHO_PORT", "GALLENIA_STUB_DISCOVERY_PORT" })
             psi.Environment[name] = FreePort().ToString();
@@ -35,6 +35,14 @@ public sealed class StandIns : IAsyncLifetime
         if (_run is null) return;
         using (var kill = Process.Start("kill", ["-TERM", _run.Id.ToString()])) await kill.WaitForExitAsync();
         await _run.WaitForExitAsync();
+    }
+
+    /// <summary>The checkout this file was built from (the test binary may live in GALLENIA_BUILD_ROOT).</summary>
+    private static string Root([CallerFilePath] string file = "")
+    {
+        var dir = Path.GetDirectoryName(file)!;
+        while (!File.Exists(Path.Combine(dir, "Gallenia.slnx"))) dir = Path.GetDirectoryName(dir)!;
+        return dir;
     }
 
     private static int FreePort()

@@ -75,6 +75,19 @@ public class ViewerRulesTests
     public void SerialIsRefused(string text) => Assert.False(DeviceSerial.TryNormalize(text, out _));
 
     [Fact]
+    public void DiscoveryAnswerNamesTheDeviceAndItsEndpoints()
+    {
+        var device = LanDiscovery.Parse("""{"serial":"ab12cd34ef","name":"North","httpsPort":8443,"pin":"p","addresses":["10.0.0.7"]}""",
+            System.Net.IPAddress.Parse("10.0.0.9"));
+        Assert.NotNull(device);
+        Assert.Equal("PTK-AB12CD34EF", device!.Serial);
+        // The address the answer came from is tried first.
+        Assert.Equal("10.0.0.9:8443", device.Address);
+        Assert.Equal(["10.0.0.9:8443", "10.0.0.7:8443"], device.Endpoints.Select(e => e.Display));
+        Assert.Null(LanDiscovery.Parse("""{"serial":"x"}""", System.Net.IPAddress.Loopback));
+    }
+
+    [Fact]
     public void TemporaryCodeTakesPersianDigitsAndSixOnly()
     {
         Assert.Equal("123456", TempCodeLogin.Normalize("۱۲۳-۴۵۶"));

@@ -1,11 +1,28 @@
 using Avalonia.Headless.XUnit;
 using Gallenia.Device.Contracts;
+using Gallenia.Device.Media;
 using Gallenia.Device.UI.Services;
 
 namespace Gallenia.Tests.StandIns;
 
-public class BrowserFeedTests(StandIns standIns) : IClassFixture<StandIns>
+/// <summary>The two clients no screen uses, driven against the stand-ins: RelayClient over the relay's control
+/// socket, and AgentClient.CreateBrowser over the agent's WebSocket with its change feed.</summary>
+public class ClientTests(StandIns standIns) : IClassFixture<StandIns>
 {
+    [Fact]
+    public async Task TheRelaySocketGivesAStillFrameAndCarriesCameraControlRequests()
+    {
+        Environment.SetEnvironmentVariable("GALLENIA_RELAY_SOCKET", standIns.Env["GALLENIA_RELAY_SOCKET"]);
+        Environment.SetEnvironmentVariable("GALLENIA_RELAY_PORT", standIns.Env["GALLENIA_RELAY_PORT"]);
+
+        var jpeg = await RelayClient.SnapshotAsync(new Uri(RelayClient.Url(1)), CancellationToken.None);
+        using var camera = new HttpClient(new CameraRelayHttpHandler());
+        var system = await camera.GetStringAsync(standIns.Env["GALLENIA_AGENT"] + "/api/system");
+
+        Assert.Equal([0xFF, 0xD8], jpeg[..2]);
+        Assert.Contains("\"setupCompleted\"", system);
+    }
+
     [AvaloniaFact]
     public async Task TheWebSocketClientCarriesCallsAndReportsTheChangesTheyMake()
     {
