@@ -6,7 +6,11 @@ namespace Gallenia.Device.UI;
 internal static class Program
 {
     [STAThread]
-    public static int Main(string[] args) => BuildAvaloniaApp().StartWithClassicDesktopLifetime(args);
+    public static int Main(string[] args)
+    {
+        Gallenia.Stubs.Display.WindowDisplayHost.Install();
+        return BuildAvaloniaApp().StartWithClassicDesktopLifetime(args);
+    }
 
     /// <summary>The bundled Persian face is the default family, Inter the fallback.</summary>
     public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<App>()

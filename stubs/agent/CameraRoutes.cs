@@ -1,6 +1,6 @@
 // Stand-in for the device's agent service: cameras and their sub-resources, groups, saved live
-// views, snapshots grabbed from the relay with ffmpeg, and the discovery scan, which probes the
-// relay's channels on 127.0.0.1 over RTSP.
+// views, snapshots grabbed from the relay with ffmpeg, the discovery scan, which probes the relay's
+// channels on 127.0.0.1 over RTSP, and NVR import, with the relay standing in for the recorder.
 using Gallenia.Device.Contracts;
 
 namespace Gallenia.Stubs.Agent;
@@ -284,10 +284,51 @@ public static class CameraRoutes
         app.MapPost("/api/cameras/scan/preview", async (ScanPreviewRequest req) =>
             req.Host.Contains('/') && await Store.GrabJpegAsync($"rtsp://{req.Host}/live?consumer=preview") is { } jpeg
                 ? Results.Bytes(jpeg, "image/jpeg") : Results.NoContent());
-        // NVR import: the stand-in network holds no recorder to import from.
-        app.MapPost("/api/cameras/nvr/discover", (NvrDiscoverRequest r) => Api.Error(404, "دستگاه ضبط دیگری در این نشانی پیدا نشد."));
-        app.MapPost("/api/cameras/nvr/import", (NvrImportRequest r) => Api.Error(404, "دستگاه ضبط دیگری در این نشانی پیدا نشد."));
-        app.MapGet("/api/cameras/nvr/previews/{ticket}/{ch:int}", (string ticket, int ch) => Api.Error(404, "پیش‌نمایش پیدا نشد."));
+        // NVR import: the relay (127.0.0.1:PORT) stands in for a recorder whose inputs are its channels.
+        var previews = new Dictionary<Guid, string>();
+        async Task<int[]> Inputs(NvrDiscoverRequest r)
+        {
+            if (r.Host.Trim() != $"127.0.0.1:{s.RelayPort}") return [];
+            var found = new List<int>();
+            for (var n = 1; n <= s.ScanChannels; n++) if (await Store.RtspAlive($"rtsp://{r.Host.Trim()}/{n}/main")) found.Add(n);
+            return [.. found];
+        }
+        app.MapPost("/api/cameras/nvr/discover", async (NvrDiscoverRequest r) =>
+        {
+            var inputs = await Inputs(r);
+            if (inputs.Length == 0) return Api.Error(404, "دستگاه ضبط دیگری در این نشانی پیدا نشد.");
+            var ticket = Guid.NewGuid();
+            lock (s.Gate) previews[ticket] = r.Host.Trim();
+            return Results.Json(new NvrDiscoverResponse("GStreamer", "RTSP relay", [.. inputs.Select(n => new NvrInput(n, $"Channel {n}"))], ticket.ToString("D")));
+        });
+        app.MapPost("/api/cameras/nvr/import", async (HttpContext ctx, NvrImportRequest r) =>
+        {
+            if (!Api.Admin(ctx, s)) return Api.Forbidden();
+            var inputs = await Inputs(r.Device);
+            if (r.Inputs.Except(inputs).Any()) return Api.Error(400, "ورودی انتخاب‌شده در دستگاه ضبط نیست.");
+            lock (s.Gate)
+                foreach (var n in r.Inputs)
+                {
+                    var host = $"{r.Device.Host.Trim()}/{n}";
+                    if (s.Cameras.Any(c => c.Host == host)) continue;
+                    var ch = Enumerable.Range(1, 1024).First(x => s.Cam(x) is null);
+                    s.Cameras.Add(new Cam
+                    {
+                        Channel = ch, Host = host, Name = $"Channel {n}", Username = r.Device.Username ?? "", Password = r.Device.Password ?? "",
+                        RequestedEnabled = r.RequestedEnabled, AudioEnabled = r.AudioEnabled, GroupId = r.GroupId, Storage = r.Storage ?? new(),
+                        Recording = r.Recording, Manufacturer = "GStreamer", Model = "RTSP test source"
+                    });
+                }
+            await s.RefreshAsync();
+            return Results.Ok();
+        });
+        app.MapGet("/api/cameras/nvr/previews/{ticket:guid}/{ch:int}", async (Guid ticket, int ch) =>
+        {
+            string? host;
+            lock (s.Gate) host = previews.GetValueOrDefault(ticket);
+            return host is not null && await Store.GrabJpegAsync($"rtsp://{host}/{ch}/live?consumer=preview") is { } jpeg
+                ? Results.Bytes(jpeg, "image/jpeg") : Api.Error(404, "پیش‌نمایش پیدا نشد.");
+        });
     }
 
     sealed record Brand(string Key, string Name, CatalogModel[] Models);

@@ -299,6 +299,7 @@ public sealed class Store
 
     public static async Task<byte[]?> GrabJpegAsync(string source)
     {
+        if (!Uri.TryCreate(source, UriKind.Absolute, out var uri) || !uri.IsLoopback) return null;
         var psi = new ProcessStartInfo("ffmpeg") { RedirectStandardOutput = true, RedirectStandardError = true };
         foreach (var a in new[] { "-v", "error", "-rtsp_transport", "tcp", "-i", source, "-frames:v", "1", "-f", "image2", "-c:v", "mjpeg", "-" })
             psi.ArgumentList.Add(a);

@@ -46,7 +46,9 @@ class Mounts(GstRtspServer.RTSPMountPoints):
 
 
 def grab(source, timeout=15):
-    """One JPEG frame from an RTSP source, read by ffmpeg."""
+    """One JPEG frame from an RTSP source on this machine, read by ffmpeg."""
+    if urllib.parse.urlsplit(source).hostname not in ("127.0.0.1", "localhost", "::1"):
+        raise IOError("only loopback sources are reachable")
     r = subprocess.run(["ffmpeg", "-v", "error", "-rtsp_transport", "tcp", "-i", source, "-frames:v", "1",
                         "-f", "image2", "-c:v", "mjpeg", "-"], capture_output=True, timeout=timeout)
     if r.returncode != 0 or not r.stdout:

@@ -149,7 +149,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     private readonly HashSet<Guid> _collapsedGroups = [];
     private Guid? _editingGroup;
     private CameraRowViewModel? _movingCamera;
-    private CameraRowViewModel[]? _movingCameras;
+    private CameraRowViewModel[] _movingCameras = [];
 
     [ObservableProperty] private FolderChoice? _selectedFolder;
     [ObservableProperty] private FolderChoice? _cameraFolder;

@@ -19,9 +19,9 @@ public partial class AlertsSettingsView : UserControl
 
     private static Panel CreateAlertColumnsPanel() => new StackPanel { Orientation = Orientation.Horizontal };
 
-    private static Control BuildClipChoiceItem(AlertClipChoice choice) => new TextBlock { Text = choice.Label };
+    private static Control BuildClipChoiceItem(AlertClipChoice choice) => new TextBlock { Text = choice?.Label };
 
-    private static Control BuildAlertFilterItem(AlertMatrixFilter filter, INameScope scope) => new TextBlock { Text = filter.Label };
+    private static Control BuildAlertFilterItem(AlertMatrixFilter filter, INameScope scope) => new TextBlock { Text = filter?.Label };
 
     private Control BuildAlertMatrixRow(AlertMatrixRow row, INameScope scope) => BuildCameraRow();
 
