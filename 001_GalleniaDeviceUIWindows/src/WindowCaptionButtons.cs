@@ -20,7 +20,7 @@ internal sealed class WindowCaptionButtons : StackPanel
 
     private void Add(string icon, string name, Action<Window> act)
     {
-        var button = new Button { Content = new Symbol { Data = this.TryFindResource(icon, out var data) ? data as Avalonia.Media.Geometry : null } };
+        var button = new Button { Content = new Symbol { Data = Avalonia.Application.Current!.TryFindResource(icon, out var data) ? data as Avalonia.Media.Geometry : null } };
         button.Classes.Add("icon");
         button.Classes.Add("small");
         button.Classes.Add("subtle");

@@ -166,17 +166,23 @@ public static class CameraRoutes
             return With(ch, c => { c.GroupId = a.GroupId; return Results.Ok(); });
         });
         app.MapGet("/api/cameras/{ch:int}/audio", (int ch) => With(ch, c => Results.Json(
-            new CameraAudioInfo(false, "none"))));
+            s.RelayPath(c) is null ? new CameraAudioInfo(false, "none") : new CameraAudioInfo(true, "PCMA", Main: true))));
         // A relay channel stands in for a PTZ camera: a head position that moves, presets and home.
         IResult Moved((double, double, double) _) => Results.Ok();
-        IResult Ptz(int ch, Func<Cam, IResult> f) => With(ch, c => s.RelayPath(c) is null ? Api.Error(404, "این دوربین چرخش و زوم ندارد.") : f(c));
+        IResult Ptz(int ch, Func<Cam, IResult> f, string? verb = null) => With(ch, c => s.RelayPath(c) is null ? Api.Error(404, "این دوربین چرخش و زوم ندارد.") : Logged(c, verb, f(c)));
+        // Each head command is logged with the position it leaves (the agent's log, agent.log under stubs/run).
+        static IResult Logged(Cam c, string? verb, IResult r)
+        {
+            if (verb is not null) Console.WriteLine($"agent: ptz ch{c.Channel} {verb}: pan {c.Head.Pan:0.00} tilt {c.Head.Tilt:0.00} zoom {c.Head.Zoom:0.00}");
+            return r;
+        }
         app.MapGet("/api/cameras/{ch:int}/ptz", (int ch) => Ptz(ch, c => Results.Json(new CameraPtzInfo(true, true, true) { Presets = true, SetHome = true })));
         app.MapPost("/api/cameras/{ch:int}/ptz/move", (int ch, CameraPtzMove m) => Ptz(ch, c =>
         {
             c.Head = (Math.Clamp(c.Head.Pan + m.Pan * 0.1, -1, 1), Math.Clamp(c.Head.Tilt + m.Tilt * 0.1, -1, 1), Math.Clamp(c.Head.Zoom + m.Zoom * 0.1, 0, 1));
             return Results.Ok();
-        }));
-        app.MapPost("/api/cameras/{ch:int}/ptz/stop", (int ch) => Ptz(ch, c => Results.Ok()));
+        }, $"move {m.Pan:0.##},{m.Tilt:0.##},{m.Zoom:0.##}"));
+        app.MapPost("/api/cameras/{ch:int}/ptz/stop", (int ch) => Ptz(ch, c => Results.Ok(), "stop"));
         app.MapGet("/api/cameras/{ch:int}/ptz/presets", (int ch) => Ptz(ch, c => Results.Json(c.Presets.Select(p => new CameraPtzPreset(p.Key, p.Value.Name)).ToList())));
         app.MapPost("/api/cameras/{ch:int}/ptz/presets", (int ch, CameraPtzPresetRequest r) => Ptz(ch, c =>
         {
@@ -187,9 +193,9 @@ public static class CameraRoutes
         app.MapDelete("/api/cameras/{ch:int}/ptz/presets/{token}", (int ch, string token) =>
             Ptz(ch, c => c.Presets.Remove(token) ? Results.Ok() : Api.Error(404, "نقطه پیدا نشد.")));
         app.MapPost("/api/cameras/{ch:int}/ptz/presets/{token}/goto", (int ch, string token) =>
-            Ptz(ch, c => c.Presets.TryGetValue(token, out var p) ? Moved(c.Head = p.At) : Api.Error(404, "نقطه پیدا نشد.")));
-        app.MapPost("/api/cameras/{ch:int}/ptz/set-home", (int ch) => Ptz(ch, c => Moved(c.Home = c.Head)));
-        app.MapPost("/api/cameras/{ch:int}/ptz/home", (int ch) => Ptz(ch, c => Moved(c.Head = c.Home)));
+            Ptz(ch, c => c.Presets.TryGetValue(token, out var p) ? Moved(c.Head = p.At) : Api.Error(404, "نقطه پیدا نشد."), "preset " + token));
+        app.MapPost("/api/cameras/{ch:int}/ptz/set-home", (int ch) => Ptz(ch, c => Moved(c.Home = c.Head), "set-home"));
+        app.MapPost("/api/cameras/{ch:int}/ptz/home", (int ch) => Ptz(ch, c => Moved(c.Head = c.Home), "home"));
 
         // Groups (folders) and saved live views.
         app.MapGet("/api/camera-groups", () => { lock (s.Gate) return s.Groups.OrderBy(g => g.Order).ToArray(); });

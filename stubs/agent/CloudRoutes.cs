@@ -21,10 +21,13 @@ public static class CloudRoutes
         var media = new ConcurrentDictionary<string, (string Url, string Session)>();
         var pin = Convert.ToBase64String(SHA256.HashData(cert.PublicKey.ExportSubjectPublicKeyInfo()));
         var cloud = app.MapGroup("/cloud/api/app/v1");
+        // GALLENIA_STUB_CLOUD_LAN=0 reports no LAN route, as for a device behind another network: the viewer then takes the relay.
+        var lan = Environment.GetEnvironmentVariable("GALLENIA_STUB_CLOUD_LAN") != "0";
         JsonObject Device() => new()
         {
-            ["serial"] = s.Serial, ["online"] = true, ["remote"] = true, ["tunnelConnected"] = true, ["localIps"] = new JsonArray("127.0.0.1"),
-            ["lan"] = new JsonObject { ["httpsPort"] = tlsPort, ["pin"] = pin }
+            ["serial"] = s.Serial, ["online"] = true, ["remote"] = true, ["tunnelConnected"] = true,
+            ["localIps"] = lan ? new JsonArray("127.0.0.1") : new JsonArray(),
+            ["lan"] = lan ? new JsonObject { ["httpsPort"] = tlsPort, ["pin"] = pin } : null
         };
         IResult Fail(int status, string error) => Results.Json(new JsonObject { ["error"] = error }, statusCode: status);
         bool Linked(HttpContext ctx, string serial) =>

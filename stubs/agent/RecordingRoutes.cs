@@ -44,7 +44,12 @@ public static class RecordingRoutes
             s.Segments(channel).Select(x => DateOnly.FromDateTime(x.Start.ToLocalTime().DateTime)).Distinct().ToArray());
         app.MapGet("/api/playback/segments", (int channel, DateTimeOffset from, DateTimeOffset to) =>
             s.Segments(channel).Where(x => x.End > from && x.Start < to).ToList());
-        app.MapGet("/api/playback/motion", (int channel, DateTimeOffset from, DateTimeOffset to) => Array.Empty<MotionInterval>());
+        // Each motion sighting covers the time since the key frame before it (2 s, with slack so sightings in a row join).
+        app.MapGet("/api/playback/motion", (int channel, DateTimeOffset from, DateTimeOffset to) =>
+        {
+            lock (s.Gate)
+                return MotionTimeline.Merge(s.MotionSeen.GetValueOrDefault(channel, []).Select(e => new MotionInterval(e.Time.AddSeconds(-2.5), e.Time)), from, to);
+        });
         // Gaps inside the recorded span where no segment covers the time.
         app.MapGet("/api/playback/lost", (int channel, DateTimeOffset from, DateTimeOffset to) =>
         {

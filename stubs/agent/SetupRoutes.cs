@@ -70,7 +70,8 @@ public static class SetupRoutes
                         Channel = c.Channel, Host = c.Host, Username = c.Username ?? "", Password = c.Password ?? "", Name = $"دوربین {c.Channel}",
                         RequestedEnabled = c.RequestedEnabled, AudioEnabled = c.AudioEnabled
                     });
-                s.Users["admin"] = new User("admin", req.AdminPassword, "admin", [], true, null);
+                // The setup names no account: the admin gets the user name the device UI's login card offers.
+                s.Users["daadbin"] = new User("daadbin", req.AdminPassword, "admin", [], true, null);
                 s.SetupCompleted = true;
             }
             await s.RefreshAsync();

@@ -63,7 +63,9 @@ public sealed class Store
     public bool Armed = true;
     public TempCodeState TempCode = new(false);
     public event Action<string[]>? Changed;
-    readonly Dictionary<int, Process> _recorders = [];
+    readonly Dictionary<int, Process> _recorders = [], _motion = [];
+    /// <summary>Motion seen on each channel's live stream, oldest first.</summary>
+    public readonly Dictionary<int, List<MotionEvent>> MotionSeen = [];
 
     public Store()
     {
@@ -138,8 +140,18 @@ public sealed class Store
             SizeBytes = drive.TotalSize, FreeBytes = drive.AvailableFreeSpace, Medium = DiskMedium.Ssd,
             HasData = Directory.EnumerateFileSystemEntries(folder).Any(), IsThisDeviceVolume = Prepared(folder),
             GalleniaVolume = Prepared(folder) ? new(folder, VolumeId(folder), Serial, true) : null,
-            SmartHealth = "PASSED", TelemetryUnavailable = true
+            SmartHealth = "PASSED", TelemetryUnavailable = true, Health = Health(folder, drive)
         };
+    }
+
+    /// <summary>A folder disk's health from its state: full marks while a tenth is free, falling as it fills; age from the prepare marker.</summary>
+    static DiskHealthInfo Health(string folder, DriveInfo drive)
+    {
+        if (!Prepared(folder)) return new(VolumeId(folder), false, null, null, null, null, null) { Message = "دیسک هنوز آماده نشده است." };
+        var marked = File.GetLastWriteTimeUtc(Path.Combine(folder, ".gallenia-volume"));
+        var free = (double)drive.AvailableFreeSpace / Math.Max(1, drive.TotalSize);
+        return new(VolumeId(folder), true, (int)Math.Min(100, free * 1000), free >= 0.1 ? "good" : free >= 0.02 ? "warning" : "bad", null,
+            (long)(DateTime.UtcNow - marked).TotalHours, new DateTimeOffset(marked)) { Issues = free < 0.1 ? ["فضای آزاد دیسک کم است."] : [] };
     }
 
     /// <summary>RTSP DESCRIBE against a loopback source; nothing else is ever dialled.</summary>
@@ -199,7 +211,7 @@ public sealed class Store
             await RefreshAsync();
             try { await Task.Delay(4000, ct); } catch (OperationCanceledException) { }
         }
-        lock (Gate) foreach (var p in _recorders.Values) Kill(p);
+        lock (Gate) foreach (var p in _recorders.Values.Concat(_motion.Values)) Kill(p);
     }
 
     /// <summary>USB sticks are the folders in GALLENIA_STUB_USB: making one plugs a stick in, removing it pulls it out.</summary>
@@ -247,6 +259,14 @@ public sealed class Store
             foreach (var c in Cameras.Where(c => StateOf(c) == "recording" && !_recorders.ContainsKey(c.Channel)))
                 if (RecordingFolders().FirstOrDefault() is { } disk && RelayPath(c) is { } path)
                     _recorders[c.Channel] = StartRecorder(c, disk, path);
+            foreach (var ch in _motion.Keys.ToArray())
+                if (Cam(ch) is not { Motion.Enabled: true } c || !Streaming(c) || _motion[ch].HasExited)
+                {
+                    Kill(_motion[ch]);
+                    _motion.Remove(ch);
+                }
+            foreach (var c in Cameras.Where(c => c.Motion is { Enabled: true } && Streaming(c) && !_motion.ContainsKey(c.Channel)))
+                _motion[c.Channel] = StartMotion(c);
         }
         WriteRunFiles();
     }
@@ -258,11 +278,37 @@ public sealed class Store
         var psi = new ProcessStartInfo("ffmpeg") { RedirectStandardError = true, RedirectStandardInput = true };
         foreach (var a in new[] { "-v", "error", "-rtsp_transport", "tcp", "-i", $"{path}/{c.RecordStream ?? "main"}?consumer=recorder",
                      "-c", "copy", "-an", "-f", "segment", "-segment_time", SegmentSeconds.ToString(), "-segment_format", "mp4",
+                     "-segment_format_options", "movflags=frag_keyframe+empty_moov+default_base_moof",
                      "-reset_timestamps", "1", "-strftime", "1", Path.Combine(dir, "%Y%m%dT%H%M%SZ.mp4") })
             psi.ArgumentList.Add(a);
         psi.Environment["TZ"] = "UTC";
         var p = Process.Start(psi)!;
         p.ErrorDataReceived += (_, _) => { };
+        p.BeginErrorReadLine();
+        return p;
+    }
+
+    /// <summary>Motion detection on a camera's live stream: ffmpeg compares consecutive key frames (about 2 s apart) and
+    /// reports the box around what changed, with a threshold from the camera's sensitivity.</summary>
+    Process StartMotion(Cam c)
+    {
+        var psi = new ProcessStartInfo("ffmpeg") { RedirectStandardError = true, RedirectStandardInput = true };
+        var (ch, id, sensitivity) = (c.Channel, c.Id, c.Motion!.Sensitivity);
+        foreach (var a in new[] { "-hide_banner", "-nostats", "-skip_frame", "nokey", "-rtsp_transport", "tcp", "-i", RelayPath(c) + "/live?consumer=motion", "-an",
+                     "-vf", $"scale=160:90,format=gray,tblend=all_mode=difference,bbox=min_val={sensitivity switch { "low" => 100, "high" => 30, _ => 60 }}", "-f", "null", "-" })
+            psi.ArgumentList.Add(a);
+        var p = Process.Start(psi)!;
+        p.ErrorDataReceived += (_, e) =>
+        {
+            if (e.Data is null || System.Text.RegularExpressions.Regex.Match(e.Data, @"x1:(\d+) x2:(\d+) y1:(\d+) y2:(\d+)") is not { Success: true } m) return;
+            double V(int i) => int.Parse(m.Groups[i].Value);
+            var box = new MotionMask(V(1) / 160, V(3) / 90, (V(2) - V(1) + 1) / 160, (V(4) - V(3) + 1) / 90);
+            lock (Gate)
+            {
+                var seen = MotionSeen.TryGetValue(ch, out var l) ? l : MotionSeen[ch] = [];
+                seen.Add(new MotionEvent($"{ch}-{seen.Count + 1}", ch, DateTimeOffset.Now, box.Width * box.Height) { Boxes = [box], CameraId = id, Sensitivity = sensitivity });
+            }
+        };
         p.BeginErrorReadLine();
         return p;
     }
@@ -276,7 +322,8 @@ public sealed class Store
 
     public bool Recording(int ch) { lock (Gate) return _recorders.TryGetValue(ch, out var p) && !p.HasExited; }
 
-    /// <summary>Finished recording segments of a channel on every prepared disk, oldest first.</summary>
+    /// <summary>Recording segments of a channel on every prepared disk, oldest first; the one being written (fragmented MP4, so
+    /// playable while it grows) ends at its last write.</summary>
     public List<PlaybackSegment> Segments(int ch)
     {
         var list = new List<PlaybackSegment>();
@@ -285,7 +332,6 @@ public sealed class Store
             var dir = Path.Combine(disk, "recordings", "ch" + ch);
             if (!Directory.Exists(dir)) continue;
             var files = Directory.GetFiles(dir, "*.mp4").Order().ToList();
-            if (Recording(ch) && files.Count > 0) files.RemoveAt(files.Count - 1); // still being written
             foreach (var f in files)
                 if (DateTimeOffset.TryParseExact(Path.GetFileNameWithoutExtension(f), "yyyyMMdd'T'HHmmss'Z'", null,
                         System.Globalization.DateTimeStyles.AssumeUniversal, out var start))

@@ -13,7 +13,6 @@ public static class SystemRoutes
     {
         var started = DateTimeOffset.Now;
         Cam[] Cams() { lock (s.Gate) return [.. s.Cameras.OrderBy(c => c.Channel)]; }
-        long RecordedBytes(Cam c) => s.Segments(c.Channel).Sum(x => x.Bytes);
         double Bps(Cam c) => s.Segments(c.Channel).LastOrDefault() is { } x && (x.End - x.Start).TotalSeconds is > 0 and var sec ? x.Bytes * 8 / sec : 0;
 
         // Device, time, update, power.
@@ -58,7 +57,7 @@ public static class SystemRoutes
         app.MapGet("/api/system/operation", () => operationError is null ? Results.NoContent() : Results.Json(new ApiMessage(operationError)));
         string ntp = "pool.ntp.org", timeMode = "ntp";
         TimeSpan offset = TimeSpan.Zero;
-        SystemTimeStatus Time() => new(DateTimeOffset.Now + offset, s.TimeZone, false, timeMode == "ntp", false, ntp, null, offset.TotalSeconds, true);
+        SystemTimeStatus Time() => new(TimeZoneInfo.ConvertTime(DateTimeOffset.Now + offset, TimeZoneInfo.TryFindSystemTimeZoneById(s.TimeZone, out var z) ? z : TimeZoneInfo.Utc), s.TimeZone, false, timeMode == "ntp", false, ntp, null, offset.TotalSeconds, true);
         app.MapGet("/api/system/time", Time);
         app.MapPut("/api/system/time", (SystemTimeRequest r) =>
         {
@@ -132,20 +131,51 @@ public static class SystemRoutes
         });
 
         // Monitoring and reports, from the cameras, their recordings and the disks.
+        // Histories: 90 points over the range, each what the recorder wrote in that step (a segment's
+        // bytes spread evenly over its span); rates in bits/s as the UI shows them, the hour arrays are today's local hours.
+        static (DateTimeOffset At, int Step) Window(string? range) =>
+            (DateTimeOffset.Now, (range switch { "1h" => 3600, "24h" => 86400, "7d" => 604800, "30d" => 2592000, _ => 180 }) / 90);
+        static double[] Spread(IEnumerable<PlaybackSegment> segs, DateTimeOffset end, int step, int count)
+        {
+            var b = new double[count];
+            var from = end.AddSeconds(-(double)step * count);
+            foreach (var x in segs.Where(x => x.End > from && x.Start < end && x.End > x.Start))
+                for (var i = Math.Max(0, (int)((x.Start - from).TotalSeconds / step)); i < count && from.AddSeconds((double)i * step) < x.End; i++)
+                {
+                    var (lo, hi) = (from.AddSeconds((double)i * step), from.AddSeconds((double)(i + 1) * step));
+                    b[i] += x.Bytes * Math.Max(0, ((x.End < hi ? x.End : hi) - (x.Start > lo ? x.Start : lo)).TotalSeconds) / (x.End - x.Start).TotalSeconds;
+                }
+            return b;
+        }
+        static long[] Hours(IEnumerable<PlaybackSegment> segs) => [.. Spread(segs, new DateTimeOffset(DateTime.Today).AddDays(1), 3600, 24).Select(b => (long)b)];
+        static double[] Sum(IEnumerable<double[]> rows) => [.. Enumerable.Range(0, 90).Select(i => rows.Sum(r => r[i]))];
         app.MapGet("/api/monitoring/bandwidth", (string? range) =>
         {
-            var cams = Cams().Select(c => new BandwidthCamera(c.Channel, c.Id, c.Name, s.StateOf(c), s.Recording(c.Channel), Bps(c), 0, 15, "h264",
-                1280, 720, [], [], RecordedBytes(c), 0, [], [])).ToArray();
-            return new BandwidthSnapshot(DateTimeOffset.Now, cams.Sum(c => c.InBps), 0, range ?? "live", 5, [], [], cams.Sum(c => c.TodayInBytes), 0,
-                cams.Sum(c => c.InBps), 0, started, cams, []);
+            var (at, step) = Window(range);
+            var cams = Cams().Select(c => (c, segs: s.Segments(c.Channel), hours: Hours(s.Segments(c.Channel)))).Select(x => new BandwidthCamera(x.c.Channel,
+                x.c.Id, x.c.Name, s.StateOf(x.c), s.Recording(x.c.Channel), Bps(x.c), 0, 15, "h264", 1280, 720,
+                [.. Spread(x.segs, at, step, 90).Select(b => b * 8 / step)], new double[90], x.hours.Sum(), 0, x.hours, new long[24])).ToArray();
+            var rx = Sum(cams.Select(c => c.InHistory));
+            return new BandwidthSnapshot(at, cams.Sum(c => c.InBps), 0, range ?? "live", step, rx, new double[90], cams.Sum(c => c.TodayInBytes), 0,
+                rx.Max(), 0, started, cams, []);
         });
         app.MapGet("/api/monitoring/disks", (string? range) =>
         {
-            var disks = s.DiskFolders().Select(f => (f, d: s.Disk(f), used: Cams().SelectMany(c => s.Segments(c.Channel)).Where(x => x.File.StartsWith(f + "/")).Sum(x => x.Bytes)))
-                .Select(x => new DiskEntry(Store.VolumeId(x.f), x.d.Serial, "folder", x.d.Role.ToString().ToLowerInvariant(), x.d.Model, x.f, "ok", false,
-                    x.d.SizeBytes, x.used, 0, 0, null, null, null, "unknown", null, [], [], 0, x.used, [], [], [])).ToArray();
-            return new DiskMonitorSnapshot(DateTimeOffset.Now, 0, Cams().Where(c => s.Recording(c.Channel)).Sum(c => Bps(c)) / 8, range ?? "live", 5, [], [],
-                0, disks.Sum(d => d.TodayWriteBytes), 0, 0, started, disks);
+            var (at, step) = Window(range);
+            var segs = Cams().SelectMany(c => s.Segments(c.Channel)).ToList();
+            var disks = s.DiskFolders().Select(f =>
+            {
+                var (d, mine) = (s.Disk(f), segs.Where(x => x.File.StartsWith(f + "/")).ToList());
+                var hours = Hours(mine);
+                DiskWriter[] writers = [.. Cams().Where(c => s.Recording(c.Channel) && s.Segments(c.Channel).LastOrDefault()?.File.StartsWith(f + "/") == true)
+                    .Select(c => new DiskWriter(c.Channel, c.Name, Bps(c)))];
+                return new DiskEntry(Store.VolumeId(f), d.Serial, "folder", d.Role.ToString().ToLowerInvariant(), d.Model, f, "ok", false,
+                    d.SizeBytes, mine.Sum(x => x.Bytes), 0, writers.Sum(w => w.Bps), null, null, d.Health?.Percent, d.Health?.Level ?? "unknown", d.Health?.PowerOnHours,
+                    new double[90], [.. Spread(mine, at, step, 90).Select(b => b * 8 / step)], 0, hours.Sum(), new long[24], hours, writers);
+            }).ToArray();
+            var write = Sum(disks.Select(d => d.WriteHistory));
+            return new DiskMonitorSnapshot(at, 0, disks.Sum(d => d.WriteBps), range ?? "live", step, new double[90], write,
+                0, disks.Sum(d => d.TodayWriteBytes), 0, write.Max(), started, disks);
         });
         QualityCamera Quality(Cam c)
         {
@@ -247,7 +277,13 @@ public static class SystemRoutes
             lock (s.Gate) return s.Cam(ch) is { } c ? Results.Ok(c.Motion = m with { Channel = ch, CameraId = c.Id }) : Api.Error(404, "دوربین پیدا نشد.");
         });
         app.MapGet("/api/motion/native/{ch:int}", (int ch) => new NativeMotionStatus(ch, "این دوربین رویداد حرکت نمی‌فرستد."));
-        app.MapGet("/api/motion/overlays", (string? channels) => Array.Empty<MotionEvent>());
+        // The live overlay is each channel's latest motion box while it is fresh (key frames come every 2 s).
+        app.MapGet("/api/motion/overlays", (string? channels) =>
+        {
+            lock (s.Gate)
+                return (channels ?? "").Split(',').Select(x => int.TryParse(x, out var ch) && s.MotionSeen.TryGetValue(ch, out var l) ? l.LastOrDefault() : null)
+                    .Where(e => e?.Time > DateTimeOffset.Now.AddSeconds(-3)).ToArray();
+        });
 
         // Analytics is behind a module licence that the device does not have.
         app.MapGet("/api/analytics/status", () => new AnalyticsStatus(false, false, "unlicensed", "مجوز پردازش تصویر نصب نیست.", 0, []));

@@ -69,9 +69,9 @@ public sealed class WindowDisplayHost(int extra) : IDisplayHost
             {
                 Title = port.Monitor, Width = Width, Height = Height, CanResize = false, Content = _image,
                 Background = Brushes.Black, WindowStartupLocation = WindowStartupLocation.Manual,
-                // Beside the main screen, one under the other.
-                Position = new PixelPoint(1280, (number - 1) * (Height + 8)),
             };
+            // At the screen's left edge, one under the other; the main window is centred.
+            _window.Position = new PixelPoint(0, (number - 1) * (Height + 8));
             _window.Show();
         }
 

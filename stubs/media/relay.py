@@ -1,7 +1,7 @@
 #!/usr/bin/python3
 # Stand-in for the device's camera relay (the media server the agent feeds and the UI reads live
 # video from). It serves H.264 test video over RTSP at rtsp://127.0.0.1:PORT/<channel>/<live|main>
-# (live 640x360, main 1280x720) for channels 1..N, plus any /<camera-id>/<stream> path, and answers
+# (live 640x360, main 1280x720 with a 440 Hz tone) for channels 1..N, plus any /<camera-id>/<stream> path, and answers
 # RelayClient's control socket (GALLENIA_RELAY_SOCKET: /probe/snapshot, /probe/preview,
 # /probe/control) with frames grabbed by ffmpeg and forwarded loopback HTTP replies.
 # Usage: relay.py [--channels N] [--port 8554] [--socket PATH]; stops on SIGTERM/SIGINT.
@@ -18,11 +18,14 @@ PATTERNS = ["smpte", "ball", "snow", "pinwheel", "circular", "checkers-8", "zone
 
 def pipeline(channel, stream):
     w, h = SIZES[stream]
+    # The main stream also carries a test tone (G.711 A-law, as cameras send), for the UI's live audio.
+    audio = (" audiotestsrc is-live=true freq=440 volume=0.2 ! audioconvert ! audioresample ! audio/x-raw,rate=8000,channels=1 "
+             "! alawenc ! rtppcmapay name=pay1 pt=8") if stream == "main" else ""
     pattern = PATTERNS[(hash(channel) if not channel.isdigit() else int(channel) - 1) % len(PATTERNS)]
     return (f"( videotestsrc is-live=true pattern={pattern} ! video/x-raw,width={w},height={h},framerate=15/1 "
             f"! timeoverlay text=\"cam {channel} {stream}\" font-desc=\"Sans 20\" "
             f"! x264enc tune=zerolatency speed-preset=ultrafast key-int-max=30 bitrate={w * h // 800} "
-            f"! video/x-h264,profile=baseline ! rtph264pay name=pay0 pt=96 config-interval=1 )")
+            f"! video/x-h264,profile=baseline ! rtph264pay name=pay0 pt=96 config-interval=1{audio} )")
 
 
 class Mounts(GstRtspServer.RTSPMountPoints):

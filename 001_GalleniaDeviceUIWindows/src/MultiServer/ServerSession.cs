@@ -534,7 +534,8 @@ static class ServerSignIn
       }
       return new Outcome(connection1, result.Login);
 
-    // Both mean the device is not the one trusted before, so a person must decide.
+    // Each means the device is not the one trusted before, so a person must decide.
+    case ViewerConnection.Failure.ChangedKey:
     case ViewerConnection.Failure.WrongDevice:
     case ViewerConnection.Failure.Declined:
       connection1.Dispose();

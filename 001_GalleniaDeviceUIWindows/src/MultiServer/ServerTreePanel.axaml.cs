@@ -460,7 +460,9 @@ public partial class ServerTreePanel : UserControl
         };
 
         flyout.Content = panel;
-        flyout.ShowAt(anchor);
+        // Opened by the pointer, the menu hangs on the panel at the pointer: while a server counts down to its next
+        // try the rows, this button among them, are rebuilt every second, and a menu on a rebuilt button closes.
+        flyout.ShowAt(focus is null ? this : anchor, focus is null);
         if (focus == "name")
         {
             // Asked for from the keyboard: put the caret where a pointer's click leaves it anyway.

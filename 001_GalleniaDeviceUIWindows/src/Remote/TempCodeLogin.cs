@@ -175,7 +175,7 @@ internal static class TempCodeLogin
             ["code"] = code,
             ["username"] = username,
             ["password"] = password,
-            ["name"] = ("ZenvaZa · " + Environment.MachineName)[..Math.Min(80, 16 + Environment.MachineName.Length)],
+            ["name"] = ("ZenvaZa · " + Environment.MachineName)[..Math.Min(80, 10 + Environment.MachineName.Length)],
             ["installId"] = ViewerStore.InstallId(),
             ["model"] = "Windows " + Environment.OSVersion.Version.ToString(2),
         };

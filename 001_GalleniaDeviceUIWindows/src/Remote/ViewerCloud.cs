@@ -38,10 +38,10 @@ internal sealed class ViewerCloud
     }
 
     /// <summary>
-    /// "Gallenia Client · " is 16 characters, so the slice only ever trims when the machine name is
-    /// over 64 characters. A 70-character name gives 86 characters, which is cut to 80.
+    /// "Gallenia Client · " is 18 characters, so the slice only ever trims when the machine name is
+    /// over 62 characters. A 70-character name gives 88 characters, which is cut to 80.
     /// </summary>
-    private static object Identity() => new { name = ("Gallenia Client · " + Environment.MachineName)[..Math.Min(80, 16 + Environment.MachineName.Length)], installId = ViewerStore.InstallId(), model = $"Windows {Environment.OSVersion.Version.ToString(2)}" };
+    private static object Identity() => new { name = ("Gallenia Client · " + Environment.MachineName)[..Math.Min(80, 18 + Environment.MachineName.Length)], installId = ViewerStore.InstallId(), model = $"Windows {Environment.OSVersion.Version.ToString(2)}" };
 
     public async Task<Paired> PairLoginAsync(string serial, string username, string password, CancellationToken ct)
     {

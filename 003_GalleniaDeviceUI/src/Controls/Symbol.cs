@@ -35,6 +35,9 @@ public sealed class Symbol : Control
     public double StrokeThickness { get => GetValue(StrokeThicknessProperty); set => SetValue(StrokeThicknessProperty, value); }
     public bool Directional { get => GetValue(DirectionalProperty); set => SetValue(DirectionalProperty, value); }
 
+    /// <summary>Avalonia would mirror every icon in right-to-left text; only Directional ones mirror (in Render).</summary>
+    protected override bool BypassFlowDirectionPolicies => true;
+
     protected override Size MeasureOverride(Size availableSize) => new(20, 20);
 
     public override void Render(DrawingContext context)

@@ -92,6 +92,7 @@ public sealed class VideoTile : Control
     private (double Zoom, double Left, double Top) _frameView = (1, 0, 0);
 
     private LiveDecoder? _decoder;
+    private LiveDecoder.Key _decoderKey;
     private CancellationTokenSource? _playback;
     private WriteableBitmap? _playbackBitmap;
     private string? _playbackKey;
@@ -211,12 +212,13 @@ public sealed class VideoTile : Control
         {
             LiveDecoder.ReportTile(this, size);
             var key = new LiveDecoder.Key(Source!, size, OriginalAspect, Orientation);
-            if (_decoder is null || !LiveDecoder.Interchangeable(key, new LiveDecoder.Key(_decoder.Source, _decoder.Size, OriginalAspect, Orientation))
-                || _decoder.Source != Source)
+            // A new source, aspect or orientation, or a size past the tolerance, takes another decoder.
+            if (_decoder is null || !LiveDecoder.Interchangeable(key, _decoderKey))
             {
                 var next = LiveDecoder.AcquireForTile(key);
                 ReleaseDecoder();
                 _decoder = next;
+                _decoderKey = key;
                 _decoder.Changed += DecoderChanged;
             }
             DecoderChanged();

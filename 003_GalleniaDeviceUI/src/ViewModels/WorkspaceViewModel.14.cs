@@ -37,7 +37,16 @@ public sealed partial class WorkspaceViewModel
     /// <summary>زبانه‌های سامانه را با باز و بسته شدن صفحه‌های شبکه و تلفن هماهنگ نگه می‌دارد.</summary>
     private void ObserveSystemTabs()
     {
-        WallsAccess.Current.Changed += () => OnPropertyChanged(nameof(DisplaysAvailable));
+        // The Displays tab follows both the walls' availability and the signed-in role.
+        WallsAccess.Current.Changed += () =>
+        {
+            OnPropertyChanged(nameof(DisplaysAvailable));
+            OnPropertyChanged(nameof(ShowDisplaysTab));
+        };
+        _shell.PropertyChanged += (_, e) =>
+        {
+            if (e.PropertyName == nameof(ShellViewModel.Session)) OnPropertyChanged(nameof(ShowDisplaysTab));
+        };
         Network.PropertyChanged += (_, e) =>
         {
             if (e.PropertyName == nameof(Network.IsOpen)) FollowSystemPage(SystemSettingsTab.Network, Network.IsOpen);

@@ -94,7 +94,7 @@ public partial class ExportSheet : UserControl
         var rangeStack = new StackPanel { Spacing = 7 };
         rangeCard.Child = rangeStack;
 
-        var rangeSummary = BoundText("ExportRangeSummary");
+        var rangeSummary = BoundText("CutSummary");
         rangeSummary.FontWeight = FontWeight.Bold;
         rangeStack.Children.Add(rangeSummary);
 
@@ -106,13 +106,13 @@ public partial class ExportSheet : UserControl
         };
         rangeStack.Children.Add(rangeGrid);
         rangeGrid.Children.Add(Text("از", "label"));
-        var fromText = BoundText("ExportFromText");
+        var fromText = BoundText("CutStartLabel");
         Grid.SetColumn(fromText, 1);
         rangeGrid.Children.Add(fromText);
         var toLabel = Text("تا", "label");
         Grid.SetRow(toLabel, 1);
         rangeGrid.Children.Add(toLabel);
-        var toText = BoundText("ExportToText");
+        var toText = BoundText("CutEndLabel");
         Grid.SetRow(toText, 1);
         Grid.SetColumn(toText, 1);
         rangeGrid.Children.Add(toText);
@@ -142,7 +142,7 @@ public partial class ExportSheet : UserControl
         AutomationProperties.SetName(audioOnly, "خروجی فقط صدا با قالب MP3");
         audioRow.Children.Add(audioOnly);
 
-        var audioHint = BoundText("ExportAudioOnlyHint", "muted");
+        var audioHint = BoundText("ExportAudioHint", "muted");
         audioHint.FontSize = 12;
         audioHint.TextWrapping = TextWrapping.Wrap;
         audioStack.Children.Add(audioHint);
@@ -292,7 +292,7 @@ public partial class ExportSheet : UserControl
         folderIcon.VerticalAlignment = VerticalAlignment.Center;
         folderRow.Children.Add(folderIcon);
 
-        var folderPath = BoundText("ExportDownloadFolderPath", "latin");
+        var folderPath = BoundText("DownloadFolderLabel", "latin");
         Grid.SetColumn(folderPath, 1);
         folderPath.FontSize = 12;
         folderPath.TextTrimming = TextTrimming.CharacterEllipsis;
@@ -357,7 +357,7 @@ public partial class ExportSheet : UserControl
         AutomationProperties.SetName(usbPicker, "فلش مقصد");
         usbStack.Children.Add(usbPicker);
 
-        var usbHint = BoundText("ExportUsbHint", "muted");
+        var usbHint = BoundText("UsbReason", "muted");
         usbHint.TextWrapping = TextWrapping.Wrap;
         usbStack.Children.Add(usbHint);
 
@@ -390,11 +390,11 @@ public partial class ExportSheet : UserControl
         cloudMeter.Bind(RangeBase.ValueProperty, new Binding("CloudUsagePercent"));
         cloudStack.Children.Add(cloudMeter);
 
-        var cloudUsage = BoundText("CloudUsageText", "muted");
+        var cloudUsage = BoundText("CloudUsageLabel", "muted");
         cloudUsage.TextWrapping = TextWrapping.Wrap;
         cloudStack.Children.Add(cloudUsage);
 
-        var cloudStatus = BoundText("CloudStatusText");
+        var cloudStatus = BoundText("CloudReason");
         cloudStatus.FontSize = 12;
         cloudStatus.TextWrapping = TextWrapping.Wrap;
         cloudStack.Children.Add(cloudStatus);
@@ -423,7 +423,7 @@ public partial class ExportSheet : UserControl
         melbeliaLock.Bind(Visual.IsVisibleProperty, new Binding("!MelbeliaLicensed"));
         melbeliaRow.Children.Add(melbeliaLock);
 
-        var melbeliaStatus = BoundText("MelbeliaStatusText", "muted");
+        var melbeliaStatus = BoundText("MelbeliaReason", "muted");
         melbeliaStatus.TextWrapping = TextWrapping.Wrap;
         melbeliaStack.Children.Add(melbeliaStatus);
 
@@ -446,7 +446,7 @@ public partial class ExportSheet : UserControl
         melbeliaStack.Children.Add(largeClipNote);
 
         // Error
-        var error = BoundText("ExportError");
+        var error = BoundText("ModuleError");
         error.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("Danger"));
         error.TextWrapping = TextWrapping.Wrap;
         error.Bind(Visual.IsVisibleProperty, new Binding("ModuleError") { Converter = ObjectConverters.IsNotNull });

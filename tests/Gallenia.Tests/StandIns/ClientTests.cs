@@ -28,7 +28,7 @@ public class ClientTests(StandIns standIns) : IClassFixture<StandIns>
     {
         var agent = AgentClient.CreateBrowser(new Uri(standIns.Env["GALLENIA_AGENT"] + "/"));
         await agent.CompleteSetupAsync(new CompleteSetupRequest("secret12", "Asia/Tehran", [], []));
-        var login = await agent.LoginAsync(new LoginRequest("admin", "secret12"));
+        var login = await agent.LoginAsync(new LoginRequest("daadbin", "secret12"));
         var changed = new TaskCompletionSource<IReadOnlySet<string>>();
         agent.Changed += topics => { if (topics.Contains("camera-groups")) changed.TrySetResult(topics); };
         agent.SetSessionToken(login!.Token);

@@ -123,6 +123,29 @@ public class ViewerConnectTests
         Assert.NotEqual(ViewerStore.ReadPin(server!.Display), changed.Tls.PresentedPin);
     }
 
+    /// <summary>A saved server that comes back with another key waits for a person (the trust dialog) instead of
+    /// retrying as if it were unreachable.</summary>
+    [Fact]
+    public async Task ASavedServerWhoseKeyChangedWaitsForAPerson()
+    {
+        using var device = new LoopbackDevice();
+        var entry = new Gallenia.Device.UI.Windows.MultiServer.ServerEntry { Method = "ip", Address = $"localhost:{device.Port}", Username = "admin", Remember = true };
+        Gallenia.Device.UI.Windows.MultiServer.ServerStore.SavePassword(entry.Id, "right");
+        ServerAddress.TryParse(entry.Address, out var server);
+        using (var connection = new ViewerConnection(server!))
+        {
+            await connection.SignInAsync("admin", "right", CancellationToken.None);
+            connection.Tls.CommitFirstUse();
+        }
+        device.Certificate = LoopbackDevice.Load(ViewerTestData.SelfSigned("localhost"));
+
+        using var session = new Gallenia.Device.UI.Windows.MultiServer.ServerSession(entry);
+        await Task.WhenAny(session.ReconnectAsync(), Task.Delay(10000));
+
+        Assert.Equal(Gallenia.Device.UI.Windows.MultiServer.ServerState.KeyChanged, session.State);
+        Assert.Null(session.NextAttempt);
+    }
+
     [Fact]
     public async Task ConnectBySerialUsesTheAddressRememberedForIt()
     {
