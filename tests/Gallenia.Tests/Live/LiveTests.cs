@@ -160,6 +160,37 @@ public sealed class LiveTests
         finally { NoRecorder(); }
     }
 
+    // Job 12 (motion overlay): a motion box the agent reports is drawn over its own part of the tile,
+    // not over the whole picture.
+    [AvaloniaFact]
+    public async Task MotionBoxCoversOnlyItsPartOfTheTile()
+    {
+        Recorder(1);
+        try
+        {
+            var agent = new Agent();
+            agent.Json["GET api/motion/overlays"] = $$"""[{"id":"1-1","channel":1,"time":"2026-01-01T00:00:00Z","score":0.0033,"cameraId":"{{Camera(1)}}","boxes":[{"x":0.5,"y":0.2,"width":0.03,"height":0.11}]}]""";
+            var (home, _) = Page(agent);
+            await Until(() => home.Tiles.Count == 1 && home.Tiles[0].MotionBoxes.Length == 1);
+            var window = new Window { Width = 1280, Height = 800, Content = new HomeView { DataContext = home } };
+            window.Show();
+            Dispatcher.UIThread.RunJobs();
+
+            var tile = window.GetVisualDescendants().OfType<Border>().Single(b => b.Name == "Tile" && (b.DataContext as LiveTileViewModel)?.Channel == 1);
+            var box = tile.GetVisualDescendants().OfType<Viewbox>().Single().GetVisualDescendants().OfType<Border>()
+                .Single(b => b.DataContext is MotionMask);
+            var topLeft = box.TranslatePoint(default, tile)!.Value;
+            var bottomRight = box.TranslatePoint(new Point(box.Bounds.Width, box.Bounds.Height), tile)!.Value;
+            Assert.Equal(0.5 * tile.Bounds.Width, topLeft.X, 2.0);
+            Assert.Equal(0.2 * tile.Bounds.Height, topLeft.Y, 2.0);
+            Assert.Equal(0.03 * tile.Bounds.Width, bottomRight.X - topLeft.X, 2.0);
+            Assert.Equal(0.11 * tile.Bounds.Height, bottomRight.Y - topLeft.Y, 2.0);
+            window.Close();
+            home.SetActive(false);
+        }
+        finally { NoRecorder(); }
+    }
+
     // Job 12 (focus, stream choice): a focused tile plays the main stream; "-" switches it to the sub
     // stream and back, and leaving focus returns to the grid.
     [AvaloniaFact]
