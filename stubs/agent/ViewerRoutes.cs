@@ -1,6 +1,7 @@
 // Stand-in for the device's agent service: what the desktop viewer (001) reaches over HTTPS with a
 // pinned key (a self-signed certificate made at start): media tickets and the fragmented-MP4 media
-// they name (ffmpeg remuxes the relay's stream or a recorded segment), the temporary-code check, and the
+// they name (ffmpeg remuxes the relay's stream or a recorded segment; an audio-only ticket gets the camera's
+// sound as raw 16 kHz mono s16le), the temporary-code check, and the
 // answer to the viewer's LAN discovery probe.
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -28,7 +29,7 @@ public static class ViewerRoutes
         return X509CertificateLoader.LoadPkcs12FromFile(file, null);
     }
 
-    sealed record Ticket(string Source, double Offset, bool Live);
+    sealed record Ticket(string Source, double Offset, bool Live, bool AudioOnly);
 
     /// <summary>The LAN discovery answer: "PTKD?" on UDP 127.0.0.1:GALLENIA_STUB_DISCOVERY_PORT (5354) gets who this device is.</summary>
     public static void Discovery(WebApplication app, Store s, int tlsPort, X509Certificate2 cert)
@@ -57,6 +58,7 @@ public static class ViewerRoutes
         {
             var ch = (int?)body["channel"] ?? 0;
             var file = (string?)body["file"];
+            var audioOnly = (bool?)body["audioOnly"] == true; // the camera's sound rides on its main stream
             string source;
             lock (s.Gate)
             {
@@ -65,7 +67,7 @@ public static class ViewerRoutes
                 if (file is null)
                 {
                     if (!s.Streaming(c)) return Api.Error(503, "تصویر زندهٔ این دوربین در دسترس نیست.");
-                    source = s.RelayPath(c) + ((bool?)body["main"] == true ? "/main" : "/live") + "?consumer=web";
+                    source = s.RelayPath(c) + ((bool?)body["main"] == true || audioOnly ? "/main" : "/live") + "?consumer=web";
                 }
                 else source = "";
             }
@@ -75,8 +77,8 @@ public static class ViewerRoutes
                 source = file;
             }
             var id = Store.NewToken()[..24];
-            tickets[id] = new Ticket(source, (double?)body["offset"] ?? 0, file is null);
-            return Results.Json(new JsonObject { ["url"] = $"/api/web/media/{id}.mp4", ["codec"] = "h264", ["transcoding"] = false, ["audio"] = false });
+            tickets[id] = new Ticket(source, (double?)body["offset"] ?? 0, file is null, audioOnly);
+            return Results.Json(new JsonObject { ["url"] = $"/api/web/media/{id}{(audioOnly ? ".pcm" : ".mp4")}", ["codec"] = "h264", ["transcoding"] = false, ["audio"] = audioOnly });
         });
         app.MapGet("/api/web/media/{name}", async (HttpContext ctx, string name) =>
         {
@@ -88,11 +90,12 @@ public static class ViewerRoutes
             var psi = new ProcessStartInfo("ffmpeg") { RedirectStandardOutput = true, RedirectStandardError = true };
             var args = new List<string> { "-nostdin", "-v", "error" };
             args.AddRange(t.Live ? ["-rtsp_transport", "tcp", "-i", t.Source] : ["-ss", t.Offset.ToString("0.###"), "-i", t.Source]);
-            args.AddRange(["-map", "0:v:0", "-c", "copy", "-f", "mp4", "-movflags", "frag_keyframe+empty_moov+default_base_moof", "pipe:1"]);
+            args.AddRange(t.AudioOnly ? ["-map", "0:a:0", "-ac", "1", "-ar", "16000", "-f", "s16le", "pipe:1"]
+                : ["-map", "0:v:0", "-c", "copy", "-f", "mp4", "-movflags", "frag_keyframe+empty_moov+default_base_moof", "pipe:1"]);
             args.ForEach(psi.ArgumentList.Add);
             using var p = Process.Start(psi)!;
             _ = p.StandardError.ReadToEndAsync();
-            ctx.Response.ContentType = "video/mp4";
+            ctx.Response.ContentType = t.AudioOnly ? "application/octet-stream" : "video/mp4";
             try { await p.StandardOutput.BaseStream.CopyToAsync(ctx.Response.Body, ctx.RequestAborted); }
             catch (Exception) { }
             finally { if (!p.HasExited) p.Kill(); }

@@ -110,4 +110,47 @@ public class CameraListTests
         Assert.True(found.IsAdded);
         Assert.Contains(agent.Calls, call => call.StartsWith("POST api/cameras") && call.Contains("127.0.0.1:8554/1"));
     }
+    // Job 20: a new folder is saved to the agent, then a camera is moved into it.
+    [AvaloniaFact]
+    public async Task ANewFolderIsSavedAndACameraMovedIntoIt()
+    {
+        var agent = new AgentFake();
+        agent.Json["GET api/cameras"] = AgentFake.Cameras(1);
+        var workspace = agent.Workspace();
+        await workspace.RefreshCamerasCommand.ExecuteAsync(null);
+
+        workspace.CreateFolderCommand.Execute(null);
+        workspace.FolderName = "Yard";
+        agent.Json["GET api/camera-groups"] = """[{"id":"00000000-0000-0000-0000-0000000000aa","name":"Yard"}]""";
+        await workspace.SaveFolderCommand.ExecuteAsync(null);
+        Assert.Contains(agent.Calls, call => call.StartsWith("POST api/camera-groups") && call.Contains("Yard"));
+
+        workspace.RequestCameraFolderCommand.Execute(workspace.Cameras[0]);
+        workspace.MoveFolder = workspace.FolderChoices.Single(f => f.Name == "Yard");
+        await workspace.ConfirmCameraFolderCommand.ExecuteAsync(null);
+        Assert.Contains(agent.Calls, call => call.StartsWith("PUT api/cameras/1/group") && call.Contains("0000000000aa"));
+        Assert.False(workspace.FolderMoveOpen);
+    }
+    // Job 19: the editor's IP change refuses a prefix outside 1–32, then sends the new address for
+    // that camera and closes.
+    [AvaloniaFact]
+    public async Task TheIpChangeIsSentForThatCameraOnceThePrefixIsValid()
+    {
+        var agent = new AgentFake();
+        agent.Json["GET api/cameras"] = AgentFake.Cameras(2);
+        var workspace = agent.Workspace();
+        await workspace.RefreshCamerasCommand.ExecuteAsync(null);
+
+        workspace.ChangeCameraIpCommand.Execute(workspace.Cameras[1]);
+        workspace.CameraIp = "127.0.0.20";
+        workspace.CameraPrefix = "33";
+        await workspace.SaveCameraCommand.ExecuteAsync(null);
+        Assert.True(workspace.CameraEditorOpen);
+        Assert.NotNull(workspace.Error);
+
+        workspace.CameraPrefix = "24";
+        await workspace.SaveCameraCommand.ExecuteAsync(null);
+        Assert.Contains(agent.Calls, call => call.StartsWith("POST api/cameras/2/ip") && call.Contains("127.0.0.20") && call.Contains("24"));
+        Assert.False(workspace.CameraEditorOpen);
+    }
 }

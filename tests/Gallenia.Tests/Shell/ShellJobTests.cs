@@ -37,6 +37,21 @@ public sealed class ShellJobTests
         return (shell, window, agent);
     }
 
+    // Job 1: an agent that is not up yet is waited for, and a recorder not set up opens the wizard.
+    [AvaloniaFact]
+    public async Task StartWaitsForTheAgentAndOpensTheWizardBeforeSetup()
+    {
+        var agent = FakeAgent.SetUpRecorder();
+        var tries = 0;
+        agent.Routes["GET api/system"] = _ => ++tries < 3
+            ? FakeAgent.Reply(HttpStatusCode.ServiceUnavailable, """{"message":"starting"}""")
+            : FakeAgent.Reply(HttpStatusCode.OK, """{"deviceSerial":"GL-1","setupCompleted":false}""");
+        var (shell, _, _) = Start(agent);
+        await Until(() => shell.CurrentPage is WizardViewModel);
+        Assert.False(shell.SetupCompleted);
+        Assert.Null(shell.FatalError);
+    }
+
     // Job 3: a wrong password shows the agent's error on the login card, the right one opens live,
     // and logout returns to the signed-out live page.
     [AvaloniaFact]
@@ -207,5 +222,76 @@ public sealed class ShellJobTests
         shell.CloseInfoCommand.Execute(null);
         Assert.False(shell.ShowInfo);
         Assert.Empty(shell.Info.DeviceFacts);
+    }
+    // Job 8: an admin's lite switch applies at once and is saved to the agent's startup settings,
+    // and the header clock is running.
+    [AvaloniaFact]
+    public async Task LiteSwitchIsSavedToTheAgentAndTheClockRuns()
+    {
+        var agent = FakeAgent.SetUpRecorder();
+        var saved = "{}";
+        agent.Routes["GET api/settings/startup"] = _ => FakeAgent.Reply(HttpStatusCode.OK, saved);
+        agent.Routes["PUT api/settings/startup"] = r => FakeAgent.Reply(HttpStatusCode.OK, saved = r.Content!.ReadAsStringAsync().Result);
+        var (shell, _, _) = Start(agent);
+        await Until(() => shell.CurrentPage is PostSetupViewModel);
+        shell.LoginUsername = "admin";
+        shell.LoginPassword = "right-password";
+        await shell.LoginCommand.ExecuteAsync(null);
+        var wasLite = shell.DisplayMode.IsLite;
+        try
+        {
+            await shell.ToggleDisplayModeCommand.ExecuteAsync(null);
+            Assert.Equal(!wasLite, shell.DisplayMode.IsLite);
+            Assert.Contains("\"liteMode\":" + (!wasLite ? "true" : "false"), saved);
+            Assert.False(string.IsNullOrEmpty(shell.Clock));
+        }
+        finally { shell.DisplayMode.SetLite(wasLite); }
+    }
+
+    // Job 11: the startup settings the agent holds run at start: a countdown, then the live page
+    // in their layout and fullscreen.
+    [AvaloniaFact]
+    public async Task StartupSequenceCountsDownThenOpensLiveInItsLayout()
+    {
+        var agent = FakeAgent.SetUpRecorder();
+        agent.Json("GET api/settings/startup", """{"layout":9,"fullscreen":true,"fullscreenDelaySeconds":3}""");
+        var (shell, _, _) = Start(agent);
+        await Until(() => shell.StartupPending);
+        Assert.False(string.IsNullOrEmpty(shell.StartupCountdown));
+        Assert.False(shell.LiveFullscreen);
+
+        shell.AdvanceStartup(DateTimeOffset.UtcNow.AddSeconds(30));
+        Assert.False(shell.StartupPending);
+        Assert.True(shell.LiveFullscreen);
+        Assert.Equal(9, shell.Home!.Layout);
+    }
+
+    // Job 4: recovery shows the device's challenge, and the offline code and the new password go
+    // back to the agent with that challenge.
+    [AvaloniaFact]
+    public async Task RecoveryWithAnOfflineCodeSendsTheChallengeBack()
+    {
+        var agent = FakeAgent.SetUpRecorder();
+        string? reset = null;
+        agent.Json("POST api/recovery/challenge", """{"deviceSerial":"GL-1","challenge":"C-42"}""");
+        agent.Routes["POST api/recovery/reset"] = r =>
+        {
+            reset = r.Content!.ReadAsStringAsync().Result;
+            return FakeAgent.Reply(HttpStatusCode.OK, """{"message":"done"}""");
+        };
+        var (shell, _, _) = Start(agent);
+        await Until(() => shell.CurrentPage is PostSetupViewModel);
+
+        await shell.OpenRecoveryCommand.ExecuteAsync(null);
+        Assert.Equal("C-42", shell.RecoveryChallenge);
+        shell.RecoveryHaveCodeCommand.Execute(null);
+        shell.RecoveryCode = "12345678";
+        shell.RecoveryContinueCommand.Execute(null);
+        shell.RecoveryPassword = shell.RecoveryConfirm = "secret1";
+        await shell.SubmitRecoveryCommand.ExecuteAsync(null);
+
+        Assert.True(shell.RecoveryDone);
+        Assert.Contains("\"challenge\":\"C-42\"", reset);
+        Assert.Contains("\"code\":\"12345678\"", reset);
     }
 }

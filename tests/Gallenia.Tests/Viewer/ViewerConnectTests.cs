@@ -25,6 +25,9 @@ internal sealed class LoopbackDevice : IDisposable
     /// <summary>What <c>/api/cameras</c> answers.</summary>
     public string Cameras { get; set; } = "[]";
 
+    /// <summary>What a video ticket's <c>/api/web/media/</c> address serves.</summary>
+    public byte[] Media { get; set; } = [];
+
     public static X509Certificate2 Load(X509Certificate2 certificate) =>
         X509CertificateLoader.LoadPkcs12(certificate.Export(X509ContentType.Pkcs12), null);
 
@@ -74,9 +77,13 @@ internal sealed class LoopbackDevice : IDisposable
                     "/api/system" => (200, "{\"deviceSerial\":\"PTK-AB12CD34EF\"}"),
                     "/api/cameras" => (200, Cameras),
                     "/api/web/exports/clip" => (200, "clip-bytes"),
+                    "/api/web/ticket" when body.ToString() is var b && b.Contains("\"channel\":3") && b.Contains("\"audioOnly\":true") =>
+                        (403, "{\"message\":\"camera 3 sends no sound\"}"),
+                    "/api/web/ticket" => (200, "{\"url\":\"/api/web/media/1\",\"codec\":\"h264\"}"),
+                    "/api/web/media/1" => (200, ""),
                     _ => (404, "{}"),
                 };
-                var bytes = Encoding.UTF8.GetBytes(reply);
+                var bytes = requestLine.Contains(" /api/web/media/1 ") ? Media : Encoding.UTF8.GetBytes(reply);
                 await tls.WriteAsync(Encoding.ASCII.GetBytes($"HTTP/1.1 {status} X\r\nContent-Type: application/json\r\nContent-Length: {bytes.Length}\r\n\r\n"));
                 await tls.WriteAsync(bytes);
                 await tls.FlushAsync();
