@@ -34,6 +34,7 @@ public static class ViewerRoutes
     /// <summary>The LAN discovery answer: "PTKD?" on UDP 127.0.0.1:GALLENIA_STUB_DISCOVERY_PORT (5354) gets who this device is.</summary>
     public static void Discovery(WebApplication app, Store s, int tlsPort, X509Certificate2 cert)
     {
+        if (Environment.GetEnvironmentVariable("GALLENIA_STUB_CLOUD_LAN") == "0") return; // a device behind another network is not heard
         var port = int.TryParse(Environment.GetEnvironmentVariable("GALLENIA_STUB_DISCOVERY_PORT"), out var p) ? p : 5354;
         var answer = System.Text.Encoding.UTF8.GetBytes(new JsonObject
         {
