@@ -113,8 +113,6 @@ public sealed record CameraRecordingStats(
 
 // --- Analytics -------------------------------------------------------------
 
-public sealed record AnalyticsRunCommand(string Command);
-
 public sealed record CameraStorageStatus(string State, string Label, string Reason, int ViolationSeconds,
     int GraceSeconds, int ReleaseSeconds, int LossCount, long BufferCapacityBytes);
 

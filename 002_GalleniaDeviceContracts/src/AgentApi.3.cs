@@ -492,8 +492,6 @@ public sealed record CameraPtzPresetRequest(string? Name);
 public sealed record CameraAudioInfo(bool Present, bool Enabled, string? Source, int Volume, int Sensitivity);
 
 
-public sealed record Coord(double X, double Y);
-
 public sealed record AnalyticsStatus(
     bool DetectionActive,
     bool FaceAvailable,

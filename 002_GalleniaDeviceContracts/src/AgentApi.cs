@@ -465,7 +465,6 @@ public sealed record CameraStorageAssignment(
 /// estimate anywhere in this contract.
 /// </summary>
 public sealed record RecordingDisk(string StorageUuid, string Label, string? Partition, bool Primary, bool Selected, long TotalBytes, long AvailableBytes, long RecordingBytes, long PreviewBytes, RecordingDiskMetrics[] Metrics);
-public sealed record RecordingDiskMetrics(long RecordingBytes, long PreviewBytes);
 public sealed record StorageIncident(DateTimeOffset UtcTime, string CameraId, string CameraName, long Bytes, int Seconds, string Cause)
 {
     /// <summary>

@@ -10,16 +10,6 @@ namespace Gallenia.Device.Contracts;
 /// derived here from SizeBytes.
 /// </summary>
 public sealed record DiskInfo(string Id, string Name, string Model, string Serial, long SizeBytes, string SizeLabel, string BusType, string HealthStatus, bool IsSystemDisk, string RecommendedRole, string HealthDetail = "", string Interface = "", string MediaType = "", string ConnectionDetail = "", bool IsSolidState = false, DiskBenchmark? Benchmark = null);
-/// <summary>
-/// SmartPassed is nullable, so null (no verdict) stays distinct from false (failed). HealthStatus
-/// falls back to "Unknown" when a payload omits it.
-/// </summary>
-public sealed record DiskHealthProbe(bool? SmartPassed, string HealthStatus = "Unknown", string Detail = "", string Interface = "", string MediaType = "", string ConnectionDetail = "", bool IsSolidState = false, DiskBenchmark? Benchmark = null);
-/// <summary>
-/// The throughput figures are in MiB per second. BlockSizeKiB defaults to 1024, which is a 1 MiB
-/// block, and payloads that omit it get that value.
-/// </summary>
-public sealed record DiskBenchmark(double SequentialReadMibPerSecond, double SequentialWriteMibPerSecond, double RandomReadMibPerSecond, double RandomWriteMibPerSecond, int QueueDepth, int Threads, int BlockSizeKiB = 1024);
 public sealed record PrepareDisksRequest(IReadOnlyList<string> Disks);
 /// <summary>
 /// Error defaults to null, so a status built without an error message serializes it as null.

@@ -247,4 +247,3 @@ public sealed record CloudLogPage(List<CloudLogEntry> Entries, DateTimeOffset? F
     [JsonIgnore]
     public DateTimeOffset? Next => Entries.Count is 0 ? null : Entries[0].At;
 }
-public sealed record PairingRequest(Guid Id, string Username, string Role, Guid? CameraId, int Channel, string Action);

@@ -381,7 +381,6 @@ public record PhoneLog(string Id, string PairingId, string DeviceId, string? Dev
     string Severity, string EventType, string Message, string? Screen, string? AppVersion,
     string? Platform, string? Details, DateTime ReceivedAt);
 
-public record DateOnlyWindow(DateOnly FromDate, DateOnly ToDate);
 /// <summary>
 /// Duration is a TimeSpan and is written in constant format: 90 seconds becomes "00:01:30", and one
 /// day two hours becomes "1.02:00:00". Start keeps its DateTimeKind in JSON: Utc gets a trailing Z,
@@ -505,13 +504,6 @@ public record ExportDestination(
     UsbPartition[] Partitions,
     bool CanFormat,
     string[] FormatWarnings);
-
-/// <summary>
-/// The camel-case policy only lowers the first character, so gallenia_melbelia_version goes on the wire
-/// unchanged while DragonboardSer becomes dragonboardSer. Renaming any parameter here renames its
-/// JSON property for every reader.
-/// </summary>
-public record DeviceProfile(string DragonboardSer, string BaseJammyTag, string gallenia_melbelia_version);
 
 public record MelbeliaSettings(
     bool Enabled,

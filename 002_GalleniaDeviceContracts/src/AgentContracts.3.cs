@@ -23,63 +23,6 @@ public sealed record DiskIdentity(
     string? SmartId,
     string? Wwn,
     string Confidence);
-/// <summary>
-/// No enum in this file carries a string converter, so each one travels as its numeric value.
-/// Append new members at the end, because inserting or reordering one changes what existing readers
-/// decode.
-/// </summary>
-public enum ConnectionProtocol
-{
-    Smb,
-    Nfs
-}
-
-public enum AuthenticationMethod
-{
-    UsernamePassword,
-    KeyFile
-}
-
-/// <summary>
-/// Recordings is 0, the default, so a NetworkDiskInfo whose JSON omits purpose reads back as
-/// Recordings.
-/// </summary>
-public enum DiskPurpose
-{
-    Recordings,
-    NvrDatabase,
-    Appliance
-}
-
-/// <summary>
-/// The numbering differs from ConnectionProtocol: Smb is 1 here but 0 there, so values must be
-/// mapped by name and never cast between the two enums.
-/// </summary>
-public enum DiskAttachKind
-{
-    Local,
-    Smb,
-    Nfs,
-    Iscsi
-}
-
-/// <summary>
-/// With a single member, Ext4 is both 0 and default(DiskFilesystem), so an absent value cannot be
-/// told apart from an explicit Ext4.
-/// </summary>
-public enum DiskFilesystem
-{
-    Ext4
-}
-
-public sealed record StorageActionCapabilities(
-    bool CanCreate,
-    bool CanDelete,
-    bool CanDiagnose,
-    bool CanLocate,
-    bool CanMakePortable,
-    bool CanPrepare,
-    bool CanRecover);
 
 /// <summary>
 /// TrustNewSshHostKey defaults to false, so a request that omits it carries false.
@@ -344,26 +287,6 @@ public sealed record SystemTimeRequest(DateTimeOffset Now, string TimeZone);
 public sealed record PowerRequest(string Action, bool SyncRecordings, bool ConfirmDiskTrim = false);
 public sealed record FactoryResetRequest(bool ConfirmAdministrator, string AdministratorPassword);
 
-/// <summary>
-/// Unknown is 0, so a CameraInfo whose JSON omits adapterFamily reads back as Unknown, and it has
-/// to stay first.
-/// </summary>
-public enum CameraBrandFamily
-{
-    Unknown,
-    OpenOnvif,
-    OnvifOnly,
-    CatalogOnly,
-    Tapo,
-    TapoKlap,
-    Kasa,
-    Hikvision,
-    Dahua,
-    Profile,
-    SimpleRtsp,
-    FixedWebOnly
-}
-
 public sealed record CameraDeviceInfo(
     string? Manufacturer,
     string? Model,
@@ -471,16 +394,6 @@ public sealed record RecordingDisk(
     string HealthSummary,
     bool IsSharedWithCriticalServices,
     bool FallbackEligible);
-
-/// <summary>
-/// RecordingUnavailable is 0, the value an incident without kind deserializes to.
-/// </summary>
-public enum StorageIncidentKind
-{
-    RecordingUnavailable,
-    FellBackToSystem,
-    FailedBackToPreferred
-}
 
 public sealed record StorageIncident(
     Guid Id,
@@ -884,7 +797,3 @@ public sealed record NetworkWifiProfile(string Name, string? Password, string? D
 
 public sealed record NetworkChange(string Kind, string? AdapterId, string Summary, string Risk);
 
-public sealed record OnlineRecoveryCloudRecoveryStatus(
-    string Status,
-    DateTimeOffset? RequestedAt,
-    int HoursRemaining);

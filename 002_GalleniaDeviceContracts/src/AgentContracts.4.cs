@@ -26,16 +26,6 @@ public enum DiskJobStatus
     Failed
 }
 
-/// <summary>
-/// Written as a number, so Smb is 0 and Nfs is 1. Reordering the members swaps the protocol that
-/// existing values select.
-/// </summary>
-public enum NetworkDiskProtocol
-{
-    Smb,
-    Nfs
-}
-
 public sealed record NetworkDiskRequest(
     NetworkDiskProtocol Protocol,
     string Host,
@@ -89,8 +79,6 @@ public sealed record SupportLogsResponse(
     string? ActivationError,
     string? ActivationErrorReference
 );
-
-public sealed record MelbeliaQrRequest(string? Text, int? Size);
 
 public sealed record UiRenderReport(
     string Branch,
@@ -162,8 +150,6 @@ public sealed record SystemInfo(
     OpenApiInfo OpenApi,
     GraphicsReport Graphics
 );
-
-public sealed record OpenApiInfo(string Version, string Url, string DownloadUrl);
 
 /// <summary>
 /// DateOnly and TimeOnly are written as ISO-style strings, not as objects with separate fields.
@@ -523,17 +509,6 @@ public sealed record CameraDeviceInfo(
     string? Hardware
 );
 
-/// <summary>
-/// The explicit values fix the numbers written to JSON. The member names matter too:
-/// CameraStreamInfo.Transport takes its default from the name Rtsp, so renaming it changes that
-/// default string.
-/// </summary>
-public enum CameraTransport
-{
-    Rtsp = 0,
-    Hls = 1
-}
-
 public sealed record CatalogBrand(string Id, string Name);
 
 public sealed record CatalogModel(string Id, string BrandId, string Name);
@@ -580,27 +555,6 @@ public sealed record CameraPtzInfo(
     int MinSpeed,
     int MaxSpeed
 );
-
-/// <summary>
-/// Written as a number from Up at 0 through Stop at 12. Inserting a direction in the middle shifts
-/// every later value, including Stop.
-/// </summary>
-public enum PtzDirection
-{
-    Up,
-    Down,
-    Left,
-    Right,
-    UpLeft,
-    UpRight,
-    DownLeft,
-    DownRight,
-    ZoomIn,
-    ZoomOut,
-    FocusNear,
-    FocusFar,
-    Stop
-}
 
 public sealed record CameraPtzMove(PtzDirection Direction, int Speed);
 

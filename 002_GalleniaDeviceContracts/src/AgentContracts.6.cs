@@ -6,14 +6,6 @@ using System.Text.Json.Serialization;
 namespace Gallenia.Device.Contracts;
 
 /// <summary>
-/// Positional records deserialize through their constructor, so JSON keys bind to parameters by
-/// camel-case name. The context sets no nullable or required-parameter checks. A key missing from
-/// the JSON therefore leaves a parameter without a default at its type's default: strings arrive as
-/// null despite the non-nullable annotation, and numbers and bools arrive as zero and false.
-/// </summary>
-public sealed record SetupRequest(string Host, int Port, string Password);
-
-/// <summary>
 /// NetworkExposure is optional and defaults to null. The other three members have no default.
 /// </summary>
 public sealed record CompleteSetupRequest(
@@ -29,18 +21,11 @@ public sealed record CompleteSetupRequest(
 public sealed record LanguageSetting(string Locale, DateOnly UpdatedAt);
 public sealed record CloudConnectionSettings(bool Enabled, string Mode, string ApiUrl, string? RemoteUrl = null, string? RelayUrl = null, string? SupportId = null);
 public sealed record NetworkExposureSettings(string Publish, string? DesignatedCameraSubnet, string? Lan, string? Wifi, string? Wan, string Cloud, string CloudBandwidthLimit);
-public sealed record QuickPlaybackEntry(Guid CameraId, Guid? ParentCameraId, string CameraName, string CameraIp, string? RelatedNvr, string VolumeId, string DiskName, string RecordedOn);
-public sealed record ConnectionOption(string Host, int Port, bool Preferred);
 /// <summary>
 /// These init properties start as "", so an omitted field reads as an empty string rather than
 /// null.
 /// </summary>
 public sealed record CloudAccountLoginRequest { public string RelayUrl { get; init; } = ""; public string Email { get; init; } = ""; public string Password { get; init; } = ""; }
-/// <summary>
-/// Replacement is the only member here that can be null. The others read "" when omitted.
-/// </summary>
-public sealed record BackupConflictRequest { public string VolumeId { get; init; } = ""; public string Conflict { get; init; } = ""; public string? Replacement { get; init; } }
-public sealed record BackupConflictResult { public string VolumeId { get; init; } = ""; public string Volume { get; init; } = ""; public string Status { get; init; } = ""; public string Reason { get; init; } = ""; }
 public sealed record PrepareDisksRequest(IReadOnlyCollection<string> VolumeIds);
 /// <summary>
 /// Two records share this line. ExpiresAtUtc in CloudPlan may be null, but both CloudCameraUsage
@@ -337,7 +322,6 @@ public sealed record StorageIncident(DateTimeOffset? TimeUtc, string Type, strin
 public sealed record StorageIncidentPage(IReadOnlyList<StorageIncident> Incidents, int TotalReports, int DiskOnline, int DiskOffline, long StorageBytes, int PageNumber = 1, int PageSize = 25, int TotalPages = 1);
 public sealed record LostStorageRange(Guid CameraId, DateTimeOffset Start, DateTimeOffset End, string VolumeId, string DiskName, string Reason);
 public sealed record CameraStorageStatus(Guid CameraId, int AccruingDays, string FutureCoverage, string FutureCoverageState, StorageHistoryDay[] Days);
-public sealed record StorageHistoryDay(DateOnly Day, string Coverage, string State);
 public sealed record StorageLedger(Guid CameraId, DateOnly Day, long RetainedSeconds, long CoveredSeconds, long LostSeconds, bool Current);
 /// <summary>
 /// When the JSON omits them, AgingAfterDays is 7, DefaultCameraCapacity is "unlimited" and
@@ -447,7 +431,6 @@ public sealed record CameraInfo(
     double MetricMegabytesPerSecond = 0.0,
     double RecordingGiBPerDay = 0.0,
     Guid[]? GroupIds = null);
-public sealed record CameraScanResult(int Index, string Ip, int Port, string Protocol);
 public sealed record CameraDeviceInfo(string DeviceName, string Model, string FirmwareVersion, string SerialNumber, string Manufacturer = "", string HardwareVersion = "", string MacAddress = "");
 public sealed record CatalogBrand(string Slug, string Name, int Priority, string DiscoveryHints, string Notes, DateTimeOffset CreatedAtUtc);
 public sealed record CatalogModel(string Slug, string BrandSlug, string Name, string Driver, string TestTransports, int TestPort, string TestPath, CameraOrientation Orientation, string Notes, int MainWidth, int MainHeight, int SubWidth, int SubHeight, string NominalFps, string Video, string Audio, string Codecs, string MaxResolution, bool Ptz, bool Speaker, bool Audio2Way, DateTimeOffset CreatedAtUtc);
@@ -639,11 +622,6 @@ public sealed record NetworkConfirmRequest(
     string Kind,
     string? Candidate = null,
     bool RetryDhcp = false);
-
-/// <summary>
-/// Settings is nullable, so a request with null settings still deserializes.
-/// </summary>
-public sealed record NetworkExposureRequest(NetworkExposureSettings? Settings);
 
 public sealed record NetworkPendingChange(
     Guid Id,

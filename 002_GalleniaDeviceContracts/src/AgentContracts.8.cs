@@ -5,17 +5,7 @@ using System.Text.Json.Serialization;
 
 namespace Gallenia.Device.Contracts;
 
-/// <summary>
-/// The context options configure no enum converter, so this enum and the others in this file are
-/// written as their integer values. Reordering or inserting a member changes what stored or remote
-/// values mean, so new members belong at the end.
-/// </summary>
-public enum DiskType { Unknown, HDD, SSD }
-public enum DiskStorageKind { Unknown, InternalHdd, InternalSsd, Nvme, Usb, External }
-public enum DiskUse { Skip, Reformat, Format }
 public enum DiskJobState { Pending, Running, Waiting, Completed, Partial, Failed }
-public enum DiskAllocationState { Unused, Configured, Missing, Initializing, Ready, Error }
-public enum NetworkHealth { Unknown, Healthy, Slow, Degraded, Unavailable }
 
 public sealed record DiskInfo(Guid DiskId, string Name, string? Serial, string? Model, string Transport, long CapacityBytes, DiskType Type, DiskUse Use, bool IsValid, bool IsRecording, bool IsSystem, bool IsProtected, IReadOnlyList<string?>? Partitions = null, DiskStorageKind StorageKind = DiskStorageKind.Unknown);
 
@@ -24,48 +14,10 @@ public sealed record DiskInfo(Guid DiskId, string Name, string? Serial, string? 
 /// </summary>
 public sealed record PrepareDisksRequest(PrepareDiskSelection[] Disks, bool ConfirmFormat);
 /// <summary>
-/// Skip is value 0 of DiskUse, so a selection whose use is missing from the JSON deserializes as
-/// Skip.
-/// </summary>
-public sealed record PrepareDiskSelection(string Id, DiskUse Use);
-/// <summary>
 /// Record equality compares arrays by reference, so two statuses with identical Details or Disks
 /// contents are still unequal. Change detection has to compare the elements.
 /// </summary>
 public sealed record DiskJobStatus(string JobId, DiskJobState State, int Progress, string Phase, string[] Details, DiskInfo[] Disks, string? Error);
-public enum StorageRedundancy { None, Mirror }
-public enum RecordingStrategy { Sequential, Balanced }
-public enum RecoveryPolicy { DegradeAndLog, StopDegraded }
-public sealed record StorageVolumeRequest(
-    string Label,
-    StorageRedundancy Redundancy,
-    RecordingStrategy RecordingStrategy,
-    RecoveryPolicy RecoveryPolicy,
-    bool InitializeArray,
-    string[] PreparedDiskIds);
-public sealed record StorageVolumeStatus(
-    string Id,
-    string Label,
-    string Filesystem,
-    StorageRedundancy Redundancy,
-    RecordingStrategy RecordingStrategy,
-    RecoveryPolicy RecoveryPolicy,
-    long TotalBytes,
-    long UsedBytes,
-    bool IsActive,
-    string[] Disks,
-    DiskAllocationState State,
-    string Error,
-    string Health,
-    string DevicePath = "");
-public sealed record StorageVolumeJobStatus(
-    string JobId,
-    DiskJobState State,
-    int Progress,
-    string Phase,
-    string[] Details,
-    StorageVolumeStatus? Volume,
-    string? Error);
 
 public sealed record NetworkDiskRequest(string Server, string Share, string? Username, string? Password);
 public sealed record NetworkDiskTestResult(bool Success, string Status);
@@ -75,13 +27,7 @@ public sealed record NetworkDiskTestResult(bool Success, string Status);
 /// </summary>
 public sealed record NetworkDiskInfo(Guid Id, string Server, string Share, string Username, bool IsRecording, bool IsSystem, DiskAllocationState AllocationState, string Error);
 public sealed record NetworkInterfaceInfo(string Name, string State, string Address, string? Subnet, string MacAddress, bool IsPrimary, long? SpeedMbps, string? Duplex, string LinkState, bool CanConfigure, string? Gateway, string? Dns1, string? Dns2, string? Mtu);
-public sealed record QualityCheckStatus(string State, string Message);
-public sealed record DevicesResponse(CameraInfo[] Cameras);
-public sealed record LogsResponse(SupportLogsResponse Support);
-public sealed record CameraRecorderResponse(CameraOrientation Orientation, CameraRecordingStats Stats);
-public sealed record CameraQualityReport(CameraInfo Camera, QualityCheckStatus Live, QualityCheckStatus Main, QualityCheckStatus Sub);
 public sealed record GraphicsReport(GpuProfileStatus Status, UiRenderReport Ui);
-public sealed record GpuProfileStatus(string Mode, string EffectiveMode, GpuInfo? Detected, string CpuName, int CpuCores, int RecommendedMaxLiveClients, string ActiveProfile, string Message, string NextReboot);
 public sealed record UiRenderReport(string Mode, string Representative, string[] Cameras);
 public sealed record DeviceResources(int LiveClients, int PlaybackClients, SystemUsageSample System);
 public sealed record SystemUsageSample(long Pid, double CpuPercent, long RssBytes, long VmsBytes, int ThreadCount, int ProcessorCount, long SystemMemoryTotalBytes, long SystemMemoryAvailableBytes, double SystemMemoryUsedPercent, double? SystemCpuPercent = null);
@@ -142,7 +88,6 @@ public sealed record CameraInfo(Guid CameraId, string Name, string Ip, int Port,
 public sealed record AddCameraRequest(string Name, string Ip, int Port, string Username, string? Password, string ProtocolPreference, string? CustomMainPath = null, string? CustomSubPath = null, bool DisableVirtualPtz = false, bool IsCloudExcluded = false, string? Brand = null, string? Model = null, CameraOrientation? Orientation = null);
 public sealed record NvrDiscoverRequest(string Ip, int Port, string Username, string? Password);
 public sealed record NvrDiscoverResponse(string NvrModel, int TotalChannels, int ImportableChannels, int UsedChannels, NvrChannelInfo[] Channels);
-public sealed record NvrChannelInfo(int Channel, bool Connected, string? IpAddress, int? PortNumber, bool IsUsed, string? ExistingCameraName);
 public sealed record NvrImportRequest(string Ip, int Port, string Username, string? Password, string NamePrefix, bool IsCloudExcluded, int[] Channels);
 /// <summary>
 /// Every member is nullable, and a JSON null and an omitted member both arrive as null. The
@@ -159,7 +104,6 @@ public sealed record PlaybackSegment(Guid? CameraId, string? CameraName, DateOnl
 /// </summary>
 public sealed record CloudConnectionSettings(string Mode, string Status, string Message, bool PairingRevoked = false);
 public sealed record CloudSpeedRecommendation(long AverageUploadBytesPerSecond, long RecordingBytesPerSecond, double? RequiredMbps, string Message, IReadOnlyList<CloudCameraSpeedRecommendation> Cameras);
-public sealed record CloudCameraSpeedRecommendation(Guid CameraId, string CameraName, long AverageUploadBytesPerSecond, long RecordingBytesPerSecond, double? RequiredMbps, string Message);
 /// <summary>
 /// Each flag is an exact, case-sensitive match on Status, so at most one is true and an
 /// unrecognized status leaves all of them false. They are written to JSON next to Status as
@@ -215,7 +159,6 @@ public sealed record UsbPartition(string DeviceId, string? Label, string? FileSy
 }
 public sealed record MelbeliaSettings(string? Username, string? Password, string ApiBaseUrl, bool BotEnabled, string ActiveBotJid, bool Running, string Message, bool PasswordConfigured, string ConnectionState, bool ConnectionLocked, bool CanDisconnect, bool CanModify);
 public sealed record CameraRecordingStats(Guid CameraId, long RecordingBps, long UploadBps, IReadOnlyList<string>? StorageDevices = null, IReadOnlyList<CameraDiskFormatStatus>? RecordingDevices = null);
-public sealed record CameraDiskFormatStatus(Guid CameraId, Guid DiskId, int? FormatJobId, string State, string? MountUnit, bool Ready, string? Error);
 public sealed record CameraDeviceInfo(Guid CameraId, string? Brand, string? Model, string? Firmware, bool Onvif, string[] Profiles, string[] RtspPaths);
 public sealed record CatalogBrand(string Name, int Models);
 public sealed record CatalogModel(string Brand, string Model, string[] RtspPaths, string[] ExportPaths, string[] OnvifHints, string? Notes, DateTimeOffset UpdatedAt);

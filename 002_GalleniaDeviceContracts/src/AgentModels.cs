@@ -67,12 +67,6 @@ public sealed record NvrImportRequest(
     StartOnDeviceCamera[]? Cameras);
 
 /// <summary>
-/// System.Text.Json writes a trailing "Z" only for DateTime values of kind Utc. A value of kind
-/// Unspecified is serialized without an offset, despite the Utc suffix in the name.
-/// </summary>
-public sealed record StartOnDeviceCamera(int Channel, DateTime StartedAtUtc);
-
-/// <summary>
 /// Only Name and Ip are required. Every other field may be omitted and arrives as null.
 /// </summary>
 public sealed record AddCameraRequest(
@@ -134,21 +128,6 @@ public sealed record StorageSummary(
     long TotalBytes,
     RecordingDisk[] RecordingDisks);
 
-/// <summary>
-/// Shared constants for the agent schema version, sent both as an HTTP header and as a JSON
-/// property.
-/// </summary>
-public static class AgentSchemaVersion
-{
-    /// <summary>
-    /// Changing this also changes the version stamped on every PlaybackSegment created without an
-    /// explicit value.
-    /// </summary>
-    public const int Current = 5;
-    public const string HeaderName = "X-Melbelia-Agent-Schema-Version";
-    public const string Name = "agentSchemaVersion";
-}
-
 public sealed record RecordingPolicy(
     Guid Id,
     string ScheduleKind,
@@ -183,13 +162,6 @@ public sealed record PlaybackSegment(
     string SegmentState,
     bool ImportantEvent,
     [property: JsonPropertyName(global::Gallenia.Device.Contracts.AgentSchemaVersion.Name)] int AgentSchemaVersion = global::Gallenia.Device.Contracts.AgentSchemaVersion.Current);
-
-public sealed record StorageStatus(
-    bool Available,
-    string Path,
-    string Message,
-    long AvailableBytes,
-    long TotalBytes);
 
 /// <summary>
 /// StoragePlacement takes "both" whenever the JSON leaves it out.
@@ -271,8 +243,6 @@ public sealed record ExportDestination(
     bool BackupTarget);
 
 public sealed record UsbPartition(string Id, string Name, string Path, string Transport);
-
-public sealed record ExportJobPage(ExportJob[] Items, int Page, int PageSize, long TotalCount, int TotalPages);
 
 public sealed record MelbeliaSettings(
     StartupSettings Startup,

@@ -53,13 +53,6 @@ public sealed class NvrDiscoverResponse
     public IReadOnlyList<NvrChannel> Channels { get; init; } = [];
 }
 
-public sealed class NvrChannel
-{
-    public int Number { get; init; }
-    public string Name { get; init; } = string.Empty;
-    public bool Online { get; init; }
-}
-
 /// <summary>Review the selected channels first, then import them deliberately.</summary>
 public sealed class NvrImportRequest
 {

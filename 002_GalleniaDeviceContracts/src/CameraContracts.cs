@@ -61,8 +61,6 @@ public record NvrDiscoverRequest(
     string? Password,
     string? Channels);
 
-public record NvrDiscoveredChannel(int Id, string Name, bool IsSelected);
-
 public record NvrDiscoverResponse(
     int ChannelCount,
     IReadOnlyList<NvrDiscoveredChannel> Channels);

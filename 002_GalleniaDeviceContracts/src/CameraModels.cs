@@ -283,13 +283,6 @@ public sealed record StartupSettings(bool Autostart, bool Foreground);
 public sealed record LanguageSetting(string Code);
 
 /// <summary>
-/// Whether the device's time comes from ixvezo or is entered by hand.
-/// Null means no opinion: a device that has never been told reports null, so
-/// "choose once" is answerable from what the device says, not from a client flag.
-/// </summary>
-public sealed record TimeModeSetting(bool? Automatic);
-
-/// <summary>
 /// PortsJson is a JSON document held as a string. It is written as one escaped string value, not a
 /// nested object, and this record does not validate it.
 /// </summary>

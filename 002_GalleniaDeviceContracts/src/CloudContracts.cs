@@ -276,12 +276,6 @@ public sealed class ExportRequest
     public bool PreflightDirectories { get; init; }
 }
 
-public sealed class ExportCameraTarget
-{
-    public Guid CameraId { get; init; }
-    public string? CustomName { get; init; }
-}
-
 public sealed class ExportJob
 {
     public Guid JobId { get; init; }

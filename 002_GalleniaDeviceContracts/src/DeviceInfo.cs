@@ -17,3 +17,10 @@ public sealed record DeviceInfoSnapshot(
     PortSettings Ports,
     DeviceResources Resources,
     GpuInfo? Gpu = null);
+
+public sealed class DeviceInfo
+{
+    public string Model { get; set; } = "";
+    public string OsVersion { get; set; } = "";
+    public double UptimeHours { get; set; }
+}

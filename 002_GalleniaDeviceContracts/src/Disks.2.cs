@@ -3,13 +3,6 @@ using System.Text.Json.Serialization;
 namespace Gallenia.Device.Contracts;
 
 /// <summary>
-/// With no string-enum converter this is sent as a number: Hdd 0, Ssd 1, NvMe 2, Unknown 3.
-/// Reordering or inserting members changes the wire values. A missing value reads back as Hdd, not
-/// Unknown.
-/// </summary>
-public enum DiskKind { Hdd, Ssd, NvMe, Unknown }
-
-/// <summary>
 /// This is built through its constructor. Omitted trailing fields take the defaults shown, so a
 /// missing "totalBytes" becomes 0. A missing "partitions" becomes null, not an empty list, and
 /// readers must handle both.
@@ -28,18 +21,6 @@ public sealed record DiskInfo(
 	string? Mountpoint = null,
 	string? Vendor = null,
 	string? Serial = null);
-
-/// <summary>
-/// Mountpoint is null when the field is omitted. A null here cannot be told apart from a partition
-/// that has no mountpoint.
-/// </summary>
-public sealed record DiskPartition(
-	string Id,
-	string Path,
-	string FileSystemType,
-	long TotalBytes,
-	long AvailableBytes,
-	string? Mountpoint = null);
 
 /// <summary>
 /// If "filesystem" is absent from the JSON, the constructor default "xfs" is used. An explicit null

@@ -326,7 +326,6 @@ public sealed record NetworkWifiProfile(string? Ssid, string AuthenticationName,
 public sealed record NetworkChange(string ChangeId, string Question, string? WarningText, string AcceptButtonText, string CancelButtonText, string RequestedJson, IReadOnlyList<UpnpMappingStatus> Mappings);
 
 public sealed record CameraStorageAssignment(Guid CameraId, string PrimaryScope, string? PrimaryDiskId, string? RetentionScope, string? RetentionDiskId);
-public sealed record CameraStorageAssignmentRequest();
 /// <summary>
 /// FreeGigabytes and ReservedGigabytes are doubles, so fractional sizes survive the round trip.
 /// Byte counts elsewhere in these contracts are longs.

@@ -1557,36 +1557,10 @@ public sealed class RecordingDisk
     public string Demand { get; set; } = "";
 }
 
-public sealed class RecordingLiveInfoPayload
-{
-    public string Scope { get; set; } = "";
-    public string Local { get; set; } = "";
-    public string Note { get; set; } = "";
-    public bool NoteExpiresAt { get; set; }
-    public string LocalOverwriteExpiresAt { get; set; } = "";
-}
-
-public sealed class PlaybackTimelineSummary
-{
-    public AnalyticsEvent[] AnalyticEvents { get; set; } = [];
-}
-
-public sealed class StorageWorkStatus
-{
-    public bool CanApply { get; set; }
-
-    public string Revision { get; set; } = "";
-}
-
 public sealed class UsbEventStatus
 {
     public bool Active { get; set; }
     public UsbEvent Last { get; set; } = new();
-}
-
-public sealed class RecordingUsage
-{
-    public List<CameraRecordingStats> Cameras { get; set; } = [];
 }
 
 /// <summary>
@@ -1617,9 +1591,3 @@ public sealed class DeviceResources
     public GpuHealthReport Gpu2 { get; set; } = new();
 }
 
-public sealed class DeviceInfo
-{
-    public string Model { get; set; } = "";
-    public string OsVersion { get; set; } = "";
-    public double UptimeHours { get; set; }
-}

@@ -95,18 +95,6 @@ public sealed record NetworkInterfaceInfo(
     string State,
     string Message);
 
-public sealed record ConnectionTestResult(string Target, int? Port, bool Ok, double? Ms, string Message);
-
-public sealed record AvailableInterfaceInfo(
-    string Ip,
-    string AdapterName,
-    string? MacAddress,
-    bool Ethernet,
-    bool Wireless,
-    bool Virtual,
-    bool Recommended = false,
-    bool Active = false);
-
 /// <summary>
 /// These snake-case parameter names go on the wire as written, "broadcast_hits" and "port80_open",
 /// because the camel-case policy only lowers leading capitals. Renaming them renames the JSON
@@ -119,13 +107,6 @@ public sealed record CameraScanRequest(string Kind, string Target, string Test, 
 public sealed record ScanPreviewRequest(string? Address, int Port, bool UseSavedCredentials = true, string? Username = null, string? Password = null);
 
 public sealed record SupportLogsResponse(string KernelText, string Generated, GraphicsReport Graphics);
-
-/// <summary>
-/// The value travels as the member name, "Idle", "Running" or "Done". The property naming policy
-/// does not reach enum values, so renaming a member changes the text clients must match.
-/// </summary>
-[JsonConverter(typeof(JsonStringEnumConverter))]
-public enum CameraScanState { Idle, Running, Done }
 
 public sealed record CameraScanStatus(
     CameraScanState State,
@@ -185,44 +166,6 @@ public sealed record SystemTimeRequest(
     string? TimeZone,
     string Mode,
     string? Server);
-
-/// <summary>
-/// Both values are lower-case text. Mode is a plain string, so any other text still deserializes
-/// without error and must be rejected where it is read.
-/// </summary>
-public static class SystemTimeModes
-{
-    public const string Manual = "manual";
-    public const string Ntp = "ntp";
-}
-
-public static class DeviceServices
-{
-    public const string Realtime = "device_agent_realtime";
-    public const string Discovery = "device_discovery";
-    public const string Onvif = "device_onvif";
-    public const string Upnp = "device_upnp";
-    public const string Melbelia = "device_melbelia_client";
-    public const string Ftp = "device_ftp";
-    public const string Http = "device_http";
-    public const string Rtsp = "device_rtsp";
-    public const string Metrics = "device_agent_metrics";
-    public const string Update = "update_agent";
-}
-
-public static class AuthRoles
-{
-    public const string Administrator = "administrator";
-    public const string Operator = "operator";
-    public const string Viewer = "viewer";
-
-    /// <summary>
-    /// The match is exact and case-sensitive: "Administrator" or " viewer" gives false, and so does
-    /// null.
-    /// </summary>
-    public static bool IsKnown(string value) =>
-        value is Administrator or Operator or Viewer;
-}
 
 public sealed record CompleteSetupRequest(string DeviceName, string? Language, StartupSettings Startup);
 
@@ -292,23 +235,6 @@ public sealed record OnlineRecoveryCloudResponse(bool Ok, string? Status);
 public sealed record OnlineRecoveryResponse(bool Ok, string? Status);
 
 public sealed record ApiMessage(string Message);
-
-/// <summary>
-/// FAR becomes "far" on the wire. Every tuning value is nullable, so an omitted one stays null and
-/// is distinguishable from an explicit 0.
-/// </summary>
-public sealed record AnalyticsRecognitionSettings(
-    bool Enabled,
-    int? CooldownMs = null,
-    int? MaxFaceArea = null,
-    int? FAR = null,
-    int? MotionFps = null,
-    int? StreamIdleMs = null,
-    int? FaceMatchThreshold = null,
-    int? FaceLightThreshold = null,
-    int? FaceMinMinBox = null,
-    int? MaxFaceLogs = null,
-    int? FaceMissExitFrames = null);
 
 public sealed record AnalyticsEvent(
     Guid Id,
@@ -601,26 +527,6 @@ public sealed record CameraDeviceInfo(
     string? GeneralFaultDetails,
     string? GeneralFaultCode);
 
-public sealed record CatalogBrandRow(
-    string Brand,
-    int Channel,
-    string Driver,
-    int Icam,
-    string GetmodelurlMethod);
-
-public sealed record CatalogModelRow(
-    string Vendor,
-    string Modelname,
-    string? Nicename,
-    string Brand,
-    int Iptype,
-    string Driver,
-    int Icam,
-    string Aliases,
-    string Channeldescriptions,
-    int Ptzcontrol,
-    bool Disabled);
-
 public sealed record CameraStreamInfo(
     Guid Id,
     Guid CameraId,
@@ -899,12 +805,6 @@ public sealed record NetworkWifiProfile(
     bool UseOneX = false);
 
 public sealed record NetworkChange(string Area, string Message);
-
-/// <summary>
-/// As with CameraScanState, names travel verbatim: "PendingSetup", not "pendingSetup".
-/// </summary>
-[JsonConverter(typeof(JsonStringEnumConverter))]
-public enum DiskState { PendingSetup, Online, Missing, Readonly, Failed }
 
 public sealed record CameraStorageAssignment(Guid CameraId, int Channel, string CameraName, Guid? DiskId, bool Preferred, string Reason);
 

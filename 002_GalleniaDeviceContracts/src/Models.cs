@@ -1072,40 +1072,6 @@ public sealed record DeviceInfoSnapshot(
     bool LicenseEnabled,
     GpuInfo[] Gpus);
 
-/// <summary>
-/// Written to JSON as the underlying integer by declaration order: Timer = 0 through
-/// ControlDataResilience = 6, with Alarm = 4. Reordering or inserting members changes what stored
-/// or sent values mean, so add new members at the end.
-/// </summary>
-public enum RecordingReason { Timer, PreEvent, Motion, Analytics, Alarm, Lost, ControlDataResilience }
-
-/// <summary>
-/// Serialized by position like RecordingReason: State = 0, ChangePoint = 1, Threshold = 2. Keep the
-/// order fixed and append new kinds.
-/// </summary>
-public enum MotionKind { State, ChangePoint, Threshold }
-
-/// <summary>
-/// The bounds are DateTime, so the ISO 8601 and Kind rules noted on PlaybackSegment apply. Reason
-/// is written as a number, not a name.
-/// </summary>
-public sealed record LockedRange(Guid CameraId, DateTime From, DateTime To, RecordingReason Reason, string Owner);
-public sealed record PendingEvictionRange(Guid CameraId, DateTime From, DateTime To);
-public sealed record RecordingPrunePreview(DateTime RestoreFrom, ulong FreedBytes, int FileCount, int LockedRangeCount, int SkippedLockerCount);
-public sealed record MotionSnapshot(Guid CameraId, string State, long LastChangeUnixMilliseconds, string EventId, double? Level, string Reason);
-public sealed record MotionTransition(Guid CameraId, string State, long UnixMilliseconds, string EventId, double? Level, string Reason);
-
-public sealed record DiskPerformanceStats(
-    Guid DiskId,
-    ulong ReadsPerMinute,
-    ulong WritesPerMinute,
-    ulong BytesPerMinute,
-    double AverageQueueDepth,
-    double PeakQueueDepth,
-    double AverageBusyPercent,
-    double PeakBusyPercent,
-    bool QueueUntracked = false);
-
 // Source-generated serialization context. Metadata exists only for the types listed here and the
 // types reachable through their members, so serializing any other type through this context throws
 // at run time. Every property name is camel-cased, so OnvifPassword is written as "onvifPassword",

@@ -1,15 +1,5 @@
 namespace Gallenia.Device.Contracts;
 
-/// <summary>
-/// This type is not listed in AgentJson itself; its metadata comes in through
-/// NetworkPlan.AlternateNetworks.
-/// </summary>
-public sealed record AlternateNetworkPlan(
-    string Network,
-    string Gateway,
-    string ClientAddress,
-    bool UsedForClients);
-
 public sealed record NetworkRoute(
     string Destination,
     string Gateway,
@@ -56,19 +46,6 @@ public sealed record NetworkPlan(
     bool AssistantUsedForClients,
     AlternateNetworkPlan[] AlternateNetworks,
     int CameraDetectGraceSeconds);
-
-public sealed record NetworkCommitRequest(
-    NetworkPlan Plan,
-    bool PlanConfirmed,
-    string? CameraAdapterMac,
-    bool CameraAdapterMacConfirmed,
-    NetworkWifiProfile WifiProfile,
-    NetworkRoute[] Routes,
-    bool RoutesConfirmed,
-    string NetworkName,
-    string Username,
-    string Password,
-    string ConfirmPassword);
 
 /// <summary>
 /// Password is nullable so that UsePreviousPassword can stand in for it.

@@ -95,28 +95,6 @@ public record NetworkSettingsResponse(
     NetworkPendingChange[]? Pending,
     bool Renewing);
 
-/// <summary>
-/// DevicePort is a nullable string, not a number, so a port arrives as text.
-/// </summary>
-public record NetworkDiagnosticDeviceGroup(
-    string Name,
-    string ModelName,
-    string Category,
-    string DeviceStack,
-    string RemoteHost,
-    string Secure,
-    string EndPoint,
-    string? DevicePort,
-    int DeviceCount,
-    IReadOnlyList<IReadOnlyDictionary<string, string>> Descriptions,
-    IReadOnlyList<IReadOnlyDictionary<string, string>> LastResults);
-
-// GET /api/v1/network/scan: {Success, Result{Diagnostics, UPnPData{DeviceGroups[...]}}}.
-public record NetworkDiagnosticsResponse(
-    bool Success,
-    string Command,
-    NetworkDiagnosticDeviceGroup[] DeviceGroups);
-
 public record NetworkWifiStatus(
     bool Busy,
     string Result,

@@ -3,15 +3,6 @@ using System.Text.Json.Serialization;
 
 namespace Gallenia.Device.Contracts;
 
-public sealed record SetupStatusResponse(
-    bool SetupComplete,
-    bool NeedsSetup,
-    bool StorageReady,
-    string? StorageStatus,
-    string? StorageMessage,
-    bool HasAdmin = false,
-    IReadOnlyList<string>? Blockers = null);
-
 /// <summary>
 /// Space values are byte counts as long, while Storage and StorageData are strings.
 /// </summary>

@@ -19,17 +19,6 @@ public sealed record CloudQueueStatus(int Reserved, int Sent, int Deferred, int 
 /// <summary>Formal operator warning stored beside the relay status.</summary>
 public sealed record CloudNotice(string Kind, string Title, string Message, DateTimeOffset Timestamp, string RecommendedAction);
 
-/// <summary>Durable account recovery material. The relay token is present only in its encrypted local form.</summary>
-public sealed record CloudMelbeliaPairing(string ClientId, string RecoveryHash, bool RecoverableBeforeActivation = false, bool AccountOwned = false);
-
-/// <summary>The account password's seat in the cloud LOGIN pair. The email is the
-/// identifier the cloud DISPLAYS — a probe seat's is synthetic (it only needs to be
-/// stable), the real accounts each have their own. Not sent anywhere today: the front
-/// composes the same `base64url(client_id):base64url(client_password)` credential from
-/// the canonical ClientAuthentication derivation, and the returned pair is checked
-/// against `client_id` — so both values here are agent-internal, never rendered.</summary>
-public sealed record CloudLoginCredential(string Email, string Password);
-
 /// <summary>Neutral read model for the secured persistent relay.</summary>
 public sealed record CloudStatus(
     bool? Connected,

@@ -36,8 +36,6 @@ public sealed record DiskInfo(
     public bool IsRemovable => string.IsNullOrWhiteSpace(RemovableReason);
 }
 
-public sealed record DisplayProperty(string Name, string Value);
-
 public sealed record DiskIdentity(string Id, string Serial);
 
 public sealed record PrepareDisksRequest(

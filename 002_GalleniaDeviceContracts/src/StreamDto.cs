@@ -24,12 +24,6 @@ public record StreamTarget(
     bool HasKey = false,
     string Encoder = "auto");
 
-/// <summary>
-/// StreamJson's options set no enum converter, so these values are written as numbers. Reordering
-/// or inserting members changes what clients receive.
-/// </summary>
-public enum StreamState { Stopped, Starting, Live, Error }
-
 public record StreamStatus(
     string TargetId,
     StreamState State,

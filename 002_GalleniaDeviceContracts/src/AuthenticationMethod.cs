@@ -1,0 +1,7 @@
+namespace Gallenia.Device.Contracts;
+
+public enum AuthenticationMethod
+{
+    UsernamePassword,
+    KeyFile
+}

@@ -1,0 +1,3 @@
+namespace Gallenia.Device.Contracts;
+
+public sealed record CameraDiskFormatStatus(Guid CameraId, Guid DiskId, int? FormatJobId, string State, string? MountUnit, bool Ready, string? Error);

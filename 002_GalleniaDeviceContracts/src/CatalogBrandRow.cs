@@ -1,0 +1,8 @@
+namespace Gallenia.Device.Contracts;
+
+public sealed record CatalogBrandRow(
+    string Brand,
+    int Channel,
+    string Driver,
+    int Icam,
+    string GetmodelurlMethod);

@@ -1,0 +1,3 @@
+namespace Gallenia.Device.Contracts;
+
+public sealed record ConnectionTestResult(string Target, int? Port, bool Ok, double? Ms, string Message);

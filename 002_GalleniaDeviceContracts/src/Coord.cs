@@ -1,0 +1,3 @@
+namespace Gallenia.Device.Contracts;
+
+public sealed record Coord(double X, double Y);

@@ -1,0 +1,3 @@
+namespace Gallenia.Device.Contracts;
+
+public record DateOnlyWindow(DateOnly FromDate, DateOnly ToDate);

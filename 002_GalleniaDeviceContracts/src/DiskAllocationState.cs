@@ -1,0 +1,3 @@
+namespace Gallenia.Device.Contracts;
+
+public enum DiskAllocationState { Unused, Configured, Missing, Initializing, Ready, Error }

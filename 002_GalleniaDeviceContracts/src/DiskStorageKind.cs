@@ -1,0 +1,3 @@
+namespace Gallenia.Device.Contracts;
+
+public enum DiskStorageKind { Unknown, InternalHdd, InternalSsd, Nvme, Usb, External }

@@ -1,0 +1,3 @@
+namespace Gallenia.Device.Contracts;
+
+public enum DiskUse { Skip, Reformat, Format }

@@ -1,0 +1,3 @@
+namespace Gallenia.Device.Contracts;
+
+public enum NetworkHealth { Unknown, Healthy, Slow, Degraded, Unavailable }

@@ -1,0 +1,3 @@
+namespace Gallenia.Device.Contracts;
+
+public sealed record RecordingPrunePreview(DateTime RestoreFrom, ulong FreedBytes, int FileCount, int LockedRangeCount, int SkippedLockerCount);

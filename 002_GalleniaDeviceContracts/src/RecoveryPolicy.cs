@@ -1,0 +1,3 @@
+namespace Gallenia.Device.Contracts;
+
+public enum RecoveryPolicy { DegradeAndLog, StopDegraded }

@@ -1,0 +1,3 @@
+namespace Gallenia.Device.Contracts;
+
+public sealed record StorageHistoryDay(DateOnly Day, string Coverage, string State);

@@ -1,0 +1,3 @@
+namespace Gallenia.Device.Contracts;
+
+public enum StorageRedundancy { None, Mirror }
