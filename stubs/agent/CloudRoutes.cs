@@ -1,6 +1,7 @@
 // Stand-in for the cloud service the viewer (001) reaches at GALLENIA_CLOUD_URL (here
 // http://127.0.0.1:PORT/cloud/): pairing by serial + device login or by the device's temporary
-// code, the device view, the admin proxy and media relay to this one device (forwarded to this
+// code or by the info sheet's pairing token (its QR link), each pairing a connected app of the device
+// (Store.Apps), the device view, the admin proxy and media relay to this one device (forwarded to this
 // agent over loopback), unpairing, and the P2P echo on UDP 127.0.0.1:GALLENIA_P2P_ECHO_PORT (3478).
 using System.Buffers.Binary;
 using System.Collections.Concurrent;
@@ -9,6 +10,7 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text.Json.Nodes;
+using Gallenia.Device.Contracts;
 
 namespace Gallenia.Stubs.Agent;
 
@@ -17,7 +19,6 @@ public static class CloudRoutes
     public static void Map(WebApplication app, Store s, int port, int tlsPort, X509Certificate2 cert)
     {
         var self = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
-        var links = new ConcurrentDictionary<string, string>(); // link token -> install id
         var media = new ConcurrentDictionary<string, (string Url, string Session)>();
         var pin = Convert.ToBase64String(SHA256.HashData(cert.PublicKey.ExportSubjectPublicKeyInfo()));
         var cloud = app.MapGroup("/cloud/api/app/v1");
@@ -30,17 +31,42 @@ public static class CloudRoutes
             ["lan"] = lan ? new JsonObject { ["httpsPort"] = tlsPort, ["pin"] = pin } : null
         };
         IResult Fail(int status, string error) => Results.Json(new JsonObject { ["error"] = error }, statusCode: status);
-        bool Linked(HttpContext ctx, string serial) =>
-            serial == s.Serial && ctx.Request.Headers.Authorization.ToString() is var a && a.StartsWith("Bearer ") && links.ContainsKey(a[7..]);
+        // A link token is good while its app is connected; each use is the app's last contact.
+        bool Linked(HttpContext ctx, string serial)
+        {
+            var auth = ctx.Request.Headers.Authorization.ToString();
+            if (serial != s.Serial || !auth.StartsWith("Bearer ")) return false;
+            lock (s.Gate)
+            {
+                if (!s.Apps.TryGetValue(auth[7..], out var app)) return false;
+                s.Apps[auth[7..]] = app with { LastSeen = DateTimeOffset.Now };
+                return true;
+            }
+        }
 
-        // Pairing logs in to the device for the viewer and hands back a link token plus that login.
+        // Pairing logs in to the device for the viewer and hands back a link token plus that login; the
+        // app it pairs (an install pairing again keeps its entry) is listed by the device. A phone that
+        // scanned the info sheet's QR link brings its pairing token, which must be the one shown.
         async Task<IResult> Pair(JsonObject body, JsonObject login)
         {
+            var token = (string?)body["token"];
+            lock (s.Gate)
+                if (token is not null && (token != s.PairingToken || s.Pairing is not { State: "waiting" } p || p.ExpiresAt < DateTimeOffset.Now))
+                    return Fail(404, "کد جفت‌سازی معتبر نیست یا منقضی شده است.");
             using var r = await self.PostAsJsonAsync("/api/auth/login", login);
             var reply = JsonNode.Parse(await r.Content.ReadAsStringAsync());
             if (!r.IsSuccessStatusCode) return Fail((int)r.StatusCode, (string?)reply?["message"] ?? "ورود به دستگاه انجام نشد.");
-            var link = Store.NewToken();
-            links[link] = (string?)body["installId"] ?? "";
+            var (link, now, install) = (Store.NewToken(), DateTimeOffset.Now, (string?)body["installId"] ?? "");
+            lock (s.Gate)
+            {
+                var old = s.Apps.FirstOrDefault(a => install.Length > 0 && a.Value.InstallId == install);
+                if (old.Key is not null) s.Apps.Remove(old.Key);
+                var app = s.Apps[link] = new ConnectedPhone(old.Value?.Id ?? Store.NewToken()[..12], (string?)body["name"], (string?)body["model"] ?? "", install,
+                    now, token is not null ? "qr" : body["code"] is not null ? "code" : "login", now, true, (string?)reply?["username"], []);
+                s.AppLog.Add(new PhoneLog(now, app.Id, "paired", null, $"{app.Name} · {app.User}"));
+                if (token is not null)
+                    (s.Pairing, s.PairingToken) = (new PhonePairing("confirmed", s.Pairing.ExpiresAt, now, new PairingPhone(app.Id, app.Name ?? "", install, app.Model)), null);
+            }
             return Results.Json(new JsonObject { ["token"] = link, ["login"] = reply, ["device"] = Device() });
         }
         cloud.MapPost("/pair-login", (JsonObject body) => (string?)body["serial"] != s.Serial
@@ -55,7 +81,9 @@ public static class CloudRoutes
         });
         cloud.MapGet("/devices/{serial}", (HttpContext ctx, string serial) => Linked(ctx, serial) ? Results.Json(Device()) : Fail(401, "پیوند معتبر نیست."));
         cloud.MapDelete("/devices/{serial}", (HttpContext ctx, string serial) =>
-            Linked(ctx, serial) && links.TryRemove(ctx.Request.Headers.Authorization.ToString()[7..], out _) ? Results.Ok() : Fail(401, "پیوند معتبر نیست."));
+        {
+            lock (s.Gate) return Linked(ctx, serial) && s.Apps.Remove(ctx.Request.Headers.Authorization.ToString()[7..]) ? Results.Ok() : Fail(401, "پیوند معتبر نیست.");
+        });
 
         // Admin proxy: the device session rides in X-Gallenia-Session and becomes the bearer token.
         cloud.Map("/devices/{serial}/api/{**path}", async (HttpContext ctx, string serial, string path) =>
@@ -95,6 +123,9 @@ public static class CloudRoutes
             if (!res.IsSuccessStatusCode) return Fail((int)res.StatusCode, (string?)reply?["message"] ?? "تصویر در دسترس نیست.");
             var id = Store.NewToken()[..24];
             media[id] = ((string)reply!["url"]!, session);
+            lock (s.Gate)
+                if (s.Apps.GetValueOrDefault(ctx.Request.Headers.Authorization.ToString()[7..]) is { } app)
+                    s.AppLog.Add(new PhoneLog(DateTimeOffset.Now, app.Id, ticket["file"] is null ? "live-start" : "playback-start", ch, null));
             return Results.Json(new JsonObject { ["url"] = $"/api/app/v1/media/{id}" });
         });
         cloud.MapGet("/media/{id}", async (HttpContext ctx, string id) =>

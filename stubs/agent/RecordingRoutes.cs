@@ -1,7 +1,7 @@
 // Stand-in for the device's agent service: storage figures, recording policy, playback days and
-// segments (the MP4 files its recorder writes from the relay with ffmpeg), and exports (ffmpeg
-// joins the segments of a range into one file for download or a USB stick, the folders in
-// GALLENIA_STUB_USB; cloud storage and the bot are not set up, so those destinations fail).
+// segments (the MP4 files its recorder writes from the relay with ffmpeg), and exports: the export
+// module is not licensed, so a new clip is refused (a job's run joins the segments of a range with
+// ffmpeg for download or a USB stick, the folders in GALLENIA_STUB_USB; cloud and bot destinations fail).
 using Gallenia.Device.Contracts;
 
 namespace Gallenia.Stubs.Agent;
@@ -61,17 +61,8 @@ public static class RecordingRoutes
         app.MapPost("/api/playback/cloud/prepare", () => Api.Error(409, "اشتراک فضای ابری برای این دستگاه فعال نیست."));
 
         app.MapGet("/api/exports", () => { lock (s.Gate) return s.Exports.OrderByDescending(e => e.CreatedAt).ToArray(); });
-        app.MapPost("/api/exports", (ExportRequest req) =>
-        {
-            if (req.To <= req.From) return Api.Error(400, "بازهٔ زمانی معتبر نیست.");
-            if (req.Destinations is not { Count: > 0 }) return Api.Error(400, "مقصد خروجی را برگزینید.");
-            var job = new ExportJob(Guid.NewGuid().ToString("N")[..12], req.Channel, req.From, req.To,
-                req.Title ?? $"کانال {req.Channel}", "queued", 0, [.. req.Destinations.Select(d => new ExportDestination(d, "queued", 0))],
-                DateTimeOffset.Now, 0, null, IdOf(req.Channel), req.Channels, req.Columns) { AudioOnly = req.AudioOnly };
-            lock (s.Gate) s.Exports.Add(job);
-            Run(s, job);
-            return Results.Json(job);
-        });
+        // Making a clip is behind the export module, which the device does not have.
+        app.MapPost("/api/exports", (ExportRequest req) => Api.Unlicensed("export"));
         app.MapDelete("/api/exports/{id}", (string id) =>
         {
             lock (s.Gate)

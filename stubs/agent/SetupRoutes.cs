@@ -12,6 +12,8 @@ public static class Api
     /// <summary>Before setup there are no accounts and the wizard acts as the owner.</summary>
     public static bool Admin(HttpContext ctx, Store s) => !s.SetupCompleted || UserOf(ctx)?.Role == "admin";
     public static IResult Forbidden() => Error(403, "این کار فقط برای مدیر مجاز است.");
+    /// <summary>A module route's refusal: the stand-in's licence grants no module.</summary>
+    public static IResult Unlicensed(string feature) => Error(403, $"ماژول «{ModuleFeatures.Name(feature)}» در مجوز این دستگاه فعال نیست.");
     public static DateTimeOffset Now => DateTimeOffset.Now;
 
     /// <summary>A singleton document: GET returns what the last PUT stored (or the default).</summary>
@@ -79,13 +81,18 @@ public static class SetupRoutes
         });
 
         // Licence: the model's base channels and no pack. Installing, syncing and the demo are
-        // sent to a licence server that refuses every request.
-        app.MapGet("/api/license", () => new LicenseSummary(s.Serial, s.BaseChannels, [], s.TotalChannels, false, [], [],
+        // sent to a licence server that refuses every request; the last refused sync is the licence's issue.
+        LicenseIssue? syncRefused = null;
+        app.MapGet("/api/license", () => new LicenseSummary(s.Serial, s.BaseChannels, [], s.TotalChannels, false, syncRefused is { } i ? [i] : [], [],
             DemoAvailable: true, OnlineLicensing: true, OfflineActivation: true, UsbKeys: []));
         IResult Refused() => Api.Error(403, "سرور لایسنس درخواست را نپذیرفت.");
         app.MapPost("/api/license/packs", Refused);
         app.MapPost("/api/license/demo", Refused);
-        app.MapPost("/api/license/sync", Refused);
+        app.MapPost("/api/license/sync", () =>
+        {
+            syncRefused = new("sync-refused", "سرور لایسنس آخرین همگام‌سازی را نپذیرفت.", null);
+            return Refused();
+        });
         app.MapPost("/api/license/request", Refused);
         app.MapPost("/api/license/refresh", () => Results.Ok()); // re-reads local keys: there are none
 
@@ -133,17 +140,23 @@ public static class SetupRoutes
 
         // Auth and users.
         // The viewer's LAN login adds the temporary code the device shows; it must match.
+        // The "login" alert is for repeated failed logins: every third failure in a row under one name.
+        var failures = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         app.MapPost("/api/auth/login", (JsonObject req) =>
         {
             lock (s.Gate)
             {
-                if (!s.Users.TryGetValue((string?)req["username"] ?? "", out var u) || u.Password != (string?)req["password"] || !u.Enabled)
+                var name = (string?)req["username"] ?? "";
+                if (!s.Users.TryGetValue(name, out var u) || u.Password != (string?)req["password"] || !u.Enabled)
+                {
+                    if ((failures[name] = failures.GetValueOrDefault(name) + 1) % 3 == 0) s.Alert("login", null, $"{failures[name]} ورود ناموفق پیاپی با نام {name}");
                     return Api.Error(401, "نام کاربری یا رمز نادرست است.");
+                }
+                failures.Remove(name);
                 if ((string?)req["tempCode"] is { } code && !(s.TempCode is { Active: true } tc && tc.Code == code && tc.ExpiresAt > DateTimeOffset.Now))
                     return Api.Error(401, "کد موقت دستگاه نادرست یا منقضی است.");
                 var token = Store.NewToken();
                 s.Tokens[token] = u.Name;
-                s.Alert("login", null, $"ورود {u.Name}");
                 return Results.Json(new LoginResponse(token, u.Name, u.Role, u.Channels)
                 {
                     CameraIds = s.Cameras.Where(c => u.Role == "admin" || u.Channels.Contains(c.Channel)).Select(c => c.Id).ToList(),

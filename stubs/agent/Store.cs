@@ -60,8 +60,13 @@ public sealed class Store
     public readonly Dictionary<string, JsonNode?> Documents = [];
     public readonly List<UsbEvent> UsbEvents = [];
     public readonly List<AlertHistory> Alerts = [];
-    public bool Armed = true;
+    public bool Armed;
     public TempCodeState TempCode = new(false);
+    /// <summary>The info sheet's phone pairing (its token is in the QR link), and the apps paired at the cloud stand-in, by link token.</summary>
+    public PhonePairing Pairing = new("idle");
+    public string? PairingToken;
+    public readonly Dictionary<string, ConnectedPhone> Apps = [];
+    public readonly List<PhoneLog> AppLog = [];
     public event Action<string[]>? Changed;
     readonly Dictionary<int, Process> _recorders = [], _motion = [];
     /// <summary>Motion seen on each channel's live stream, oldest first.</summary>

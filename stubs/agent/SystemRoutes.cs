@@ -1,6 +1,10 @@
-// Stand-in for the device's agent service: the system tabs (device info, time, update, network,
-// ports, monitoring, reports, restreaming), alarms and alerts, the module-licensed analytics (not
-// licensed: refused), the cloud link (registered, no owner account or plan) and the Melbelia bot (not configured).
+// Stand-in for the device's agent service: the system tabs (device info, time, update, network
+// from the machine's own interfaces, ports, monitoring, restreaming), alerts, the module-licensed
+// reports, alarm arming and analytics (not licensed: refused), device notices, the cloud link
+// (registered; the owner account GALLENIA_STUB_CLOUD_ACCOUNT, no plan), phone apps and the Melbelia bot (not configured).
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
 using Gallenia.Device.Contracts;
@@ -15,11 +19,30 @@ public static class SystemRoutes
         Cam[] Cams() { lock (s.Gate) return [.. s.Cameras.OrderBy(c => c.Channel)]; }
         double Bps(Cam c) => s.Segments(c.Channel).LastOrDefault() is { } x && (x.End - x.Start).TotalSeconds is > 0 and var sec ? x.Bytes * 8 / sec : 0;
 
+        // Network: the machine's own interfaces as the OS reports them; settings and roles are kept here, never applied.
+        var nets = new Dictionary<string, NetworkAdapterSettings>();
+        string uplink = "", camera = "";
+        static string[] V4(IEnumerable<IPAddress> a) => [.. a.Where(x => x.AddressFamily == AddressFamily.InterNetwork).Select(x => x.ToString())];
+        static NetworkInterface[] Nics() => NetworkInterface.GetAllNetworkInterfaces();
+        NetworkAdapterDetails Adapter(NetworkInterface n)
+        {
+            var ip = n.GetIPProperties();
+            var v4 = ip.UnicastAddresses.Where(a => a.Address.AddressFamily == AddressFamily.InterNetwork).ToArray();
+            var (gw, dns) = (V4(ip.GatewayAddresses.Select(g => g.Address)).FirstOrDefault() ?? "", V4(ip.DnsAddresses));
+            var os = new NetworkAdapterSettings(false, v4.FirstOrDefault()?.Address.ToString() ?? "", v4.FirstOrDefault()?.IPv4Mask.ToString() ?? "",
+                gw, dns.FirstOrDefault() ?? "", dns.ElementAtOrDefault(1) ?? "");
+            return new(n.Name, string.Join(":", n.GetPhysicalAddress().GetAddressBytes().Select(b => b.ToString("x2"))), n.OperationalStatus == OperationalStatus.Up,
+                n.Speed / 1_000_000 is > 0 and < 1_000_000 and var mbps ? (int)mbps : null, "", "", [.. v4.Select(a => $"{a.Address}/{a.PrefixLength}")], gw, dns, gw.Length > 0,
+                nets.GetValueOrDefault(n.Name) ?? os, "", n.NetworkInterfaceType switch
+                {
+                    NetworkInterfaceType.Wireless80211 => "wireless", NetworkInterfaceType.Loopback => "loopback", _ => "wired"
+                }, n.Name == uplink ? "uplink" : n.Name == camera ? "camera" : "");
+        }
+
         // Device, time, update, power.
-        NetworkSettingsResponse Network() => new(s.Hostname,
-            [new("lo", "00:00:00:00:00:00", true, null, "loopback", "", ["127.0.0.1/8"], "", [], true, Net, "", "loopback", "uplink")],
+        NetworkSettingsResponse Network() => new(s.Hostname, [.. Nics().Select(Adapter)],
             new(Exposure.Discovery, false, false, "discovery is not served by the stand-in"), new(Exposure.Upnp, false, "", [], "no gateway"),
-            Pending, "lo", "lo", Routes);
+            Pending, uplink, camera, Routes);
         DeviceResources Resources()
         {
             var drive = new DriveInfo(s.StateDir);
@@ -57,7 +80,8 @@ public static class SystemRoutes
         app.MapGet("/api/system/operation", () => operationError is null ? Results.NoContent() : Results.Json(new ApiMessage(operationError)));
         string ntp = "pool.ntp.org", timeMode = "ntp";
         TimeSpan offset = TimeSpan.Zero;
-        SystemTimeStatus Time() => new(TimeZoneInfo.ConvertTime(DateTimeOffset.Now + offset, TimeZoneInfo.TryFindSystemTimeZoneById(s.TimeZone, out var z) ? z : TimeZoneInfo.Utc), s.TimeZone, false, timeMode == "ntp", false, ntp, null, offset.TotalSeconds, true);
+        // Time sync is the host's: in NTP mode the clock is the machine's own, kept by its OS; a manual time is an offset from it.
+        SystemTimeStatus Time() => new(TimeZoneInfo.ConvertTime(DateTimeOffset.Now + offset, TimeZoneInfo.TryFindSystemTimeZoneById(s.TimeZone, out var z) ? z : TimeZoneInfo.Utc), s.TimeZone, true, timeMode == "ntp", timeMode == "ntp", ntp, null, offset.TotalSeconds, true);
         app.MapGet("/api/system/time", Time);
         app.MapPut("/api/system/time", (SystemTimeRequest r) =>
         {
@@ -78,8 +102,9 @@ public static class SystemRoutes
         });
         app.MapPost("/api/system/update/install", () => update.AvailableVersion is null ? Api.Error(409, "نسخهٔ تازه‌ای برای نصب نیست.") : Results.Ok());
 
-        // Network (loopback only) with pending changes that need confirming.
-        app.MapGet("/api/network", () => new List<NetworkInterfaceInfo> { new("lo", "00:00:00:00:00:00", true, null, ["127.0.0.1"], "", false) });
+        // Network changes wait for the requester's confirmation.
+        app.MapGet("/api/network", () => Nics().Select(Adapter)
+            .Select(a => new NetworkInterfaceInfo(a.Name, a.Mac, a.LinkUp, a.SpeedMbps, [.. a.Addresses!.Select(x => x.Split('/')[0])], a.Gateway, a.Settings!.Dhcp)).ToList());
         // A change left unconfirmed past its window is rolled back: the settings stay as they were.
         app.MapGet("/api/network/settings", () =>
         {
@@ -87,18 +112,19 @@ public static class SystemRoutes
                 (Pending, PendingApply) = (p with { Phase = "rolled-back", Message = "تأیید نشد؛ تنظیمات قبلی برگشت." }, null);
             return Network();
         });
-        IResult Change(string adapter, string kind, Action apply)
+        IResult Change(HttpContext ctx, string adapter, string kind, Action apply)
         {
-            Pending = new NetworkPendingChange(Guid.NewGuid().ToString("N")[..8], adapter, "awaiting-confirmation", DateTimeOffset.Now.AddSeconds(60), "تغییر را تأیید کنید.", "admin", kind);
+            Pending = new NetworkPendingChange(Guid.NewGuid().ToString("N")[..8], adapter, "awaiting-confirmation", DateTimeOffset.Now.AddSeconds(60), "تغییر را تأیید کنید.",
+                Api.UserOf(ctx)?.Name ?? "", kind);
             PendingApply = apply;
             return Results.Json(Pending);
         }
-        app.MapPut("/api/network/adapters/{name}", (string name, NetworkAdapterSettings r) =>
-            name != "lo" ? Api.Error(404, "کارت شبکه پیدا نشد.") : Change(name, "adapter", () => Net = r));
-        app.MapPut("/api/network/hostname", (NetworkHostnameRequest r) =>
-            string.IsNullOrWhiteSpace(r.Hostname) ? Api.Error(400, "نام دستگاه را وارد کنید.") : Change("", "hostname", () => s.Hostname = r.Hostname));
-        app.MapPut("/api/network/roles", (NetworkRolesRequest r) => Change("", "roles", () => { }));
-        app.MapPut("/api/network/routes", (NetworkRoutesRequest r) => Change("", "routes", () => Routes = r.Routes ?? []));
+        app.MapPut("/api/network/adapters/{name}", (HttpContext ctx, string name, NetworkAdapterSettings r) =>
+            !Nics().Any(n => n.Name == name) ? Api.Error(404, "کارت شبکه پیدا نشد.") : Change(ctx, name, "adapter", () => nets[name] = r));
+        app.MapPut("/api/network/hostname", (HttpContext ctx, NetworkHostnameRequest r) =>
+            string.IsNullOrWhiteSpace(r.Hostname) ? Api.Error(400, "نام دستگاه را وارد کنید.") : Change(ctx, "", "hostname", () => s.Hostname = r.Hostname));
+        app.MapPut("/api/network/roles", (HttpContext ctx, NetworkRolesRequest r) => Change(ctx, "", "roles", () => (uplink, camera) = (r.Uplink ?? "", r.Camera ?? "")));
+        app.MapPut("/api/network/routes", (HttpContext ctx, NetworkRoutesRequest r) => Change(ctx, "", "routes", () => Routes = r.Routes ?? []));
         app.MapPost("/api/network/confirm", (NetworkConfirmRequest r) =>
         {
             if (Pending is not { Phase: "awaiting-confirmation" } p || p.Id != r.Id) return Api.Error(404, "تغییری در انتظار تأیید نیست.");
@@ -116,11 +142,11 @@ public static class SystemRoutes
             if (portChange is { } c && c.ExpiresAt < DateTimeOffset.Now) portChange = null;
             return new PortsResponse(Ports, portChange);
         });
-        app.MapPut("/api/network/ports", (PortSettings r) =>
+        app.MapPut("/api/network/ports", (HttpContext ctx, PortSettings r) =>
         {
             int[] used = [r.Http, r.Https, r.Discovery, r.Rtsp, r.Onvif, r.Vnc];
             if (used.Distinct().Count() != used.Length || used.Any(x => x is < 1 or > 65535)) return Api.Error(400, "پورت‌ها باید یکتا و بین ۱ و ۶۵۵۳۵ باشند.");
-            return Results.Json(portChange = new PortChange(Guid.NewGuid().ToString("N")[..8], "admin", Ports, r, DateTimeOffset.Now, DateTimeOffset.Now.AddSeconds(60), "awaiting-confirmation"));
+            return Results.Json(portChange = new PortChange(Guid.NewGuid().ToString("N")[..8], Api.UserOf(ctx)?.Name ?? "", Ports, r, DateTimeOffset.Now, DateTimeOffset.Now.AddSeconds(60), "awaiting-confirmation"));
         });
         app.MapPost("/api/network/ports/confirm", (NetworkConfirmRequest r) =>
         {
@@ -130,7 +156,7 @@ public static class SystemRoutes
             return Results.Ok();
         });
 
-        // Monitoring and reports, from the cameras, their recordings and the disks.
+        // Monitoring, from the cameras, their recordings and the disks.
         // Histories: 90 points over the range, each what the recorder wrote in that step (a segment's
         // bytes spread evenly over its span); rates in bits/s as the UI shows them, the hour arrays are today's local hours.
         static (DateTimeOffset At, int Step) Window(string? range) =>
@@ -177,37 +203,8 @@ public static class SystemRoutes
             return new DiskMonitorSnapshot(at, 0, disks.Sum(d => d.WriteBps), range ?? "live", step, new double[90], write,
                 0, disks.Sum(d => d.TodayWriteBytes), 0, write.Max(), started, disks);
         });
-        QualityCamera Quality(Cam c)
-        {
-            var online = s.StateOf(c) is "recording" or "online";
-            var up = c.LastSeen is { } seen ? Math.Min(100, 100 * (seen - started).TotalSeconds / Math.Max(1, (DateTimeOffset.Now - started).TotalSeconds)) : 0;
-            return new QualityCamera(c.Channel, c.Id, c.Name, c.Host, online ? "good" : "down", online, online ? 1 : null, online ? 0 : null, online ? 1 : null,
-                online ? 0 : 100, 0, online ? 0 : (DateTimeOffset.Now - started).TotalSeconds, up, 0, []);
-        }
-        app.MapGet("/api/reports/quality", (string? range, DateTimeOffset? from, DateTimeOffset? to) =>
-            new QualityReport(DateTimeOffset.Now, range ?? "day", from ?? started, to ?? DateTimeOffset.Now, 60, started, [.. Cams().Select(Quality)]));
-        app.MapGet("/api/reports/quality/{ch:int}", (int ch, string? range, DateTimeOffset? from, DateTimeOffset? to) =>
-            Cams().FirstOrDefault(c => c.Channel == ch) is { } c
-                ? Results.Json(new QualityDetail(Quality(c), range ?? "day", from ?? started, to ?? DateTimeOffset.Now, 60, [], [], [], [], []))
-                : Api.Error(404, "دوربین پیدا نشد."));
-        app.MapGet("/api/reports/tamper", () => new TamperReport(DateTimeOffset.Now, 300,
-            [.. Cams().Select(c => new TamperCamera(c.Channel, c.Id, c.Name, "unchecked", false, null, null, null, false, null, null, false))], []));
-        app.MapGet("/api/reports/tamper/{**path}", (string path) => Api.Error(404, "تصویری ثبت نشده است."));
-        app.MapPost("/api/reports/tamper/{**path}", (string path) => Api.Error(404, "دوربین پیدا نشد."));
-        var switches = new List<TopologySwitchSetting>();
-        app.MapGet("/api/reports/topology", () => new TopologyReport(DateTimeOffset.Now, null, false, [],
-            [.. Cams().Select(c => new TopologyCamera(c.Channel, c.Id, c.Name, c.Host, Store.Mac(c.Host), c.Model, "camera", null, null, null, null, null, null))],
-            [], null, null, null, ["127.0.0.1"]));
-        app.MapGet("/api/reports/topology/switches", () => switches.ToArray());
-        app.MapPost("/api/reports/topology/switches", (TopologySwitchSetting r) =>
-        {
-            switches.RemoveAll(x => x.Address == r.Address);
-            switches.Add(r with { HasCommunity = r.Community is { Length: > 0 }, Community = null });
-            return Results.Ok();
-        });
-        app.MapDelete("/api/reports/topology/switches/{address}", (string address) => switches.RemoveAll(x => x.Address == address) > 0 ? Results.Ok() : Api.Error(404, "سوییچ پیدا نشد."));
-        app.MapPost("/api/reports/topology/scan", () => Results.Ok());
-        app.MapPost("/api/reports/topology/cameras/{ch:int}/kind", (int ch, CameraKindRequest r) => Results.Ok());
+        // Reports (stream quality, tamper, topology) are licensed modules the device does not have.
+        app.Map("/api/reports/{**rest}", (string rest) => Api.Unlicensed(rest.StartsWith("topology") ? "topology" : rest.StartsWith("tamper") ? "tamper" : "netquality"));
 
         // Restreaming is a licensed module: targets can be kept but not started.
         var targets = new List<StreamTarget>();
@@ -256,8 +253,9 @@ public static class SystemRoutes
         // Alarms, alerts and motion.
         Api.Document(app, s, "/api/alarms", () => new AlarmSettings { Armed = s.Armed });
         Api.Document(app, s, "/api/alerts", () => new AlertSettings(), echo: false);
-        app.MapGet("/api/alarms/state", () => new AlarmArmState(s.Armed, true));
-        app.MapPost("/api/alarms/arm", (AlarmArmRequest r) => new AlarmArmState(s.Armed = r.Armed, true));
+        // Arming is behind the alarm module, which the device does not have: it is unavailable and refused.
+        app.MapGet("/api/alarms/state", () => new AlarmArmState(s.Armed, false));
+        app.MapPost("/api/alarms/arm", (AlarmArmRequest r) => Api.Unlicensed("alarm"));
         app.MapGet("/api/alarms/live", (long? after) => new AlarmLiveFeed(after ?? 0, false, []));
         app.MapGet("/api/alerts/history", () => { lock (s.Gate) return s.Alerts.ToArray(); });
         app.MapPost("/api/alerts/history/ack", (HttpContext ctx, string id) =>
@@ -289,43 +287,88 @@ public static class SystemRoutes
         app.MapGet("/api/analytics/status", () => new AnalyticsStatus(false, false, "unlicensed", "مجوز پردازش تصویر نصب نیست.", 0, []));
         app.Map("/api/analytics/{**rest}", () => Api.Error(403, "مجوز پردازش تصویر نصب نیست."));
 
-        // Cloud: the device is registered with the cloud stand-in (CloudRoutes) but has no owner
-        // account and no storage plan, so cloud storage, speed test and account login are refused.
+        // Cloud: the device is registered with the cloud stand-in (CloudRoutes), online while its saved
+        // connection setting is on. The cloud knows the account GALLENIA_STUB_CLOUD_ACCOUNT (phone:password:name)
+        // and those made by registering; a linked account has no storage plan, so cloud storage and the speed test are refused.
         var cloudUrl = Environment.GetEnvironmentVariable("GALLENIA_CLOUD_URL") ?? "";
-        var cloud = new CloudStatus(true, cloudUrl, DateTimeOffset.Now, null, true, true);
-        app.MapGet("/api/cloud", () => cloud with { LastCheckinAt = DateTimeOffset.Now });
+        var accounts = new Dictionary<string, (string Password, string Name)>();
+        if ((Environment.GetEnvironmentVariable("GALLENIA_STUB_CLOUD_ACCOUNT") ?? "").Split(':', 3) is [var phone, var password, .. var name])
+            accounts[phone] = (password, name is [var n] ? n : phone);
+        CloudOwner? owner = null;
+        var checkin = DateTimeOffset.Now;
+        CloudStatus Cloud()
+        {
+            lock (s.Gate)
+            {
+                var on = (bool?)s.Documents.GetValueOrDefault("/api/cloud/connection")?["enabled"] ?? true;
+                if (on) checkin = DateTimeOffset.Now;
+                return new CloudStatus(on, cloudUrl, checkin, null, on, true, owner);
+            }
+        }
+        app.MapGet("/api/cloud", Cloud);
         Api.Document(app, s, "/api/cloud/connection", () => new CloudConnectionSettings(), echo: false);
         app.MapPost("/api/cloud/pairing", () => Api.Error(409, "حساب کاربری ابری به دستگاه وصل نیست."));
         app.MapGet("/api/cloud/pairing/qr.png", () => Api.Error(404, "کد جفت‌سازی ساخته نشده است."));
         app.MapPost("/api/cloud/speed-test", () => Api.Error(409, "اشتراک فضای ابری برای این دستگاه فعال نیست."));
-        app.MapPost("/api/cloud/account/login", (JsonObject r) => Api.Error(401, "حساب ابری با این مشخصات پیدا نشد."));
-        app.MapPost("/api/cloud/account/logout", () => cloud);
+        app.MapPost("/api/cloud/account/login", (CloudAccountLoginRequest r) =>
+        {
+            if (!Cloud().Online) return Api.Error(409, "ارتباط ابری غیرفعال است.");
+            lock (s.Gate)
+            {
+                if (r.Register && !accounts.TryAdd(r.Phone, (r.Password, r.Name ?? r.Phone))) return Api.Error(409, "این شماره حساب دارد؛ وارد شوید.");
+                if (!accounts.TryGetValue(r.Phone, out var a) || a.Password != r.Password) return Api.Error(403, "شماره یا گذرواژهٔ حساب ابری نادرست است.");
+                owner = new CloudOwner(a.Name, r.Phone, DateTimeOffset.Now);
+            }
+            return Results.Json(Cloud());
+        });
+        app.MapPost("/api/cloud/account/logout", () => { lock (s.Gate) owner = null; return Cloud(); });
         app.MapGet("/api/cloud/queue", () => new CloudQueueStatus(0, 0, 0, "idle", null, "صفی برای بارگذاری نیست."));
         app.MapDelete("/api/cloud/queue/gap", () => new CloudQueueStatus(0, 0, 0, "idle", null, "صفی برای بارگذاری نیست."));
-        app.MapGet("/api/notices", () => Array.Empty<CloudNotice>());
+        // Device notices from the state: a camera the relay stopped serving (one notice per outage), a recording disk whose folder is gone.
+        app.MapGet("/api/notices", () =>
+        {
+            lock (s.Gate)
+                return s.Cameras.Where(c => c.Active && s.Licensed(c) && c.State == "unreachable").Select(c => new CloudNotice($"camera-{c.Id}-{c.LastSeen?.ToUnixTimeSeconds()}",
+                        $"{c.Name} (کانال {c.Channel}) تصویری نمی‌فرستد.", true, c.LastSeen ?? started))
+                    .Concat(s.RecordingDisks.Where(d => !Directory.Exists(Path.Combine(s.DisksDir, d))).Select(d => new CloudNotice($"disk-{d}",
+                        $"هارد ضبط {d} پیدا نشد؛ روی آن ضبط نمی‌شود.", false, DateTimeOffset.Now))).ToArray();
+        });
         app.MapGet("/api/melbelia", () => Api.Error(404, "ربات تنظیم نشده است."));
         app.MapPut("/api/melbelia", (MelbeliaSettings m) => Api.Error(502, "سرور ربات در دسترس نیست."));
         app.MapPost("/api/melbelia/{verb}", (string verb) => Api.Error(409, "ربات تنظیم نشده است."));
         app.MapGet("/api/melbelia-avatars/{chatId}", (string chatId) => Api.Error(404, "تصویر پیدا نشد."));
 
-        // Phone apps and device pairing.
-        var pairing = new PhonePairing("idle");
-        string? pairingToken = null;
-        app.MapGet("/api/apps", () => new ConnectedPhonesResponse([], pairing));
-        app.MapGet("/api/apps/pairing", () => pairing);
-        app.MapGet("/api/apps/{id}/log", (string id) => Api.Error(404, "برنامه پیدا نشد."));
-        app.MapDelete("/api/apps/{id}", (string id) => Api.Error(404, "برنامه پیدا نشد."));
+        // Phone apps (paired at the cloud stand-in, online while seen in the last minute) and device pairing.
+        app.MapGet("/api/apps", () =>
+        {
+            lock (s.Gate) return new ConnectedPhonesResponse([.. s.Apps.Values.Select(a => a with { Online = a.LastSeen > DateTimeOffset.Now.AddMinutes(-1) })], s.Pairing);
+        });
+        app.MapGet("/api/apps/pairing", () => s.Pairing);
+        app.MapGet("/api/apps/{id}/log", (string id, int? limit) =>
+        {
+            lock (s.Gate)
+                return s.Apps.Values.Any(a => a.Id == id) ? Results.Json(s.AppLog.Where(l => l.AppId == id).TakeLast(limit ?? 2000).ToArray()) : Api.Error(404, "برنامه پیدا نشد.");
+        });
+        app.MapDelete("/api/apps/{id}", (string id) =>
+        {
+            lock (s.Gate) return s.Apps.Where(a => a.Value.Id == id).ToList() is [var (link, _)] && s.Apps.Remove(link) ? Results.Ok() : Api.Error(404, "برنامه پیدا نشد.");
+        });
         app.MapPost("/api/device/info/pairing", () =>
         {
-            pairingToken = Store.NewToken();
-            var expires = DateTimeOffset.Now.AddMinutes(10);
-            pairing = new PhonePairing("waiting", expires);
-            return new CloudPairingResponse(s.Serial, pairingToken, expires, $"gallenia://pair?serial={s.Serial}&token={pairingToken}");
+            lock (s.Gate)
+            {
+                s.PairingToken = Store.NewToken();
+                s.Pairing = new PhonePairing("waiting", DateTimeOffset.Now.AddMinutes(10));
+                return new CloudPairingResponse(s.Serial, s.PairingToken, s.Pairing.ExpiresAt!.Value, $"gallenia://pair?serial={s.Serial}&token={s.PairingToken}");
+            }
         });
-        app.MapGet("/api/device/info/pairing/status", () => pairing.ExpiresAt < DateTimeOffset.Now ? pairing = new PhonePairing("expired") : pairing);
+        app.MapGet("/api/device/info/pairing/status", () =>
+        {
+            lock (s.Gate) return s.Pairing is { State: "waiting" } p && p.ExpiresAt < DateTimeOffset.Now ? s.Pairing = new PhonePairing("expired") : s.Pairing;
+        });
         app.MapGet("/api/device/info/pairing/qr.png", (HttpContext ctx) =>
-            pairingToken is null || ctx.Request.Headers["X-Gallenia-Pairing-Token"] != pairingToken ? Api.Error(403, "کد جفت‌سازی معتبر نیست.")
-                : Results.Bytes(new QRCoder.PngByteQRCode(QRCoder.QRCodeGenerator.GenerateQrCode($"gallenia://pair?serial={s.Serial}&token={pairingToken}", QRCoder.QRCodeGenerator.ECCLevel.M)).GetGraphic(8), "image/png"));
+            s.PairingToken is not { } token || ctx.Request.Headers["X-Gallenia-Pairing-Token"] != token ? Api.Error(403, "کد جفت‌سازی معتبر نیست.")
+                : Results.Bytes(new QRCoder.PngByteQRCode(QRCoder.QRCodeGenerator.GenerateQrCode($"gallenia://pair?serial={s.Serial}&token={token}", QRCoder.QRCodeGenerator.ECCLevel.M)).GetGraphic(8), "image/png"));
         app.MapGet("/api/device/info/temp-code", () =>
         {
             lock (s.Gate)
@@ -339,7 +382,6 @@ public static class SystemRoutes
         });
     }
 
-    static NetworkAdapterSettings Net = new(false, "127.0.0.1", "255.0.0.0");
     static NetworkExposureSettings Exposure = new();
     static NetworkPendingChange? Pending;
     static Action? PendingApply;
