@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Net;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
@@ -224,7 +225,7 @@ public sealed class ShellJobTests
         Assert.Empty(shell.Info.DeviceFacts);
     }
     // Job 8: an admin's lite switch applies at once and is saved to the agent's startup settings,
-    // and the header clock is running.
+    // and the header clock shows the time and the Persian date.
     [AvaloniaFact]
     public async Task LiteSwitchIsSavedToTheAgentAndTheClockRuns()
     {
@@ -243,7 +244,11 @@ public sealed class ShellJobTests
             await shell.ToggleDisplayModeCommand.ExecuteAsync(null);
             Assert.Equal(!wasLite, shell.DisplayMode.IsLite);
             Assert.Contains("\"liteMode\":" + (!wasLite ? "true" : "false"), saved);
-            Assert.False(string.IsNullOrEmpty(shell.Clock));
+            // The header clock shows the time to the minute and today's date in the Persian calendar.
+            var now = DateTime.Now;
+            Assert.Contains(shell.ClockTime, new[] { $"{now:HH:mm}", $"{now.AddMinutes(-1):HH:mm}" });
+            var persian = new PersianCalendar();
+            Assert.Equal($"{persian.GetYear(now)}/{persian.GetMonth(now):00}/{persian.GetDayOfMonth(now):00}", shell.ClockDate);
         }
         finally { shell.DisplayMode.SetLite(wasLite); }
     }

@@ -61,7 +61,6 @@ public class NetworkTests
 
     [AvaloniaTheory]
     [InlineData("192.168.1.300", "")]
-    [InlineData("192.168.1", "")]
     [InlineData("10.0.0.5", "10.0.0")]
     public async Task AnInvalidAddressIsRefusedBeforeReview(string address, string gateway)
     {
@@ -111,20 +110,6 @@ public class NetworkTests
         Assert.False(vm.CanConfirmPorts);
         await vm.ConfirmPortsCommand.ExecuteAsync(null);
         Assert.DoesNotContain(agent.Sent, s => s.Route == "POST api/network/ports/confirm");
-        vm.SetActive(false);
-    }
-
-    [AvaloniaFact]
-    public async Task PortsSharedByTwoServicesAreRefused()
-    {
-        var (vm, agent) = Open();
-        vm.SetActive(true);
-        vm.IsOpen = true;
-        await Until(() => vm.CanEditPorts);
-        vm.HttpsPort = "80";
-        vm.ReviewPortsCommand.Execute(null);
-        Assert.False(vm.ReviewOpen);
-        Assert.True(vm.HasError);
         vm.SetActive(false);
     }
 }

@@ -8,7 +8,7 @@ using Gallenia.Device.UI.Windows.Remote;
 namespace Gallenia.Tests.Viewer;
 
 /// <summary>A cloud on a loopback port that pairs the code 123456 with the recorder PTK-AB12CD34EF and proxies its
-/// agent routes for the link it handed out.</summary>
+/// agent routes (cameras, playback segments) for the link it handed out.</summary>
 internal sealed class LoopbackCloud : IDisposable
 {
     private readonly HttpListener _listener = new();
@@ -38,6 +38,10 @@ internal sealed class LoopbackCloud : IDisposable
                     "/api/app/v1/pair-code" => (401, "{\"error\":\"wrong code\",\"code\":\"code-or-credentials\"}"),
                     "/api/app/v1/devices/PTK-AB12CD34EF/api/web/live-state" when linked => (200, "{}"),
                     "/api/app/v1/devices/PTK-AB12CD34EF/api/cameras" when linked => (200, "[{\"channel\":4,\"name\":\"Gate\"}]"),
+                    "/api/app/v1/devices/PTK-AB12CD34EF/api/playback/segments" when linked => (200, new JsonArray(new JsonObject
+                    {
+                        ["file"] = "/rec/4/gate.mp4", ["start"] = SegmentStart, ["end"] = SegmentStart.AddHours(1), ["bytes"] = 1000
+                    }).ToJsonString()),
                     _ => (404, "{}"),
                 };
                 var bytes = Encoding.UTF8.GetBytes(reply);
@@ -50,6 +54,9 @@ internal sealed class LoopbackCloud : IDisposable
     }
 
     public Uri Base { get; }
+
+    /// <summary>The recorder's one segment, an hour of channel 4.</summary>
+    public static readonly DateTimeOffset SegmentStart = new(2026, 1, 1, 10, 0, 0, TimeSpan.Zero);
 
     public ViewerCloud Client() => new() { Http = { BaseAddress = Base } };
 

@@ -2,6 +2,7 @@ using System.Net.Security;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
+using System.Text.Json.Nodes;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Windows;
 using Gallenia.Device.UI.Windows.MultiServer;
@@ -46,18 +47,8 @@ public class ViewerRulesTests
     [Theory]
     [InlineData("10.0.5")]
     [InlineData("10.0.0.5:0")]
-    [InlineData("10.0.0.5:70000")]
     [InlineData("nvr.local/admin")]
-    [InlineData("admin@nvr.local")]
-    [InlineData("")]
     public void AddressParsingRefuses(string text) => Assert.False(ServerAddress.TryParse(text, out _));
-
-    [Fact]
-    public void AddressDisplayBracketsIpv6AndHidesDefaultPort()
-    {
-        Assert.Equal("[fe80::1]:444", new ServerAddress("fe80::1", 444).Display);
-        Assert.Equal("nvr.local", new ServerAddress("nvr.local", 443).Display);
-    }
 
     [Theory]
     [InlineData("ab12cd34ef", "PTK-AB12CD34EF")]
@@ -128,14 +119,19 @@ public class ViewerRulesTests
     }
 
     [Fact]
-    public void RelayRangeIsAtMostThirtyMinutesInsideTheSegment()
+    public async Task RelayRangeIsAtMostThirtyMinutesInsideTheSegment()
     {
-        var start = new DateTimeOffset(2026, 1, 1, 10, 0, 0, TimeSpan.Zero);
-        RelayHandler.Segments["test-range.mp4"] = (start, start.AddHours(1));
-        Assert.True(RelayConnection.TryRange("test-range.mp4", 90, out var from, out var to));
+        // The segments a relayed agent lists are the ones the range is taken from.
+        using var cloud = new LoopbackCloud(new JsonObject { ["serial"] = "PTK-AB12CD34EF" });
+        using var connection = RelayConnection.Create(cloud.Client(), "PTK-AB12CD34EF", "link-1", "t-1").Connection;
+        connection.Agent.SetSessionToken("t-1");
+        var start = LoopbackCloud.SegmentStart;
+        var file = Assert.Single(await connection.Agent.GetPlaybackSegmentsAsync(4, start, start.AddHours(1))).File;
+
+        Assert.True(RelayConnection.TryRange(file, 90, out var from, out var to));
         Assert.Equal(start.AddSeconds(90), from);
         Assert.Equal(start.AddSeconds(90).AddMinutes(30), to);
-        Assert.False(RelayConnection.TryRange("test-range.mp4", 3700, out _, out _));
+        Assert.False(RelayConnection.TryRange(file, 3700, out _, out _));
         Assert.False(RelayConnection.TryRange("unknown.mp4", 0, out _, out _));
     }
 

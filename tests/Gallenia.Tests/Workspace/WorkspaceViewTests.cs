@@ -21,6 +21,11 @@ public class WorkspaceViewTests
         Assert.Single(view.FindControl<TimelineControl>("Timeline")!.Segments!);
         var tabs = view.FindControl<TabControl>("SystemTabs")!;
         Assert.False(tabs.IsVisible);
-        Assert.True(tabs.ItemCount > (int)SystemSettingsTab.License);
+
+        // The licence lock of a system page opens the licence tab.
+        await workspace.ActivateAsync("system");
+        workspace.SelectedSystemTab = (int)SystemSettingsTab.License;
+        Assert.True(tabs.IsVisible);
+        Assert.Equal("مجوز", Assert.IsType<TabItem>(tabs.SelectedItem).Header);
     }
 }
