@@ -15,6 +15,7 @@ using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
 using Gallenia.Device.UI.Views;
 using Gallenia.Device.UI.Walls;
+using Gallenia.Tests.Shell;
 
 namespace Gallenia.Tests.Live;
 
@@ -334,6 +335,58 @@ public sealed class LiveTests
         Assert.Equal(0xFFu, pixel >> 24);
         Assert.True(((pixel >> 16) & 0xFF) > 200 && (pixel & 0xFF) < 60);
     }
+    // Job 14: with the two extra outputs the display stand-in offers (installed as Program does), App starts a wall
+    // on each; System → Displays lists them, a wall turned off there stops, the live page sends its focused camera
+    // to the other wall, which then shows that camera alone, and the turned-off output becomes a wall again.
+    [AvaloniaFact]
+    public async Task DisplaysPageAndLivePageDriveTheWalls()
+    {
+        Recorder(3);
+        Environment.SetEnvironmentVariable("GALLENIA_STUB_DISPLAYS", "2");
+        Gallenia.Stubs.Display.WindowDisplayHost.Install();
+        Environment.SetEnvironmentVariable("GALLENIA_STUB_DISPLAYS", null);
+        using var agent = FakeAgent.SetUpRecorder();
+        var shell = ShellJobTests.StartApp(agent);
+        var walls = WallManager.Instance;
+        try
+        {
+            await Until(() => shell.CurrentPage is PostSetupViewModel);
+            shell.LoginUsername = "admin";
+            shell.LoginPassword = "right-password";
+            await shell.LoginCommand.ExecuteAsync(null);
+            Assert.True(walls.IsRunning("HDMI-A-2") && walls.IsRunning("HDMI-A-3"));
+
+            shell.NavigateCommand.Execute("system");
+            var workspace = shell.Workspace!;
+            Assert.True(workspace.ShowDisplaysTab);
+            workspace.SelectedSystemTab = (int)SystemSettingsTab.Displays;
+            var displays = workspace.Displays;
+            Assert.Equal(["HDMI-A-1", "HDMI-A-2", "HDMI-A-3"], displays.Screens.Select(row => row.Port));
+            Assert.True(displays.Screens[0].IsMain);
+            Assert.All(displays.Screens.Skip(1), row => Assert.True(row.IsWall));
+            displays.TurnOffCommand.Execute(displays.Screens[2]);
+            Assert.False(walls.IsRunning("HDMI-A-3"));
+            Assert.True(displays.Screens[2].IsOff);
+
+            shell.NavigateCommand.Execute("live");
+            var home = shell.Home!;
+            await Until(() => home.Tiles.Count == 3);
+            home.ToggleFocusCommand.Execute(home.Tiles.Single(tile => tile.Channel == 2));
+            home.SendToWallCommand.Execute(home.SendTargets.Single(choice => choice.Port == "HDMI-A-2"));
+            await Until(() => walls.Demand.SequenceEqual([Camera(2)]));
+
+            shell.NavigateCommand.Execute("system");
+            displays.MakeWallCommand.Execute(displays.Screens.Single(row => row.Port == "HDMI-A-3"));
+            Assert.True(walls.IsRunning("HDMI-A-3"));
+        }
+        finally
+        {
+            walls.SetRole("HDMI-A-2", DisplayRole.Off);
+            walls.SetRole("HDMI-A-3", DisplayRole.Off);
+            NoRecorder();
+        }
+    }
+
     // Job 14 (a rule): pinned walls run by their number, Auto ports follow, and a port turned Off shows
     // no wall.
     [Fact]

@@ -1,4 +1,5 @@
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 
 namespace Gallenia.Tests.Shell;
@@ -25,6 +26,44 @@ sealed class FakeAgent : HttpMessageHandler
         return Task.FromResult(Routes.TryGetValue(key, out var answer)
             ? answer(request)
             : Reply(HttpStatusCode.NotFound, "{\"message\":\"not found\"}"));
+    }
+
+    private HttpListener? _listener;
+
+    /// <summary>Answers the same routes over HTTP on a free loopback port, for a client the program builds itself;
+    /// stopped when the agent is disposed.</summary>
+    public Uri Serve()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var url = new Uri($"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/");
+        probe.Stop();
+        var listener = _listener = new HttpListener { Prefixes = { url.ToString() } };
+        listener.Start();
+        var invoker = new HttpMessageInvoker(this, disposeHandler: false);
+        _ = Task.Run(async () =>
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext ctx;
+                try { ctx = await listener.GetContextAsync(); } catch (Exception) { return; }
+                using var body = new MemoryStream();
+                await ctx.Request.InputStream.CopyToAsync(body);
+                var request = new HttpRequestMessage(new HttpMethod(ctx.Request.HttpMethod), ctx.Request.Url) { Content = new ByteArrayContent(body.ToArray()) };
+                using var reply = await invoker.SendAsync(request, CancellationToken.None);
+                ctx.Response.StatusCode = (int)reply.StatusCode;
+                ctx.Response.ContentType = "application/json";
+                await reply.Content.CopyToAsync(ctx.Response.OutputStream);
+                ctx.Response.Close();
+            }
+        });
+        return url;
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+        _listener?.Close();
+        base.Dispose(disposing);
     }
 
     /// <summary>A set-up recorder whose admin signs in with "right-password".</summary>

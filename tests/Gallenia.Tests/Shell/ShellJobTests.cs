@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Net;
 using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Controls.Primitives;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
@@ -9,6 +10,7 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Avalonia.Interactivity;
 using Gallenia.Device.Contracts;
+using Gallenia.Device.UI;
 using Gallenia.Device.UI.Controls;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
@@ -36,6 +38,19 @@ public sealed class ShellJobTests
         window.Show();
         _ = shell.StartAsync();
         return (shell, window, agent);
+    }
+
+    /// <summary>The device UI as App starts it: App builds its own agent client from GALLENIA_AGENT (here the fake
+    /// agent served on a loopback port), its shell and main window, and starts the shell.</summary>
+    internal static ShellViewModel StartApp(FakeAgent agent)
+    {
+        var previous = Environment.GetEnvironmentVariable("GALLENIA_AGENT");
+        Environment.SetEnvironmentVariable("GALLENIA_AGENT", agent.Serve().ToString());
+        var lifetime = new ClassicDesktopStyleApplicationLifetime();
+        try { new App { ApplicationLifetime = lifetime }.OnFrameworkInitializationCompleted(); }
+        finally { Environment.SetEnvironmentVariable("GALLENIA_AGENT", previous); }
+        var host = Assert.IsType<ContentControl>(lifetime.MainWindow!.Content);
+        return Assert.IsType<ShellViewModel>(Assert.IsType<MainView>(host.Content).DataContext);
     }
 
     // Job 1: an agent that is not up yet is waited for, and a recorder not set up opens the wizard.
@@ -87,14 +102,13 @@ public sealed class ShellJobTests
     }
 
     // Job 3: a 401 on a signed-in request ends the session and asks for the login again, and
-    // signing in returns to the section the user was on.
+    // signing in returns to the section the user was on (App joins the expiry to the shell).
     [AvaloniaFact]
     public async Task ExpiredSessionReturnsToLoginAndBackToTheSection()
     {
-        var agent = FakeAgent.SetUpRecorder();
-        var (shell, _, _) = Start(agent);
+        using var agent = FakeAgent.SetUpRecorder();
+        var shell = StartApp(agent);
         await Until(() => shell.CurrentPage is PostSetupViewModel);
-        shell.Agent.SessionExpired += () => Dispatcher.UIThread.Post(shell.HandleSessionExpired);
         shell.NavigateCommand.Execute("users");
         Assert.True(shell.ShowLogin);
         shell.LoginUsername = "admin";
