@@ -1,6 +1,7 @@
 using Avalonia.Headless.XUnit;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.ViewModels;
+using Gallenia.Tests.Shell;
 
 namespace Gallenia.Tests.Cameras;
 
@@ -9,8 +10,8 @@ public class CameraListTests
     [AvaloniaFact]
     public async Task CamerasLoadThirtyToAPageAndTheChannelMatchesInPersianDigits()
     {
-        var agent = new AgentFake();
-        agent.Json["GET api/cameras"] = AgentFake.Cameras(35);
+        var agent = FakeAgent.Empty();
+        agent.Json("GET api/cameras", FakeAgent.Cameras(35));
         var workspace = agent.Workspace();
 
         await workspace.RefreshCamerasCommand.ExecuteAsync(null);
@@ -26,8 +27,8 @@ public class CameraListTests
     [AvaloniaFact]
     public async Task DeletingACameraAsksFirst()
     {
-        var agent = new AgentFake();
-        agent.Json["GET api/cameras"] = AgentFake.Cameras(2);
+        var agent = FakeAgent.Empty();
+        agent.Json("GET api/cameras", FakeAgent.Cameras(2));
         var workspace = agent.Workspace();
         await workspace.RefreshCamerasCommand.ExecuteAsync(null);
 
@@ -41,8 +42,8 @@ public class CameraListTests
     [AvaloniaFact]
     public async Task AnEmptyNameIsRefusedAndATrimmedOneSaved()
     {
-        var agent = new AgentFake();
-        agent.Json["GET api/cameras"] = AgentFake.Cameras(1);
+        var agent = FakeAgent.Empty();
+        agent.Json("GET api/cameras", FakeAgent.Cameras(1));
         var workspace = agent.Workspace();
         await workspace.RefreshCamerasCommand.ExecuteAsync(null);
         var row = workspace.Cameras[0];
@@ -61,8 +62,8 @@ public class CameraListTests
     [AvaloniaFact]
     public async Task MovingACameraOntoAnotherSwapsTheirChannels()
     {
-        var agent = new AgentFake();
-        agent.Json["GET api/cameras"] = AgentFake.Cameras(3);
+        var agent = FakeAgent.Empty();
+        agent.Json("GET api/cameras", FakeAgent.Cameras(3));
         var workspace = agent.Workspace();
         await workspace.RefreshCamerasCommand.ExecuteAsync(null);
         workspace.CameraOrderCapacity = 8;
@@ -78,7 +79,7 @@ public class CameraListTests
     [AvaloniaFact]
     public void PaintingADayTwiceClearsItAndCopyFillsTheWeek()
     {
-        var workspace = new AgentFake().Workspace();
+        var workspace = FakeAgent.Empty().Workspace();
         workspace.SetSchedulePaintCommand.Execute("2");
         workspace.ClearScheduleCommand.Execute(null);
 
@@ -96,7 +97,7 @@ public class CameraListTests
     [AvaloniaFact]
     public async Task AFoundCameraThatNeedsAPasswordIsAskedForOneAndThenAdded()
     {
-        var agent = new AgentFake();
+        var agent = FakeAgent.Empty();
         var workspace = agent.Workspace();
         var found = new DiscoveredCameraViewModel(new DiscoveredCamera("127.0.0.1:8554/1", "02:00:00:00:00:01", "Test", "Cam", "", true, false, ["554"]), workspace);
 
@@ -114,14 +115,14 @@ public class CameraListTests
     [AvaloniaFact]
     public async Task ANewFolderIsSavedAndACameraMovedIntoIt()
     {
-        var agent = new AgentFake();
-        agent.Json["GET api/cameras"] = AgentFake.Cameras(1);
+        var agent = FakeAgent.Empty();
+        agent.Json("GET api/cameras", FakeAgent.Cameras(1));
         var workspace = agent.Workspace();
         await workspace.RefreshCamerasCommand.ExecuteAsync(null);
 
         workspace.CreateFolderCommand.Execute(null);
         workspace.FolderName = "Yard";
-        agent.Json["GET api/camera-groups"] = """[{"id":"00000000-0000-0000-0000-0000000000aa","name":"Yard"}]""";
+        agent.Json("GET api/camera-groups", """[{"id":"00000000-0000-0000-0000-0000000000aa","name":"Yard"}]""");
         await workspace.SaveFolderCommand.ExecuteAsync(null);
         Assert.Contains(agent.Calls, call => call.StartsWith("POST api/camera-groups") && call.Contains("Yard"));
 
@@ -136,8 +137,8 @@ public class CameraListTests
     [AvaloniaFact]
     public async Task TheIpChangeIsSentForThatCameraOnceThePrefixIsValid()
     {
-        var agent = new AgentFake();
-        agent.Json["GET api/cameras"] = AgentFake.Cameras(2);
+        var agent = FakeAgent.Empty();
+        agent.Json("GET api/cameras", FakeAgent.Cameras(2));
         var workspace = agent.Workspace();
         await workspace.RefreshCamerasCommand.ExecuteAsync(null);
 

@@ -1,6 +1,4 @@
-using System.Net;
 using System.Runtime.CompilerServices;
-using System.Text;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless;
@@ -71,30 +69,9 @@ public sealed class LiveTests
         Assert.True(done());
     }
 
-    /// <summary>The agent's HTTP side: routes answer from a table (an empty list for other GETs) and every call is kept with its body.</summary>
-    sealed class Agent : HttpMessageHandler
+    static (HomeViewModel Home, FakeAgent Agent) Page(FakeAgent? agent = null)
     {
-        public readonly Dictionary<string, string> Json = [];
-        public readonly List<string> Calls = [];
-
-        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken ct)
-        {
-            var key = request.Method.Method + " " + request.RequestUri!.AbsolutePath.TrimStart('/');
-            var body = request.Content is null ? "" : await request.Content.ReadAsStringAsync(ct);
-            lock (Calls) Calls.Add((key + " " + body).Trim());
-            var json = Json.GetValueOrDefault(key) ?? (request.Method == HttpMethod.Get ? "[]" : "{}");
-            return new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(json, Encoding.UTF8, "application/json") };
-        }
-
-        public bool Called(string prefix)
-        {
-            lock (Calls) return Calls.Any(call => call.StartsWith(prefix, StringComparison.Ordinal));
-        }
-    }
-
-    static (HomeViewModel Home, Agent Agent) Page(Agent? agent = null)
-    {
-        agent ??= new Agent();
+        agent ??= FakeAgent.Empty();
         var shell = new ShellViewModel(AgentClient.CreateRemote(new Uri("http://127.0.0.1:9/"), agent))
         {
             Session = new LoginResponse("token", "admin", "admin", [])
@@ -169,8 +146,8 @@ public sealed class LiveTests
         Recorder(1);
         try
         {
-            var agent = new Agent();
-            agent.Json["GET api/motion/overlays"] = $$"""[{"id":"1-1","channel":1,"time":"2026-01-01T00:00:00Z","score":0.0033,"cameraId":"{{Camera(1)}}","boxes":[{"x":0.5,"y":0.2,"width":0.03,"height":0.11}]}]""";
+            var agent = FakeAgent.Empty();
+            agent.Json("GET api/motion/overlays", $$"""[{"id":"1-1","channel":1,"time":"2026-01-01T00:00:00Z","score":0.0033,"cameraId":"{{Camera(1)}}","boxes":[{"x":0.5,"y":0.2,"width":0.03,"height":0.11}]}]""");
             var (home, _) = Page(agent);
             await Until(() => home.Tiles.Count == 1 && home.Tiles[0].MotionBoxes.Length == 1);
             var window = new Window { Width = 1280, Height = 800, Content = new HomeView { DataContext = home } };
@@ -228,11 +205,11 @@ public sealed class LiveTests
         Recorder(3);
         try
         {
-            var agent = new Agent();
-            agent.Json["GET api/cameras"] = "[" + string.Join(",", Enumerable.Range(1, 3).Select(ch =>
-                $$"""{"channel":{{ch}},"name":"Cam {{ch}}","host":"127.0.0.1","username":"","hasPassword":false,"enabled":true,"licensed":true,"rtspUrl":"","state":"online","manufacturer":"","model":"","cameraId":"{{Camera(ch)}}"}""")) + "]";
+            var agent = FakeAgent.Empty();
+            agent.Json("GET api/cameras", "[" + string.Join(",", Enumerable.Range(1, 3).Select(ch =>
+                $$"""{"channel":{{ch}},"name":"Cam {{ch}}","host":"127.0.0.1","username":"","hasPassword":false,"enabled":true,"licensed":true,"rtspUrl":"","state":"online","manufacturer":"","model":"","cameraId":"{{Camera(ch)}}"}""")) + "]");
             var saved = new SavedLiveView(Guid.NewGuid(), "Gate", [Camera(3), Camera(1)], 16, 10);
-            agent.Json["POST api/live/views"] = $$"""{"id":"{{saved.Id}}","name":"Gate","cameraIds":["{{Camera(3)}}","{{Camera(1)}}"],"tilesPerPage":16,"intervalSeconds":10}""";
+            agent.Json("POST api/live/views", $$"""{"id":"{{saved.Id}}","name":"Gate","cameraIds":["{{Camera(3)}}","{{Camera(1)}}"],"tilesPerPage":16,"intervalSeconds":10}""");
             var (home, _) = Page(agent);
             await Until(() => home.Tiles.Count == 3);
 
@@ -293,7 +270,7 @@ public sealed class LiveTests
         Recorder(1);
         try
         {
-            var agent = new Agent();
+            var agent = FakeAgent.Empty();
             var shell = new ShellViewModel(AgentClient.CreateRemote(new Uri("http://127.0.0.1:9/"), agent))
             {
                 Session = new LoginResponse("token", "viewer", "viewer", [])

@@ -172,7 +172,7 @@ public sealed class ShellJobTests
         Assert.True(shell.ShowSystemConfirmation);
         await shell.ConfirmSystemActionCommand.ExecuteAsync(null);
         Assert.True(shell.SystemOperationStarted);
-        Assert.Contains("POST api/system/power", agent.Calls);
+        Assert.True(agent.Called("POST api/system/power"));
         Dispatcher.UIThread.RunJobs();
         var overlay = window.GetVisualDescendants().OfType<Border>().Single(b => b.Name == "SystemProgressOverlay");
         Assert.True(overlay.IsEffectivelyVisible);

@@ -1,6 +1,6 @@
 using Avalonia.Headless.XUnit;
 using Gallenia.Device.UI.ViewModels;
-using Gallenia.Tests.Cameras;
+using Gallenia.Tests.Shell;
 
 namespace Gallenia.Tests.Storage;
 
@@ -11,9 +11,9 @@ public class StorageTests
     [AvaloniaFact]
     public async Task ANewDiskIsPreparedOnlyAfterTheLastFourSerialCharactersAreTyped()
     {
-        var agent = new AgentFake();
-        agent.Json["GET api/disks"] = Disk;
-        agent.Json["GET api/storage"] = "{}";
+        var agent = FakeAgent.Empty();
+        agent.Json("GET api/disks", Disk);
+        agent.Json("GET api/storage", "{}");
         var workspace = agent.Workspace();
         await workspace.RefreshStorageInventoryAsync(true);
         var disk = Assert.Single(workspace.NewDisks);
@@ -30,9 +30,9 @@ public class StorageTests
     [AvaloniaFact]
     public async Task AnOperatorMayNotPrepareADisk()
     {
-        var agent = new AgentFake();
-        agent.Json["GET api/disks"] = Disk;
-        agent.Json["GET api/storage"] = "{}";
+        var agent = FakeAgent.Empty();
+        agent.Json("GET api/disks", Disk);
+        agent.Json("GET api/storage", "{}");
         var workspace = agent.Workspace("operator");
         await workspace.RefreshStorageInventoryAsync(true);
 
@@ -59,7 +59,7 @@ public class StorageTests
     [AvaloniaFact]
     public async Task ANetworkDiskIsTestedAndAddedWithTheTypedAddress()
     {
-        var agent = new AgentFake();
+        var agent = FakeAgent.Empty();
         var workspace = agent.Workspace();
         workspace.OpenNetworkDiskCommand.Execute(null);
         Assert.False(workspace.CanSubmitNetworkDisk);

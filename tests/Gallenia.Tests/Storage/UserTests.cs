@@ -1,5 +1,5 @@
 using Avalonia.Headless.XUnit;
-using Gallenia.Tests.Cameras;
+using Gallenia.Tests.Shell;
 
 namespace Gallenia.Tests.Storage;
 
@@ -10,9 +10,9 @@ public class UserTests
     [AvaloniaFact]
     public async Task ANewOperatorIsCreatedWithTheCamerasTicked()
     {
-        var agent = new AgentFake();
-        agent.Json["GET api/users"] = Users;
-        agent.Json["GET api/cameras"] = AgentFake.Cameras(3);
+        var agent = FakeAgent.Empty();
+        agent.Json("GET api/users", Users);
+        agent.Json("GET api/cameras", FakeAgent.Cameras(3));
         var workspace = agent.Workspace();
         await workspace.ActivateAsync("users");
         workspace.NewUserCommand.Execute(null);
@@ -30,8 +30,8 @@ public class UserTests
     [AvaloniaFact]
     public async Task MismatchedPasswordsAndTheLastAdminAreRefused()
     {
-        var agent = new AgentFake();
-        agent.Json["GET api/users"] = Users;
+        var agent = FakeAgent.Empty();
+        agent.Json("GET api/users", Users);
         var workspace = agent.Workspace();
         await workspace.ActivateAsync("users");
         workspace.NewUserCommand.Execute(null);

@@ -3,6 +3,7 @@ using Avalonia.Headless.XUnit;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
+using Gallenia.Tests.Shell;
 
 namespace Gallenia.Tests.SystemTabs;
 
@@ -13,8 +14,8 @@ public class ClockTests
     {
         var agent = new FakeAgent();
         var status = new SystemTimeStatus(new DateTimeOffset(2026, 12, 15, 4, 30, 0, TimeSpan.FromHours(3.5)), "Nowhere/Device", true, false, false, "", null);
-        agent.Routes["GET api/system/time"] = _ => JsonSerializer.Serialize(status, AgentJson.Default.SystemTimeStatus);
-        agent.Routes["PUT api/system/time"] = agent.Routes["POST api/system/time"] = body => JsonSerializer.Serialize(status, AgentJson.Default.SystemTimeStatus);
+        agent.Answer("GET api/system/time", _ => JsonSerializer.Serialize(status, AgentJson.Default.SystemTimeStatus));
+        agent.Answer("PUT api/system/time", _ => JsonSerializer.Serialize(status, AgentJson.Default.SystemTimeStatus));
         var vm = new SystemTimeViewModel(AgentClient.CreateRemote(new Uri("http://127.0.0.1:1/"), agent));
         vm.SetActive(true);
         for (var i = 0; i < 200 && !vm.Ready; i++) await Task.Delay(10);
@@ -26,7 +27,7 @@ public class ClockTests
         vm.Manual.Minute = vm.Manual.Minutes[15];
         await vm.SaveCommand.ExecuteAsync(null);
 
-        var sent = JsonDocument.Parse(agent.Sent.Last(s => s.Route.EndsWith("api/system/time") && !s.Route.StartsWith("GET")).Body).RootElement;
+        var sent = JsonDocument.Parse(agent.Sent("PUT api/system/time")).RootElement;
         Assert.Equal("manual", sent.GetProperty("mode").GetString());
         var manual = sent.GetProperty("manualTime").GetDateTimeOffset();
         Assert.Equal(TimeSpan.FromHours(3.5), manual.Offset);

@@ -3,6 +3,7 @@ using Avalonia.Headless.XUnit;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
+using Gallenia.Tests.Shell;
 
 namespace Gallenia.Tests.SystemTabs;
 
@@ -18,8 +19,8 @@ public class MonitoringTests
     public async Task TheDiskChartsShowTheAgentsFigures()
     {
         var agent = new FakeAgent();
-        agent.Routes["GET api/monitoring/disks"] = _ => JsonSerializer.Serialize(
-            Snapshot(4_000_000, Disk("sda", 4_000_000, new DiskWriter(1, "Gate", 3_000_000), new DiskWriter(2, "Yard", 1_000_000))), BandwidthJson.Default.DiskMonitorSnapshot);
+        agent.Answer("GET api/monitoring/disks", _ => JsonSerializer.Serialize(
+            Snapshot(4_000_000, Disk("sda", 4_000_000, new DiskWriter(1, "Gate", 3_000_000), new DiskWriter(2, "Yard", 1_000_000))), BandwidthJson.Default.DiskMonitorSnapshot));
         var vm = new DiskMonitorViewModel(AgentClient.CreateRemote(new Uri("http://127.0.0.1:1/"), agent), () => true);
         vm.SetActive(true);
         for (var i = 0; i < 200 && !vm.Loaded; i++) await Task.Delay(10);

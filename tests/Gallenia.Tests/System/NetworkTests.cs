@@ -3,6 +3,7 @@ using Avalonia.Headless.XUnit;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
+using Gallenia.Tests.Shell;
 
 namespace Gallenia.Tests.SystemTabs;
 
@@ -15,14 +16,14 @@ public class NetworkTests
     {
         var agent = new FakeAgent();
         NetworkPendingChange? pending = null;
-        agent.Routes["GET api/system"] = _ => JsonSerializer.Serialize(new SystemInfo("S1", "M", "1.0", "nvr", "UTC", true), AgentJson.Default.SystemInfo);
-        agent.Routes["GET api/network/settings"] = _ => JsonSerializer.Serialize(
-            new NetworkSettingsResponse("nvr", [Eth0], new DiscoveryStatus(), new UpnpStatus(), pending, "", "", []), AgentJson.Default.NetworkSettingsResponse);
-        agent.Routes["GET api/network/ports"] = _ => JsonSerializer.Serialize(new PortsResponse(new PortSettings()), AgentJson.Default.PortsResponse);
-        agent.Routes["PUT api/network/adapters/eth0"] = _ => JsonSerializer.Serialize(
+        agent.Answer("GET api/system", _ => JsonSerializer.Serialize(new SystemInfo("S1", "M", "1.0", "nvr", "UTC", true), AgentJson.Default.SystemInfo));
+        agent.Answer("GET api/network/settings", _ => JsonSerializer.Serialize(
+            new NetworkSettingsResponse("nvr", [Eth0], new DiscoveryStatus(), new UpnpStatus(), pending, "", "", []), AgentJson.Default.NetworkSettingsResponse));
+        agent.Answer("GET api/network/ports", _ => JsonSerializer.Serialize(new PortsResponse(new PortSettings()), AgentJson.Default.PortsResponse));
+        agent.Answer("PUT api/network/adapters/eth0", _ => JsonSerializer.Serialize(
             pending = new NetworkPendingChange("p1", "eth0", "awaiting-confirmation", DateTimeOffset.UtcNow.AddSeconds(60), "", "admin", "adapter"),
-            AgentJson.Default.NetworkPendingChange);
-        agent.Routes["POST api/network/confirm"] = _ => { pending = pending! with { Phase = "confirmed", Message = "ok" }; return "{}"; };
+            AgentJson.Default.NetworkPendingChange));
+        agent.Answer("POST api/network/confirm", _ => { pending = pending! with { Phase = "confirmed", Message = "ok" }; return "{}"; });
         var vm = new NetworkViewModel(AgentClient.CreateRemote(new Uri("http://127.0.0.1:1/"), agent), () => true, () => user);
         return (vm, agent);
     }
@@ -48,13 +49,12 @@ public class NetworkTests
         Assert.True(vm.ReviewOpen);
         await vm.ApplyCommand.ExecuteAsync(null);
 
-        var put = agent.Sent.Single(s => s.Route == "PUT api/network/adapters/eth0");
-        Assert.Equal("127.0.0.5", JsonDocument.Parse(put.Body).RootElement.GetProperty("address").GetString());
+        Assert.Equal("127.0.0.5", JsonDocument.Parse(agent.Sent("PUT api/network/adapters/eth0")).RootElement.GetProperty("address").GetString());
         Assert.True(vm.PendingActive);
         Assert.True(vm.CanConfirm);
 
         await vm.ConfirmCommand.ExecuteAsync(null);
-        Assert.Contains(agent.Sent, s => s.Route == "POST api/network/confirm" && s.Body.Contains("p1"));
+        Assert.Contains("p1", agent.Sent("POST api/network/confirm"));
         Assert.False(vm.PendingActive);
         vm.SetActive(false);
     }
@@ -74,7 +74,7 @@ public class NetworkTests
         vm.ReviewAdapterCommand.Execute(null);
         Assert.False(vm.ReviewOpen);
         Assert.True(vm.HasError);
-        Assert.DoesNotContain(agent.Sent, s => s.Route.StartsWith("PUT"));
+        Assert.False(agent.Called("PUT"));
         vm.SetActive(false);
     }
 
@@ -101,15 +101,15 @@ public class NetworkTests
     public async Task APortChangeLeftUnconfirmedCanNoLongerBeConfirmedOnceItsWindowEnds()
     {
         var (vm, agent) = Open();
-        agent.Routes["GET api/network/ports"] = _ => JsonSerializer.Serialize(new PortsResponse(new PortSettings(),
+        agent.Answer("GET api/network/ports", _ => JsonSerializer.Serialize(new PortsResponse(new PortSettings(),
             new PortChange("q1", "admin", new PortSettings(), new PortSettings(Http: 8080, Onvif: 8081), DateTimeOffset.UtcNow, DateTimeOffset.UtcNow.AddSeconds(-1))),
-            AgentJson.Default.PortsResponse);
+            AgentJson.Default.PortsResponse));
         vm.SetActive(true);
         vm.IsOpen = true;
         await Until(() => vm.HasPortPending);
         Assert.False(vm.CanConfirmPorts);
         await vm.ConfirmPortsCommand.ExecuteAsync(null);
-        Assert.DoesNotContain(agent.Sent, s => s.Route == "POST api/network/ports/confirm");
+        Assert.False(agent.Called("POST api/network/ports/confirm"));
         vm.SetActive(false);
     }
 }

@@ -3,6 +3,7 @@ using Avalonia.Headless.XUnit;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
+using Gallenia.Tests.Shell;
 
 namespace Gallenia.Tests.SystemTabs;
 
@@ -13,9 +14,9 @@ public class PhonesTests
     {
         var agent = new FakeAgent();
         var phones = new List<ConnectedPhone> { new("a1", "Pixel", "Pixel 8", "inst-1", DateTimeOffset.UtcNow, "lan", DateTimeOffset.UtcNow, true, "admin", []) };
-        agent.Routes["GET api/apps"] = _ => JsonSerializer.Serialize(new ConnectedPhonesResponse([.. phones], null!), AgentJson.Default.ConnectedPhonesResponse);
-        agent.Routes["GET api/apps/a1/log"] = _ => "[]";
-        agent.Routes["DELETE api/apps/a1"] = _ => { phones.Clear(); return "{}"; };
+        agent.Answer("GET api/apps", _ => JsonSerializer.Serialize(new ConnectedPhonesResponse([.. phones], null!), AgentJson.Default.ConnectedPhonesResponse));
+        agent.Answer("GET api/apps/a1/log", _ => "[]");
+        agent.Answer("DELETE api/apps/a1", _ => { phones.Clear(); return "{}"; });
         var vm = new ConnectedPhonesViewModel(AgentClient.CreateRemote(new Uri("http://127.0.0.1:1/"), agent), () => true);
 
         vm.OpenCommand.Execute(null);
@@ -25,7 +26,7 @@ public class PhonesTests
 
         vm.RequestRevokeCommand.Execute(row);
         await vm.ConfirmRevokeCommand.ExecuteAsync(null);
-        Assert.Contains(agent.Sent, s => s.Route == "DELETE api/apps/a1");
+        Assert.True(agent.Called("DELETE api/apps/a1"));
         Assert.Empty(vm.Phones);
         vm.Close();
     }

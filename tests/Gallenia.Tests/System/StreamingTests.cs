@@ -3,6 +3,7 @@ using Avalonia.Headless.XUnit;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
+using Gallenia.Tests.Shell;
 
 namespace Gallenia.Tests.SystemTabs;
 
@@ -14,18 +15,18 @@ public class StreamingTests
     {
         var agent = new FakeAgent();
         var saved = new List<StreamTarget>();
-        agent.Routes["GET api/streams"] = _ => JsonSerializer.Serialize(new StreamOverview([.. saved], [], "x264", false, 8, 1, 9, true), StreamJson.Default.StreamOverview);
-        agent.Routes["GET api/cameras"] = _ => JsonSerializer.Serialize(new List<CameraInfo> { Camera }, AgentJson.Default.ListCameraInfo);
-        agent.Routes["GET api/streams/history"] = _ => "[]";
-        agent.Routes["POST api/streams"] = body =>
+        agent.Answer("GET api/streams", _ => JsonSerializer.Serialize(new StreamOverview([.. saved], [], "x264", false, 8, 1, 9, true), StreamJson.Default.StreamOverview));
+        agent.Answer("GET api/cameras", _ => JsonSerializer.Serialize(new List<CameraInfo> { Camera }, AgentJson.Default.ListCameraInfo));
+        agent.Answer("GET api/streams/history", _ => "[]");
+        agent.Answer("POST api/streams", body =>
         {
             var target = JsonSerializer.Deserialize(body, StreamJson.Default.StreamTarget)! with { Id = "t1", HasKey = true };
             saved.Add(target);
             return JsonSerializer.Serialize(target, StreamJson.Default.StreamTarget);
-        };
-        agent.Routes["POST api/streams/test"] = _ => JsonSerializer.Serialize(new StreamTestStarted("x1"), StreamJson.Default.StreamTestStarted);
-        agent.Routes["GET api/streams/test/x1"] = _ => JsonSerializer.Serialize(
-            new StreamTestResult("x1", true, true, [new StreamTestStep("connect", "اتصال به سرور", "ok")], null!, 2500, 1.0, "ok"), StreamJson.Default.StreamTestResult);
+        });
+        agent.Answer("POST api/streams/test", _ => JsonSerializer.Serialize(new StreamTestStarted("x1"), StreamJson.Default.StreamTestStarted));
+        agent.Answer("GET api/streams/test/x1", _ => JsonSerializer.Serialize(
+            new StreamTestResult("x1", true, true, [new StreamTestStep("connect", "اتصال به سرور", "ok")], null!, 2500, 1.0, "ok"), StreamJson.Default.StreamTestResult));
         return (new LiveStreamingViewModel(AgentClient.CreateRemote(new Uri("http://127.0.0.1:1/"), agent), () => true, () => { }), agent, saved);
     }
 
@@ -42,7 +43,7 @@ public class StreamingTests
 
         await editor.TestCommand.ExecuteAsync(null);
         Assert.True(editor.Test!.Passed);
-        var test = JsonDocument.Parse(agent.Sent.Single(s => s.Route == "POST api/streams/test").Body).RootElement;
+        var test = JsonDocument.Parse(agent.Sent("POST api/streams/test")).RootElement;
         Assert.Equal("rtmp://127.0.0.1/live", test.GetProperty("target").GetProperty("serverUrl").GetString());
 
         await editor.SaveCommand.ExecuteAsync(null);
@@ -65,6 +66,6 @@ public class StreamingTests
         await editor.TestCommand.ExecuteAsync(null);
         Assert.True(editor.HasError);
         Assert.Empty(saved);
-        Assert.DoesNotContain(agent.Sent, s => s.Route.StartsWith("POST"));
+        Assert.False(agent.Called("POST"));
     }
 }

@@ -3,6 +3,7 @@ using Avalonia.Headless.XUnit;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
+using Gallenia.Tests.Shell;
 
 namespace Gallenia.Tests.SystemTabs;
 
@@ -16,9 +17,9 @@ public class SystemPagesTests
     {
         var agent = new FakeAgent();
         var status = """{"phase":"idle","currentVersion":"1.0"}""";
-        agent.Routes["GET api/system/update"] = _ => status;
-        agent.Routes["POST api/system/update/check"] = _ => { status = """{"phase":"available","currentVersion":"1.0","availableVersion":"1.1"}"""; return "{}"; };
-        agent.Routes["POST api/system/update/install"] = _ => "{}";
+        agent.Answer("GET api/system/update", _ => status);
+        agent.Answer("POST api/system/update/check", _ => { status = """{"phase":"available","currentVersion":"1.0","availableVersion":"1.1"}"""; return "{}"; });
+        agent.Answer("POST api/system/update/install", _ => "{}");
         var vm = new SystemUpdateViewModel(Client(agent));
         vm.SetActive(true);
         for (var i = 0; i < 200 && vm.Status is null; i++) await Task.Delay(10);
@@ -30,7 +31,7 @@ public class SystemPagesTests
         vm.SetActive(false);
 
         Assert.Equal("1.1", vm.Status?.AvailableVersion);
-        Assert.Contains(agent.Sent, s => s.Route == "POST api/system/update/install");
+        Assert.True(agent.Called("POST api/system/update/install"));
     }
 
     // Job 30: a pasted licence pack goes to the agent; its refusal is shown and the text is kept.
@@ -44,7 +45,7 @@ public class SystemPagesTests
         workspace.LicensePackText = "PACK-TEXT";
         await workspace.InstallPackCommand.ExecuteAsync(null);
 
-        Assert.Contains("POST api/license/packs", agent.Calls);
+        Assert.True(agent.Called("POST api/license/packs"));
         Assert.Equal("بستهٔ لایسنس معتبر نیست.", workspace.Error);
         Assert.Equal("PACK-TEXT", workspace.LicensePackText);
     }
@@ -64,6 +65,6 @@ public class SystemPagesTests
         Assert.True(vm.ShowLock);
         Assert.False(vm.ShowQuality);
         Assert.True(opened);
-        Assert.Empty(agent.Sent);
+        Assert.Empty(agent.Calls);
     }
 }

@@ -153,6 +153,29 @@ public class ViewerConnectTests
         Assert.Null(session.NextAttempt);
     }
 
+    /// <summary>Job 39: a recorder answering the LAN probe is listed with its serial, and is signed in to at the address
+    /// its answer came from.</summary>
+    [Fact]
+    public async Task ARecorderFoundOnTheLanIsSignedInToAtItsAddress()
+    {
+        using var device = new LoopbackDevice();
+        using var recorder = new UdpClient(new IPEndPoint(IPAddress.Loopback, ViewerTestData.DiscoveryPort));
+        _ = Task.Run(async () =>
+        {
+            var probe = await recorder.ReceiveAsync();
+            var answer = $$"""{"serial":"ab12cd34ef","name":"North","httpsPort":{{device.Port}}}""";
+            await recorder.SendAsync(Encoding.UTF8.GetBytes(answer), probe.RemoteEndPoint);
+        });
+
+        var found = Assert.Single(await Gallenia.Device.UI.Windows.Remote.LanDiscovery.ScanAsync(CancellationToken.None));
+        Assert.Equal(("PTK-AB12CD34EF", $"127.0.0.1:{device.Port}"), (found.Serial, found.Address));
+        Assert.True(ServerAddress.TryParse(found.Address, out var server));
+        using var connection = new ViewerConnection(server!);
+        var result = await connection.SignInAsync("admin", "right", CancellationToken.None);
+        Assert.Equal("t-1", result.Login!.Token);
+        Assert.Equal(found.Serial, await connection.ReadSerialAsync(result.Login.Token, CancellationToken.None));
+    }
+
     [Fact]
     public async Task ConnectBySerialUsesTheAddressRememberedForIt()
     {

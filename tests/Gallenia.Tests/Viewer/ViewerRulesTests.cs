@@ -12,11 +12,21 @@ namespace Gallenia.Tests.Viewer;
 
 internal static class ViewerTestData
 {
-    /// <summary>The viewer keeps its files under GALLENIA_VIEWER_DATA, read once; the tests give it a folder of their own
-    /// and keep LAN discovery off.</summary>
+    /// <summary>The loopback port the LAN probe goes to, where a test answers as a recorder.</summary>
+    internal static readonly int DiscoveryPort = FreeUdpPort();
+
+    private static int FreeUdpPort()
+    {
+        using var probe = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0));
+        return ((System.Net.IPEndPoint)probe.Client.LocalEndPoint!).Port;
+    }
+
+    /// <summary>The viewer keeps its files under GALLENIA_VIEWER_DATA, read once; the tests give it a folder of their own,
+    /// keep the sign-in by serial off the LAN and send the LAN probe to a loopback port.</summary>
     [ModuleInitializer]
     internal static void Init()
     {
+        Environment.SetEnvironmentVariable("GALLENIA_VIEWER_DISCOVERY", "127.0.0.1:" + DiscoveryPort);
         Environment.SetEnvironmentVariable("GALLENIA_VIEWER_DATA",
             Path.Combine(Path.GetTempPath(), "gallenia-viewer-tests-" + Environment.ProcessId));
         Environment.SetEnvironmentVariable("GALLENIA_VIEWER_NO_DISCOVERY", "1");

@@ -15,7 +15,7 @@ public class ExportTests
     }
 
     [AvaloniaFact]
-    public async Task A_cut_clip_becomes_an_export_job_to_the_usb_drive()
+    public async Task ACutClipBecomesAnExportJobToTheUsbDrive()
     {
         var agent = Recorded("export");
         var workspace = await OpenPlaybackAsync(agent);
@@ -38,7 +38,7 @@ public class ExportTests
     }
 
     [AvaloniaFact]
-    public async Task Without_the_export_module_nothing_can_be_cut()
+    public async Task WithoutTheExportModuleNothingCanBeCut()
     {
         var workspace = await OpenPlaybackAsync(Recorded());
         workspace.TimelineSeek(At(10, 2));
@@ -51,7 +51,7 @@ public class ExportTests
     }
 
     [AvaloniaFact]
-    public async Task An_export_without_a_destination_is_refused()
+    public async Task AnExportWithoutADestinationIsRefused()
     {
         var agent = Recorded("export");
         var workspace = await OpenPlaybackAsync(agent);
@@ -66,7 +66,7 @@ public class ExportTests
     }
 
     [AvaloniaFact]
-    public async Task Moving_the_cut_end_before_its_start_keeps_a_minute_ending_there()
+    public async Task MovingTheCutEndBeforeItsStartKeepsAMinuteEndingThere()
     {
         var workspace = await OpenPlaybackAsync(Recorded("export"));
         await Until(() => workspace.CanCut);

@@ -26,7 +26,7 @@ public class PlaybackTests
     }
 
     [AvaloniaFact]
-    public async Task Plays_the_recorded_segment_at_the_chosen_time()
+    public async Task PlaysTheRecordedSegmentAtTheChosenTime()
     {
         var agent = new FakeAgent();
         agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
@@ -40,7 +40,7 @@ public class PlaybackTests
     }
 
     [AvaloniaFact]
-    public async Task Lists_recorded_days_newest_first_and_opens_the_newest()
+    public async Task ListsRecordedDaysNewestFirstAndOpensTheNewest()
     {
         var agent = new FakeAgent();
         agent.Segments.Add(new("/rec/1/old.mp4", At(9, 0, -1), At(9, 5, -1), 1000));
@@ -55,7 +55,7 @@ public class PlaybackTests
     }
 
     [AvaloniaFact]
-    public async Task A_seek_into_a_gap_snaps_to_the_nearest_recording()
+    public async Task ASeekIntoAGapSnapsToTheNearestRecording()
     {
         var agent = new FakeAgent();
         agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
@@ -69,7 +69,7 @@ public class PlaybackTests
     }
 
     [AvaloniaFact]
-    public async Task The_end_of_a_segment_goes_on_to_the_next_one()
+    public async Task TheEndOfASegmentGoesOnToTheNextOne()
     {
         var agent = new FakeAgent();
         agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
@@ -84,7 +84,7 @@ public class PlaybackTests
     }
 
     [AvaloniaFact]
-    public async Task Zooming_in_halves_the_window_around_the_playhead_inside_the_day()
+    public async Task ZoomingInHalvesTheWindowAroundThePlayheadInsideTheDay()
     {
         var agent = new FakeAgent();
         agent.Segments.Add(new("/rec/1/a.mp4", At(1, 0), At(1, 10), 1000));
@@ -99,7 +99,7 @@ public class PlaybackTests
     }
 
     [AvaloniaFact]
-    public async Task Quick_playback_from_live_opens_the_range_and_plays_its_start()
+    public async Task QuickPlaybackFromLiveOpensTheRangeAndPlaysItsStart()
     {
         var agent = new FakeAgent();
         agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
@@ -114,7 +114,7 @@ public class PlaybackTests
     }
 
     [AvaloniaFact]
-    public async Task An_instant_with_no_recording_plays_the_last_ten_seconds_recorded_before_it()
+    public async Task AnInstantWithNoRecordingPlaysTheLastTenSecondsRecordedBeforeIt()
     {
         var agent = new FakeAgent();
         agent.Segments.Add(new("/rec/1/a.mp4", At(9, 0), At(9, 30), 1000));

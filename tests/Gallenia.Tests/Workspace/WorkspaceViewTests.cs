@@ -10,7 +10,7 @@ namespace Gallenia.Tests.Workspace;
 public class WorkspaceViewTests
 {
     [AvaloniaFact]
-    public async Task The_playback_section_shows_its_page_and_timeline_and_the_system_tabs_follow_the_enum()
+    public async Task ThePlaybackSectionShowsItsPageAndTimelineAndTheSystemTabsFollowTheEnum()
     {
         var agent = new FakeAgent();
         agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
