@@ -1,6 +1,4 @@
-using System.Net;
 using System.Runtime.CompilerServices;
-using System.Text;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless;
@@ -15,6 +13,7 @@ using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
 using Gallenia.Device.UI.Views;
 using Gallenia.Device.UI.Walls;
+using Gallenia.Tests.Shell;
 
 namespace Gallenia.Tests.Live;
 
@@ -70,30 +69,9 @@ public sealed class LiveTests
         Assert.True(done());
     }
 
-    /// <summary>The agent's HTTP side: routes answer from a table (an empty list for other GETs) and every call is kept with its body.</summary>
-    sealed class Agent : HttpMessageHandler
+    static (HomeViewModel Home, FakeAgent Agent) Page(FakeAgent? agent = null)
     {
-        public readonly Dictionary<string, string> Json = [];
-        public readonly List<string> Calls = [];
-
-        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken ct)
-        {
-            var key = request.Method.Method + " " + request.RequestUri!.AbsolutePath.TrimStart('/');
-            var body = request.Content is null ? "" : await request.Content.ReadAsStringAsync(ct);
-            lock (Calls) Calls.Add((key + " " + body).Trim());
-            var json = Json.GetValueOrDefault(key) ?? (request.Method == HttpMethod.Get ? "[]" : "{}");
-            return new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(json, Encoding.UTF8, "application/json") };
-        }
-
-        public bool Called(string prefix)
-        {
-            lock (Calls) return Calls.Any(call => call.StartsWith(prefix, StringComparison.Ordinal));
-        }
-    }
-
-    static (HomeViewModel Home, Agent Agent) Page(Agent? agent = null)
-    {
-        agent ??= new Agent();
+        agent ??= FakeAgent.Empty();
         var shell = new ShellViewModel(AgentClient.CreateRemote(new Uri("http://127.0.0.1:9/"), agent))
         {
             Session = new LoginResponse("token", "admin", "admin", [])
@@ -168,8 +146,8 @@ public sealed class LiveTests
         Recorder(1);
         try
         {
-            var agent = new Agent();
-            agent.Json["GET api/motion/overlays"] = $$"""[{"id":"1-1","channel":1,"time":"2026-01-01T00:00:00Z","score":0.0033,"cameraId":"{{Camera(1)}}","boxes":[{"x":0.5,"y":0.2,"width":0.03,"height":0.11}]}]""";
+            var agent = FakeAgent.Empty();
+            agent.Json("GET api/motion/overlays", $$"""[{"id":"1-1","channel":1,"time":"2026-01-01T00:00:00Z","score":0.0033,"cameraId":"{{Camera(1)}}","boxes":[{"x":0.5,"y":0.2,"width":0.03,"height":0.11}]}]""");
             var (home, _) = Page(agent);
             await Until(() => home.Tiles.Count == 1 && home.Tiles[0].MotionBoxes.Length == 1);
             var window = new Window { Width = 1280, Height = 800, Content = new HomeView { DataContext = home } };
@@ -227,11 +205,11 @@ public sealed class LiveTests
         Recorder(3);
         try
         {
-            var agent = new Agent();
-            agent.Json["GET api/cameras"] = "[" + string.Join(",", Enumerable.Range(1, 3).Select(ch =>
-                $$"""{"channel":{{ch}},"name":"Cam {{ch}}","host":"127.0.0.1","username":"","hasPassword":false,"enabled":true,"licensed":true,"rtspUrl":"","state":"online","manufacturer":"","model":"","cameraId":"{{Camera(ch)}}"}""")) + "]";
+            var agent = FakeAgent.Empty();
+            agent.Json("GET api/cameras", "[" + string.Join(",", Enumerable.Range(1, 3).Select(ch =>
+                $$"""{"channel":{{ch}},"name":"Cam {{ch}}","host":"127.0.0.1","username":"","hasPassword":false,"enabled":true,"licensed":true,"rtspUrl":"","state":"online","manufacturer":"","model":"","cameraId":"{{Camera(ch)}}"}""")) + "]");
             var saved = new SavedLiveView(Guid.NewGuid(), "Gate", [Camera(3), Camera(1)], 16, 10);
-            agent.Json["POST api/live/views"] = $$"""{"id":"{{saved.Id}}","name":"Gate","cameraIds":["{{Camera(3)}}","{{Camera(1)}}"],"tilesPerPage":16,"intervalSeconds":10}""";
+            agent.Json("POST api/live/views", $$"""{"id":"{{saved.Id}}","name":"Gate","cameraIds":["{{Camera(3)}}","{{Camera(1)}}"],"tilesPerPage":16,"intervalSeconds":10}""");
             var (home, _) = Page(agent);
             await Until(() => home.Tiles.Count == 3);
 
@@ -292,7 +270,7 @@ public sealed class LiveTests
         Recorder(1);
         try
         {
-            var agent = new Agent();
+            var agent = FakeAgent.Empty();
             var shell = new ShellViewModel(AgentClient.CreateRemote(new Uri("http://127.0.0.1:9/"), agent))
             {
                 Session = new LoginResponse("token", "viewer", "viewer", [])
@@ -334,6 +312,58 @@ public sealed class LiveTests
         Assert.Equal(0xFFu, pixel >> 24);
         Assert.True(((pixel >> 16) & 0xFF) > 200 && (pixel & 0xFF) < 60);
     }
+    // Job 14: with the two extra outputs the display stand-in offers (installed as Program does), App starts a wall
+    // on each; System → Displays lists them, a wall turned off there stops, the live page sends its focused camera
+    // to the other wall, which then shows that camera alone, and the turned-off output becomes a wall again.
+    [AvaloniaFact]
+    public async Task DisplaysPageAndLivePageDriveTheWalls()
+    {
+        Recorder(3);
+        Environment.SetEnvironmentVariable("GALLENIA_STUB_DISPLAYS", "2");
+        Gallenia.Stubs.Display.WindowDisplayHost.Install();
+        Environment.SetEnvironmentVariable("GALLENIA_STUB_DISPLAYS", null);
+        using var agent = FakeAgent.SetUpRecorder();
+        var shell = ShellJobTests.StartApp(agent);
+        var walls = WallManager.Instance;
+        try
+        {
+            await Until(() => shell.CurrentPage is PostSetupViewModel);
+            shell.LoginUsername = "admin";
+            shell.LoginPassword = "right-password";
+            await shell.LoginCommand.ExecuteAsync(null);
+            Assert.True(walls.IsRunning("HDMI-A-2") && walls.IsRunning("HDMI-A-3"));
+
+            shell.NavigateCommand.Execute("system");
+            var workspace = shell.Workspace!;
+            Assert.True(workspace.ShowDisplaysTab);
+            workspace.SelectedSystemTab = (int)SystemSettingsTab.Displays;
+            var displays = workspace.Displays;
+            Assert.Equal(["HDMI-A-1", "HDMI-A-2", "HDMI-A-3"], displays.Screens.Select(row => row.Port));
+            Assert.True(displays.Screens[0].IsMain);
+            Assert.All(displays.Screens.Skip(1), row => Assert.True(row.IsWall));
+            displays.TurnOffCommand.Execute(displays.Screens[2]);
+            Assert.False(walls.IsRunning("HDMI-A-3"));
+            Assert.True(displays.Screens[2].IsOff);
+
+            shell.NavigateCommand.Execute("live");
+            var home = shell.Home!;
+            await Until(() => home.Tiles.Count == 3);
+            home.ToggleFocusCommand.Execute(home.Tiles.Single(tile => tile.Channel == 2));
+            home.SendToWallCommand.Execute(home.SendTargets.Single(choice => choice.Port == "HDMI-A-2"));
+            await Until(() => walls.Demand.SequenceEqual([Camera(2)]));
+
+            shell.NavigateCommand.Execute("system");
+            displays.MakeWallCommand.Execute(displays.Screens.Single(row => row.Port == "HDMI-A-3"));
+            Assert.True(walls.IsRunning("HDMI-A-3"));
+        }
+        finally
+        {
+            walls.SetRole("HDMI-A-2", DisplayRole.Off);
+            walls.SetRole("HDMI-A-3", DisplayRole.Off);
+            NoRecorder();
+        }
+    }
+
     // Job 14 (a rule): pinned walls run by their number, Auto ports follow, and a port turned Off shows
     // no wall.
     [Fact]

@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.Net;
 using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Controls.Primitives;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
@@ -8,6 +10,7 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Avalonia.Interactivity;
 using Gallenia.Device.Contracts;
+using Gallenia.Device.UI;
 using Gallenia.Device.UI.Controls;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
@@ -35,6 +38,19 @@ public sealed class ShellJobTests
         window.Show();
         _ = shell.StartAsync();
         return (shell, window, agent);
+    }
+
+    /// <summary>The device UI as App starts it: App builds its own agent client from GALLENIA_AGENT (here the fake
+    /// agent served on a loopback port), its shell and main window, and starts the shell.</summary>
+    internal static ShellViewModel StartApp(FakeAgent agent)
+    {
+        var previous = Environment.GetEnvironmentVariable("GALLENIA_AGENT");
+        Environment.SetEnvironmentVariable("GALLENIA_AGENT", agent.Serve().ToString());
+        var lifetime = new ClassicDesktopStyleApplicationLifetime();
+        try { new App { ApplicationLifetime = lifetime }.OnFrameworkInitializationCompleted(); }
+        finally { Environment.SetEnvironmentVariable("GALLENIA_AGENT", previous); }
+        var host = Assert.IsType<ContentControl>(lifetime.MainWindow!.Content);
+        return Assert.IsType<ShellViewModel>(Assert.IsType<MainView>(host.Content).DataContext);
     }
 
     // Job 1: an agent that is not up yet is waited for, and a recorder not set up opens the wizard.
@@ -86,14 +102,13 @@ public sealed class ShellJobTests
     }
 
     // Job 3: a 401 on a signed-in request ends the session and asks for the login again, and
-    // signing in returns to the section the user was on.
+    // signing in returns to the section the user was on (App joins the expiry to the shell).
     [AvaloniaFact]
     public async Task ExpiredSessionReturnsToLoginAndBackToTheSection()
     {
-        var agent = FakeAgent.SetUpRecorder();
-        var (shell, _, _) = Start(agent);
+        using var agent = FakeAgent.SetUpRecorder();
+        var shell = StartApp(agent);
         await Until(() => shell.CurrentPage is PostSetupViewModel);
-        shell.Agent.SessionExpired += () => Dispatcher.UIThread.Post(shell.HandleSessionExpired);
         shell.NavigateCommand.Execute("users");
         Assert.True(shell.ShowLogin);
         shell.LoginUsername = "admin";
@@ -157,7 +172,7 @@ public sealed class ShellJobTests
         Assert.True(shell.ShowSystemConfirmation);
         await shell.ConfirmSystemActionCommand.ExecuteAsync(null);
         Assert.True(shell.SystemOperationStarted);
-        Assert.Contains("POST api/system/power", agent.Calls);
+        Assert.True(agent.Called("POST api/system/power"));
         Dispatcher.UIThread.RunJobs();
         var overlay = window.GetVisualDescendants().OfType<Border>().Single(b => b.Name == "SystemProgressOverlay");
         Assert.True(overlay.IsEffectivelyVisible);
@@ -224,7 +239,7 @@ public sealed class ShellJobTests
         Assert.Empty(shell.Info.DeviceFacts);
     }
     // Job 8: an admin's lite switch applies at once and is saved to the agent's startup settings,
-    // and the header clock is running.
+    // and the header clock shows the time and the Persian date.
     [AvaloniaFact]
     public async Task LiteSwitchIsSavedToTheAgentAndTheClockRuns()
     {
@@ -243,7 +258,11 @@ public sealed class ShellJobTests
             await shell.ToggleDisplayModeCommand.ExecuteAsync(null);
             Assert.Equal(!wasLite, shell.DisplayMode.IsLite);
             Assert.Contains("\"liteMode\":" + (!wasLite ? "true" : "false"), saved);
-            Assert.False(string.IsNullOrEmpty(shell.Clock));
+            // The header clock shows the time to the minute and today's date in the Persian calendar.
+            var now = DateTime.Now;
+            Assert.Contains(shell.ClockTime, new[] { $"{now:HH:mm}", $"{now.AddMinutes(-1):HH:mm}" });
+            var persian = new PersianCalendar();
+            Assert.Equal($"{persian.GetYear(now)}/{persian.GetMonth(now):00}/{persian.GetDayOfMonth(now):00}", shell.ClockDate);
         }
         finally { shell.DisplayMode.SetLite(wasLite); }
     }

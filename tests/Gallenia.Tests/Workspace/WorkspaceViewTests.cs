@@ -10,7 +10,7 @@ namespace Gallenia.Tests.Workspace;
 public class WorkspaceViewTests
 {
     [AvaloniaFact]
-    public async Task The_playback_section_shows_its_page_and_timeline_and_the_system_tabs_follow_the_enum()
+    public async Task ThePlaybackSectionShowsItsPageAndTimelineAndTheSystemTabsFollowTheEnum()
     {
         var agent = new FakeAgent();
         agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
@@ -21,6 +21,11 @@ public class WorkspaceViewTests
         Assert.Single(view.FindControl<TimelineControl>("Timeline")!.Segments!);
         var tabs = view.FindControl<TabControl>("SystemTabs")!;
         Assert.False(tabs.IsVisible);
-        Assert.True(tabs.ItemCount > (int)SystemSettingsTab.License);
+
+        // The licence lock of a system page opens the licence tab.
+        await workspace.ActivateAsync("system");
+        workspace.SelectedSystemTab = (int)SystemSettingsTab.License;
+        Assert.True(tabs.IsVisible);
+        Assert.Equal("مجوز", Assert.IsType<TabItem>(tabs.SelectedItem).Header);
     }
 }
