@@ -120,8 +120,21 @@ public static class CameraRoutes
                 ? new CameraTestResult(true, "stream", "جریان تصویر دریافت شد.", cam.Source, "GStreamer", "RTSP test source")
                 : new CameraTestResult(false, "connect", "دوربین پاسخ نداد.", cam.Source);
         });
-        app.MapPost("/api/cameras/{ch:int}/ip", (int ch, CameraIpRequest req) =>
-            With(ch, c => Api.Error(409, "نشانی این دوربین از راه دستگاه تغییرپذیر نیست.")));
+        // The new address is stored on the camera; a relay channel's port and path ("127.0.0.1:8554/1") stay unless given.
+        app.MapPost("/api/cameras/{ch:int}/ip", async (HttpContext ctx, int ch, CameraIpRequest req) =>
+        {
+            if (!Api.Admin(ctx, s)) return Api.Forbidden();
+            var ip = req.Ip?.Trim() ?? "";
+            if (!System.Net.IPAddress.TryParse(ip.Split(':', '/')[0], out _)) return Api.Error(400, "نشانی IP معتبر نیست.");
+            var r = With(ch, c =>
+            {
+                var host = ip.IndexOfAny([':', '/']) >= 0 ? ip : ip + (c.Host.IndexOfAny([':', '/']) is var i and >= 0 ? c.Host[i..] : "");
+                if (s.Cameras.Any(x => x != c && x.Host == host)) return Api.Error(409, "دوربین دیگری همین نشانی را دارد.");
+                c.Host = host;
+                return Results.Ok();
+            });
+            return r is Microsoft.AspNetCore.Http.HttpResults.Ok ? await Changed(r) : r;
+        });
         app.MapGet("/api/cameras/{ch:int}/snapshot", async (int ch) =>
         {
             string? source;

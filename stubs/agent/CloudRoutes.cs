@@ -29,7 +29,7 @@ public static class CloudRoutes
             ["localIps"] = lan ? new JsonArray("127.0.0.1") : new JsonArray(),
             ["lan"] = lan ? new JsonObject { ["httpsPort"] = tlsPort, ["pin"] = pin } : null
         };
-        IResult Fail(int status, string error) => Results.Json(new JsonObject { ["error"] = error }, statusCode: status);
+        IResult Fail(int status, string error, string? code = null) => Results.Json(new JsonObject { ["error"] = error, ["code"] = code }, statusCode: status);
         bool Linked(HttpContext ctx, string serial) =>
             serial == s.Serial && ctx.Request.Headers.Authorization.ToString() is var a && a.StartsWith("Bearer ") && links.ContainsKey(a[7..]);
 
@@ -50,7 +50,7 @@ public static class CloudRoutes
         {
             lock (s.Gate)
                 if (!(s.TempCode is { Active: true } tc && tc.Code == (string?)body["code"] && tc.ExpiresAt > DateTimeOffset.Now))
-                    return Task.FromResult(Fail(404, "کد دستگاه نادرست یا منقضی است."));
+                    return Task.FromResult(Fail(401, "کد دستگاه نادرست یا منقضی است.", "code-or-credentials"));
             return Pair(body, new JsonObject { ["username"] = (string?)body["username"], ["password"] = (string?)body["password"], ["tempCode"] = (string?)body["code"] });
         });
         cloud.MapGet("/devices/{serial}", (HttpContext ctx, string serial) => Linked(ctx, serial) ? Results.Json(Device()) : Fail(401, "پیوند معتبر نیست."));

@@ -7,7 +7,7 @@
 // GALLENIA_RELAY_PORT (8554), GALLENIA_P2P_ECHO_PORT (3478), GALLENIA_STUB_DISCOVERY_PORT (5354),
 // GALLENIA_STUB_DISKS (folders standing in for disks), GALLENIA_STUB_USB (folders standing in for
 // USB sticks), GALLENIA_STUB_SCAN_CHANNELS (8), GALLENIA_STUB_BASE_CHANNELS (4),
-// GALLENIA_STUB_SEGMENT_SECONDS (60), GALLENIA_AGENT_SOCKET (optional Unix socket).
+// GALLENIA_STUB_SEGMENT_SECONDS (60).
 using System.Net;
 using System.Net.WebSockets;
 using System.Text;
@@ -25,11 +25,6 @@ builder.WebHost.ConfigureKestrel(k =>
 {
     k.Listen(IPAddress.Loopback, port);
     k.Listen(IPAddress.Loopback, tlsPort, o => o.UseHttps(cert));
-    if (Environment.GetEnvironmentVariable("GALLENIA_AGENT_SOCKET") is { Length: > 0 } sock)
-    {
-        File.Delete(sock);
-        k.ListenUnixSocket(sock);
-    }
 });
 builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.TypeInfoResolverChain.Insert(0, AgentJson.Default));
 var app = builder.Build();
@@ -41,6 +36,9 @@ string[] anonymous = ["GET /api/system", "GET /api/settings/", "GET /api/cameras
     "POST /api/recovery/", "GET /api/ws", "GET /api/device/info/pairing/qr.png", "GET /api/auth/code-check"];
 app.Use(async (ctx, next) =>
 {
+    // Streams and feeds end when the agent stops (SIGTERM), so shutdown waits for none of them.
+    using var stopping = CancellationTokenSource.CreateLinkedTokenSource(ctx.RequestAborted, app.Lifetime.ApplicationStopping);
+    ctx.RequestAborted = stopping.Token;
     var path = ctx.Request.Path.Value ?? "";
     if (path.StartsWith("/cloud/"))
     {

@@ -32,13 +32,22 @@ public static class RecordingRoutes
             return new StorageSummary(volumes, volumes.Sum(v => v.Total), bytes, free, days);
         });
         Api.Document(app, s, "/api/storage/policy", () => s.Policy, echo: false);
-        app.MapGet("/api/storage/choices", () => s.DiskFolders().Where(Store.Prepared).Select(f =>
-        {
-            var d = s.Disk(f);
-            return new RecordingDisk(Store.VolumeId(f), d.Model, d.Serial, d.SizeBytes, d.FreeBytes, true) { DeviceSerial = s.Serial };
-        }).ToArray());
+        app.MapGet("/api/storage/choices", () => s.DiskFolders().Where(Store.Prepared).Select(s.RecordingDisk).ToArray());
+        // Gaps of more than 5 s between a channel's segments: the recorder was not writing.
+        static IEnumerable<(PlaybackSegment Before, PlaybackSegment After)> Gaps(List<PlaybackSegment> segs) =>
+            segs.Zip(segs.Skip(1)).Where(p => (p.Second.Start - p.First.End).TotalSeconds > 5);
+        static string DiskOf(PlaybackSegment x) => Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(x.File)))!;
+        // The storage log: the disk incidents the recorder saw and each recording gap with the range it lost, newest first.
         app.MapGet("/api/storage/incidents", (int? page, int? size) =>
-            page is null ? Results.Json(Array.Empty<StorageIncident>()) : Results.Json(new StorageIncidentPage(0, page.Value, size ?? 20, [])));
+        {
+            var gaps = Channels().SelectMany(ch => Gaps(s.Segments(ch)).Select(g => new StorageIncident($"gap-{ch}-{g.Before.End.ToUnixTimeSeconds()}",
+                s.RecordingDisk(DiskOf(g.Before)), g.Before.End, g.After.Start, "recorder-stopped", [new StorageRange(IdOf(ch), g.Before.End, g.After.Start)], [])));
+            StorageIncident[] all;
+            lock (s.Gate) all = [.. s.Incidents.Concat(gaps).OrderByDescending(i => i.Start)];
+            if (page is null) return Results.Json(all);
+            var (at, per) = (Math.Max(1, page.Value), Math.Clamp(size ?? 20, 1, 200));
+            return Results.Json(new StorageIncidentPage(all.Length, at, per, [.. all.Skip((at - 1) * per).Take(per)]));
+        });
 
         app.MapGet("/api/playback/days", (int channel) =>
             s.Segments(channel).Select(x => DateOnly.FromDateTime(x.Start.ToLocalTime().DateTime)).Distinct().ToArray());
@@ -53,10 +62,8 @@ public static class RecordingRoutes
         // Gaps inside the recorded span where no segment covers the time.
         app.MapGet("/api/playback/lost", (int channel, DateTimeOffset from, DateTimeOffset to) =>
         {
-            var segs = s.Segments(channel).Where(x => x.End > from && x.Start < to).ToList();
-            return segs.Zip(segs.Skip(1)).Where(p => (p.Second.Start - p.First.End).TotalSeconds > 5)
-                .Select(p => new LostStorageRange(IdOf(channel), p.First.End, p.Second.Start, Path.GetFileName(Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(p.First.File))))!,
-                    "Folder disk", "recorder-stopped")).ToArray();
+            return Gaps([.. s.Segments(channel).Where(x => x.End > from && x.Start < to)])
+                .Select(p => new LostStorageRange(IdOf(channel), p.Before.End, p.After.Start, Store.VolumeId(DiskOf(p.Before)), "Folder disk", "recorder-stopped")).ToArray();
         });
         app.MapPost("/api/playback/cloud/prepare", () => Api.Error(409, "اشتراک فضای ابری برای این دستگاه فعال نیست."));
 
@@ -99,33 +106,60 @@ public static class RecordingRoutes
         app.MapGet("/api/web/exports/{id}", (string id) =>
             File.Exists(Path.Combine(s.ExportDir, id + ".mp4")) ? Results.File(Path.Combine(s.ExportDir, id + ".mp4"), "video/mp4", id + ".mp4") : Api.Error(404, "خروجی پیدا نشد."));
 
-        // Network disks: the stand-in mounts no SMB/NFS/FTP share, so a test reports the share
-        // unreachable and a saved disk stays disconnected.
+        // Network disks: an FTP share is tried for real (log in, list its folder, write and remove a probe file); an SMB
+        // share only by whether its host answers on its port (445), as the stand-in mounts no share. Only loopback hosts
+        // are dialled. SMB addresses are kept as "host/share/folder", the form the edit form turns back into "\\host\share".
         var shares = new List<NetworkDiskInfo>();
-        NetworkDiskInfo Share(NetworkDiskRequest r, string id) => new(id, r.Name ?? r.Address, r.Address, r.Username ?? "", r.Domain ?? "", "disconnected",
-            "سرور در دسترس نیست.", "lo", "uplink", "127.0.0.1", true, null, null, r.CapacityBytes ?? 0, 0, null, [], r.Kind ?? "smb", r.FtpMode,
+        var saved = new Dictionary<string, NetworkDiskRequest>();
+        NetworkDiskInfo Share(NetworkDiskRequest r, string id, NetworkDiskTestResult t) => new(id, r.Name ?? t.Address, t.Address, r.Username ?? "",
+            r.Domain ?? "", t.Ok ? "connected" : "disconnected", t.Error, "lo", "uplink", t.ServerAddress, true, t.Paths.FirstOrDefault()?.ConnectMs, null,
+            t.TotalBytes, t.FreeBytes, t.Ok ? DateTimeOffset.Now : null, t.Paths, r.Kind ?? "smb", r.FtpMode,
             0, r.PathMode ?? "auto", r.PrimaryAdapter, r.FailoverAdapter, r.MaxLatencyMs ?? 100, r.Failback ?? true);
+        // A request from the edit form with no password keeps the stored one.
+        NetworkDiskRequest Stored(NetworkDiskRequest r, string? id)
+        {
+            lock (s.Gate) return r.Password is not { Length: > 0 } && id is not null && saved.TryGetValue(id, out var old) ? r with { Password = old.Password } : r;
+        }
         app.MapGet("/api/disks/network", () => { lock (s.Gate) return shares.ToList(); });
-        app.MapPost("/api/disks/network/test", (NetworkDiskRequest r) =>
-            new NetworkDiskTestResult(false, "سرور در دسترس نیست.", r.Address, "", [], false, false, 0, 0));
-        app.MapPost("/api/disks/network", (NetworkDiskRequest r) =>
+        app.MapPost("/api/disks/network/test", async (NetworkDiskRequest r) => await NetworkDisk.TestAsync(Stored(r, r.VolumeId)));
+        app.MapPost("/api/disks/network", async (NetworkDiskRequest r) =>
         {
             if (string.IsNullOrWhiteSpace(r.Address)) return Api.Error(400, "نشانی را وارد کنید.");
-            lock (s.Gate) { var d = Share(r, "net-" + Guid.NewGuid().ToString("N")[..8]); shares.Add(d); return Results.Json(d); }
+            var t = await NetworkDisk.TestAsync(r);
+            var d = Share(r, "net-" + Guid.NewGuid().ToString("N")[..8], t);
+            lock (s.Gate) { shares.Add(d); saved[d.VolumeId] = r; }
+            return Results.Json(d);
         });
-        app.MapPut("/api/disks/network/{id}", (string id, NetworkDiskRequest r) =>
+        app.MapPut("/api/disks/network/{id}", async (string id, NetworkDiskRequest r) =>
         {
+            lock (s.Gate)
+                if (!saved.ContainsKey(id)) return Api.Error(404, "هارد شبکه پیدا نشد.");
+            r = Stored(r, id);
+            var d = Share(r, id, await NetworkDisk.TestAsync(r));
             lock (s.Gate)
             {
                 var i = shares.FindIndex(x => x.VolumeId == id);
-                return i < 0 ? Api.Error(404, "هارد شبکه پیدا نشد.") : Results.Json(shares[i] = Share(r, id));
+                if (i < 0) return Api.Error(404, "هارد شبکه پیدا نشد.");
+                saved[id] = r;
+                return Results.Json(shares[i] = d);
             }
         });
-        app.MapPost("/api/disks/network/{id}/reconnect", (string id) =>
+        app.MapPost("/api/disks/network/{id}/reconnect", async (string id) =>
         {
-            lock (s.Gate) return shares.FirstOrDefault(x => x.VolumeId == id) is { } d ? Results.Json(d with { Error = "سرور در دسترس نیست." }) : Api.Error(404, "هارد شبکه پیدا نشد.");
+            NetworkDiskRequest? r;
+            lock (s.Gate) r = saved.GetValueOrDefault(id);
+            if (r is null) return Api.Error(404, "هارد شبکه پیدا نشد.");
+            var d = Share(r, id, await NetworkDisk.TestAsync(r));
+            lock (s.Gate)
+            {
+                var i = shares.FindIndex(x => x.VolumeId == id);
+                return i < 0 ? Api.Error(404, "هارد شبکه پیدا نشد.") : Results.Json(shares[i] = d);
+            }
         });
-        app.MapDelete("/api/disks/network/{id}", (string id) => { lock (s.Gate) return shares.RemoveAll(x => x.VolumeId == id) > 0 ? Results.Ok() : Api.Error(404, "هارد شبکه پیدا نشد."); });
+        app.MapDelete("/api/disks/network/{id}", (string id) =>
+        {
+            lock (s.Gate) return shares.RemoveAll(x => x.VolumeId == id) > 0 && saved.Remove(id) ? Results.Ok() : Api.Error(404, "هارد شبکه پیدا نشد.");
+        });
 
         app.MapGet("/api/usb", () =>
         {

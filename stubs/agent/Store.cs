@@ -232,9 +232,37 @@ public sealed class Store
         _usbSeen = now;
     }
 
+    /// <summary>Storage incidents the recorder saw on its disk folders: one prepared (its volume marker written), one gone
+    /// (folder or marker removed; open until it is back). Recording gaps are added from the segments when the log is read.</summary>
+    public readonly List<StorageIncident> Incidents = [];
+    readonly Dictionary<string, (DateTime Marked, RecordingDisk Disk)> _volumes = [];
+    HashSet<string> _volumesPresent = [];
+
+    public RecordingDisk RecordingDisk(string folder)
+    {
+        var d = Disk(folder);
+        return new RecordingDisk(VolumeId(folder), d.Model, d.Serial, d.SizeBytes, d.FreeBytes, true) { DeviceSerial = Serial };
+    }
+
+    void WatchDisks()
+    {
+        var now = DiskFolders().Where(Prepared).ToDictionary(f => f, f => File.GetLastWriteTimeUtc(Path.Combine(f, ".gallenia-volume")));
+        var count = Incidents.Count;
+        foreach (var (f, marked) in now.Where(x => !_volumes.TryGetValue(x.Key, out var v) || v.Marked != x.Value))
+            Incidents.Add(new(Guid.NewGuid().ToString("N")[..12], RecordingDisk(f), new(marked), new(marked), "prepared", [], []));
+        foreach (var f in _volumesPresent.Except(now.Keys))
+            Incidents.Add(new(Guid.NewGuid().ToString("N")[..12], _volumes[f].Disk with { Healthy = false, Reason = "missing" }, DateTimeOffset.Now, null, "missing", [], []));
+        for (var i = 0; i < Incidents.Count; i++)
+            if (Incidents[i] is { End: null } x && now.Keys.Any(f => VolumeId(f) == x.Disk.VolumeId))
+                Incidents[i] = x with { End = DateTimeOffset.Now };
+        foreach (var (f, marked) in now) _volumes[f] = (marked, RecordingDisk(f));
+        _volumesPresent = [.. now.Keys];
+        if (Incidents.Count != count) Raise("storage");
+    }
+
     public async Task RefreshAsync()
     {
-        lock (Gate) WatchUsb();
+        lock (Gate) { WatchUsb(); WatchDisks(); }
         Cam[] cams;
         lock (Gate) cams = [.. Cameras];
         foreach (var c in cams)
@@ -277,7 +305,7 @@ public sealed class Store
         Directory.CreateDirectory(dir);
         var psi = new ProcessStartInfo("ffmpeg") { RedirectStandardError = true, RedirectStandardInput = true };
         foreach (var a in new[] { "-v", "error", "-rtsp_transport", "tcp", "-i", $"{path}/{c.RecordStream ?? "main"}?consumer=recorder",
-                     "-c", "copy", "-an", "-f", "segment", "-segment_time", SegmentSeconds.ToString(), "-segment_format", "mp4",
+                     "-c:v", "copy", "-c:a", "aac", "-f", "segment", "-segment_time", SegmentSeconds.ToString(), "-segment_format", "mp4",
                      "-segment_format_options", "movflags=frag_keyframe+empty_moov+default_base_moof",
                      "-reset_timestamps", "1", "-strftime", "1", Path.Combine(dir, "%Y%m%dT%H%M%SZ.mp4") })
             psi.ArgumentList.Add(a);

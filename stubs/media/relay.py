@@ -60,6 +60,9 @@ def grab(source, timeout=15):
 
 
 class Control(http.server.BaseHTTPRequestHandler):
+    # HTTP/1.1 keeps RelayClient's pooled connection open between exchanges; every reply carries its Content-Length.
+    protocol_version = "HTTP/1.1"
+
     def address_string(self):
         return "relay-socket"
 
@@ -84,8 +87,8 @@ class Control(http.server.BaseHTTPRequestHandler):
         return data
 
     def do_POST(self):
-        req = json.loads(self.body() or b"{}")
         try:
+            req = json.loads(self.body() or b"{}")
             if self.path == "/probe/snapshot":
                 self.reply(200, grab(req["source"]), "image/jpeg")
             elif self.path == "/probe/preview":
@@ -96,8 +99,9 @@ class Control(http.server.BaseHTTPRequestHandler):
                 self.reply(200, json.dumps(control(req)).encode())
             else:
                 self.fail(404, "unknown verb")
-        except (IOError, KeyError, ValueError, subprocess.TimeoutExpired) as e:
-            self.fail(502, str(e))
+        except Exception as e:  # any failure is still a complete reply, never a dropped connection
+            self.close_connection = True  # the request body may be only partly read
+            self.fail(502, str(e) or type(e).__name__)
 
     def log_message(self, *args):
         pass
@@ -111,10 +115,13 @@ def control(req):
     conn = http.client.HTTPConnection(target.hostname, target.port or 80, timeout=10)
     body = base64.b64decode(req["body"]) if req.get("body") else None
     headers = {"Content-Type": req["contentType"]} if req.get("contentType") else {}
-    conn.request(req["method"], urllib.parse.urlunsplit(("", "", target.path or "/", target.query, "")), body, headers)
-    r = conn.getresponse()
-    return {"status": r.status, "contentType": r.getheader("Content-Type"),
-            "body": base64.b64encode(r.read()).decode()}
+    try:
+        conn.request(req["method"], urllib.parse.urlunsplit(("", "", target.path or "/", target.query, "")), body, headers)
+        r = conn.getresponse()
+        return {"status": r.status, "contentType": r.getheader("Content-Type"),
+                "body": base64.b64encode(r.read()).decode()}
+    finally:
+        conn.close()
 
 
 class UnixServer(socketserver.ThreadingMixIn, socketserver.UnixStreamServer):
@@ -132,6 +139,10 @@ def main():
     server.set_address("127.0.0.1")
     server.set_service(str(args.port))
     server.set_mount_points(Mounts(args.channels))
+    # One thread per RTSP client (the pool's default is one thread for all), so a slow client or a media still
+    # starting holds up no other; sessions of clients that left without TEARDOWN are dropped when they time out.
+    server.get_thread_pool().set_max_threads(-1)
+    GLib.timeout_add_seconds(2, lambda: server.get_session_pool().cleanup() >= 0)
     if server.attach(None) == 0:
         raise SystemExit(f"relay: cannot listen on 127.0.0.1:{args.port}")
     control_server = None
