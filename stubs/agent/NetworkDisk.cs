@@ -23,6 +23,7 @@ public static class NetworkDisk
         if (!Uri.TryCreate(ftp ? address : "smb://" + address, UriKind.Absolute, out var uri) || uri.Host.Length == 0)
             return Failed(address, "", "نشانی معتبر نیست.", null);
         var port = r.Port ?? (uri.Port > 0 ? uri.Port : ftp ? 21 : 445);
+        if (ftp) address = new UriBuilder(uri) { Port = port }.Uri.AbsoluteUri; // the edit form shows the address, not the port
         if (!uri.IsLoopback) return Failed(address, uri.Host, "سرور در دسترس نیست.", null);
         var clock = Stopwatch.StartNew();
         try

@@ -1,4 +1,4 @@
-// Stand-in for the device's agent service: storage figures, recording policy, playback days and
+// Stand-in for the device's agent service: storage figures and log, network disks, recording policy, playback days and
 // segments (the MP4 files its recorder writes from the relay with ffmpeg), and exports (ffmpeg
 // joins the segments of a range into one file for download or a USB stick, the folders in
 // GALLENIA_STUB_USB; cloud storage and the bot are not set up, so those destinations fail).
