@@ -30,7 +30,7 @@ public static class CloudRoutes
             ["localIps"] = lan ? new JsonArray("127.0.0.1") : new JsonArray(),
             ["lan"] = lan ? new JsonObject { ["httpsPort"] = tlsPort, ["pin"] = pin } : null
         };
-        IResult Fail(int status, string error) => Results.Json(new JsonObject { ["error"] = error }, statusCode: status);
+        IResult Fail(int status, string error, string? code = null) => Results.Json(new JsonObject { ["error"] = error, ["code"] = code }, statusCode: status);
         // A link token is good while its app is connected; each use is the app's last contact.
         bool Linked(HttpContext ctx, string serial)
         {
@@ -76,7 +76,7 @@ public static class CloudRoutes
         {
             lock (s.Gate)
                 if (!(s.TempCode is { Active: true } tc && tc.Code == (string?)body["code"] && tc.ExpiresAt > DateTimeOffset.Now))
-                    return Task.FromResult(Fail(404, "کد دستگاه نادرست یا منقضی است."));
+                    return Task.FromResult(Fail(401, "کد دستگاه نادرست یا منقضی است.", "code-or-credentials"));
             return Pair(body, new JsonObject { ["username"] = (string?)body["username"], ["password"] = (string?)body["password"], ["tempCode"] = (string?)body["code"] });
         });
         cloud.MapGet("/devices/{serial}", (HttpContext ctx, string serial) => Linked(ctx, serial) ? Results.Json(Device()) : Fail(401, "پیوند معتبر نیست."));

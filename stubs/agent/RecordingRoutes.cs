@@ -1,7 +1,6 @@
-// Stand-in for the device's agent service: storage figures, recording policy, playback days and
+// Stand-in for the device's agent service: storage figures and log, network disks, recording policy, playback days and
 // segments (the MP4 files its recorder writes from the relay with ffmpeg), and exports: the export
-// module is not licensed, so a new clip is refused (a job's run joins the segments of a range with
-// ffmpeg for download or a USB stick, the folders in GALLENIA_STUB_USB; cloud and bot destinations fail).
+// module is not licensed, so making or retrying a clip is refused and the exports list stays empty.
 using Gallenia.Device.Contracts;
 
 namespace Gallenia.Stubs.Agent;
@@ -32,13 +31,22 @@ public static class RecordingRoutes
             return new StorageSummary(volumes, volumes.Sum(v => v.Total), bytes, free, days);
         });
         Api.Document(app, s, "/api/storage/policy", () => s.Policy, echo: false);
-        app.MapGet("/api/storage/choices", () => s.DiskFolders().Where(Store.Prepared).Select(f =>
-        {
-            var d = s.Disk(f);
-            return new RecordingDisk(Store.VolumeId(f), d.Model, d.Serial, d.SizeBytes, d.FreeBytes, true) { DeviceSerial = s.Serial };
-        }).ToArray());
+        app.MapGet("/api/storage/choices", () => s.DiskFolders().Where(Store.Prepared).Select(s.RecordingDisk).ToArray());
+        // Gaps of more than 5 s between a channel's segments: the recorder was not writing.
+        static IEnumerable<(PlaybackSegment Before, PlaybackSegment After)> Gaps(List<PlaybackSegment> segs) =>
+            segs.Zip(segs.Skip(1)).Where(p => (p.Second.Start - p.First.End).TotalSeconds > 5);
+        static string DiskOf(PlaybackSegment x) => Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(x.File)))!;
+        // The storage log: the disk incidents the recorder saw and each recording gap with the range it lost, newest first.
         app.MapGet("/api/storage/incidents", (int? page, int? size) =>
-            page is null ? Results.Json(Array.Empty<StorageIncident>()) : Results.Json(new StorageIncidentPage(0, page.Value, size ?? 20, [])));
+        {
+            var gaps = Channels().SelectMany(ch => Gaps(s.Segments(ch)).Select(g => new StorageIncident($"gap-{ch}-{g.Before.End.ToUnixTimeSeconds()}",
+                s.RecordingDisk(DiskOf(g.Before)), g.Before.End, g.After.Start, "recorder-stopped", [new StorageRange(IdOf(ch), g.Before.End, g.After.Start)], [])));
+            StorageIncident[] all;
+            lock (s.Gate) all = [.. s.Incidents.Concat(gaps).OrderByDescending(i => i.Start)];
+            if (page is null) return Results.Json(all);
+            var (at, per) = (Math.Max(1, page.Value), Math.Clamp(size ?? 20, 1, 200));
+            return Results.Json(new StorageIncidentPage(all.Length, at, per, [.. all.Skip((at - 1) * per).Take(per)]));
+        });
 
         app.MapGet("/api/playback/days", (int channel) =>
             s.Segments(channel).Select(x => DateOnly.FromDateTime(x.Start.ToLocalTime().DateTime)).Distinct().ToArray());
@@ -53,15 +61,13 @@ public static class RecordingRoutes
         // Gaps inside the recorded span where no segment covers the time.
         app.MapGet("/api/playback/lost", (int channel, DateTimeOffset from, DateTimeOffset to) =>
         {
-            var segs = s.Segments(channel).Where(x => x.End > from && x.Start < to).ToList();
-            return segs.Zip(segs.Skip(1)).Where(p => (p.Second.Start - p.First.End).TotalSeconds > 5)
-                .Select(p => new LostStorageRange(IdOf(channel), p.First.End, p.Second.Start, Path.GetFileName(Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(p.First.File))))!,
-                    "Folder disk", "recorder-stopped")).ToArray();
+            return Gaps([.. s.Segments(channel).Where(x => x.End > from && x.Start < to)])
+                .Select(p => new LostStorageRange(IdOf(channel), p.Before.End, p.After.Start, Store.VolumeId(DiskOf(p.Before)), "Folder disk", "recorder-stopped")).ToArray();
         });
         app.MapPost("/api/playback/cloud/prepare", () => Api.Error(409, "اشتراک فضای ابری برای این دستگاه فعال نیست."));
 
         app.MapGet("/api/exports", () => { lock (s.Gate) return s.Exports.OrderByDescending(e => e.CreatedAt).ToArray(); });
-        // Making a clip is behind the export module, which the device does not have.
+        // Making a clip (or retrying one) is behind the export module, which the device does not have.
         app.MapPost("/api/exports", (ExportRequest req) => Api.Unlicensed("export"));
         app.MapDelete("/api/exports/{id}", (string id) =>
         {
@@ -72,51 +78,68 @@ public static class RecordingRoutes
                 return Results.Ok();
             }
         });
-        app.MapPost("/api/exports/{id}/retry", (string id) =>
-        {
-            ExportJob? job;
-            lock (s.Gate) job = s.Exports.FirstOrDefault(e => e.Id == id);
-            if (job is null) return Api.Error(404, "خروجی پیدا نشد.");
-            if (job.State is "queued" or "running") return Api.Error(409, "این خروجی در حال ساخت است.");
-            Run(s, job);
-            return Results.Ok();
-        });
+        app.MapPost("/api/exports/{id}/retry", (string id) => Api.Unlicensed("export"));
         IResult NoCloud(string id) => Api.Error(409, "این خروجی پیوند ابری ندارد.");
         app.MapGet("/api/exports/{id}/cloud-qr", NoCloud);
         app.MapPost("/api/exports/{id}/cloud/revoke", NoCloud);
         app.MapPost("/api/exports/{id}/cloud/regenerate", NoCloud);
         app.MapDelete("/api/exports/{id}/cloud", NoCloud);
         app.MapGet("/api/exports/melbelia-recipients", () => Array.Empty<MelbeliaSubscriber>());
-        app.MapGet("/api/web/exports/{id}", (string id) =>
-            File.Exists(Path.Combine(s.ExportDir, id + ".mp4")) ? Results.File(Path.Combine(s.ExportDir, id + ".mp4"), "video/mp4", id + ".mp4") : Api.Error(404, "خروجی پیدا نشد."));
 
-        // Network disks: the stand-in mounts no SMB/NFS/FTP share, so a test reports the share
-        // unreachable and a saved disk stays disconnected.
+        // Network disks: an FTP share is tried for real (log in, list its folder, write and remove a probe file); an SMB
+        // share only by whether its host answers on its port (445), as the stand-in mounts no share. Only loopback hosts
+        // are dialled. SMB addresses are kept as "host/share/folder", the form the edit form turns back into "\\host\share".
         var shares = new List<NetworkDiskInfo>();
-        NetworkDiskInfo Share(NetworkDiskRequest r, string id) => new(id, r.Name ?? r.Address, r.Address, r.Username ?? "", r.Domain ?? "", "disconnected",
-            "سرور در دسترس نیست.", "lo", "uplink", "127.0.0.1", true, null, null, r.CapacityBytes ?? 0, 0, null, [], r.Kind ?? "smb", r.FtpMode,
+        var saved = new Dictionary<string, NetworkDiskRequest>();
+        NetworkDiskInfo Share(NetworkDiskRequest r, string id, NetworkDiskTestResult t) => new(id, r.Name ?? t.Address, t.Address, r.Username ?? "",
+            r.Domain ?? "", t.Ok ? "connected" : "disconnected", t.Error, "lo", "uplink", t.ServerAddress, true, t.Paths.FirstOrDefault()?.ConnectMs, null,
+            t.TotalBytes, t.FreeBytes, t.Ok ? DateTimeOffset.Now : null, t.Paths, r.Kind ?? "smb", r.FtpMode,
             0, r.PathMode ?? "auto", r.PrimaryAdapter, r.FailoverAdapter, r.MaxLatencyMs ?? 100, r.Failback ?? true);
+        // A request from the edit form with no password keeps the stored one.
+        NetworkDiskRequest Stored(NetworkDiskRequest r, string? id)
+        {
+            lock (s.Gate) return r.Password is not { Length: > 0 } && id is not null && saved.TryGetValue(id, out var old) ? r with { Password = old.Password } : r;
+        }
         app.MapGet("/api/disks/network", () => { lock (s.Gate) return shares.ToList(); });
-        app.MapPost("/api/disks/network/test", (NetworkDiskRequest r) =>
-            new NetworkDiskTestResult(false, "سرور در دسترس نیست.", r.Address, "", [], false, false, 0, 0));
-        app.MapPost("/api/disks/network", (NetworkDiskRequest r) =>
+        app.MapPost("/api/disks/network/test", async (NetworkDiskRequest r) => await NetworkDisk.TestAsync(Stored(r, r.VolumeId)));
+        app.MapPost("/api/disks/network", async (NetworkDiskRequest r) =>
         {
             if (string.IsNullOrWhiteSpace(r.Address)) return Api.Error(400, "نشانی را وارد کنید.");
-            lock (s.Gate) { var d = Share(r, "net-" + Guid.NewGuid().ToString("N")[..8]); shares.Add(d); return Results.Json(d); }
+            var t = await NetworkDisk.TestAsync(r);
+            var d = Share(r, "net-" + Guid.NewGuid().ToString("N")[..8], t);
+            lock (s.Gate) { shares.Add(d); saved[d.VolumeId] = r; }
+            return Results.Json(d);
         });
-        app.MapPut("/api/disks/network/{id}", (string id, NetworkDiskRequest r) =>
+        app.MapPut("/api/disks/network/{id}", async (string id, NetworkDiskRequest r) =>
         {
+            lock (s.Gate)
+                if (!saved.ContainsKey(id)) return Api.Error(404, "هارد شبکه پیدا نشد.");
+            r = Stored(r, id);
+            var d = Share(r, id, await NetworkDisk.TestAsync(r));
             lock (s.Gate)
             {
                 var i = shares.FindIndex(x => x.VolumeId == id);
-                return i < 0 ? Api.Error(404, "هارد شبکه پیدا نشد.") : Results.Json(shares[i] = Share(r, id));
+                if (i < 0) return Api.Error(404, "هارد شبکه پیدا نشد.");
+                saved[id] = r;
+                return Results.Json(shares[i] = d);
             }
         });
-        app.MapPost("/api/disks/network/{id}/reconnect", (string id) =>
+        app.MapPost("/api/disks/network/{id}/reconnect", async (string id) =>
         {
-            lock (s.Gate) return shares.FirstOrDefault(x => x.VolumeId == id) is { } d ? Results.Json(d with { Error = "سرور در دسترس نیست." }) : Api.Error(404, "هارد شبکه پیدا نشد.");
+            NetworkDiskRequest? r;
+            lock (s.Gate) r = saved.GetValueOrDefault(id);
+            if (r is null) return Api.Error(404, "هارد شبکه پیدا نشد.");
+            var d = Share(r, id, await NetworkDisk.TestAsync(r));
+            lock (s.Gate)
+            {
+                var i = shares.FindIndex(x => x.VolumeId == id);
+                return i < 0 ? Api.Error(404, "هارد شبکه پیدا نشد.") : Results.Json(shares[i] = d);
+            }
         });
-        app.MapDelete("/api/disks/network/{id}", (string id) => { lock (s.Gate) return shares.RemoveAll(x => x.VolumeId == id) > 0 ? Results.Ok() : Api.Error(404, "هارد شبکه پیدا نشد."); });
+        app.MapDelete("/api/disks/network/{id}", (string id) =>
+        {
+            lock (s.Gate) return shares.RemoveAll(x => x.VolumeId == id) > 0 && saved.Remove(id) ? Results.Ok() : Api.Error(404, "هارد شبکه پیدا نشد.");
+        });
 
         app.MapGet("/api/usb", () =>
         {
@@ -134,53 +157,5 @@ public static class RecordingRoutes
             }
         });
         app.MapGet("/api/usb-events", () => { lock (s.Gate) return s.UsbEvents.ToArray(); });
-    }
-
-    static ExportDestination Copy(string from, string to, ExportDestination d)
-    {
-        try { File.Copy(from, to, true); return d with { State = "done", Progress = 100 }; }
-        catch (IOException ex) { return d with { State = "failed", Progress = 0, Message = ex.Message }; }
-    }
-
-    /// <summary>Joins the range's segments into one MP4 in the state folder, then fills each destination.</summary>
-    static void Run(Store s, ExportJob job)
-    {
-        void Set(ExportJob j) { lock (s.Gate) { var i = s.Exports.FindIndex(e => e.Id == j.Id); if (i >= 0) s.Exports[i] = j; } s.Raise("exports"); }
-        _ = Task.Run(async () =>
-        {
-            job = job with { State = "running", Progress = 5, Message = null };
-            Set(job);
-            var segs = (job.Channels is { Count: > 0 } chs ? chs : [job.Channel])
-                .SelectMany(ch => s.Segments(ch)).Where(x => x.End > job.From && x.Start < job.To).OrderBy(x => x.Start).ToList();
-            var output = Path.Combine(s.ExportDir, job.Id + ".mp4");
-            var ok = false;
-            if (segs.Count > 0)
-            {
-                var list = Path.Combine(s.ExportDir, job.Id + ".txt");
-                File.WriteAllLines(list, segs.Select(x => $"file '{x.File.Replace("'", "'\\''")}'"));
-                var offset = Math.Max(0, (job.From - segs[0].Start).TotalSeconds);
-                var length = (job.To - job.From).TotalSeconds;
-                ok = await Store.FfmpegAsync(["-y", "-v", "error", "-f", "concat", "-safe", "0", "-i", list, "-ss", $"{offset:0.###}",
-                    "-t", $"{length:0.###}", "-c", "copy", "-movflags", "+faststart", output], CancellationToken.None);
-                File.Delete(list);
-            }
-            if (!ok)
-            {
-                Set(job with { State = "failed", Progress = 0, Message = segs.Count == 0 ? "در این بازه فیلمی ضبط نشده است." : "ساخت فایل خروجی ناموفق بود." });
-                return;
-            }
-            var bytes = new FileInfo(output).Length;
-            string? Stick(string kind) { lock (s.Gate) return s.UsbSticks().FirstOrDefault(n => !s.Ejected.Contains(n) && (kind == "usb" || kind == "usb:" + n)); }
-            var dests = job.Destinations.Select(d => d.Kind.StartsWith("usb") ? Stick(d.Kind) is { } stick
-                    ? Copy(output, Path.Combine(s.UsbDir, stick, string.Join("_", $"{job.Title}-{job.Id}.mp4".Split(Path.GetInvalidFileNameChars()))), d)
-                    : d with { State = "failed", Progress = 0, Message = "فلش USB وصل نیست." }
-                : d.Kind == "cloud" ? d with { State = "failed", Progress = 0, Message = "اشتراک فضای ابری برای این دستگاه فعال نیست." }
-                : d.Kind == "download" ? d with { State = "done", Progress = 100, Url = "/api/web/exports/" + job.Id }
-                : d with { State = "failed", Progress = 0, Message = "ربات ملبلیا تنظیم نشده است." }).ToList();
-            var allOk = dests.All(d => d.State == "done");
-            lock (s.Gate) s.Alert("export", s.Cam(job.Channel), $"خروجی {job.Title}");
-            Set(job with { State = allOk ? "done" : "failed", Progress = 100, Bytes = bytes, Destinations = dests,
-                Message = allOk ? null : dests.First(d => d.State != "done").Message });
-        });
     }
 }
