@@ -26,7 +26,7 @@ public sealed class LocTests
             Assert.Equal("en", Loc.Language);
             Assert.Equal("Disks", new TextBlock { Text = "هاردها" }.Text);
             Assert.Equal("12 cameras found", Loc.T("۱۲ دوربین پیدا شد"));
-            Assert.Equal("Camera 3 — Offline", Loc.T("دوربین ۳ — قطع"));
+            Assert.Equal("Disks — Recording off", Loc.T("هاردها — ضبط خاموش"));
 
             await step.SelectCommand.ExecuteAsync("ar");
             Assert.Equal("١٢:٣٠", new TextBlock { Text = "۱۲:۳۰" }.Text);
