@@ -6,9 +6,11 @@ namespace Gallenia.Device.Contracts;
 public sealed record LicenseIssue(string Code, string Message, double? DaysLeft);
 
 /// <summary>
-/// The last two flags default to false, so JSON that omits them still deserializes to false.
+/// The last two flags default to false, so JSON that omits them still deserializes to false. The
+/// install serial, uptime and server time are the agent's own text, shown as sent.
 /// </summary>
-public sealed record SystemInfo(string DeviceSerial, string Model, string FirmwareVersion, string Hostname, string TimeZone, bool SetupCompleted, bool UnattendedInstall = false, bool IsContainer = false);
+public sealed record SystemInfo(string DeviceSerial, string Model, string FirmwareVersion, string Hostname, string TimeZone, bool SetupCompleted, bool UnattendedInstall = false, bool IsContainer = false,
+    string? InstallSerial = null, string? Uptime = null, string? Time = null);
 
 public sealed record CompleteSetupRequest(string AdminPassword, string TimeZone, IReadOnlyList<string> RecordingDisks, IReadOnlyList<SetupCamera> Cameras);
 

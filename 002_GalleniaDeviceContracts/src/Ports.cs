@@ -61,4 +61,5 @@ public sealed record PortSettings(
 }
 
 public sealed record PortChange(string Id, string Username, PortSettings Before, PortSettings After, DateTimeOffset ApplyAt, DateTimeOffset ExpiresAt, string Phase = "applying");
-public sealed record PortsResponse(PortSettings Settings, PortChange? Pending = null, string Message = "");
+/// <summary>Msdp and Mstp are the two service ports the agent reports and the port settings do not change.</summary>
+public sealed record PortsResponse(PortSettings Settings, PortChange? Pending = null, string Message = "", int Msdp = 0, int Mstp = 0);

@@ -26,8 +26,6 @@ public static class SystemRoutes
             var mem = GC.GetGCMemoryInfo();
             return new((long)(DateTimeOffset.Now - started).TotalSeconds, Environment.ProcessorCount, mem.TotalAvailableMemoryBytes, null, drive.TotalSize, drive.AvailableFreeSpace);
         }
-        app.MapGet("/api/device/info", () => new DeviceInfoSnapshot(new SystemInfo(s.Serial, "Gallenia NVR (stand-in)", "1.0.0", s.Hostname, s.TimeZone, s.SetupCompleted),
-            Network(), Ports, Resources()));
         app.MapGet("/api/system/resources", Resources);
         app.MapGet("/api/system/usage", () =>
         {
@@ -59,6 +57,17 @@ public static class SystemRoutes
         TimeSpan offset = TimeSpan.Zero;
         SystemTimeStatus Time() => new(TimeZoneInfo.ConvertTime(DateTimeOffset.Now + offset, TimeZoneInfo.TryFindSystemTimeZoneById(s.TimeZone, out var z) ? z : TimeZoneInfo.Utc), s.TimeZone, false, timeMode == "ntp", false, ntp, null, offset.TotalSeconds, true);
         app.MapGet("/api/system/time", Time);
+        // The info sheet's facts: an install serial made once for the state folder, uptime and clock as text, the live RTSP
+        // pattern of the relay, no graphics card, and device settings for an admin.
+        var installFile = Path.Combine(s.StateDir, "install-serial");
+        if (!File.Exists(installFile)) File.WriteAllText(installFile, "INS-" + Convert.ToHexString(RandomNumberGenerator.GetBytes(5)));
+        app.MapGet("/api/device/info", (HttpContext ctx) => new DeviceInfoSnapshot(new SystemInfo(s.Serial, "Gallenia NVR (stand-in)", "1.0.0", s.Hostname, s.TimeZone,
+            s.SetupCompleted, InstallSerial: File.ReadAllText(installFile), Uptime: (DateTimeOffset.Now - started).ToString(@"d\.hh\:mm\:ss"),
+            Time: Time().Now.ToString("yyyy-MM-dd HH:mm:ss zzz")), Network(), Ports, Resources() with
+            {
+                LiveRtsp = $"rtsp://127.0.0.1:{s.RelayPort}/<channel>/live|main",
+                Features = new(GraphicsCard: false, DeviceSettings: Api.UserOf(ctx) is { Role: "admin" })
+            }));
         app.MapPut("/api/system/time", (SystemTimeRequest r) =>
         {
             if (r.Mode == "manual") { if (r.ManualTime is not { } t) return Api.Error(400, "زمان را وارد کنید."); offset = t - DateTimeOffset.Now; }
@@ -111,10 +120,13 @@ public static class SystemRoutes
         app.MapPut("/api/network/adapters/{name}/wifi", (string name, NetworkWifiConnectRequest r) => Api.Error(404, "کارت بی‌سیم پیدا نشد."));
         app.MapDelete("/api/network/adapters/{name}/wifi", (string name) => Api.Error(404, "کارت بی‌سیم پیدا نشد."));
         PortChange? portChange = null;
+        // The two service ports the settings do not change: the viewer's HTTPS sign-in and its LAN discovery.
+        int Env(string name, int fallback) => int.TryParse(Environment.GetEnvironmentVariable(name), out var v) ? v : fallback;
+        int tlsPort = Env("GALLENIA_STUB_AGENT_TLS_PORT", 5443), discoveryPort = Env("GALLENIA_STUB_DISCOVERY_PORT", 5354);
         app.MapGet("/api/network/ports", () =>
         {
             if (portChange is { } c && c.ExpiresAt < DateTimeOffset.Now) portChange = null;
-            return new PortsResponse(Ports, portChange);
+            return new PortsResponse(Ports, portChange, Msdp: tlsPort, Mstp: discoveryPort);
         });
         app.MapPut("/api/network/ports", (PortSettings r) =>
         {

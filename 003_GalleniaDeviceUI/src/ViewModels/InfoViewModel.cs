@@ -129,16 +129,17 @@ public sealed partial class InfoViewModel : ObservableObject
                 DeviceNotice = "اطلاعات کامل برای کاربر عادی در دسترس نیست. با حساب ایجادکننده یا مدیر دستگاه وارد شوید.";
                 return;
             }
-            var info = deviceData;
+            var info = new DeviceInfoSnapshot(deviceData.System, deviceData.Network, deviceData.Ports, deviceData.Resources, deviceData.Gpu);
             DeviceNotice = "";
             DeviceFacts = new DeviceFact[]
             {
                 new("شماره سریال", info.System.DeviceSerial ?? ""),
+                new("شماره نصب", info.System.InstallSerial ?? ""),
                 new("نام میزبان", info.System.Hostname ?? ""),
                 new("مدل", info.System.Model ?? ""),
                 new("نسخه سامانه", info.System.FirmwareVersion ?? ""),
-                new("زمان کاری", PersianDisplay.Digits(TimeSpan.FromSeconds(info.Resources.UptimeSeconds).ToString(@"d\.hh\:mm"))),
-                new("منطقهٔ زمانی", info.System.TimeZone ?? ""),
+                new("زمان کاری", info.System.Uptime ?? ""),
+                new("زمان سرور", info.System.Time ?? ""),
             }.ToArray();
             Adapters = deviceData.Network.Adapters.Select(a => new AdapterFacts(a.Name, new DeviceFact[]
             {
@@ -152,15 +153,16 @@ public sealed partial class InfoViewModel : ObservableObject
             })).ToArray();
             ServicePorts = new[]
             {
-                Port("رابط وب دستگاه", info.Ports.Http, info.Ports.WebEnabled),
-                Port("رابط وب امن", info.Ports.Https, info.Ports.WebEnabled),
-                Port("کشف دستگاه", info.Ports.Discovery, true),
-                Port("دوربین (ONVIF)", info.Ports.Onvif, info.Ports.OnvifEnabled),
-                Port("جریان RTSP", info.Ports.Rtsp, info.Ports.RtspEnabled),
+                new DeviceFact("سرور اربابان", ports.Msdp.ToString()),
+                new DeviceFact("ورودی سرور پشتیبانی", ports.Mstp.ToString()),
+                new DeviceFact("دوربین (ONVIF)", ports.Settings.Onvif.ToString()),
+                new DeviceFact("رابط وب دستگاه", ports.Settings.Http.ToString()),
+                new DeviceFact("جریان RTSP", ports.Settings.Rtsp.ToString()),
             };
-            RtspPattern = info.Ports.RtspEnabled ? $"rtsp://{info.System.Hostname}:{info.Ports.Rtsp}/" : "";
-            DeviceGraphicsAvailable = info.Gpu is not null;
+            RtspPattern = info.Resources.LiveRtsp;
+            DeviceGraphicsAvailable = info.Resources.Features.GraphicsCard;
             ApplyGpuInfo(info.Gpu);
+            CanOpenPorts = info.Resources.Features.DeviceSettings;
         }
         catch (Exception ex)
         {

@@ -208,7 +208,7 @@ public sealed class ShellJobTests
         const string system = """{"deviceSerial":"GL-1","model":"NVR","firmwareVersion":"2.4","hostname":"nvr","timeZone":"UTC","setupCompleted":true}""";
         agent.Json("GET api/device/info", "{\"system\":" + system + ""","network":{"hostname":"nvr","adapters":[]},"ports":{"http":8080},"resources":{"uptimeSeconds":3600,"cpuCores":4}}""");
         agent.Json("GET api/network/settings", """{"hostname":"nvr","adapters":[]}""");
-        agent.Json("GET api/network/ports", """{"settings":{}}""");
+        agent.Json("GET api/network/ports", """{"settings":{"http":8080}}""");
         var (shell, window, _) = Start(agent);
         await Until(() => shell.CurrentPage is PostSetupViewModel);
 
@@ -217,7 +217,7 @@ public sealed class ShellJobTests
         Assert.True(window.GetVisualDescendants().OfType<Popup>().Single(p => p.Name == "InfoPopup").IsOpen);
         Assert.Contains(shell.Info.DeviceFacts, f => f.Value == "GL-1");
         Assert.Contains(shell.Info.DeviceFacts, f => f.Value == "2.4");
-        Assert.Contains(shell.Info.ServicePorts, f => f.Value.StartsWith("۸۰۸۰"));
+        Assert.Contains(shell.Info.ServicePorts, f => f.Value == "8080");
 
         shell.CloseInfoCommand.Execute(null);
         Assert.False(shell.ShowInfo);
