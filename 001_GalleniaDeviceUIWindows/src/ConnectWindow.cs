@@ -9,4 +9,4 @@ namespace Gallenia.Device.UI.Windows;
 internal enum ConnectMode { SignIn, AddServer, Reauth, Connect = SignIn }
 
 /// <summary>Connection path.</summary>
-internal enum Rung { Lan, Direct, P2p, Relay, MdnsPinned, LanSweepPinned, Device }
+internal enum Rung { Lan, Direct, P2p, Relay, MdnsPinned = Lan, LanSweepPinned = Lan, Device }
