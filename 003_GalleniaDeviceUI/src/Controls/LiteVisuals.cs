@@ -9,9 +9,6 @@ public static class LiteVisuals
     public static readonly AttachedProperty<bool> EnabledProperty =
         AvaloniaProperty.RegisterAttached<Control, bool>("Enabled", typeof(LiteVisuals));
 
-    public static bool GetEnabled(Control control) => control.GetValue(EnabledProperty);
-    public static void SetEnabled(Control control, bool value) => control.SetValue(EnabledProperty, value);
-
     static LiteVisuals()
     {
         EnabledProperty.Changed.AddClassHandler<Control>((control, e) => control.Classes.Set("lite", e.NewValue is true));

@@ -4,7 +4,6 @@ using Avalonia.Platform;
 using Avalonia.Threading;
 using Gallenia.Device.UI.Rendering;
 using Gallenia.Device.UI.Services;
-using Gallenia.Device.UI.Rendering;
 
 namespace Gallenia.Device.UI.Controls;
 

@@ -12,9 +12,6 @@ public static class ProgressActivity
     static readonly AttachedProperty<bool> PausedProperty =
         AvaloniaProperty.RegisterAttached<ProgressBar, bool>("Paused", typeof(ProgressActivity));
 
-    public static bool GetPauseWhenHidden(ProgressBar bar) => bar.GetValue(PauseWhenHiddenProperty);
-    public static void SetPauseWhenHidden(ProgressBar bar, bool value) => bar.SetValue(PauseWhenHiddenProperty, value);
-
     static ProgressActivity()
     {
         Visual.IsVisibleProperty.Changed.AddClassHandler<ProgressBar>((bar, _) =>
