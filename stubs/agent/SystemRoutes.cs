@@ -63,7 +63,7 @@ public static class SystemRoutes
         if (!File.Exists(installFile)) File.WriteAllText(installFile, "INS-" + Convert.ToHexString(RandomNumberGenerator.GetBytes(5)));
         app.MapGet("/api/device/info", (HttpContext ctx) => new DeviceInfoSnapshot(new SystemInfo(s.Serial, "Gallenia NVR (stand-in)", "1.0.0", s.Hostname, s.TimeZone,
             s.SetupCompleted, InstallSerial: File.ReadAllText(installFile), Uptime: (DateTimeOffset.Now - started).ToString(@"d\.hh\:mm\:ss"),
-            Time: Time().Now.ToString("yyyy-MM-dd HH:mm:ss zzz")), Network(), Ports, Resources() with
+            Time: Time().Now.ToString("yyyy-MM-dd HH:mm:ss")), Network(), Ports, Resources() with
             {
                 LiveRtsp = $"rtsp://127.0.0.1:{s.RelayPort}/<channel>/live|main",
                 Features = new(GraphicsCard: false, DeviceSettings: Api.UserOf(ctx) is { Role: "admin" })
