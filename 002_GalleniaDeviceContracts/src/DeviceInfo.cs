@@ -9,15 +9,15 @@ public sealed record DeviceResources(
     long? MemoryTotal,
     long? MemoryAvailable,
     long? DiskTotal,
-    long? DiskFree)
-{
-    /// <summary>The live RTSP address pattern the device serves, empty when it serves none.</summary>
-    public string LiveRtsp { get; init; } = "";
-    public DeviceFeatures Features { get; init; } = new();
-}
+    long? DiskFree,
+    string LiveRtsp = "",
+    DeviceFeatures Features = default);
 
-/// <summary>What the device offers: a graphics card to report, and device settings (ports) the caller may open.</summary>
-public sealed record DeviceFeatures(bool GraphicsCard = false, bool DeviceSettings = false);
+/// <summary>
+/// What the device offers: a graphics card to report, and device settings (ports) the caller may open. A reply
+/// without it offers neither.
+/// </summary>
+public readonly record struct DeviceFeatures(bool GraphicsCard, bool DeviceSettings);
 
 public sealed record DeviceInfoSnapshot(
     SystemInfo System,
