@@ -8,5 +8,5 @@ namespace Gallenia.Device.UI.Windows;
 /// </summary>
 internal enum ConnectMode { SignIn, AddServer, Reauth, Connect = SignIn }
 
-/// <summary>Connection path.</summary>
+/// <summary>Connection path. A pinned discovery hit (LAN discovery or the LAN addresses the cloud reports) is the LAN rung.</summary>
 internal enum Rung { Lan, Direct, P2p, Relay, MdnsPinned = Lan, LanSweepPinned = Lan, Device }
