@@ -9,7 +9,15 @@ public sealed record DeviceResources(
     long? MemoryTotal,
     long? MemoryAvailable,
     long? DiskTotal,
-    long? DiskFree);
+    long? DiskFree,
+    string LiveRtsp = "",
+    DeviceFeatures Features = default);
+
+/// <summary>
+/// What the device offers: a graphics card to report, and device settings (ports) the caller may open. A reply
+/// without it offers neither.
+/// </summary>
+public readonly record struct DeviceFeatures(bool GraphicsCard, bool DeviceSettings);
 
 public sealed record DeviceInfoSnapshot(
     SystemInfo System,
