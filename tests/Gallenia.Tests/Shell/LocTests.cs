@@ -36,6 +36,6 @@ public sealed class LocTests
             await step.SelectCommand.ExecuteAsync("fa");
         }
         Assert.Equal("fa", Loc.Language);
-        Assert.Contains("PUT api/settings/language", agent.Calls);
+        Assert.Contains("PUT api/settings/language {\"language\":\"en\"}", agent.Calls);
     }
 }
