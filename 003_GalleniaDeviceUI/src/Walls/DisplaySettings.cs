@@ -31,7 +31,8 @@ public sealed class DisplaySettings
     public int NumberOf(string port) => _ports.TryGetValue(port, out var e) && e.Role == DisplayRole.Wall ? e.Number : 0;
     public IEnumerable<string> Known => _ports.Keys;
 
-    public void Set(string port, DisplayRole role)
+    /// <summary><paramref name="shown"/>: the number a wall not pinned yet is shown with, which it keeps when free.</summary>
+    public void Set(string port, DisplayRole role, int shown = 0)
     {
         // At most one port stays Main: pinning a new one demotes the others.
         if (role == DisplayRole.Main)
@@ -43,9 +44,9 @@ public sealed class DisplaySettings
         if (role == DisplayRole.Wall && number == 0)
         {
             var used = _ports.Values.Where(v => v.Role == DisplayRole.Wall).Select(v => v.Number).ToHashSet();
-            // Takes the lowest free number from 1 to 64, e.g. walls 1, 2 and 4 give 3. If all 64
-            // are taken, First throws.
-            number = Enumerable.Range(1, 64).First(n => !used.Contains(n));
+            // Keeps the number it is shown with when free; otherwise takes the lowest free number
+            // from 1 to 64, e.g. walls 1, 2 and 4 give 3. If all 64 are taken, First throws.
+            number = shown > 0 && !used.Contains(shown) ? shown : Enumerable.Range(1, 64).First(n => !used.Contains(n));
         }
         if (role == DisplayRole.Auto) _ports.Remove(port); else _ports[port] = (role, number);
     }

@@ -653,7 +653,7 @@ public sealed class WallManager : IWalls
     public void SetRole(string port, DisplayRole role)
     {
         if (_host is null) return;
-        _settings.Set(port, role);
+        _settings.Set(port, role, ShownNumber(port));
         PinMain();
         _settings.Save();
         // Let Reconcile restart playback right away if the main display
@@ -681,6 +681,9 @@ public sealed class WallManager : IWalls
         if (_settings.RoleOf(mains) == DisplayRole.Auto) _settings.Set(mains, DisplayRole.Main);
     }
 
+    /// <summary>The number the port is shown with as a wall now, so pinning it keeps that number; 0 when none.</summary>
+    private int ShownNumber(string port) => Walls.FirstOrDefault(w => w.Port == port)?.Number ?? 0;
+
     public string? ModeOf(string port) => _settings.ModeOf(port);
 
     public void SetMode(string port, string? mode)
@@ -704,7 +707,7 @@ public sealed class WallManager : IWalls
         // the changes are never left without a screen to show on.
         if (_settings.RoleOf(port) != DisplayRole.Wall && port != MainPort)
         {
-            _settings.Set(port, DisplayRole.Wall);
+            _settings.Set(port, DisplayRole.Wall, ShownNumber(port));
             PinMain();
             _settings.Save();
             Reconcile();
