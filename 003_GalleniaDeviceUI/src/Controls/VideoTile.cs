@@ -277,7 +277,7 @@ public sealed class VideoTile : Control
                 if (cts.IsCancellationRequested) return;
                 IsLive = false;
                 BrowserMediaHint = reason;
-            }));
+            }), PlaybackReverse);
         _ = run(request, cts.Token);
     }
 

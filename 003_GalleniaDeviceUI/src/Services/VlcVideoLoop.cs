@@ -9,7 +9,7 @@ namespace Gallenia.Device.UI.Services;
 /// The console's decode loop behind <see cref="NativeVideoDecoder.RunAsync"/>: libVLC with the
 /// options of <see cref="NativeVideoDecoder.BuildOptions"/>, its frames drawn as BGRA into the
 /// request's bitmap, fitted when the original aspect is asked for and turned by the camera's
-/// orientation. Recordings start at the offset and play at the speed.
+/// orientation. Recordings start at the offset and play at the speed, forward or in reverse.
 /// </summary>
 public static class VlcVideoLoop
 {
@@ -58,9 +58,14 @@ public static class VlcVideoLoop
             ? new LibVLCSharp.Shared.Media(vlc, new StreamMediaInput(receiver.StandardOutput.BaseStream))
             : new LibVLCSharp.Shared.Media(vlc, request.Source, file ? FromType.FromPath : FromType.FromLocation);
         media.AddOption(":no-audio");
-        if (request.Playback && request.Offset > 0)
+        // Reverse seeks to the offset itself (StepBackAsync), so an offset past the file's end is not taken for its end,
+        // and reads the file with libavformat: libVLC's own MP4 reader starts a seek into a fragmented recording between
+        // key frames (grey pictures), libavformat at the key frame before it.
+        var reverse = request.Playback && request.Reverse;
+        if (reverse) media.AddOption(":demux=avformat");
+        else if (request.Playback && request.Offset > 0)
             media.AddOption(":start-time=" + request.Offset.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        using var frames = new Frames(request, transform is "90" or "270" or "transpose" or "antitranspose");
+        using var frames = new Frames(request, transform is "90" or "270" or "transpose" or "antitranspose") { Shown = !reverse };
         using var player = new MediaPlayer(media);
         player.SetVideoFormatCallbacks(frames.Format, frames.Cleanup);
         player.SetVideoCallbacks(frames.Lock, null, frames.Display);
@@ -75,8 +80,10 @@ public static class VlcVideoLoop
         using var registration = ct.Register(() => done.TrySetResult(true));
 
         if (!player.Play()) return false;
-        if (request.Playback && request.Speed is > 0 and not 1) player.SetRate((float)request.Speed);
+        var stepping = reverse ? StepBackAsync(player, frames, request, done) : Task.CompletedTask;
+        if (request.Playback && !reverse && request.Speed is > 0 and not 1) player.SetRate((float)request.Speed);
         var cancelled = await done.Task.ConfigureAwait(false);
+        await stepping.ConfigureAwait(false);
         // Stop waits for the decoder threads, so it never runs on a libVLC event thread.
         await Task.Run(() =>
         {
@@ -86,6 +93,40 @@ public static class VlcVideoLoop
         request.Live(false);
         if (!cancelled && request.Playback) request.Ended();
         return cancelled;
+    }
+
+    /// <summary>
+    /// Reverse: libVLC decodes only forward, so the paused player is stepped back from the offset (or
+    /// the file's end, when that comes first), four pictures a second at the speed; the file's start
+    /// ends it, as the end does going forward.
+    /// </summary>
+    private static async Task StepBackAsync(MediaPlayer player, Frames frames, NativeVideoDecoder.Request request,
+        TaskCompletionSource<bool> done)
+    {
+        Stopwatch? clock = null;
+        var from = request.Offset;
+        while (!done.Task.IsCompleted)
+        {
+            await Task.WhenAny(done.Task, Task.Delay(clock is null ? 20 : 250)).ConfigureAwait(false);
+            if (done.Task.IsCompleted) return;
+            if (clock is null)
+            {
+                if (!player.IsPlaying) continue;
+                player.SetPause(true);
+                // Half a second before the end at the latest: a seek to the very end leaves the reader there.
+                if (player.Length > 0) from = Math.Min(from, player.Length / 1000.0 - 0.5);
+                clock = Stopwatch.StartNew();
+            }
+            // The file's first pictures, played until the pause, are not shown: the pictures start at the first step.
+            else frames.Shown = true;
+            var at = from - clock.Elapsed.TotalSeconds * (request.Speed > 0 ? request.Speed : 1);
+            if (at <= 0)
+            {
+                done.TrySetResult(false);
+                return;
+            }
+            player.Time = (long)(at * 1000);
+        }
     }
 
     /// <summary>ffmpeg reading the RTSP stream over TCP and writing its video, unchanged, as MPEG-TS.</summary>
@@ -116,6 +157,9 @@ public static class VlcVideoLoop
         private IntPtr _buffer;
         private int _width, _height, _pitch;
         private bool _cleared;
+
+        /// <summary>Whether the frames go to the bitmap yet.</summary>
+        public bool Shown { get; set; } = true;
 
         public uint Format(ref IntPtr opaque, IntPtr chroma, ref uint width, ref uint height, ref uint pitches, ref uint lines)
         {
@@ -151,6 +195,7 @@ public static class VlcVideoLoop
 
         public unsafe void Display(IntPtr opaque, IntPtr picture)
         {
+            if (!Shown) return;
             try
             {
                 using var target = request.Bitmap.Lock();
