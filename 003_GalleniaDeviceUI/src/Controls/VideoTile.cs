@@ -4,6 +4,7 @@ using Avalonia.Media;
 using Avalonia.Media.Imaging;
 using Avalonia.Platform;
 using Avalonia.Threading;
+using Avalonia.VisualTree;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
 
@@ -108,6 +109,11 @@ public sealed class VideoTile : Control
             {
                 foreach (var tile in Shown.Where(tile => tile.Channel == channel).ToArray()) tile.Restart();
             });
+        // A tile hidden or shown with its page (an ancestor's visibility, at the same size) stops or starts with it.
+        IsVisibleProperty.Changed.AddClassHandler<Visual>((visual, _) =>
+        {
+            foreach (var tile in Shown.Where(tile => tile != visual && visual.IsVisualAncestorOf(tile)).ToArray()) tile.Restart();
+        });
     }
 
     private static readonly HashSet<VideoTile> Shown = [];
