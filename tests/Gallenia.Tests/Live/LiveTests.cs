@@ -139,7 +139,7 @@ public sealed class LiveTests
     }
 
     // Job 12 (motion overlay): a motion box the agent reports is drawn over its own part of the tile,
-    // not over the whole picture.
+    // not over the whole picture, and left to right like the picture inside the right-to-left page.
     [AvaloniaFact]
     public async Task MotionBoxCoversOnlyItsPartOfTheTile()
     {
@@ -150,19 +150,27 @@ public sealed class LiveTests
             agent.Json("GET api/motion/overlays", $$"""[{"id":"1-1","channel":1,"time":"2026-01-01T00:00:00Z","score":0.0033,"cameraId":"{{Camera(1)}}","boxes":[{"x":0.5,"y":0.2,"width":0.03,"height":0.11}]}]""");
             var (home, _) = Page(agent);
             await Until(() => home.Tiles.Count == 1 && home.Tiles[0].MotionBoxes.Length == 1);
-            var window = new Window { Width = 1280, Height = 800, Content = new HomeView { DataContext = home } };
+            // The page right to left, as MainView lays it out for Persian.
+            var page = new HomeView { DataContext = home, FlowDirection = Avalonia.Media.FlowDirection.RightToLeft };
+            var window = new Window { Width = 1280, Height = 800, Content = page };
             window.Show();
             Dispatcher.UIThread.RunJobs();
 
             var tile = window.GetVisualDescendants().OfType<Border>().Single(b => b.Name == "Tile" && (b.DataContext as LiveTileViewModel)?.Channel == 1);
             var box = tile.GetVisualDescendants().OfType<Viewbox>().Single().GetVisualDescendants().OfType<Border>()
                 .Single(b => b.DataContext is MotionMask);
-            var topLeft = box.TranslatePoint(default, tile)!.Value;
-            var bottomRight = box.TranslatePoint(new Point(box.Bounds.Width, box.Bounds.Height), tile)!.Value;
-            Assert.Equal(0.5 * tile.Bounds.Width, topLeft.X, 2.0);
-            Assert.Equal(0.2 * tile.Bounds.Height, topLeft.Y, 2.0);
-            Assert.Equal(0.03 * tile.Bounds.Width, bottomRight.X - topLeft.X, 2.0);
-            Assert.Equal(0.11 * tile.Bounds.Height, bottomRight.Y - topLeft.Y, 2.0);
+            // Measured on the screen, from the tile's left edge.
+            Rect OnScreen(Visual visual)
+            {
+                var (a, b) = (visual.TranslatePoint(default, window)!.Value,
+                    visual.TranslatePoint(new Point(visual.Bounds.Width, visual.Bounds.Height), window)!.Value);
+                return new Rect(Math.Min(a.X, b.X), Math.Min(a.Y, b.Y), Math.Abs(b.X - a.X), Math.Abs(b.Y - a.Y));
+            }
+            var (area, drawn) = (OnScreen(tile), OnScreen(box));
+            Assert.Equal(0.5 * area.Width, drawn.Left - area.Left, 2.0);
+            Assert.Equal(0.2 * area.Height, drawn.Top - area.Top, 2.0);
+            Assert.Equal(0.03 * area.Width, drawn.Width, 2.0);
+            Assert.Equal(0.11 * area.Height, drawn.Height, 2.0);
             window.Close();
             home.SetActive(false);
         }
@@ -170,15 +178,25 @@ public sealed class LiveTests
     }
 
     // Job 12 (focus, stream choice): a focused tile plays the main stream; "-" switches it to the sub
-    // stream and back, and leaving focus returns to the grid.
+    // stream and back, and leaving focus returns to the grid, whose tiles play again at the same size.
     [AvaloniaFact]
     public async Task FocusPlaysTheMainStreamAndQualityTogglesIt()
     {
         Recorder(2);
+        // The decode loop reports each stream live until its decoder is released.
+        var decode = NativeVideoDecoder.RunAsync;
+        NativeVideoDecoder.RunAsync = async (request, ct) =>
+        {
+            request.Live(true);
+            await Task.Delay(Timeout.Infinite, ct).ContinueWith(_ => { });
+            return true;
+        };
         try
         {
             var (home, _) = Page();
             await Until(() => home.Tiles.Count == 2);
+            var window = new Window { Width = 1280, Height = 800, Content = new HomeView { DataContext = home } };
+            window.Show();
             var tile = home.Tiles.Single(t => t.Channel == 2);
 
             home.ToggleFocusCommand.Execute(tile);
@@ -192,9 +210,18 @@ public sealed class LiveTests
             home.ToggleFocusCommand.Execute(tile);
             Assert.Null(home.Focused);
             Assert.False(home.UseSubStream);
+            var grid = window.GetVisualDescendants().OfType<Gallenia.Device.UI.Controls.VideoTile>()
+                .Where(video => video.Source?.EndsWith("/live", StringComparison.Ordinal) == true).ToArray();
+            Assert.Equal(2, grid.Length);
+            await Until(() => grid.All(video => video.IsLive));
+            window.Close();
             home.SetActive(false);
         }
-        finally { NoRecorder(); }
+        finally
+        {
+            NativeVideoDecoder.RunAsync = decode;
+            NoRecorder();
+        }
     }
 
     // Job 12 (saved layouts): the editor saves a view to the agent, the page then shows it, and
@@ -313,8 +340,9 @@ public sealed class LiveTests
         Assert.True(((pixel >> 16) & 0xFF) > 200 && (pixel & 0xFF) < 60);
     }
     // Job 14: with the two extra outputs the display stand-in offers (installed as Program does), App starts a wall
-    // on each; System → Displays lists them, a wall turned off there stops, the live page sends its focused camera
-    // to the other wall, which then shows that camera alone, and the turned-off output becomes a wall again.
+    // on each; System → Displays lists them, the live page sends its focused camera to wall 2 and both walls keep
+    // their numbers, a wall turned off there stops, leaving wall 2 showing that camera alone, and the turned-off
+    // output becomes a wall again.
     [AvaloniaFact]
     public async Task DisplaysPageAndLivePageDriveTheWalls()
     {
@@ -341,20 +369,21 @@ public sealed class LiveTests
             Assert.Equal(["HDMI-A-1", "HDMI-A-2", "HDMI-A-3"], displays.Screens.Select(row => row.Port));
             Assert.True(displays.Screens[0].IsMain);
             Assert.All(displays.Screens.Skip(1), row => Assert.True(row.IsWall));
-            displays.TurnOffCommand.Execute(displays.Screens[2]);
-            Assert.False(walls.IsRunning("HDMI-A-3"));
-            Assert.True(displays.Screens[2].IsOff);
 
             shell.NavigateCommand.Execute("live");
             var home = shell.Home!;
             await Until(() => home.Tiles.Count == 3);
             home.ToggleFocusCommand.Execute(home.Tiles.Single(tile => tile.Channel == 2));
-            home.SendToWallCommand.Execute(home.SendTargets.Single(choice => choice.Port == "HDMI-A-2"));
-            await Until(() => walls.Demand.SequenceEqual([Camera(2)]));
+            home.SendToWallCommand.Execute(home.SendTargets.Single(choice => choice.Port == "HDMI-A-3"));
+            Assert.Equal([("HDMI-A-2", 1), ("HDMI-A-3", 2)], walls.Walls.Select(wall => (wall.Port, wall.Number)));
 
             shell.NavigateCommand.Execute("system");
-            displays.MakeWallCommand.Execute(displays.Screens.Single(row => row.Port == "HDMI-A-3"));
-            Assert.True(walls.IsRunning("HDMI-A-3"));
+            displays.TurnOffCommand.Execute(displays.Screens[1]);
+            Assert.False(walls.IsRunning("HDMI-A-2"));
+            Assert.True(displays.Screens[1].IsOff);
+            await Until(() => walls.Demand.SequenceEqual([Camera(2)]));
+            displays.MakeWallCommand.Execute(displays.Screens[1]);
+            Assert.True(walls.IsRunning("HDMI-A-2"));
         }
         finally
         {

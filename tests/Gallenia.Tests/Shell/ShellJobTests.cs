@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Net;
+using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Controls.Primitives;
@@ -179,7 +180,8 @@ public sealed class ShellJobTests
     }
 
     // Job 10: on a console with no input devices, attaching the console input (evdev readers and
-    // software cursor) leaves the UI running, and the on-screen keyboard opens on a field and types into it.
+    // software cursor) leaves the UI running, the on-screen keyboard opens on a field and types into it,
+    // and the field's keyboard key closes and opens it by hand.
     [AvaloniaFact]
     public async Task ConsoleInputWithoutDevicesKeepsTheKeyboardWorking()
     {
@@ -198,6 +200,15 @@ public sealed class ShellJobTests
         one.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
         Assert.Equal("11", shell.LoginPassword);
         Assert.True(password.IsFocused);
+
+        var key = password.GetVisualDescendants().OfType<TextBoxKeyboardKey>().Single();
+        var center = key.TranslatePoint(new Point(key.Bounds.Width / 2, key.Bounds.Height / 2), window)!.Value;
+        window.MouseDown(center, MouseButton.Left);
+        window.MouseUp(center, MouseButton.Left);
+        Assert.False(keyboard.IsVisible);
+        window.MouseDown(center, MouseButton.Left);
+        window.MouseUp(center, MouseButton.Left);
+        Assert.True(keyboard.IsVisible);
     }
 
     // Job 6: a live alarm shows as a notice card on the main view, and its close button dismisses it.

@@ -1,6 +1,9 @@
+using System.Diagnostics;
+using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.ViewModels;
+using Gallenia.Device.UI.Views;
 
 namespace Gallenia.Tests.Workspace;
 
@@ -19,9 +22,9 @@ public class PlaybackTests
         return workspace;
     }
 
-    internal static async Task Until(Func<bool> done)
+    internal static async Task Until(Func<bool> done, int ms = 2000)
     {
-        for (var i = 0; i < 200 && !done(); i++) await Task.Delay(10);
+        for (var i = 0; i < ms / 10 && !done(); i++) await Task.Delay(10);
         Assert.True(done());
     }
 
@@ -68,18 +71,41 @@ public class PlaybackTests
         Assert.Equal(0, workspace.PlaybackOffset, 3);
     }
 
+    // The end of a segment goes on to the next one; played in reverse on the page, the recording is decoded back
+    // from the chosen time to its start, which goes on to the previous one.
     [AvaloniaFact]
     public async Task TheEndOfASegmentGoesOnToTheNextOne()
     {
+        // Twenty seconds of video each, so a recording played forward from its first second ends well after one
+        // played back to its start.
+        async Task<string> Recording(string name)
+        {
+            var file = Path.Combine(Path.GetTempPath(), $"gallenia-playback-{Environment.ProcessId}-{name}.mp4");
+            using var ffmpeg = Process.Start("ffmpeg", ["-v", "error", "-y", "-f", "lavfi", "-i", "testsrc=size=160x90:rate=10",
+                "-t", "20", "-g", "10", "-pix_fmt", "yuv420p", file])!;
+            await ffmpeg.WaitForExitAsync();
+            return file;
+        }
+        var (a, b) = (await Recording("a"), await Recording("b"));
         var agent = new FakeAgent();
-        agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
-        agent.Segments.Add(new("/rec/1/b.mp4", At(10, 20), At(10, 30), 1000));
+        agent.Segments.Add(new(a, At(10, 0), At(10, 10), 1000));
+        agent.Segments.Add(new(b, At(10, 20), At(10, 30), 1000));
         var workspace = await OpenPlaybackAsync(agent);
         workspace.TimelineSeek(At(10, 9));
 
         workspace.PlaybackEnded();
 
-        Assert.Equal("/rec/1/b.mp4", workspace.PlaybackFile);
+        Assert.Equal(b, workspace.PlaybackFile);
+        Assert.True(workspace.PlaybackPlaying);
+
+        workspace.TimelineSeek(At(10, 20).AddSeconds(1));
+        workspace.PlayBackwardCommand.Execute(null);
+        var window = new Window { Width = 1280, Height = 800, Content = new WorkspaceView { DataContext = workspace } };
+        window.Show();
+        await Until(() => workspace.PlaybackFile == a, 10000);
+        window.Close();
+        File.Delete(a);
+        File.Delete(b);
         Assert.True(workspace.PlaybackPlaying);
     }
 
