@@ -15,4 +15,12 @@ public static class TestApp
         .UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false })
         .WithInterFont()
         .With(new FontManagerOptions { DefaultFamilyName = Gallenia.Device.UI.Fonts.Persian });
+
+    /// <summary>Plain tests whose code reaches Dispatcher.UIThread from their own thread (the viewer's sessions and
+    /// tours, the wizard) run alone, after the others: a dispatcher first reached off the headless session has no run
+    /// loop, and a headless test starting in that moment failed in PushFrame.</summary>
+    public const string OffTheSession = "off the headless session";
+
+    [CollectionDefinition(OffTheSession, DisableParallelization = true)]
+    public sealed class OffTheSessionTests;
 }

@@ -5,6 +5,7 @@ using Gallenia.Device.UI.Windows.MultiServer;
 
 namespace Gallenia.Tests.Viewer;
 
+[Collection(TestApp.OffTheSession)]
 public class TourPreloadTests
 {
     private static (string Source, int Channel) Live(int channel) => ("web-live:" + channel, LiveChannels.Virtual(1, channel));

@@ -63,6 +63,7 @@ internal sealed class LoopbackCloud : IDisposable
     public void Dispose() => _listener.Close();
 }
 
+[Collection(TestApp.OffTheSession)]
 public class ViewerCloudTests
 {
     /// <summary>A temporary code no recorder claims on the LAN pairs through the cloud, and the viewer then reaches the

@@ -99,6 +99,7 @@ internal sealed class LoopbackDevice : IDisposable
     }
 }
 
+[Collection(TestApp.OffTheSession)]
 public class ViewerConnectTests
 {
     [Fact]

@@ -42,6 +42,7 @@ internal static class ViewerTestData
     }
 }
 
+[Collection(TestApp.OffTheSession)]
 public class ViewerRulesTests
 {
     [Theory]

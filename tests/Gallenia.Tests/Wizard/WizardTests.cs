@@ -8,6 +8,7 @@ using Gallenia.Tests.Shell;
 
 namespace Gallenia.Tests.Wizard;
 
+[Collection(TestApp.OffTheSession)]
 public sealed class WizardTests
 {
     private static readonly JsonSerializerOptions Web = new(JsonSerializerDefaults.Web);
