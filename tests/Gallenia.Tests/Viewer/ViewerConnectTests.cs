@@ -155,7 +155,7 @@ public class ViewerConnectTests
     }
 
     /// <summary>Job 39: a recorder answering the LAN probe is listed with its serial, and is signed in to at the address
-    /// its answer came from.</summary>
+    /// its answer came from; a server saved by serial that moved there is reconnected and remembered at that address.</summary>
     [Fact]
     public async Task ARecorderFoundOnTheLanIsSignedInToAtItsAddress()
     {
@@ -163,9 +163,16 @@ public class ViewerConnectTests
         using var recorder = new UdpClient(new IPEndPoint(IPAddress.Loopback, ViewerTestData.DiscoveryPort));
         _ = Task.Run(async () =>
         {
-            var probe = await recorder.ReceiveAsync();
-            var answer = $$"""{"serial":"ab12cd34ef","name":"North","httpsPort":{{device.Port}}}""";
-            await recorder.SendAsync(Encoding.UTF8.GetBytes(answer), probe.RemoteEndPoint);
+            try
+            {
+                while (true)
+                {
+                    var probe = await recorder.ReceiveAsync();
+                    var answer = $$"""{"serial":"ab12cd34ef","name":"North","httpsPort":{{device.Port}}}""";
+                    await recorder.SendAsync(Encoding.UTF8.GetBytes(answer), probe.RemoteEndPoint);
+                }
+            }
+            catch (Exception) { }
         });
 
         var found = Assert.Single(await Gallenia.Device.UI.Windows.Remote.LanDiscovery.ScanAsync(CancellationToken.None));
@@ -175,6 +182,23 @@ public class ViewerConnectTests
         var result = await connection.SignInAsync("admin", "right", CancellationToken.None);
         Assert.Equal("t-1", result.Login!.Token);
         Assert.Equal(found.Serial, await connection.ReadSerialAsync(result.Login.Token, CancellationToken.None));
+
+        // Saved by serial at an address it has left: the reconnect finds it by the LAN probe and remembers where.
+        var left = new TcpListener(IPAddress.Loopback, 0);
+        left.Start();
+        ViewerStore.SaveDevice(new ViewerStore.DeviceProfile(found.Serial, $"127.0.0.1:{((IPEndPoint)left.LocalEndpoint).Port}"));
+        left.Stop();
+        var entry = new Gallenia.Device.UI.Windows.MultiServer.ServerEntry { Method = "serial", Serial = found.Serial, Username = "admin", Remember = true };
+        Gallenia.Device.UI.Windows.MultiServer.ServerStore.SavePassword(entry.Id, "right");
+        // The sign-in by serial goes to the LAN for this reconnect alone; no other test runs beside this class.
+        Environment.SetEnvironmentVariable("GALLENIA_VIEWER_NO_DISCOVERY", null);
+        try
+        {
+            using var session = new Gallenia.Device.UI.Windows.MultiServer.ServerSession(entry);
+            await Task.WhenAny(session.ReconnectAsync(), Task.Delay(10000));
+        }
+        finally { Environment.SetEnvironmentVariable("GALLENIA_VIEWER_NO_DISCOVERY", "1"); }
+        Assert.Equal(found.Address, ViewerStore.ReadDevice(found.Serial)!.Address);
     }
 
     [Fact]
