@@ -60,12 +60,15 @@ public static class VlcVideoLoop
         media.AddOption(":no-audio");
         // Reverse seeks to the offset itself (StepBackAsync), so an offset past the file's end is not taken for its end,
         // and reads the file with libavformat: libVLC's own MP4 reader starts a seek into a fragmented recording between
-        // key frames (grey pictures), libavformat at the key frame before it.
+        // key frames (grey pictures), libavformat at the key frame before it. It starts paused: a player paused and sought
+        // while libVLC was still handing its first pictures over from the start-up buffering kept one picture whatever
+        // the later seeks asked.
         var reverse = request.Playback && request.Reverse;
+        if (reverse) media.AddOption(":start-paused");
         if (reverse) media.AddOption(":demux=avformat");
         else if (request.Playback && request.Offset > 0)
             media.AddOption(":start-time=" + request.Offset.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        using var frames = new Frames(request, transform is "90" or "270" or "transpose" or "antitranspose") { Shown = !reverse };
+        using var frames = new Frames(request, transform is "90" or "270" or "transpose" or "antitranspose");
         using var player = new MediaPlayer(media);
         player.SetVideoFormatCallbacks(frames.Format, frames.Cleanup);
         player.SetVideoCallbacks(frames.Lock, null, frames.Display);
@@ -80,7 +83,7 @@ public static class VlcVideoLoop
         using var registration = ct.Register(() => done.TrySetResult(true));
 
         if (!player.Play()) return false;
-        var stepping = reverse ? StepBackAsync(player, frames, request, done) : Task.CompletedTask;
+        var stepping = reverse ? StepBackAsync(player, request, done) : Task.CompletedTask;
         if (request.Playback && !reverse && request.Speed is > 0 and not 1) player.SetRate((float)request.Speed);
         var cancelled = await done.Task.ConfigureAwait(false);
         await stepping.ConfigureAwait(false);
@@ -96,11 +99,11 @@ public static class VlcVideoLoop
     }
 
     /// <summary>
-    /// Reverse: libVLC decodes only forward, so the paused player is stepped back from the offset (or
+    /// Reverse: libVLC decodes only forward, so the player, started paused, is stepped back from the offset (or
     /// the file's end, when that comes first), four pictures a second at the speed; the file's start
     /// ends it, as the end does going forward.
     /// </summary>
-    private static async Task StepBackAsync(MediaPlayer player, Frames frames, NativeVideoDecoder.Request request,
+    private static async Task StepBackAsync(MediaPlayer player, NativeVideoDecoder.Request request,
         TaskCompletionSource<bool> done)
     {
         Stopwatch? clock = null;
@@ -111,14 +114,11 @@ public static class VlcVideoLoop
             if (done.Task.IsCompleted) return;
             if (clock is null)
             {
-                if (!player.IsPlaying) continue;
-                player.SetPause(true);
+                if (player.State != VLCState.Paused) continue;
                 // Half a second before the end at the latest: a seek to the very end leaves the reader there.
                 if (player.Length > 0) from = Math.Min(from, player.Length / 1000.0 - 0.5);
                 clock = Stopwatch.StartNew();
             }
-            // The file's first pictures, played until the pause, are not shown: the pictures start at the first step.
-            else frames.Shown = true;
             var at = from - clock.Elapsed.TotalSeconds * (request.Speed > 0 ? request.Speed : 1);
             if (at <= 0)
             {
@@ -158,9 +158,6 @@ public static class VlcVideoLoop
         private int _width, _height, _pitch;
         private bool _cleared;
 
-        /// <summary>Whether the frames go to the bitmap yet.</summary>
-        public bool Shown { get; set; } = true;
-
         public uint Format(ref IntPtr opaque, IntPtr chroma, ref uint width, ref uint height, ref uint pitches, ref uint lines)
         {
             // RV32 is B, G, R, X in memory: the bitmap's Bgra8888.
@@ -195,7 +192,6 @@ public static class VlcVideoLoop
 
         public unsafe void Display(IntPtr opaque, IntPtr picture)
         {
-            if (!Shown) return;
             try
             {
                 using var target = request.Bitmap.Lock();
