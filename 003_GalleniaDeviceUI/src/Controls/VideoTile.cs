@@ -257,7 +257,7 @@ public sealed class VideoTile : Control
 
     private void StartPlayback(PixelSize size)
     {
-        var key = string.Join('|', PlaybackFile, PlaybackOffset, PlaybackSpeed, PlaybackReverse, OriginalAspect, Channel, size);
+        var key = string.Join('|', PlaybackFile, PlaybackOffset, PlaybackSpeed, PlaybackReverse, PlaybackAudio, OriginalAspect, Channel, size);
         if (_playback is not null && key == _playbackKey) return;
         StopPlayback();
         if (NativeVideoDecoder.RunAsync is not { } run) return;
@@ -283,7 +283,7 @@ public sealed class VideoTile : Control
                 if (cts.IsCancellationRequested) return;
                 IsLive = false;
                 BrowserMediaHint = reason;
-            }), PlaybackReverse);
+            }), PlaybackReverse, PlaybackAudio);
         _ = run(request, cts.Token);
     }
 

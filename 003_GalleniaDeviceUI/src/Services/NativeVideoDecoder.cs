@@ -80,5 +80,5 @@ public static class NativeVideoDecoder
         bool Playback, double Offset, double Speed,
         bool OriginalAspect,
         Gallenia.Device.Contracts.CameraOrientation Orientation,
-        Action<bool> Live, Action Ended, Action<string> Failed, bool Reverse = false);
+        Action<bool> Live, Action Ended, Action<string> Failed, bool Reverse = false, bool Audio = false);
 }

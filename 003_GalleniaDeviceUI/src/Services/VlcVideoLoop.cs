@@ -57,7 +57,8 @@ public static class VlcVideoLoop
         using var media = receiver is not null
             ? new LibVLCSharp.Shared.Media(vlc, new StreamMediaInput(receiver.StandardOutput.BaseStream))
             : new LibVLCSharp.Shared.Media(vlc, request.Source, file ? FromType.FromPath : FromType.FromLocation);
-        media.AddOption(":no-audio");
+        // A recording's sound plays when the request asks for it, at 1× forward only (as the viewer's engine); live has none.
+        if (!request.Audio || request.Reverse || request.Speed != 1) media.AddOption(":no-audio");
         // Reverse seeks to the offset itself (StepBackAsync), so an offset past the file's end is not taken for its end,
         // and reads the file with libavformat: libVLC's own MP4 reader starts a seek into a fragmented recording between
         // key frames (grey pictures), libavformat at the key frame before it. It starts paused: a player paused and sought

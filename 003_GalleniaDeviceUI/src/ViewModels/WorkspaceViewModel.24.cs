@@ -235,6 +235,9 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         NotifyDirection();
     }
 
+    // Sound restarts the recording where it is, as reversing does.
+    partial void OnPlaybackAudioOnChanged(bool value) => OnPlaybackSpeedChanged(PlaybackSpeed);
+
     partial void OnLicenseChanged(LicenseSummary value)
     {
         NotifyModules();
