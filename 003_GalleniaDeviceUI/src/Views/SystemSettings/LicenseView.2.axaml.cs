@@ -507,6 +507,7 @@ public partial class LicenseView : UserControl
             Content = new StackPanel
             {
                 Spacing = 16,
+                Margin = new Thickness(0, 0, 12, 0), // clear of the scroll bar, which lies over the end edge
                 Children = { header, channels, items, licenses, blockedIssues, bundleInput, actions },
             },
         };
