@@ -211,6 +211,28 @@ public sealed class ShellJobTests
         Assert.True(keyboard.IsVisible);
     }
 
+    // Job 10 (issue 24, item 4): the keyboard key shows only where the on-screen keyboard is, the main view; the
+    // viewer's sign-in window, as the viewer's program opens it, has no key in its text boxes.
+    [AvaloniaFact]
+    public void ViewerSignInWindowHasNoKeyboardKey()
+    {
+        var lifetime = new ClassicDesktopStyleApplicationLifetime();
+        var previous = UiPlatform.Current;
+        UiPlatform.Current = new Gallenia.Device.UI.Windows.ViewerPlatform { AutoConnect = false };
+        try { new App { ApplicationLifetime = lifetime }.OnFrameworkInitializationCompleted(); }
+        finally { UiPlatform.Current = previous; }
+        var window = lifetime.MainWindow!;
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+        try
+        {
+            var boxes = window.GetVisualDescendants().OfType<TextBox>().Where(box => box.IsEffectivelyVisible).ToArray();
+            Assert.NotEmpty(boxes);
+            Assert.Empty(boxes.SelectMany(box => box.GetVisualDescendants().OfType<TextBoxKeyboardKey>()));
+        }
+        finally { window.Close(); }
+    }
+
     // Job 6: a live alarm shows as a notice card on the main view, and its close button dismisses it.
     [AvaloniaFact]
     public async Task AlarmNoticeShowsAndCloses()
