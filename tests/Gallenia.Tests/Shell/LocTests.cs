@@ -86,7 +86,7 @@ public sealed class LocTests
             var center = english.TranslatePoint(new Point(english.Bounds.Width / 2, english.Bounds.Height / 2), window)!.Value;
             window.MouseDown(center, MouseButton.Left);
             window.MouseUp(center, MouseButton.Left);
-            for (var waited = 0; !agent.Called("PUT api/settings/language") && waited < 5000; waited += 20) await Task.Delay(20);
+            for (var waited = 0; (Loc.Language != "en" || !agent.Called("PUT api/settings/language")) && waited < 5000; waited += 20) await Task.Delay(20);
             Assert.Equal("en", Loc.Language);
             Assert.Contains("""PUT api/settings/language {"language":"en"}""", agent.Calls);
             Assert.Contains("active", Choice("English").Classes);
