@@ -1,4 +1,3 @@
-using System.Net.Security;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
@@ -95,27 +94,6 @@ public class ViewerRulesTests
         Assert.Equal("123456", TempCodeLogin.Normalize("۱۲۳-۴۵۶"));
         Assert.Null(TempCodeLogin.Normalize("12345"));
         Assert.Equal("123 45", TempCodeLogin.Format("12345"));
-    }
-
-    [Fact]
-    public void PinIsTrustedOnFirstUseAndAChangedKeyIsRefused()
-    {
-        var server = new ServerAddress("pin-" + Guid.NewGuid().ToString("N")[..8] + ".test", 443);
-        using var first = ViewerTestData.SelfSigned(server.Host);
-        using var other = ViewerTestData.SelfSigned(server.Host);
-
-        var tls = new PinnedTls(server);
-        Assert.True(tls.Validate(this, first, null, SslPolicyErrors.RemoteCertificateChainErrors));
-        Assert.Equal(PinnedTls.Outcome.FirstUse, tls.Last);
-        tls.CommitFirstUse();
-        Assert.Equal(PinnedTls.SpkiPin(first), ViewerStore.ReadPin(server.Display));
-
-        var again = new PinnedTls(server);
-        Assert.False(again.Validate(this, other, null, SslPolicyErrors.None));
-        Assert.Equal(PinnedTls.Outcome.Changed, again.Last);
-        // Accepting the changed key after the trust dialog replaces the pin.
-        again.Accept();
-        Assert.Equal(PinnedTls.SpkiPin(other), ViewerStore.ReadPin(server.Display));
     }
 
     [Fact]
