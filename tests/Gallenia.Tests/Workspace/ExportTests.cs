@@ -1,16 +1,29 @@
+using System.Text.Json;
 using Avalonia.Headless.XUnit;
 using Gallenia.Device.Contracts;
+using Gallenia.Device.UI.Services;
+using Gallenia.Tests.Shell;
 using static Gallenia.Tests.Workspace.PlaybackTests;
 
 namespace Gallenia.Tests.Workspace;
 
 public class ExportTests
 {
+    /// <summary>A recording, a USB drive and these modules licensed; a posted export is queued as the agent's job and
+    /// listed from then on.</summary>
     private static FakeAgent Recorded(params string[] features)
     {
-        var agent = new FakeAgent { Features = features };
-        agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
-        agent.Usb.Add(new UsbPartition("sdb1", "FLASH", "vfat", 8L << 30, 4L << 30, true));
+        var agent = PlaybackTests.Recorded([new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000)]);
+        agent.Json("GET api/license", JsonSerializer.Serialize(new LicenseSummary("SN1", 4, [], 4, false, [], features), AgentJson.Default.LicenseSummary));
+        agent.Json("GET api/usb", JsonSerializer.Serialize([new UsbPartition("sdb1", "FLASH", "vfat", 8L << 30, 4L << 30, true)], AgentJson.Default.UsbPartitionArray));
+        agent.Answer("POST api/exports", body =>
+        {
+            var request = JsonSerializer.Deserialize(body, AgentJson.Default.ExportRequest)!;
+            var job = JsonSerializer.Serialize(new ExportJob("job1", request.Channel, request.From, request.To, request.Title ?? "", "queued", 0,
+                [.. request.Destinations.Select(d => new ExportDestination(d, "queued", 0))], DateTimeOffset.Now, 0), AgentJson.Default.ExportJob);
+            agent.Json("GET api/exports", "[" + job + "]");
+            return job;
+        });
         return agent;
     }
 
@@ -29,7 +42,8 @@ public class ExportTests
         workspace.ExportTitle = "gate";
         await workspace.CreateExportCommand.ExecuteAsync(null);
 
-        var request = Assert.Single(agent.Posted);
+        Assert.Single(agent.Calls, call => call.StartsWith("POST api/exports "));
+        var request = JsonSerializer.Deserialize(agent.Sent("POST api/exports"), AgentJson.Default.ExportRequest)!;
         Assert.Equal((1, At(10, 2), At(10, 3)), (request.Channel, request.From, request.To));
         Assert.Equal(["usb:sdb1"], request.Destinations);
         Assert.Equal("gate", request.Title);
@@ -61,7 +75,7 @@ public class ExportTests
 
         await workspace.CreateExportCommand.ExecuteAsync(null);
 
-        Assert.Empty(agent.Posted);
+        Assert.False(agent.Called("POST api/exports"));
         Assert.False(string.IsNullOrEmpty(workspace.ModuleError));
     }
 

@@ -1,9 +1,12 @@
 using System.Diagnostics;
+using System.Text.Json;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Gallenia.Device.Contracts;
+using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
 using Gallenia.Device.UI.Views;
+using Gallenia.Tests.Shell;
 
 namespace Gallenia.Tests.Workspace;
 
@@ -13,10 +16,21 @@ public class PlaybackTests
     internal static DateTimeOffset At(int hour, int minute, int day = 0) =>
         new DateTimeOffset(DateTime.Today.AddDays(day).AddHours(hour).AddMinutes(minute));
 
+    /// <summary>A recorder whose agent lists these recordings by day, with no module licensed and no cloud.</summary>
+    internal static FakeAgent Recorded(PlaybackSegment[] segments)
+    {
+        var agent = FakeAgent.Empty();
+        agent.Json("GET api/playback/days", JsonSerializer.Serialize(
+            segments.Select(s => DateOnly.FromDateTime(s.Start.LocalDateTime)).Distinct().ToArray(), AgentJson.Default.DateOnlyArray));
+        agent.Json("GET api/playback/segments", JsonSerializer.Serialize(segments.ToList(), AgentJson.Default.ListPlaybackSegment));
+        agent.Json("GET api/license", JsonSerializer.Serialize(new LicenseSummary("SN1", 4, [], 4, false, [], []), AgentJson.Default.LicenseSummary));
+        agent.Json("GET api/cloud", JsonSerializer.Serialize(new CloudStatus(false, ""), AgentJson.Default.CloudStatus));
+        return agent;
+    }
+
     internal static async Task<WorkspaceViewModel> OpenPlaybackAsync(FakeAgent agent)
     {
-        var shell = new ShellViewModel(agent.Client) { Session = new LoginResponse("token", "admin", "admin", [1]) };
-        var workspace = new WorkspaceViewModel(shell);
+        var workspace = agent.Workspace();
         await workspace.ActivateAsync("playback");
         await Until(() => !workspace.TimelineLoading && workspace.PlaybackSegments.Count > 0);
         return workspace;
@@ -31,9 +45,7 @@ public class PlaybackTests
     [AvaloniaFact]
     public async Task PlaysTheRecordedSegmentAtTheChosenTime()
     {
-        var agent = new FakeAgent();
-        agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
-        var workspace = await OpenPlaybackAsync(agent);
+        var workspace = await OpenPlaybackAsync(Recorded([new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000)]));
 
         workspace.TimelineSeek(At(10, 2));
 
@@ -45,10 +57,8 @@ public class PlaybackTests
     [AvaloniaFact]
     public async Task ListsRecordedDaysNewestFirstAndOpensTheNewest()
     {
-        var agent = new FakeAgent();
-        agent.Segments.Add(new("/rec/1/old.mp4", At(9, 0, -1), At(9, 5, -1), 1000));
-        agent.Segments.Add(new("/rec/1/new.mp4", At(9, 0), At(9, 5), 1000));
-        var workspace = await OpenPlaybackAsync(agent);
+        var workspace = await OpenPlaybackAsync(Recorded([new("/rec/1/old.mp4", At(9, 0, -1), At(9, 5, -1), 1000),
+            new("/rec/1/new.mp4", At(9, 0), At(9, 5), 1000)]));
 
         Assert.Equal([DateOnly.FromDateTime(DateTime.Today), DateOnly.FromDateTime(DateTime.Today.AddDays(-1))],
             workspace.PlaybackDays.Select(d => d.Date));
@@ -60,10 +70,8 @@ public class PlaybackTests
     [AvaloniaFact]
     public async Task ASeekIntoAGapSnapsToTheNearestRecording()
     {
-        var agent = new FakeAgent();
-        agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
-        agent.Segments.Add(new("/rec/1/b.mp4", At(11, 0), At(11, 10), 1000));
-        var workspace = await OpenPlaybackAsync(agent);
+        var workspace = await OpenPlaybackAsync(Recorded([new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000),
+            new("/rec/1/b.mp4", At(11, 0), At(11, 10), 1000)]));
 
         workspace.TimelineSeek(At(10, 50));
 
@@ -87,10 +95,8 @@ public class PlaybackTests
             return file;
         }
         var (a, b) = (await Recording("a"), await Recording("b"));
-        var agent = new FakeAgent();
-        agent.Segments.Add(new(a, At(10, 0), At(10, 10), 1000));
-        agent.Segments.Add(new(b, At(10, 20), At(10, 30), 1000));
-        var workspace = await OpenPlaybackAsync(agent);
+        var workspace = await OpenPlaybackAsync(Recorded([new(a, At(10, 0), At(10, 10), 1000),
+            new(b, At(10, 20), At(10, 30), 1000)]));
         workspace.TimelineSeek(At(10, 9));
 
         workspace.PlaybackEnded();
@@ -112,9 +118,7 @@ public class PlaybackTests
     [AvaloniaFact]
     public async Task ZoomingInHalvesTheWindowAroundThePlayheadInsideTheDay()
     {
-        var agent = new FakeAgent();
-        agent.Segments.Add(new("/rec/1/a.mp4", At(1, 0), At(1, 10), 1000));
-        var workspace = await OpenPlaybackAsync(agent);
+        var workspace = await OpenPlaybackAsync(Recorded([new("/rec/1/a.mp4", At(1, 0), At(1, 10), 1000)]));
         workspace.TimelineSeek(At(1, 5));
 
         workspace.ZoomTimelineCommand.Execute("in");
@@ -127,9 +131,7 @@ public class PlaybackTests
     [AvaloniaFact]
     public async Task QuickPlaybackFromLiveOpensTheRangeAndPlaysItsStart()
     {
-        var agent = new FakeAgent();
-        agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
-        var workspace = await OpenPlaybackAsync(agent);
+        var workspace = await OpenPlaybackAsync(Recorded([new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000)]));
 
         await workspace.OpenLivePlaybackAsync(1, default, new PlaybackRange(At(10, 2), At(10, 5)));
 
@@ -142,9 +144,7 @@ public class PlaybackTests
     [AvaloniaFact]
     public async Task AnInstantWithNoRecordingPlaysTheLastTenSecondsRecordedBeforeIt()
     {
-        var agent = new FakeAgent();
-        agent.Segments.Add(new("/rec/1/a.mp4", At(9, 0), At(9, 30), 1000));
-        var workspace = await OpenPlaybackAsync(agent);
+        var workspace = await OpenPlaybackAsync(Recorded([new("/rec/1/a.mp4", At(9, 0), At(9, 30), 1000)]));
 
         await workspace.OpenLivePlaybackAsync(1, default, new PlaybackRange(At(10, 0), At(10, 1), Instant: true));
 

@@ -12,9 +12,7 @@ public class WorkspaceViewTests
     [AvaloniaFact]
     public async Task ThePlaybackSectionShowsItsPageAndTimelineAndTheSystemTabsFollowTheEnum()
     {
-        var agent = new FakeAgent();
-        agent.Segments.Add(new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000));
-        var workspace = await OpenPlaybackAsync(agent);
+        var workspace = await OpenPlaybackAsync(Recorded([new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000)]));
         var view = new WorkspaceView { DataContext = workspace };
 
         Assert.True(view.FindControl<Grid>("PlaybackPage")!.IsVisible);
