@@ -54,6 +54,9 @@ sealed class FakeAgent : HttpMessageHandler
 
     private HttpListener? _listener;
 
+    /// <summary>Raised when the agent is disposed, for what a test started against it.</summary>
+    public event Action? Stopped;
+
     /// <summary>Answers the same routes over HTTP on a free loopback port, for a client the program builds itself;
     /// stopped when the agent is disposed.</summary>
     public Uri Serve()
@@ -87,6 +90,7 @@ sealed class FakeAgent : HttpMessageHandler
     protected override void Dispose(bool disposing)
     {
         _listener?.Close();
+        Stopped?.Invoke();
         base.Dispose(disposing);
     }
 

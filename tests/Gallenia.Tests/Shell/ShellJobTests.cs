@@ -32,25 +32,22 @@ public sealed class ShellJobTests
         Assert.True(done());
     }
 
-    static (ShellViewModel Shell, Window Window, FakeAgent Agent) Start(FakeAgent agent)
-    {
-        var shell = new ShellViewModel(AgentClient.CreateRemote(new Uri("http://agent/"), agent));
-        var window = new Window { Width = 1280, Height = 800, Content = new MainView { DataContext = shell } };
-        window.Show();
-        _ = shell.StartAsync();
-        return (shell, window, agent);
-    }
+    internal static ShellViewModel StartApp(FakeAgent agent) => StartApp(agent, out _);
 
     /// <summary>The device UI as App starts it: App builds its own agent client from GALLENIA_AGENT (here the fake
-    /// agent served on a loopback port), its shell and main window, and starts the shell.</summary>
-    internal static ShellViewModel StartApp(FakeAgent agent)
+    /// agent served on a loopback port), its shell and main window, and starts the shell; the window is shown as the
+    /// desktop lifetime shows it, and closed when the agent is disposed at the test's end.</summary>
+    internal static ShellViewModel StartApp(FakeAgent agent, out Window window)
     {
         var previous = Environment.GetEnvironmentVariable("GALLENIA_AGENT");
         Environment.SetEnvironmentVariable("GALLENIA_AGENT", agent.Serve().ToString());
         var lifetime = new ClassicDesktopStyleApplicationLifetime();
         try { new App { ApplicationLifetime = lifetime }.OnFrameworkInitializationCompleted(); }
         finally { Environment.SetEnvironmentVariable("GALLENIA_AGENT", previous); }
-        var host = Assert.IsType<ContentControl>(lifetime.MainWindow!.Content);
+        window = lifetime.MainWindow!;
+        window.Show();
+        agent.Stopped += window.Close;
+        var host = Assert.IsType<ContentControl>(window.Content);
         return Assert.IsType<ShellViewModel>(Assert.IsType<MainView>(host.Content).DataContext);
     }
 
@@ -58,12 +55,12 @@ public sealed class ShellJobTests
     [AvaloniaFact]
     public async Task StartWaitsForTheAgentAndOpensTheWizardBeforeSetup()
     {
-        var agent = FakeAgent.SetUpRecorder();
+        using var agent = FakeAgent.SetUpRecorder();
         var tries = 0;
         agent.Routes["GET api/system"] = _ => ++tries < 3
             ? FakeAgent.Reply(HttpStatusCode.ServiceUnavailable, """{"message":"starting"}""")
             : FakeAgent.Reply(HttpStatusCode.OK, """{"deviceSerial":"GL-1","setupCompleted":false}""");
-        var (shell, _, _) = Start(agent);
+        var shell = StartApp(agent);
         await Until(() => shell.CurrentPage is WizardViewModel);
         Assert.False(shell.SetupCompleted);
         Assert.Null(shell.FatalError);
@@ -74,7 +71,8 @@ public sealed class ShellJobTests
     [AvaloniaFact]
     public async Task LoginCardSignsInWithTheRightPasswordOnly()
     {
-        var (shell, window, _) = Start(FakeAgent.SetUpRecorder());
+        using var agent = FakeAgent.SetUpRecorder();
+        var shell = StartApp(agent, out var window);
         await Until(() => shell.CurrentPage is PostSetupViewModel);
 
         shell.ShowLoginDialogCommand.Execute(null);
@@ -135,10 +133,10 @@ public sealed class ShellJobTests
     [AvaloniaFact]
     public async Task LicencePromptShowsTheRefusal()
     {
-        var agent = FakeAgent.SetUpRecorder();
+        using var agent = FakeAgent.SetUpRecorder();
         agent.Json("GET api/license", """{"deviceSerial":"GL-1","baseChannels":0,"packs":[],"totalChannels":0,"isDevelopmentLicense":false,"issues":[{"code":"none","message":"لایسنسی ثبت نشده است.","daysLeft":null}],"demoAvailable":true}""");
         agent.Json("POST api/license/demo", """{"message":"سرور لایسنس درخواست را نپذیرفت."}""", HttpStatusCode.BadRequest);
-        var (shell, _, _) = Start(agent);
+        var shell = StartApp(agent);
         await Until(() => shell.CurrentPage is PostSetupViewModel);
         shell.LoginUsername = "admin";
         shell.LoginPassword = "right-password";
@@ -161,9 +159,9 @@ public sealed class ShellJobTests
     [AvaloniaFact]
     public async Task RestartShowsTheProgressOverlay()
     {
-        var agent = FakeAgent.SetUpRecorder();
+        using var agent = FakeAgent.SetUpRecorder();
         agent.Json("POST api/system/power", "{}");
-        var (shell, window, _) = Start(agent);
+        var shell = StartApp(agent, out var window);
         await Until(() => shell.CurrentPage is PostSetupViewModel);
         shell.LoginUsername = "admin";
         shell.LoginPassword = "right-password";
@@ -185,7 +183,8 @@ public sealed class ShellJobTests
     [AvaloniaFact]
     public async Task ConsoleInputWithoutDevicesKeepsTheKeyboardWorking()
     {
-        var (shell, window, _) = Start(FakeAgent.SetUpRecorder());
+        using var agent = FakeAgent.SetUpRecorder();
+        var shell = StartApp(agent, out var window);
         new ConsoleUiPlatform().AttachConsoleInput((Control)window.Content!);
         await Until(() => shell.CurrentPage is PostSetupViewModel);
         shell.ShowLoginDialogCommand.Execute(null);
@@ -215,7 +214,8 @@ public sealed class ShellJobTests
     [AvaloniaFact]
     public async Task AlarmNoticeShowsAndCloses()
     {
-        var (shell, window, _) = Start(FakeAgent.SetUpRecorder());
+        using var agent = FakeAgent.SetUpRecorder();
+        var shell = StartApp(agent, out var window);
         await Until(() => shell.CurrentPage is PostSetupViewModel);
         shell.ShowLiveAlarms([new AlarmLiveEvent(1, DateTimeOffset.UtcNow, "door", "درِ انبار", "critical", 0, "motion")]);
         Dispatcher.UIThread.RunJobs();
@@ -231,13 +231,13 @@ public sealed class ShellJobTests
     [AvaloniaFact]
     public async Task InfoSheetShowsTheDeviceFacts()
     {
-        var agent = FakeAgent.SetUpRecorder();
+        using var agent = FakeAgent.SetUpRecorder();
         const string system = """{"deviceSerial":"GL-1","model":"NVR","firmwareVersion":"2.4","hostname":"nvr","timeZone":"UTC","setupCompleted":true,"installSerial":"IN-7","uptime":"3 روز","time":"12:30"}""";
         string Info(string resources) => "{\"system\":" + system + ""","network":{"hostname":"nvr","adapters":[]},"ports":{"http":8080},"resources":""" + resources + "}";
         agent.Json("GET api/device/info", Info("""{"uptimeSeconds":3600,"cpuCores":4,"liveRtsp":"rtsp://nvr:8554/live/{channel}","features":{"graphicsCard":true,"deviceSettings":true}}"""));
         agent.Json("GET api/network/settings", """{"hostname":"nvr","adapters":[]}""");
         agent.Json("GET api/network/ports", """{"settings":{"http":8080,"onvif":8081,"rtsp":8554},"msdp":7001,"mstp":7002}""");
-        var (shell, window, _) = Start(agent);
+        var shell = StartApp(agent, out var window);
         await Until(() => shell.CurrentPage is PostSetupViewModel);
 
         shell.OpenInfoCommand.Execute(null);
@@ -262,11 +262,11 @@ public sealed class ShellJobTests
     [AvaloniaFact]
     public async Task LiteSwitchIsSavedToTheAgentAndTheClockRuns()
     {
-        var agent = FakeAgent.SetUpRecorder();
+        using var agent = FakeAgent.SetUpRecorder();
         var saved = "{}";
         agent.Routes["GET api/settings/startup"] = _ => FakeAgent.Reply(HttpStatusCode.OK, saved);
         agent.Routes["PUT api/settings/startup"] = r => FakeAgent.Reply(HttpStatusCode.OK, saved = r.Content!.ReadAsStringAsync().Result);
-        var (shell, _, _) = Start(agent);
+        var shell = StartApp(agent);
         await Until(() => shell.CurrentPage is PostSetupViewModel);
         shell.LoginUsername = "admin";
         shell.LoginPassword = "right-password";
@@ -291,9 +291,9 @@ public sealed class ShellJobTests
     [AvaloniaFact]
     public async Task StartupSequenceCountsDownThenOpensLiveInItsLayout()
     {
-        var agent = FakeAgent.SetUpRecorder();
+        using var agent = FakeAgent.SetUpRecorder();
         agent.Json("GET api/settings/startup", """{"layout":9,"fullscreen":true,"fullscreenDelaySeconds":3}""");
-        var (shell, _, _) = Start(agent);
+        var shell = StartApp(agent);
         await Until(() => shell.StartupPending);
         Assert.False(string.IsNullOrEmpty(shell.StartupCountdown));
         Assert.False(shell.LiveFullscreen);
@@ -309,7 +309,7 @@ public sealed class ShellJobTests
     [AvaloniaFact]
     public async Task RecoveryWithAnOfflineCodeSendsTheChallengeBack()
     {
-        var agent = FakeAgent.SetUpRecorder();
+        using var agent = FakeAgent.SetUpRecorder();
         string? reset = null;
         agent.Json("POST api/recovery/challenge", """{"deviceSerial":"GL-1","challenge":"C-42"}""");
         agent.Routes["POST api/recovery/reset"] = r =>
@@ -317,7 +317,7 @@ public sealed class ShellJobTests
             reset = r.Content!.ReadAsStringAsync().Result;
             return FakeAgent.Reply(HttpStatusCode.OK, """{"message":"done"}""");
         };
-        var (shell, _, _) = Start(agent);
+        var shell = StartApp(agent);
         await Until(() => shell.CurrentPage is PostSetupViewModel);
 
         await shell.OpenRecoveryCommand.ExecuteAsync(null);
