@@ -39,10 +39,10 @@ public sealed class LiveTests
 
     static string Dir => Environment.GetEnvironmentVariable("GALLENIA_RUN_DIR")!;
 
-    static Guid Camera(int channel) => new(channel, 0, 0, new byte[8]);
+    internal static Guid Camera(int channel) => new(channel, 0, 0, new byte[8]);
 
     /// <summary>The recorder's run files for channels 1..count, as the agent writes them.</summary>
-    static void Recorder(int count, Func<int, string>? state = null)
+    internal static void Recorder(int count, Func<int, string>? state = null)
     {
         var streams = string.Join(",", Enumerable.Range(1, count).Select(ch =>
             $$"""{"cameraId":"{{Camera(ch)}}","live":"rtsp://127.0.0.1:8554/{{ch}}/live","main":"rtsp://127.0.0.1:8554/{{ch}}/main"}"""));
@@ -52,13 +52,13 @@ public sealed class LiveTests
         File.WriteAllText(Path.Combine(Dir, "recorder.json"), "[" + recorder + "]");
     }
 
-    static void NoRecorder()
+    internal static void NoRecorder()
     {
         File.Delete(Path.Combine(Dir, "streams.json"));
         File.Delete(Path.Combine(Dir, "recorder.json"));
     }
 
-    static async Task Until(Func<bool> done, int ms = 8000)
+    internal static async Task Until(Func<bool> done, int ms = 8000)
     {
         for (var waited = 0; !done() && waited < ms; waited += 20)
         {
@@ -69,7 +69,7 @@ public sealed class LiveTests
         Assert.True(done());
     }
 
-    static (HomeViewModel Home, FakeAgent Agent) Page(FakeAgent? agent = null)
+    internal static (HomeViewModel Home, FakeAgent Agent) Page(FakeAgent? agent = null)
     {
         agent ??= FakeAgent.Empty();
         var shell = new ShellViewModel(AgentClient.CreateRemote(new Uri("http://127.0.0.1:9/"), agent))
@@ -260,60 +260,6 @@ public sealed class LiveTests
         finally { NoRecorder(); }
     }
 
-    // Job 13: a held direction goes to the agent as a move at the chosen speed, letting go sends a
-    // stop, and home and presets reach their routes.
-    [AvaloniaFact]
-    public async Task PtzPanelSendsMoveStopHomeAndPresets()
-    {
-        Recorder(1);
-        try
-        {
-            var (home, agent) = Page();
-            await Until(() => home.Tiles.Count == 1);
-            using var ptz = new LivePtzViewModel(home, 1, new CameraPtzInfo(true, true, true) { Presets = true, SetHome = true });
-
-            ptz.Speed = 5;
-            ptz.Hold("right");
-            await Until(() => agent.Called("POST api/cameras/1/ptz/move"));
-            Assert.Contains(agent.Calls, call => call.StartsWith("POST api/cameras/1/ptz/move", StringComparison.Ordinal)
-                && call.Contains("\"pan\":0.5") && call.Contains("\"tilt\":0"));
-            ptz.Release();
-            await Until(() => agent.Called("POST api/cameras/1/ptz/stop"));
-
-            await ptz.GoHomeCommand.ExecuteAsync(null);
-            Assert.True(agent.Called("POST api/cameras/1/ptz/home"));
-            ptz.PresetName = "Gate";
-            await ptz.SavePresetCommand.ExecuteAsync(null);
-            Assert.Contains(agent.Calls, call => call.StartsWith("POST api/cameras/1/ptz/presets", StringComparison.Ordinal) && call.Contains("Gate"));
-            home.SetActive(false);
-        }
-        finally { NoRecorder(); }
-    }
-
-    // Job 13 (a rule): a viewer may not steer a camera; nothing is sent.
-    [AvaloniaFact]
-    public async Task ViewerRoleSendsNoPtzMove()
-    {
-        Recorder(1);
-        try
-        {
-            var agent = FakeAgent.Empty();
-            var shell = new ShellViewModel(AgentClient.CreateRemote(new Uri("http://127.0.0.1:9/"), agent))
-            {
-                Session = new LoginResponse("token", "viewer", "viewer", [])
-            };
-            var home = new HomeViewModel(shell);
-            await Until(() => home.Tiles.Count == 1);
-            using var ptz = new LivePtzViewModel(home, 1, new CameraPtzInfo(true, true, true));
-            ptz.Hold("up");
-            await Task.Delay(500);
-            Dispatcher.UIThread.RunJobs();
-            Assert.False(agent.Called("POST api/cameras/1/ptz/move"));
-            home.SetActive(false);
-        }
-        finally { NoRecorder(); }
-    }
-
     // Job 12 (live video): the device's decode loop draws a recording's frames into the request's
     // bitmap and reports it live; a quarter turn fits the turned picture.
     [AvaloniaFact]
@@ -338,93 +284,5 @@ public sealed class LiveTests
         // BGRA in memory: an opaque, mostly red pixel.
         Assert.Equal(0xFFu, pixel >> 24);
         Assert.True(((pixel >> 16) & 0xFF) > 200 && (pixel & 0xFF) < 60);
-    }
-    // Job 14: with the two extra outputs the display stand-in offers (installed as Program does), App starts a wall
-    // on each; System → Displays lists them, the live page sends its focused camera to wall 2 and both walls keep
-    // their numbers, a wall turned off there stops, leaving wall 2 showing that camera alone, and the turned-off
-    // output becomes a wall again.
-    [AvaloniaFact]
-    public async Task DisplaysPageAndLivePageDriveTheWalls()
-    {
-        Recorder(3);
-        Environment.SetEnvironmentVariable("GALLENIA_STUB_DISPLAYS", "2");
-        Gallenia.Stubs.Display.WindowDisplayHost.Install();
-        Environment.SetEnvironmentVariable("GALLENIA_STUB_DISPLAYS", null);
-        using var agent = FakeAgent.SetUpRecorder();
-        var shell = ShellJobTests.StartApp(agent);
-        var walls = WallManager.Instance;
-        try
-        {
-            await Until(() => shell.CurrentPage is PostSetupViewModel);
-            shell.LoginUsername = "admin";
-            shell.LoginPassword = "right-password";
-            await shell.LoginCommand.ExecuteAsync(null);
-            Assert.True(walls.IsRunning("HDMI-A-2") && walls.IsRunning("HDMI-A-3"));
-
-            shell.NavigateCommand.Execute("system");
-            var workspace = shell.Workspace!;
-            Assert.True(workspace.ShowDisplaysTab);
-            workspace.SelectedSystemTab = (int)SystemSettingsTab.Displays;
-            var displays = workspace.Displays;
-            Assert.Equal(["HDMI-A-1", "HDMI-A-2", "HDMI-A-3"], displays.Screens.Select(row => row.Port));
-            Assert.True(displays.Screens[0].IsMain);
-            Assert.All(displays.Screens.Skip(1), row => Assert.True(row.IsWall));
-
-            shell.NavigateCommand.Execute("live");
-            var home = shell.Home!;
-            await Until(() => home.Tiles.Count == 3);
-            home.ToggleFocusCommand.Execute(home.Tiles.Single(tile => tile.Channel == 2));
-            home.SendToWallCommand.Execute(home.SendTargets.Single(choice => choice.Port == "HDMI-A-3"));
-            Assert.Equal([("HDMI-A-2", 1), ("HDMI-A-3", 2)], walls.Walls.Select(wall => (wall.Port, wall.Number)));
-
-            shell.NavigateCommand.Execute("system");
-            displays.TurnOffCommand.Execute(displays.Screens[1]);
-            Assert.False(walls.IsRunning("HDMI-A-2"));
-            Assert.True(displays.Screens[1].IsOff);
-            await Until(() => walls.Demand.SequenceEqual([Camera(2)]));
-            displays.MakeWallCommand.Execute(displays.Screens[1]);
-            Assert.True(walls.IsRunning("HDMI-A-2"));
-        }
-        finally
-        {
-            walls.SetRole("HDMI-A-2", DisplayRole.Off);
-            walls.SetRole("HDMI-A-3", DisplayRole.Off);
-            NoRecorder();
-        }
-    }
-
-    // Job 14 (a rule): pinned walls run by their number, Auto ports follow, and a port turned Off shows
-    // no wall.
-    [Fact]
-    public void DisplayPlanRunsWallsButKeepsOffPortsDark()
-    {
-        var settings = new DisplaySettings();
-        settings.Set("HDMI-A-2", DisplayRole.Off);
-        settings.Set("HDMI-A-4", DisplayRole.Wall);
-        var ports = new[] { "HDMI-A-1", "HDMI-A-2", "HDMI-A-3", "HDMI-A-4" }
-            .Select(id => new DisplayPort(id, true, "Monitor", 1920, 1080)).ToArray();
-
-        var plan = DisplayPlan.Resolve(settings, ports, 4, "HDMI-A-1");
-
-        Assert.Equal("HDMI-A-1", plan.Main);
-        Assert.Equal(["HDMI-A-4", "HDMI-A-3"], plan.Walls);
-    }
-
-    // Job 14 (a rule): a wall sent a saved view pages through the view's own order, and a camera the
-    // operator moved to a slot shows there only.
-    [Fact]
-    public void WallBoardPagesFollowTheSavedViewAndSlots()
-    {
-        var cameras = Enumerable.Range(1, 6).Select(Camera).ToArray();
-        var board = new WallBoard
-        {
-            Named = new SavedLiveView(Guid.NewGuid(), "Yard", [cameras[5], cameras[0], cameras[2], cameras[1], cameras[3]], 4, 10),
-            Slots = { [1] = cameras[3] },
-        };
-
-        Assert.Equal(2, BoardMath.PageCount(board, cameras));
-        Assert.Equal([cameras[5], cameras[3], cameras[2], cameras[1]], BoardMath.Page(board, cameras, 0));
-        // The moved camera is shown once, in its slot, not again at its place in the view.
-        Assert.Single(BoardMath.Page(board, cameras, 0).Concat(BoardMath.Page(board, cameras, 1)), id => id == cameras[3]);
     }
 }

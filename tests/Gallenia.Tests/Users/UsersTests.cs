@@ -1,9 +1,10 @@
 using Avalonia.Headless.XUnit;
+using Gallenia.Device.Contracts;
 using Gallenia.Tests.Shell;
 
-namespace Gallenia.Tests.Storage;
+namespace Gallenia.Tests.Users;
 
-public class UserTests
+public class UsersTests
 {
     const string Users = """[{"username":"admin","role":"admin","channels":[],"enabled":true}]""";
 
@@ -44,5 +45,14 @@ public class UserTests
 
         workspace.RequestDeleteUserCommand.Execute(Assert.Single(workspace.Users));
         Assert.False(workspace.ConfirmOpen);
+    }
+
+    // Job 25 (a rule): the features ticked for a user hold for every role but "admin", which has them all.
+    [Fact]
+    public void AdminGetsEveryFeatureWhileOthersKeepTheirFlags()
+    {
+        Assert.True(UserFeatures.Effective("admin", new UserFeatures(Playback: false)).CreateViews);
+        Assert.False(UserFeatures.Effective("Admin", new UserFeatures(Playback: false)).Playback);
+        Assert.True(UserFeatures.Effective("operator", null).Playback);
     }
 }
