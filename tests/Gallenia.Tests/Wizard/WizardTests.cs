@@ -1,6 +1,8 @@
 using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
@@ -122,5 +124,33 @@ public sealed class WizardTests
         Assert.True(step.CanContinue);
         Assert.Null(step.Shortfall);
         Assert.Equal([1, 2], step.Channels.Select(c => c.Channel));
+    }
+
+    // English from the wizard's language step: a page text, a text with a value and a known text
+    // inside a longer one; Arabic keeps the text and turns Persian digits into Arabic-Indic ones. The language is
+    // process-wide, so the test runs alone (as this class's tests do) and ends in Persian.
+    [AvaloniaFact]
+    public async Task TheLanguageStepSwitchesTheTexts()
+    {
+        var agent = FakeAgent.SetUpRecorder();
+        agent.Json("PUT api/settings/language", "{}");
+        var step = new LanguageStepViewModel(AgentClient.CreateRemote(new Uri("http://agent/"), agent));
+        try
+        {
+            await step.SelectCommand.ExecuteAsync("en");
+            Assert.Equal("en", Loc.Language);
+            Assert.Equal("Disks", new TextBlock { Text = "هاردها" }.Text);
+            Assert.Equal("12 cameras found", Loc.T("۱۲ دوربین پیدا شد"));
+            Assert.Equal("Disks — Recording off", Loc.T("هاردها — ضبط خاموش"));
+
+            await step.SelectCommand.ExecuteAsync("ar");
+            Assert.Equal("١٢:٣٠", new TextBlock { Text = "۱۲:۳۰" }.Text);
+        }
+        finally
+        {
+            await step.SelectCommand.ExecuteAsync("fa");
+        }
+        Assert.Equal("fa", Loc.Language);
+        Assert.Contains("""PUT api/settings/language {"language":"en"}""", agent.Calls);
     }
 }

@@ -55,6 +55,24 @@ public class PlaybackTests
     }
 
     [AvaloniaFact]
+    public async Task ThePlaybackSectionShowsItsPageAndTimelineAndTheSystemTabsFollowTheEnum()
+    {
+        var workspace = await OpenPlaybackAsync(Recorded([new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000)]));
+        var view = new WorkspaceView { DataContext = workspace };
+
+        Assert.True(view.FindControl<Grid>("PlaybackPage")!.IsVisible);
+        Assert.Single(view.FindControl<Gallenia.Device.UI.Controls.TimelineControl>("Timeline")!.Segments!);
+        var tabs = view.FindControl<TabControl>("SystemTabs")!;
+        Assert.False(tabs.IsVisible);
+
+        // The licence lock of a system page opens the licence tab.
+        await workspace.ActivateAsync("system");
+        workspace.SelectedSystemTab = (int)SystemSettingsTab.License;
+        Assert.True(tabs.IsVisible);
+        Assert.Equal("مجوز", Assert.IsType<TabItem>(tabs.SelectedItem).Header);
+    }
+
+    [AvaloniaFact]
     public async Task ListsRecordedDaysNewestFirstAndOpensTheNewest()
     {
         var workspace = await OpenPlaybackAsync(Recorded([new("/rec/1/old.mp4", At(9, 0, -1), At(9, 5, -1), 1000),

@@ -3,7 +3,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 
-namespace Gallenia.Tests.StandIns;
+namespace Gallenia.Tests.Clients;
 
 /// <summary>The stand-ins (camera relay and agent) started by `stubs/run stand-ins` on free loopback ports, with
 /// the environment they print; stopped with SIGTERM so the script stops them and removes their folder.</summary>

@@ -6,7 +6,7 @@ using Gallenia.Device.Contracts;
 using Gallenia.Device.Media;
 using Gallenia.Device.UI.Services;
 
-namespace Gallenia.Tests.StandIns;
+namespace Gallenia.Tests.Clients;
 
 /// <summary>The two clients no screen uses, driven against the stand-ins: RelayClient over the relay's control
 /// socket, and AgentClient.CreateBrowser over the agent's WebSocket with its change feed.</summary>
