@@ -1,5 +1,6 @@
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
+using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
 using Gallenia.Device.UI.Windows;
@@ -54,5 +55,16 @@ public class ServerTreeTests
         {
             foreach (var session in platform.Hub.Sessions.ToArray()) session.Dispose();
         }
+    }
+
+    [Fact]
+    public void TreeCameraStateOrder()
+    {
+        var camera = new CameraInfo(1, "Gate", "10.0.0.9", "admin", true, true, true, "", "recording", "", "");
+        Assert.Equal("offline", ServerTree.CameraState(false, camera, null));
+        Assert.Equal("license", ServerTree.CameraState(true, camera with { Licensed = false }, null));
+        Assert.Equal("off", ServerTree.CameraState(true, camera with { Active = false }, null));
+        Assert.Equal("recording", ServerTree.CameraState(true, camera, null));
+        Assert.Equal("offline", ServerTree.CameraState(true, camera, "auth-failed"));
     }
 }

@@ -56,4 +56,15 @@ public class TourPreloadTests
         }
         finally { session.Dispose(); }
     }
+
+    [Fact]
+    public void StreamLimitIsClampedAndStored()
+    {
+        StreamLimits.Set(100);
+        Assert.Equal(StreamLimits.Max, StreamLimits.Total);
+        StreamLimits.Set(3);
+        Assert.Equal(StreamLimits.Min, StreamLimits.Total);
+        Assert.Equal("16", ViewerStore.ReadPreference("streamLimit"));
+        StreamLimits.Set(StreamLimits.Default);
+    }
 }

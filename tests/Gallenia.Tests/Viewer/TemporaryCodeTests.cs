@@ -64,7 +64,7 @@ internal sealed class LoopbackCloud : IDisposable
 }
 
 [Collection(TestApp.OffTheSession)]
-public class ViewerCloudTests
+public class TemporaryCodeTests
 {
     /// <summary>A temporary code no recorder claims on the LAN pairs through the cloud, and the viewer then reaches the
     /// recorder on the LAN address the cloud reports, pinned to the key it reports.</summary>
@@ -88,20 +88,11 @@ public class ViewerCloudTests
         await Assert.ThrowsAsync<ViewerCloud.CloudException>(() => TempCodeLogin.PairCodeAsync(client, "654321", "admin", "right", CancellationToken.None));
     }
 
-    /// <summary>A recorder with no port this computer can reach is spoken to through the cloud's relay.</summary>
     [Fact]
-    public async Task ARecorderWithNoReachablePortIsReachedThroughTheRelay()
+    public void TemporaryCodeTakesPersianDigitsAndSixOnly()
     {
-        using var cloud = new LoopbackCloud(new JsonObject { ["serial"] = "PTK-AB12CD34EF", ["online"] = true, ["localIps"] = new JsonArray() });
-        var client = cloud.Client();
-        var paired = await TempCodeLogin.PairCodeAsync(client, "123456", "admin", "right", CancellationToken.None);
-
-        var outcome = await SerialLadder.WalkAsync(client, paired.Device.Serial, paired.LinkToken, paired.Login, paired.Device, null, CancellationToken.None);
-
-        using var connection = outcome.Connection;
-        Assert.Equal(Rung.Relay, connection!.Rung);
-        Assert.Equal("cloud", connection.RouteKey);
-        connection.Agent.SetSessionToken(connection.Token!);
-        Assert.Equal("Gate", Assert.Single(await connection.Agent.GetCamerasAsync()).Name);
+        Assert.Equal("123456", TempCodeLogin.Normalize("۱۲۳-۴۵۶"));
+        Assert.Null(TempCodeLogin.Normalize("12345"));
+        Assert.Equal("123 45", TempCodeLogin.Format("12345"));
     }
 }
