@@ -9,6 +9,10 @@ namespace Gallenia.Tests.Clients;
 /// the environment they print; stopped with SIGTERM so the script stops them and removes their folder.</summary>
 public sealed class StandIns : IAsyncLifetime
 {
+    /// <summary>The clients' test classes share one start of the stand-ins.</summary>
+    [CollectionDefinition(nameof(StandIns))]
+    public sealed class Shared : ICollectionFixture<StandIns>;
+
     private Process? _run;
     public Dictionary<string, string> Env { get; } = [];
 
