@@ -1,6 +1,7 @@
 #!/usr/bin/python3
 # Stand-in for the device's camera relay (the media server the agent feeds and the UI reads live
-# video from). It serves H.264 test video over RTSP at rtsp://127.0.0.1:PORT/<channel>/<live|main>
+# video from). It serves H.264 test video, stamped with the time of day, over RTSP at
+# rtsp://127.0.0.1:PORT/<channel>/<live|main>
 # (live 640x360, main 1280x720 with a 440 Hz tone) for channels 1..N, plus any /<camera-id>/<stream> path, and answers
 # RelayClient's control socket (GALLENIA_RELAY_SOCKET: /probe/snapshot, /probe/preview,
 # /probe/control) with frames grabbed by ffmpeg and forwarded loopback HTTP replies.
@@ -23,7 +24,7 @@ def pipeline(channel, stream):
              "! alawenc ! rtppcmapay name=pay1 pt=8") if stream == "main" else ""
     pattern = PATTERNS[(hash(channel) if not channel.isdigit() else int(channel) - 1) % len(PATTERNS)]
     return (f"( videotestsrc is-live=true pattern={pattern} ! video/x-raw,width={w},height={h},framerate=15/1 "
-            f"! timeoverlay text=\"cam {channel} {stream}\" font-desc=\"Sans 20\" "
+            f"! clockoverlay text=\"cam {channel} {stream}\" font-desc=\"Sans 20\" "
             f"! x264enc tune=zerolatency speed-preset=ultrafast key-int-max=30 bitrate={w * h // 800} "
             f"! video/x-h264,profile=baseline ! rtph264pay name=pay0 pt=96 config-interval=1{audio} )")
 
@@ -43,6 +44,9 @@ class Mounts(GstRtspServer.RTSPMountPoints):
             factory = GstRtspServer.RTSPMediaFactory()
             factory.set_launch(pipeline(parts[0], parts[1]))
             factory.set_shared(True)
+            # A clock-and-offset media is not seekable, so a client joining with "Range: npt=0-" does not seek the
+            # shared pipeline back to 0 (which froze every other client's picture until its timestamps caught up).
+            factory.set_publish_clock_mode(GstRtspServer.RTSPPublishClockMode.CLOCK_AND_OFFSET)
             self.add_factory(path, factory)
             self.mounted.add(path)
         return path
