@@ -1,8 +1,9 @@
 // Stand-in for the device's agent service: what the desktop viewer (001) reaches over HTTPS with a
 // pinned key (a self-signed certificate made at start): media tickets and the fragmented-MP4 media
 // they name (ffmpeg remuxes the relay's stream or a recorded segment; an audio-only ticket gets the camera's
-// sound as raw 16 kHz mono s16le), the temporary-code check, and the
-// answer to the viewer's LAN discovery probe.
+// sound as raw 16 kHz mono s16le; a recording asked in reverse is the 2 s before the offset played backwards, one
+// asked faster than 4× is sped up, and one asked with sound carries its segment's sound track when it has one),
+// the temporary-code check, and the answer to the viewer's LAN discovery probe.
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Security.Cryptography;
@@ -29,7 +30,7 @@ public static class ViewerRoutes
         return X509CertificateLoader.LoadPkcs12FromFile(file, null);
     }
 
-    sealed record Ticket(string Source, double Offset, bool Live, bool AudioOnly);
+    sealed record Ticket(string Source, double Offset, bool Live, bool AudioOnly, double Speed, bool Reverse, bool Audio);
 
     /// <summary>The LAN discovery answer: "PTKD?" on UDP 127.0.0.1:GALLENIA_STUB_DISCOVERY_PORT (5354) gets who this device is.</summary>
     public static void Discovery(WebApplication app, Store s, int tlsPort, X509Certificate2 cert)
@@ -55,7 +56,7 @@ public static class ViewerRoutes
     public static void Map(WebApplication app, Store s)
     {
         var tickets = new ConcurrentDictionary<string, Ticket>();
-        app.MapPost("/api/web/ticket", (HttpContext ctx, JsonObject body) =>
+        app.MapPost("/api/web/ticket", async (HttpContext ctx, JsonObject body) =>
         {
             var ch = (int?)body["channel"] ?? 0;
             var file = (string?)body["file"];
@@ -77,9 +78,13 @@ public static class ViewerRoutes
                 if (!s.Segments(ch).Any(x => x.File == file)) return Api.Error(404, "این بخش ضبط پیدا نشد.");
                 source = file;
             }
+            var speed = (double?)body["speed"] ?? 1;
+            // Sound is not sped up: past 4× the viewer plays the stream at rate 1, so it gets none.
+            var audio = audioOnly || file is not null && (bool?)body["audio"] == true && speed <= 4
+                && await Store.FfmpegAsync(["-v", "error", "-i", file, "-map", "0:a:0", "-frames:a", "1", "-f", "null", "-"], ctx.RequestAborted);
             var id = Store.NewToken()[..24];
-            tickets[id] = new Ticket(source, (double?)body["offset"] ?? 0, file is null, audioOnly);
-            return Results.Json(new JsonObject { ["url"] = $"/api/web/media/{id}{(audioOnly ? ".pcm" : ".mp4")}", ["codec"] = "h264", ["transcoding"] = false, ["audio"] = audioOnly });
+            tickets[id] = new Ticket(source, (double?)body["offset"] ?? 0, file is null, audioOnly, speed, (bool?)body["reverse"] == true, audio);
+            return Results.Json(new JsonObject { ["url"] = $"/api/web/media/{id}{(audioOnly ? ".pcm" : ".mp4")}", ["codec"] = "h264", ["transcoding"] = false, ["audio"] = audio });
         });
         app.MapGet("/api/web/media/{name}", async (HttpContext ctx, string name) =>
         {
@@ -90,9 +95,14 @@ public static class ViewerRoutes
             }
             var psi = new ProcessStartInfo("ffmpeg") { RedirectStandardOutput = true, RedirectStandardError = true };
             var args = new List<string> { "-nostdin", "-v", "error" };
-            args.AddRange(t.Live ? ["-rtsp_transport", "tcp", "-i", t.Source] : ["-ss", t.Offset.ToString("0.###"), "-i", t.Source]);
+            args.AddRange(t.Live ? ["-rtsp_transport", "tcp", "-i", t.Source] : t.Reverse
+                ? ["-ss", Math.Max(0, t.Offset - 2).ToString("0.###"), "-t", Math.Min(2, t.Offset).ToString("0.###"), "-i", t.Source]
+                : ["-ss", t.Offset.ToString("0.###"), "-i", t.Source]);
+            var vf = string.Join(",", new[] { t.Reverse ? "reverse" : null, t.Speed > 4 ? $"setpts=PTS/{t.Speed:0.###}" : null }.OfType<string>());
             args.AddRange(t.AudioOnly ? ["-map", "0:a:0", "-ac", "1", "-ar", "16000", "-f", "s16le", "pipe:1"]
-                : ["-map", "0:v:0", "-c", "copy", "-f", "mp4", "-movflags", "frag_keyframe+empty_moov+default_base_moof", "pipe:1"]);
+                : ["-map", "0:v:0", .. t.Audio ? ["-map", "0:a:0"] : Array.Empty<string>(),
+                   .. vf.Length == 0 ? new[] { "-c", "copy" } : ["-vf", vf, "-c:v", "libx264", "-preset", "ultrafast", .. t.Audio ? ["-af", "areverse"] : Array.Empty<string>()],
+                   "-f", "mp4", "-movflags", "frag_keyframe+empty_moov+default_base_moof", "pipe:1"]);
             args.ForEach(psi.ArgumentList.Add);
             using var p = Process.Start(psi)!;
             _ = p.StandardError.ReadToEndAsync();
