@@ -75,7 +75,7 @@ public static class CloudRoutes
         cloud.MapPost("/pair-code", (JsonObject body) =>
         {
             lock (s.Gate)
-                if (!(s.TempCode is { Active: true } tc && tc.Code == (string?)body["code"] && tc.ExpiresAt > DateTimeOffset.Now))
+                if (!(s.TempCode is { Active: true, Remote: true } tc && tc.Code == (string?)body["code"] && tc.ExpiresAt > DateTimeOffset.Now))
                     return Task.FromResult(Fail(401, "کد دستگاه نادرست یا منقضی است.", "code-or-credentials"));
             return Pair(body, new JsonObject { ["username"] = (string?)body["username"], ["password"] = (string?)body["password"], ["tempCode"] = (string?)body["code"] });
         });

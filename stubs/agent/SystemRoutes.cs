@@ -59,7 +59,6 @@ public static class SystemRoutes
         });
         app.MapGet("/api/system/graphics", () => new GraphicsReport("software", "none", false, false, false, false, false, [], [], "No GPU on the stand-in; video is decoded in software."));
         app.MapGet("/api/system/gpu", () => Api.Error(404, "GPU پیدا نشد."));
-        app.MapPost("/api/system/logs/send", () => Api.Error(409, "دستگاه به فضای ابری وصل نیست."));
         string? operationError = null;
         app.MapPost("/api/system/power", (PowerRequest r) => r.Action is "reboot" or "poweroff"
             ? Results.Json(new ApiMessage("دستور پذیرفته شد.")) : Api.Error(400, "دستور ناشناخته."));
@@ -336,6 +335,8 @@ public static class SystemRoutes
         app.MapPost("/api/cloud/account/logout", () => { lock (s.Gate) owner = null; return Cloud(); });
         app.MapGet("/api/cloud/queue", () => new CloudQueueStatus(0, 0, 0, "idle", null, "صفی برای بارگذاری نیست."));
         app.MapDelete("/api/cloud/queue/gap", () => new CloudQueueStatus(0, 0, 0, "idle", null, "صفی برای بارگذاری نیست."));
+        // Support logs go to the cloud while the cloud connection is on.
+        app.MapPost("/api/system/logs/send", () => Cloud().Online ? Results.Ok() : Api.Error(409, "دستگاه به فضای ابری وصل نیست."));
         // Device notices from the state: a camera the relay stopped serving (one notice per outage), a recording disk whose folder is gone.
         app.MapGet("/api/notices", () =>
         {
@@ -387,10 +388,12 @@ public static class SystemRoutes
                 return s.TempCode.Active && s.TempCode.ExpiresAt < DateTimeOffset.Now ? s.TempCode = new TempCodeState(false)
                     : s.TempCode with { SecondsLeft = s.TempCode.ExpiresAt is { } e ? (int)Math.Max(0, (e - DateTimeOffset.Now).TotalSeconds) : 0 };
         });
+        // A code is registered with the cloud (usable from afar) while the cloud connection is on.
         app.MapPost("/api/device/info/temp-code", () =>
         {
+            var on = Cloud().Online;
             lock (s.Gate)
-                return s.TempCode = new TempCodeState(true, RandomNumberGenerator.GetInt32(100000, 1000000).ToString(), 300, DateTimeOffset.Now.AddMinutes(5), false, "cloud not registered");
+                return s.TempCode = new TempCodeState(true, RandomNumberGenerator.GetInt32(100000, 1000000).ToString(), 300, DateTimeOffset.Now.AddMinutes(5), on, on ? null : "cloud-disabled");
         });
     }
 
