@@ -1,6 +1,6 @@
 // Stand-in for the device's agent service: storage figures and log, network disks, recording policy, playback days and
 // segments (the MP4 files its recorder writes from the relay with ffmpeg), and exports: the export
-// module is not licensed, so making or retrying a clip is refused and the exports list stays empty.
+// module is not licensed, so making a clip is refused and the exports list stays empty.
 using Gallenia.Device.Contracts;
 
 namespace Gallenia.Stubs.Agent;
@@ -36,7 +36,7 @@ public static class RecordingRoutes
         static IEnumerable<(PlaybackSegment Before, PlaybackSegment After)> Gaps(List<PlaybackSegment> segs) =>
             segs.Zip(segs.Skip(1)).Where(p => (p.Second.Start - p.First.End).TotalSeconds > 5);
         static string DiskOf(PlaybackSegment x) => Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(x.File)))!;
-        // The storage log: the disk incidents the recorder saw and each recording gap with the range it lost, newest first.
+        // The storage log: the disk outages the recorder saw and each recording gap with the range it lost, newest first.
         app.MapGet("/api/storage/incidents", (int? page, int? size) =>
         {
             var gaps = Channels().SelectMany(ch => Gaps(s.Segments(ch)).Select(g => new StorageIncident($"gap-{ch}-{g.Before.End.ToUnixTimeSeconds()}",
@@ -66,24 +66,9 @@ public static class RecordingRoutes
         });
         app.MapPost("/api/playback/cloud/prepare", () => Api.Error(409, "اشتراک فضای ابری برای این دستگاه فعال نیست."));
 
-        app.MapGet("/api/exports", () => { lock (s.Gate) return s.Exports.OrderByDescending(e => e.CreatedAt).ToArray(); });
-        // Making a clip (or retrying one) is behind the export module, which the device does not have.
+        // Making a clip is behind the export module, which the device does not have, so it has made none.
+        app.MapGet("/api/exports", () => Array.Empty<ExportJob>());
         app.MapPost("/api/exports", (ExportRequest req) => Api.Unlicensed("export"));
-        app.MapDelete("/api/exports/{id}", (string id) =>
-        {
-            lock (s.Gate)
-            {
-                if (s.Exports.RemoveAll(e => e.Id == id) == 0) return Api.Error(404, "خروجی پیدا نشد.");
-                File.Delete(Path.Combine(s.ExportDir, id + ".mp4"));
-                return Results.Ok();
-            }
-        });
-        app.MapPost("/api/exports/{id}/retry", (string id) => Api.Unlicensed("export"));
-        IResult NoCloud(string id) => Api.Error(409, "این خروجی پیوند ابری ندارد.");
-        app.MapGet("/api/exports/{id}/cloud-qr", NoCloud);
-        app.MapPost("/api/exports/{id}/cloud/revoke", NoCloud);
-        app.MapPost("/api/exports/{id}/cloud/regenerate", NoCloud);
-        app.MapDelete("/api/exports/{id}/cloud", NoCloud);
         app.MapGet("/api/exports/melbelia-recipients", () => Array.Empty<MelbeliaSubscriber>());
 
         // Network disks: an FTP share is tried for real (log in, list its folder, write and remove a probe file); an SMB

@@ -43,7 +43,7 @@ public sealed class Job
 public sealed class Store
 {
     public readonly object Gate = new();
-    public readonly string RunDir, StateDir, DisksDir, UsbDir, ExportDir, Serial;
+    public readonly string RunDir, StateDir, DisksDir, UsbDir, Serial;
     public readonly int RelayPort, ScanChannels, BaseChannels;
     public bool SetupCompleted;
     public string TimeZone = "Asia/Tehran", Language = "fa", Hostname = "gallenia-stub";
@@ -56,7 +56,6 @@ public sealed class Store
     public readonly List<string> RecordingDisks = [];
     public RecordingPolicy Policy = new("overwrite");
     public readonly Dictionary<string, Job> Jobs = [];
-    public readonly List<ExportJob> Exports = [];
     public readonly Dictionary<string, JsonNode?> Documents = [];
     public readonly List<UsbEvent> UsbEvents = [];
     public readonly List<AlertHistory> Alerts = [];
@@ -80,13 +79,12 @@ public sealed class Store
         StateDir = Env("GALLENIA_STATE_DIR", Path.Combine(root, "state"));
         DisksDir = Env("GALLENIA_STUB_DISKS", Path.Combine(root, "disks"));
         UsbDir = Env("GALLENIA_STUB_USB", Path.Combine(root, "usb"));
-        ExportDir = Path.Combine(StateDir, "exports");
         RelayPort = int.Parse(Env("GALLENIA_RELAY_PORT", "8554"));
         ScanChannels = int.Parse(Env("GALLENIA_STUB_SCAN_CHANNELS", "8"));
         // The model's base channel count (hardware configuration, not a licence pack).
         BaseChannels = int.Parse(Env("GALLENIA_STUB_BASE_CHANNELS", "4"));
         Serial = Env("GALLENIA_STUB_SERIAL", "PTK-0000000001");
-        foreach (var d in new[] { RunDir, StateDir, ExportDir, UsbDir }) Directory.CreateDirectory(d);
+        foreach (var d in new[] { RunDir, StateDir, UsbDir }) Directory.CreateDirectory(d);
         var diskCount = int.Parse(Env("GALLENIA_STUB_DISK_COUNT", "2"));
         for (var i = 1; i <= diskCount; i++) Directory.CreateDirectory(Path.Combine(DisksDir, "disk" + i));
         WriteRunFiles();
@@ -237,10 +235,10 @@ public sealed class Store
         _usbSeen = now;
     }
 
-    /// <summary>Storage incidents the recorder saw on its disk folders: one prepared (its volume marker written), one gone
-    /// (folder or marker removed; open until it is back). Recording gaps are added from the segments when the log is read.</summary>
+    /// <summary>Storage outages the recorder saw on its disk folders: one gone (folder or marker removed; open until it is
+    /// back). Recording gaps are added from the segments when the log is read.</summary>
     public readonly List<StorageIncident> Incidents = [];
-    readonly Dictionary<string, (DateTime Marked, RecordingDisk Disk)> _volumes = [];
+    readonly Dictionary<string, RecordingDisk> _volumes = [];
     HashSet<string> _volumesPresent = [];
 
     public RecordingDisk RecordingDisk(string folder)
@@ -251,17 +249,15 @@ public sealed class Store
 
     void WatchDisks()
     {
-        var now = DiskFolders().Where(Prepared).ToDictionary(f => f, f => File.GetLastWriteTimeUtc(Path.Combine(f, ".gallenia-volume")));
+        var now = DiskFolders().Where(Prepared).ToList();
         var count = Incidents.Count;
-        foreach (var (f, marked) in now.Where(x => !_volumes.TryGetValue(x.Key, out var v) || v.Marked != x.Value))
-            Incidents.Add(new(Guid.NewGuid().ToString("N")[..12], RecordingDisk(f), new(marked), new(marked), "prepared", [], []));
-        foreach (var f in _volumesPresent.Except(now.Keys))
-            Incidents.Add(new(Guid.NewGuid().ToString("N")[..12], _volumes[f].Disk with { Healthy = false, Reason = "missing" }, DateTimeOffset.Now, null, "missing", [], []));
+        foreach (var f in _volumesPresent.Except(now))
+            Incidents.Add(new(Guid.NewGuid().ToString("N")[..12], _volumes[f] with { Healthy = false, Reason = "missing" }, DateTimeOffset.Now, null, "missing", [], []));
         for (var i = 0; i < Incidents.Count; i++)
-            if (Incidents[i] is { End: null } x && now.Keys.Any(f => VolumeId(f) == x.Disk.VolumeId))
+            if (Incidents[i] is { End: null } x && now.Any(f => VolumeId(f) == x.Disk.VolumeId))
                 Incidents[i] = x with { End = DateTimeOffset.Now };
-        foreach (var (f, marked) in now) _volumes[f] = (marked, RecordingDisk(f));
-        _volumesPresent = [.. now.Keys];
+        foreach (var f in now) _volumes[f] = RecordingDisk(f);
+        _volumesPresent = [.. now];
         if (Incidents.Count != count) Raise("storage");
     }
 
