@@ -22,7 +22,7 @@ public sealed class WallsTests
         Gallenia.Stubs.Display.WindowDisplayHost.Install();
         Environment.SetEnvironmentVariable("GALLENIA_STUB_DISPLAYS", null);
         using var agent = FakeAgent.SetUpRecorder();
-        var shell = ShellJobTests.StartApp(agent);
+        var shell = DeviceUi.StartApp(agent);
         var walls = WallManager.Instance;
         try
         {

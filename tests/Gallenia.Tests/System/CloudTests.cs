@@ -19,7 +19,7 @@ public class CloudTests
         agent.Json("POST api/cloud/speed-test", """{"message":"اشتراک فعال نیست."}""", HttpStatusCode.Conflict);
         agent.Json("POST api/system/logs/send", "{}");
         agent.Json("GET api/system/graphics", """{"gpu":"Mali-Bifrost","driver":"panfrost","h264Decode":true,"decodeProfiles":[],"encodeProfiles":[],"note":""}""");
-        var shell = Gallenia.Tests.Shell.ShellJobTests.StartApp(agent);
+        var shell = Gallenia.Tests.Shell.DeviceUi.StartApp(agent);
         for (var waited = 0; shell.CurrentPage is not PostSetupViewModel && waited < 5000; waited += 20)
         {
             Dispatcher.UIThread.RunJobs();

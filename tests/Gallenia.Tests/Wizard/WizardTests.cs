@@ -168,8 +168,8 @@ public sealed class WizardTests
     {
         using var agent = FakeAgent.SetUpRecorder();
         agent.Json("PUT api/settings/language", "{}");
-        var shell = ShellJobTests.StartApp(agent, out var window);
-        await ShellJobTests.Until(() => shell.CurrentPage is PostSetupViewModel);
+        var shell = DeviceUi.StartApp(agent, out var window);
+        await DeviceUi.Until(() => shell.CurrentPage is PostSetupViewModel);
         shell.LoginUsername = "admin";
         shell.LoginPassword = "right-password";
         await shell.LoginCommand.ExecuteAsync(null);
@@ -187,7 +187,7 @@ public sealed class WizardTests
             var center = english.TranslatePoint(new Point(english.Bounds.Width / 2, english.Bounds.Height / 2), window)!.Value;
             window.MouseDown(center, MouseButton.Left);
             window.MouseUp(center, MouseButton.Left);
-            await ShellJobTests.Until(() => Loc.Language == "en" && agent.Called("PUT api/settings/language"));
+            await DeviceUi.Until(() => Loc.Language == "en" && agent.Called("PUT api/settings/language"));
             Assert.Contains("""PUT api/settings/language {"language":"en"}""", agent.Calls);
             Assert.Contains("active", Choice("English").Classes);
         }
