@@ -183,8 +183,11 @@ public sealed class WizardTests
         }
         try
         {
+            // Clicked once the button takes the pointer: just after the login, the main view may still cover it.
             var english = Choice("English");
-            var center = english.TranslatePoint(new Point(english.Bounds.Width / 2, english.Bounds.Height / 2), window)!.Value;
+            var center = default(Point);
+            await DeviceUi.Until(() => window.InputHitTest(center = english.TranslatePoint(new Point(english.Bounds.Width / 2,
+                english.Bounds.Height / 2), window)!.Value) is Visual hit && hit.GetSelfAndVisualAncestors().Contains(english));
             window.MouseDown(center, MouseButton.Left);
             window.MouseUp(center, MouseButton.Left);
             await DeviceUi.Until(() => Loc.Language == "en" && agent.Called("PUT api/settings/language"));
