@@ -1,6 +1,14 @@
 using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
+using Avalonia;
+using Avalonia.Automation;
+using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Headless.XUnit;
+using Avalonia.Input;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
@@ -122,5 +130,73 @@ public sealed class WizardTests
         Assert.True(step.CanContinue);
         Assert.Null(step.Shortfall);
         Assert.Equal([1, 2], step.Channels.Select(c => c.Channel));
+    }
+
+    // English from the wizard's language step: a page text, a text with a value and a known text
+    // inside a longer one; Arabic keeps the text and turns Persian digits into Arabic-Indic ones. The language is
+    // process-wide, so the test runs alone (as this class's tests do) and ends in Persian.
+    [AvaloniaFact]
+    public async Task TheLanguageStepSwitchesTheTexts()
+    {
+        var agent = FakeAgent.SetUpRecorder();
+        agent.Json("PUT api/settings/language", "{}");
+        var step = new LanguageStepViewModel(AgentClient.CreateRemote(new Uri("http://agent/"), agent));
+        try
+        {
+            await step.SelectCommand.ExecuteAsync("en");
+            Assert.Equal("en", Loc.Language);
+            Assert.Equal("Disks", new TextBlock { Text = "هاردها" }.Text);
+            Assert.Equal("12 cameras found", Loc.T("۱۲ دوربین پیدا شد"));
+            Assert.Equal("Disks — Recording off", Loc.T("هاردها — ضبط خاموش"));
+
+            await step.SelectCommand.ExecuteAsync("ar");
+            Assert.Equal("١٢:٣٠", new TextBlock { Text = "۱۲:۳۰" }.Text);
+        }
+        finally
+        {
+            await step.SelectCommand.ExecuteAsync("fa");
+        }
+        Assert.Equal("fa", Loc.Language);
+        Assert.Contains("""PUT api/settings/language {"language":"en"}""", agent.Calls);
+    }
+
+    // Job 1 (issue 24, item 3): after setup an admin chooses the language on System's sign-in tab of the device
+    // UI as App starts it: the choice reaches the agent (kept there for the next start) and Loc, and the view App
+    // builds anew for it shows it chosen.
+    [AvaloniaFact]
+    public async Task SystemChoosesTheLanguageAfterSetup()
+    {
+        using var agent = FakeAgent.SetUpRecorder();
+        agent.Json("PUT api/settings/language", "{}");
+        var shell = DeviceUi.StartApp(agent, out var window);
+        await DeviceUi.Until(() => shell.CurrentPage is PostSetupViewModel);
+        shell.LoginUsername = "admin";
+        shell.LoginPassword = "right-password";
+        await shell.LoginCommand.ExecuteAsync(null);
+        shell.NavigateCommand.Execute("system");
+        Button Choice(string name)
+        {
+            Dispatcher.UIThread.RunJobs();
+            window.UpdateLayout();
+            return window.GetVisualDescendants().OfType<Button>()
+                .Single(b => AutomationProperties.GetName(b) == name && b.IsEffectivelyVisible);
+        }
+        try
+        {
+            // Clicked once the button takes the pointer: just after the login, the main view may still cover it.
+            var english = Choice("English");
+            var center = default(Point);
+            await DeviceUi.Until(() => window.InputHitTest(center = english.TranslatePoint(new Point(english.Bounds.Width / 2,
+                english.Bounds.Height / 2), window)!.Value) is Visual hit && hit.GetSelfAndVisualAncestors().Contains(english));
+            window.MouseDown(center, MouseButton.Left);
+            window.MouseUp(center, MouseButton.Left);
+            await DeviceUi.Until(() => Loc.Language == "en" && agent.Called("PUT api/settings/language"));
+            Assert.Contains("""PUT api/settings/language {"language":"en"}""", agent.Calls);
+            Assert.Contains("active", Choice("English").Classes);
+        }
+        finally
+        {
+            await shell.Workspace!.SelectLanguageCommand.ExecuteAsync("fa");
+        }
     }
 }
