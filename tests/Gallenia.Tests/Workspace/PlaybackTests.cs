@@ -1,7 +1,10 @@
 using System.Diagnostics;
 using System.Text.Json;
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.VisualTree;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
@@ -169,5 +172,88 @@ public class PlaybackTests
         Assert.Equal(new PlaybackRange(At(9, 30).AddSeconds(-10), At(9, 30), true), workspace.QuickPlaybackRange);
         Assert.Equal(29 * 60 + 50, workspace.PlaybackOffset, 3);
         Assert.True(workspace.PlaybackPlaying);
+    }
+
+    // Job 15 (reverse): played backwards across recordings, each in turn shows earlier and earlier pictures on the page
+    // (a file paused and sought while libVLC still handed its first pictures over kept one picture throughout).
+    [AvaloniaFact]
+    public async Task ReverseShowsEarlierPicturesInEachRecordingInTurn()
+    {
+        // Four seconds each, written as the recorder writes them (fragmented MP4 with a sound track), brighter as they play.
+        var files = new string[3];
+        for (var i = 0; i < files.Length; i++)
+        {
+            files[i] = Path.Combine(Path.GetTempPath(), $"gallenia-reverse-{Environment.ProcessId}-{i}.mp4");
+            using var ffmpeg = Process.Start("ffmpeg", ["-v", "error", "-y", "-f", "lavfi", "-i",
+                "color=c=black:size=320x180:rate=15,geq=lum='40+T*40':cb=128:cr=128", "-f", "lavfi", "-i", "sine=frequency=440",
+                "-t", "4", "-g", "15", "-pix_fmt", "yuv420p", "-c:a", "aac",
+                "-movflags", "frag_keyframe+empty_moov+default_base_moof", files[i]])!;
+            await ffmpeg.WaitForExitAsync();
+        }
+        var start = At(10, 0);
+        var workspace = await OpenPlaybackAsync(Recorded([.. files.Select((file, i) =>
+            new PlaybackSegment(file, start.AddSeconds(4 * i), start.AddSeconds(4 * i + 4), 1000))]));
+        var window = new Window { Width = 1280, Height = 800, Content = new WorkspaceView { DataContext = workspace } };
+        window.Show();
+        var tile = window.GetVisualDescendants().OfType<Gallenia.Device.UI.Controls.VideoTile>().Single(t => t.Name == "PlaybackVideo");
+        workspace.TimelineSeek(start.AddSeconds(11.5));
+        workspace.PlayBackwardCommand.Execute(null);
+
+        // The picture's brightness in the middle of the tile, as drawn, for each recording while it plays.
+        var seen = files.ToDictionary(file => file, _ => new List<byte>());
+        var clock = Stopwatch.StartNew();
+        while (workspace.PlaybackPlaying && clock.Elapsed < TimeSpan.FromSeconds(30))
+        {
+            await Task.Delay(200);
+            var middle = tile.TranslatePoint(new Point(tile.Bounds.Width / 2, tile.Bounds.Height / 2), window)!.Value;
+            using var frame = window.CaptureRenderedFrame()!;
+            using var pixels = frame.Lock();
+            var green = System.Runtime.InteropServices.Marshal.ReadByte(pixels.Address + (int)middle.Y * pixels.RowBytes + (int)middle.X * 4 + 1);
+            if (tile.IsLive && seen.TryGetValue(workspace.PlaybackFile, out var shown)) shown.Add(green);
+        }
+        window.Close();
+        foreach (var file in files) File.Delete(file);
+
+        // From near each recording's end (bright) down to its first second (dark), one recording after the other.
+        foreach (var file in files)
+        {
+            var shown = seen[file];
+            Assert.True(shown.Count >= 4 && shown.Max() > 120 && shown[^1] < 70, $"{Path.GetFileName(file)}: {string.Join(' ', shown)}");
+        }
+    }
+
+    // Job 15 (sound): the page's sound toggle reaches the decode request, which restarts where the recording is.
+    [AvaloniaFact]
+    public async Task TheSoundToggleReachesTheDecodeRequestWhereTheRecordingIs()
+    {
+        // The decode loop keeps this recording's requests running until they are cancelled; others go on to libVLC.
+        var requests = new List<NativeVideoDecoder.Request>();
+        var decode = NativeVideoDecoder.RunAsync!;
+        NativeVideoDecoder.RunAsync = (request, ct) =>
+        {
+            if (request.Source != "/rec/1/sound.mp4") return decode(request, ct);
+            requests.Add(request);
+            return Task.Delay(Timeout.Infinite, ct).ContinueWith(_ => true);
+        };
+        try
+        {
+            var workspace = await OpenPlaybackAsync(Recorded([new("/rec/1/sound.mp4", At(10, 0), At(10, 10), 1000)]));
+            var window = new Window { Width = 1280, Height = 800, Content = new WorkspaceView { DataContext = workspace } };
+            window.Show();
+            workspace.TimelineSeek(At(10, 2));
+            await Until(() => requests.Count == 1);
+            Assert.False(requests[0].Audio);
+            workspace.TickPlayback();
+            workspace.TickPlayback();
+            var reached = (workspace.PlaybackPosition - At(10, 0)).TotalSeconds;
+
+            workspace.PlaybackAudioOn = true;
+
+            await Until(() => requests[^1].Audio);
+            window.Close();
+            Assert.True(reached >= 122);
+            Assert.Equal(reached, requests[^1].Offset, 3);
+        }
+        finally { NativeVideoDecoder.RunAsync = decode; }
     }
 }
