@@ -8,7 +8,7 @@ using Avalonia.VisualTree;
 using Gallenia.Device.UI.ViewModels;
 using Gallenia.Device.UI.Views.Storage;
 using Gallenia.Tests.Shell;
-using static Gallenia.Tests.Workspace.PlaybackTests;
+using static Gallenia.Tests.Playback.PlaybackTests;
 
 namespace Gallenia.Tests.Storage;
 

@@ -11,7 +11,7 @@ using Gallenia.Device.UI.ViewModels;
 using Gallenia.Device.UI.Views;
 using Gallenia.Tests.Shell;
 
-namespace Gallenia.Tests.Workspace;
+namespace Gallenia.Tests.Playback;
 
 public class PlaybackTests
 {

@@ -3,9 +3,9 @@ using Avalonia.Headless.XUnit;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
 using Gallenia.Tests.Shell;
-using static Gallenia.Tests.Workspace.PlaybackTests;
+using static Gallenia.Tests.Playback.PlaybackTests;
 
-namespace Gallenia.Tests.Workspace;
+namespace Gallenia.Tests.Playback;
 
 public class ExportTests
 {
