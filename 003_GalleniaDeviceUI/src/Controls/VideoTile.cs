@@ -157,6 +157,7 @@ public sealed class VideoTile : Control
         _frameView = view == default ? (1, 0, 0) : view;
         IsLive = frame is not null && !ended;
         InvalidateVisual();
+        if (ended) Ended?.Invoke(this, EventArgs.Empty);
     }
 
     protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)

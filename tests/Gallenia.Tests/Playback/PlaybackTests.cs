@@ -136,6 +136,24 @@ public class PlaybackTests
         Assert.True(workspace.PlaybackPlaying);
     }
 
+    // Issue 28: a host's engine (the viewer's) ends a recording with its ended frame, which goes on to the next one too.
+    [AvaloniaFact]
+    public async Task AnEnginesEndedFrameGoesOnToTheNextRecording()
+    {
+        var workspace = await OpenPlaybackAsync(Recorded([new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000),
+            new("/rec/1/b.mp4", At(10, 10), At(10, 20), 1000)]));
+        var window = new Window { Width = 1280, Height = 800, Content = new WorkspaceView { DataContext = workspace } };
+        window.Show();
+        workspace.TimelineSeek(At(10, 9));
+
+        window.GetVisualDescendants().OfType<Gallenia.Device.UI.Controls.VideoTile>().Single(t => t.Name == "PlaybackVideo")
+            .PresentBrowserFrame(null, true);
+
+        window.Close();
+        Assert.Equal("/rec/1/b.mp4", workspace.PlaybackFile);
+        Assert.True(workspace.PlaybackPlaying);
+    }
+
     [AvaloniaFact]
     public async Task ZoomingInHalvesTheWindowAroundThePlayheadInsideTheDay()
     {
