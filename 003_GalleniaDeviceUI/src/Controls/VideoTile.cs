@@ -237,8 +237,9 @@ public sealed class VideoTile : Control
         }
 
         if (shown && playback && PlaybackPlaying) StartPlayback(size);
-        else if (!playback || !PlaybackPlaying) StopPlayback();
-        if (_decoder is null && _playback is null) IsLive = false;
+        // A paused recording keeps its last picture.
+        else if (!playback || !PlaybackPlaying) StopPlayback(playback && _playbackKey?.StartsWith(PlaybackFile + '|') == true);
+        if (_decoder is null && _playback is null && _playbackBitmap is null) IsLive = false;
         InvalidateVisual();
     }
 
@@ -288,13 +289,11 @@ public sealed class VideoTile : Control
         _ = run(request, cts.Token);
     }
 
-    private void StopPlayback()
+    private void StopPlayback(bool keepPicture = false)
     {
-        if (_playback is null) return;
-        _playback.Cancel();
+        if (!keepPicture) (_playbackKey, _playbackBitmap) = (null, null);
+        _playback?.Cancel();
         _playback = null;
-        _playbackKey = null;
-        _playbackBitmap = null;
     }
 
     public override void Render(DrawingContext context)
