@@ -59,14 +59,14 @@ public static class VlcVideoLoop
             : new LibVLCSharp.Shared.Media(vlc, request.Source, file ? FromType.FromPath : FromType.FromLocation);
         // A recording's sound plays when the request asks for it, at 1× forward only (as the viewer's engine); live has none.
         if (!request.Audio || request.Reverse || request.Speed != 1) media.AddOption(":no-audio");
-        // Reverse seeks to the offset itself (StepBackAsync), so an offset past the file's end is not taken for its end,
-        // and reads the file with libavformat: libVLC's own MP4 reader starts a seek into a fragmented recording between
-        // key frames (grey pictures), libavformat at the key frame before it. It starts paused: a player paused and sought
-        // while libVLC was still handing its first pictures over from the start-up buffering kept one picture whatever
-        // the later seeks asked.
+        // Recordings are read with libavformat: libVLC's own MP4 reader starts a seek into a fragmented recording between
+        // key frames (grey pictures), libavformat at the key frame before it. Reverse seeks to the offset itself
+        // (StepBackAsync), so an offset past the file's end is not taken for its end. It starts paused: a player paused and
+        // sought while libVLC was still handing its first pictures over from the start-up buffering kept one picture
+        // whatever the later seeks asked.
         var reverse = request.Playback && request.Reverse;
+        if (request.Playback) media.AddOption(":demux=avformat");
         if (reverse) media.AddOption(":start-paused");
-        if (reverse) media.AddOption(":demux=avformat");
         else if (request.Playback && request.Offset > 0)
             media.AddOption(":start-time=" + request.Offset.ToString(System.Globalization.CultureInfo.InvariantCulture));
         using var frames = new Frames(request, transform is "90" or "270" or "transpose" or "antitranspose");
