@@ -136,6 +136,16 @@ public static class Loc
             return Digits(key[..at] + core + key[(at + trimmed.Length)..]);
         }
 
+        // Multi-line text: translate line by line, so no template's capture runs across lines.
+        if (key.Contains('\n'))
+        {
+            // Empty lines are kept, so the line count is unchanged.
+            var lines = key.Split('\n');
+            for (var i = 0; i < lines.Length; i++)
+                if (lines[i].Length > 0) lines[i] = T(lines[i]);
+            return Digits(string.Join("\n", lines));
+        }
+
         foreach (var (pattern, template) in _templates)
         {
             // Templates are ordered longest pattern first by Load, so the most specific one wins.
@@ -146,16 +156,6 @@ public static class Loc
             // T("x") replaces {0} in the template.
             for (var i = 1; i < m.Groups.Count; i++) result = result.Replace("{" + (i - 1) + "}", T(m.Groups[i].Value));
             return Digits(result);
-        }
-
-        // Multi-line text: translate line by line.
-        if (key.Contains('\n'))
-        {
-            // Empty lines are kept, so the line count is unchanged.
-            var lines = key.Split('\n');
-            for (var i = 0; i < lines.Length; i++)
-                if (lines[i].Length > 0) lines[i] = T(lines[i]);
-            return Digits(string.Join("\n", lines));
         }
 
         // Other longer runs: translate the known constants as units inside the run.

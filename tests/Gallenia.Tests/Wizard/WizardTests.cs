@@ -199,4 +199,35 @@ public sealed class WizardTests
             await shell.Workspace!.SelectLanguageCommand.ExecuteAsync("fa");
         }
     }
+
+    // Issue 29, item 1: a storage-log row of an unavailable disk with an open outage and a lost range reads whole in
+    // English and Arabic, each of its lines translated on its own.
+    [AvaloniaFact]
+    public async Task TheStorageLogRowsReadWholeInEachLanguage()
+    {
+        var agent = FakeAgent.Empty();
+        var start = new DateTimeOffset(2025, 3, 1, 10, 0, 0, TimeSpan.Zero);
+        var disk = new RecordingDisk("v1", "Disk", "S1", 2L << 30, 1L << 30, false);
+        var lost = new StorageRange(Guid.NewGuid(), start, start.AddMinutes(5));
+        agent.Json("GET api/storage/incidents", Json(new StorageIncidentPage(1, 1, 8, [new("i1", disk, start, null, "gone", [lost], [])])));
+        var workspace = agent.Workspace();
+        async Task<string> Row(string language)
+        {
+            Loc.Set(language);
+            await workspace.LoadStorageIncidentsAsync();
+            return new TextBlock { Text = workspace.StorageIncidentRows.Single() }.Text!;
+        }
+        string Date(DateTimeOffset at) => at.LocalDateTime.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+        try
+        {
+            Assert.Equal($"Disk / S1, 2 GB, 1 free, unavailable\nOutage/fault: from {Date(start)}, ongoing"
+                + $"\nLost footage: Deleted camera, from {Date(start)} to {Date(lost.End)}", await Row("en"));
+            Assert.Equal($"Disk / S1، ٢ غيغابايت، ١ متاح، غير متاح\nانقطاع/عطل: من {Date(start)}، مستمر"
+                + $"\nالصور المفقودة: كاميرا محذوفة، من {Date(start)} إلى {Date(lost.End)}", await Row("ar"));
+        }
+        finally
+        {
+            Loc.Set("fa");
+        }
+    }
 }
