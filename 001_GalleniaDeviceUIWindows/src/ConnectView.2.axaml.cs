@@ -68,7 +68,7 @@ public sealed partial class ConnectView : UserControl
 
             // Auto-connect needs a remembered server, a username, and the field its method uses:
             // the serial for "serial", otherwise the address.
-            if (autoConnect && remembered != null && last.Username.Length > 0 &&
+            if (autoConnect && remembered != null && last != null && last.Username.Length > 0 &&
                 (last.Method == "serial" ? last.Serial : last.Address).Length > 0)
             {
                 Dispatcher.UIThread.Post(() => ConnectAsync(), DispatcherPriority.Background);
