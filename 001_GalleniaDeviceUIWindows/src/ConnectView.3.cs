@@ -45,8 +45,8 @@ public sealed partial class ConnectView : UserControl
     {
         _errorKey = key; _errorMessage = message;
         foreach (var box in new[] { ServerBox, SerialBox, UserBox, PasswordBox }) box.Classes.Set("invalid", false);
-        // An explicit message wins over the key and is localized with Loc.T.
-        var text = message is not null ? Loc.T(message) : key is null ? null : ViewerText.Get(key);
+        // A non-empty message wins over the key and is localized with Loc.T.
+        var text = !string.IsNullOrEmpty(message) ? Loc.T(message) : key is null ? null : ViewerText.Get(key);
         var has = !string.IsNullOrEmpty(text);
         if (has && FieldFor(key) is { } field) field.Classes.Set("invalid", true);
         MessageRow.Classes.Set("error", has); MessageIcon.IsVisible = has;
