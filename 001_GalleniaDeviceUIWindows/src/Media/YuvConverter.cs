@@ -29,8 +29,8 @@ internal static class YuvConverter
 
     private static byte[] BuildClip()
     {
-        // Indices cover sums of −512..1023 after the shift. Limited range reaches −277 (blue, Y=0,
-        // U=0) and 534 (blue, Y=255, U=255), so every clip[r >> 8] stays in bounds.
+        // Indices cover sums of −512..1023 after the shift. Limited range reaches −289 (blue, Y=0,
+        // U=0) and 547 (blue, Y=255, U=255), so every clip[r >> 8] stays in bounds.
         var clip = new byte[ClipOffset + 512 + ClipOffset];
         for (var i = 0; i < clip.Length; i++) clip[i] = (byte)Math.Clamp(i - ClipOffset, 0, 255);
         return clip;
@@ -49,19 +49,19 @@ internal static class YuvConverter
                 {
                     // full range
                     Y[i] = (i << 8) + 128;
-                    Rv[i] = 359 * c;
-                    Gu[i] = 88 * c;
-                    Gv[i] = 183 * c;
-                    Bu[i] = 454 * c;
+                    Rv[i] = 403 * c;
+                    Gu[i] = 48 * c;
+                    Gv[i] = 120 * c;
+                    Bu[i] = 475 * c;
                 }
                 else
                 {
                     // limited range
                     Y[i] = 298 * (i - 16) + 128;
-                    Rv[i] = 409 * c;
-                    Gu[i] = 100 * c;
-                    Gv[i] = 208 * c;
-                    Bu[i] = 516 * c;
+                    Rv[i] = 459 * c;
+                    Gu[i] = 55 * c;
+                    Gv[i] = 136 * c;
+                    Bu[i] = 541 * c;
                 }
             }
         }
@@ -93,8 +93,8 @@ internal static class YuvConverter
         // The offset folds the limited table's luma into one multiply-add: 298·(i−16)+128 = 298·i
         // − 4640. Full range is 256·i + 128, the same as (i << 8) + 128 in the table.
         var (ya, offset, rv, gu, gv, bu) = fullRange
-            ? (256, 128, 359, 88, 183, 454)
-            : (298, -4640, 409, 100, 208, 516);
+            ? (256, 128, 403, 48, 120, 475)
+            : (298, -4640, 459, 55, 136, 541);
 
         var y298 = Vector256.Create(ya);
         var vOffset = Vector256.Create(offset);
