@@ -40,7 +40,7 @@ public sealed record RecoveryChallengeResponse(string Challenge, DateTimeOffset 
 public sealed record RecoveryResetRequest(string Challenge, string RecoveryKey, string Username, string NewPassword);
 public sealed record OnlineRecoveryRequest(string Challenge);
 public sealed record OnlineRecoveryCloudRequest(string ApiBaseUrl, string Email, string Password);
-public sealed record OnlineRecoveryCloudResponse(string Token, DateTimeOffset ExpiresAtUtc, IReadOnlyList<UsbPartition> Users);
+public sealed record OnlineRecoveryCloudResponse(string Token, DateTimeOffset ExpiresAtUtc, IReadOnlyList<UserInfo> Users);
 public sealed record OnlineRecoveryResponse(string Message, IReadOnlyList<UserInfo> Users);
 public sealed record ApiMessage(string Message);
 
