@@ -437,6 +437,7 @@ public sealed record CameraInfo(
     /// Overload without an address; it passes an empty string for Ip, not null, so Ip is never null
     /// on instances built here.
     /// </summary>
+    [JsonConstructor]
     public CameraInfo(
         Guid Id,
         bool Enabled,
