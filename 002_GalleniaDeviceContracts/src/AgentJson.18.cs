@@ -2,7 +2,6 @@ using System.Text.Json.Serialization;
 
 namespace Gallenia.Device.Contracts;
 
-[JsonSourceGenerationOptions(PropertyNamingPolicy = JsonKnownNamingPolicy.CamelCase)]
 [JsonSerializable(typeof(List<DiskInfo>))]
 [JsonSerializable(typeof(PrepareDisksRequest))]
 [JsonSerializable(typeof(DiskIdentity))]
