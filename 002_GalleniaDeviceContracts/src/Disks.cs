@@ -140,12 +140,14 @@ public class DiskInfo
         var serial = (serialToMatch ?? "").Trim();
 
         // Every condition must hold: a non-empty serial equal to Serial ignoring case, so "wd-01"
-        // matches "WD-01"; an internal disk; and a role other than System. An external disk fails
+        // matches "WD-01"; an internal disk; and a role other than System or Unknown. An external disk fails
         // whatever its serial.
         return serial.Length > 0
             && string.Equals(serial, Serial, StringComparison.OrdinalIgnoreCase)
+            && !string.Equals(Serial, "unknown", StringComparison.OrdinalIgnoreCase)
             && !IsExternal
-            && Role != DiskRole.System;
+            && Role != DiskRole.System
+            && Role != DiskRole.Unknown;
     }
 }
 
