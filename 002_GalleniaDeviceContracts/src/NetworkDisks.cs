@@ -238,7 +238,7 @@ public class CompleteSetupRequest
     public string InstallerUsername { get; set; } = "installer";
     public string InstallerPassword { get; set; } = "";
     public string AdminUsername { get; set; } = "admin";
-    public string AdminPassword { get; set; } = "admin";
+    public string AdminPassword { get; set; } = "";
     public string AdminEmail { get; set; } = "";
     public string DeviceName { get; set; } = "";
     /// <summary>
@@ -632,9 +632,9 @@ public record CloudPlan(
 public class CloudCameraUsage
 {
     public Guid CameraId { get; set; }
-    public int FreeBytes { get; set; }
-    public int ExtraBytes { get; set; }
-    public int UsedBytes { get; set; }
+    public long FreeBytes { get; set; }
+    public long ExtraBytes { get; set; }
+    public long UsedBytes { get; set; }
     public int Headroom { get; set; }
     public bool Background { get; set; }
 }
@@ -1359,8 +1359,8 @@ public class RecordingDisk
     public string Device { get; set; } = "";
     public string Model { get; set; } = "";
     public string Serial { get; set; } = "";
-    public int DriveBytes { get; set; }
-    public int UsableBytes { get; set; }
+    public long DriveBytes { get; set; }
+    public long UsableBytes { get; set; }
     public int State { get; set; }
     public bool RequiresFormat { get; set; }
     public bool Removed { get; set; }
@@ -1600,7 +1600,7 @@ public class SavedLiveView
 }
 public class ConnectedPhonesResponse
 {
-    [JsonPropertyName("")]
+    [JsonPropertyName("connectedPhones")]
     public List<PhonePairing> ConnectedPhones { get; set; } = [];
     public bool LoggingEnabled { get; set; }
 }
