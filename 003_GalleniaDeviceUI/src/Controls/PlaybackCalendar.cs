@@ -275,10 +275,11 @@ public sealed class PlaybackCalendar : Control
     {
         base.OnGotFocus(e);
         var first = CalendarText.FirstOfMonth(Month);
-        if (_focus == null)
+        if (_focus is not { } f || CalendarText.FirstOfMonth(f) != first)
         {
-            // Focus is seeded only when no focus position exists yet. It prefers the selection if
-            // it is in the shown month, then today if it is in that month, else the 1st.
+            // Focus is seeded when no focus position exists yet or it lies outside the shown month.
+            // It prefers the selection if it is in the shown month, then today if it is in that
+            // month, else the 1st.
             var seed = SelectedDate is { } s && CalendarText.FirstOfMonth(s) == first
                 ? s
                 : Today >= first && Today < CalendarText.AddMonths(first, 1) ? Today : first;
