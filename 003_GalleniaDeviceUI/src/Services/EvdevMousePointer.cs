@@ -153,7 +153,7 @@ public static class EvdevMousePointer
         {
             // Drops pointer events from any other mouse only while a reader is open and evdev
             // input is under 1.5 s old. Events from Device and all non-pointer events pass.
-            if (Volatile.Read(ref _active) > 0 &&
+            if (!_broken && Volatile.Read(ref _active) > 0 &&
                 Environment.TickCount64 - Interlocked.Read(ref _lastRelativeInput) < BackendQuietMs &&
                 args is RawPointerEventArgs &&
                 DeviceOf(args) is IMouseDevice mouse && !ReferenceEquals(mouse, Device)) return;
