@@ -423,11 +423,13 @@ public sealed partial class AlarmsViewModel : ObservableObject
         if ( _applying )
             return;
 
+        // Run drops the action while another one runs, so the switch must go back then too.
+        var dropped = Busy;
         await Run( ct => SaveList(
             Alarms.Select( a => a == row ? a.Rule with { Enabled = enabled } : a.Rule ), Zones, ct ),
             enabled ? "هشدار روشن شد." : "هشدار خاموش شد." );
 
-        if ( Error is not null )        // Put the toggle back where the device still says it is.
+        if ( dropped || Error is not null )        // Put the toggle back where the device still says it is.
         {
             _applying = true;
             // Set under _applying so restoring the switch does not start another save.
