@@ -30,7 +30,7 @@ public sealed class ExportJobRow : ObservableObject
     // Only a copy already in this machine's browser storage has
     // something to read there; everywhere else the same ticket is a
     // standard download with a folder to name.
-    public bool CanDownload => UiPlatform.IsBrowser && Job.State == "done";
+    public bool CanDownload => UiPlatform.IsBrowser && Job.State == "done" && Job.Destinations.Any(d => d.Kind == "download");
 
     public bool CanSaveToComputer =>
         UiPlatform.Current.DownloadFolder is not null
