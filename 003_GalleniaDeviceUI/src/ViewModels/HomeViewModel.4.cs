@@ -25,12 +25,13 @@ public sealed partial class HomeViewModel : PageViewModel
                 (string? Key, MotionEvent E)[] results;
                 if (Sources is { Count: > 0 } sources)
                 {
+                    var cloudTurn = ++_overlayTick % 2 == 0;
                     var batches = await Task.WhenAll(sources
                         .Select(source => (source, channels: DisplayedChannels
                             .Where(c => LiveChannels.Slot(c) == source.Slot)
                             .Select(LiveChannels.Device).ToArray()))
                         .Where(r => r.channels.Length > 0 && r.source.State == LiveSourceState.Online
-                                    && (r.source.Route != "cloud" || ++_overlayTick % 2 == 0))
+                                    && (r.source.Route != "cloud" || cloudTurn))
                         .Select(async r =>
                         {
                             try
