@@ -71,6 +71,7 @@ public sealed partial class HomeViewModel : PageViewModel
         var next = width;
         foreach (var tile in added.OrderBy(t => t.Channel))
         {
+            if (keep.ContainsValue(tile.CameraId)) continue;
             // Newcomers take the lowest free slots in channel order, then go past the wall. With
             // width 6, free slots [2] and three newcomers, they land on 2, 6 and 7.
             var i = vacant.Count > 0 ? vacant[0] : next++;
