@@ -98,6 +98,8 @@ public sealed partial class LiveStreamingViewModel : ObservableObject
             catch (OperationCanceledException) { break; }
             try
             {
+                // A full load that ended with a notice is retried before statuses are polled.
+                if (HasNotice && Available) { await LoadAsync(ct); continue; }
                 // Statuses whose id matches no card are ignored; they show up after the next full
                 // load rebuilds the roster.
                 foreach (var status in await _agent.GetStreamStatusAsync(ct))
