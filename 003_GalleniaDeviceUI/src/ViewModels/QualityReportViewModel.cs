@@ -242,9 +242,8 @@ public sealed partial class QualityReportViewModel : ObservableObject
     public void Apply(QualityReport r)
     {
         _last = r;
-        // Cameras not graded "down" are assumed to carry LatencyMs. A null here throws and is
-        // reported as a failed fetch.
-        var live = r.Cameras.Where(c => c.Grade != "down").ToArray();
+        // Only cameras not graded "down" that carry LatencyMs count; unmeasured ones are left out.
+        var live = r.Cameras.Where(c => c.Grade != "down" && c.LatencyMs is not null).ToArray();
         if (live.Length > 0)
         {
             Latency = Number(live.Average(c => c.LatencyMs!.Value));
