@@ -12,8 +12,13 @@ namespace Gallenia.Device.UI.ViewModels;
 
 public sealed partial class WorkspaceViewModel : PageViewModel
 {
+    // Set just before a seek that must leave playback paused; read and cleared by that seek.
+    private bool _skipKeepsPaused;
+
     public async void TimelineSeek(DateTimeOffset position)
     {
+        var keepPaused = _skipKeepsPaused;
+        _skipKeepsPaused = false;
         if (QuickPlaybackRange is { } quickSeek)
         {
             if (position >= quickSeek.End) { PlaybackPlaying = false; return; }
@@ -74,7 +79,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         PlaybackFile = segment.File;
         PlaybackOffset = Math.Max(0, (position - segment.Start).TotalSeconds);
         PlaybackPosition = position;
-        PlaybackPlaying = true;
+        PlaybackPlaying = !keepPaused;
         UpdatePlaybackLabel();
     }
 
@@ -218,6 +223,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
                 : clock.Where(s => s.Start > target).Select(s => s.Start)
                     .DefaultIfEmpty(clock.Max(s => s.End).AddSeconds(-1)).Min();
         var resume = PlaybackPlaying;
+        _skipKeepsPaused = !resume;
         TimelineSeek(target);
         // If the skip was made while paused, playback is switched off again after the seek.
         if (!resume) PlaybackPlaying = false;
