@@ -171,15 +171,16 @@ public sealed partial class WorkspaceViewModel : PageViewModel
             // loop.
             foreach (var removed in AlertHistory.Where(r => history.All(h => h.Id != r.Item.Id)).ToArray())
                 AlertHistory.Remove(removed);
-            // New or changed items are inserted at index 0 in reverse order, so they end up in the
-            // history's order.
+            // New items are inserted at index 0 in reverse order, so they end up in the history's
+            // order. Changed items are replaced at their current position.
             foreach (var item in Enumerable.Reverse(history))
             {
                 var existing = AlertHistory.FirstOrDefault(r => r.Item.Id == item.Id);
                 // An unchanged row is left in place, so its photo and bound state are kept.
                 if (existing is not null && existing.Item == item) continue;
-                if (existing is not null) AlertHistory.Remove(existing);
-                AlertHistory.Insert(0, new(item) { Photo = _alertPhotos.GetValueOrDefault(item.Id) });
+                var fresh = new AlertHistoryRow(item) { Photo = _alertPhotos.GetValueOrDefault(item.Id) };
+                if (existing is not null) AlertHistory[AlertHistory.IndexOf(existing)] = fresh;
+                else AlertHistory.Insert(0, fresh);
             }
             OnPropertyChanged(nameof(NoAlertHistory));
             _ = LoadAlertPhotosAsync();
