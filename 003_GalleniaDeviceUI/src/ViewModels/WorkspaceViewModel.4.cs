@@ -72,8 +72,9 @@ public sealed partial class WorkspaceViewModel : PageViewModel
                 var visible = new FolderChoice(g.Id, g.Name, level, HasChildren: hasChildren, Expanded: hasChildren && !_collapsedGroups.Contains(g.Id));
                 FolderChoices.Add(new FolderChoice(g.Id, g.Name, level, HasChildren: hasChildren));
                 if (expanded) FolderTree.Add(visible);
-                // Children are only walked under an expanded, non-collapsed parent.
-                if (expanded && hasChildren && !_collapsedGroups.Contains(g.Id)) add(g.Id, level + 1, true);
+                // Children are always walked for the pickers, but shown in the tree only under an
+                // expanded, non-collapsed parent.
+                if (hasChildren) add(g.Id, level + 1, expanded && !_collapsedGroups.Contains(g.Id));
             }
         }
         add(null, 0, true);
