@@ -317,7 +317,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     private void ApplyMelbelia(MelbeliaSettings s)
     {
         MelbeliaToken = ""; MelbeliaHasToken = s.HasToken;
-        MelbeliaChatId = ""; MelbeliaBaseUrl = "";
+        MelbeliaChatId = ""; MelbeliaBaseUrl = s.BaseUrl ?? "";
         MelbeliaBotLabel = s.BotUsername is { Length: > 0 } bot ? Bidi.Ltr("@" + bot) : "ربات بررسی نشده";
         // Keep chat titles already known here; names the agent returns take precedence.
         var names = MelbeliaRecipients.Where(r => !r.Placeholder).ToDictionary(r => r.ChatId, r => r.Name);
@@ -346,7 +346,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         // A blank token field is sent as null, and ApplyMelbelia leaves the field blank. The limit
         // goes back in bytes, so 50 becomes 50_000_000.
         var settings = await Agent.SaveMelbeliaAsync(new MelbeliaSettings(
-            string.IsNullOrWhiteSpace(MelbeliaToken) ? null : MelbeliaToken, "", "", MelbeliaSendExports, false, maxMb * 1_000_000, false, true, true, true)
+            string.IsNullOrWhiteSpace(MelbeliaToken) ? null : MelbeliaToken, "", MelbeliaBaseUrl, MelbeliaSendExports, MelbeliaAlerts, maxMb * 1_000_000, false, MelbeliaKnown, MelbeliaUnknown, MelbeliaPlate)
         {
             Recipients = MelbeliaRecipients.Where(r => r.Selected).Select(r => r.ChatId).ToArray(),
             // Only what this machine actually knows. A recipient carried over without a title
