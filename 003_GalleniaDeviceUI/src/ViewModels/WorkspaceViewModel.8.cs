@@ -180,6 +180,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         CameraModelChoice = null;
         CameraModelCustom = "";
         CameraModelSearch = "";
+        _modelSearch?.Cancel();
         CameraModelResults.Clear();
         _modelHasMore = false;
     }
