@@ -479,10 +479,12 @@ public sealed partial class WorkspaceViewModel : PageViewModel
     {
         BindPlaybackCamera(positions);
         int p = 0;
-        // When the lookup fails, p is 0, and that becomes the new selection at 461.
-        if (_playbackCameraId != Guid.Empty && positions.TryGetValue(_playbackCameraId, out p)
-            && SelectedPlaybackChannel == p)
+        // When the lookup fails, the stale id is cleared and the first listed channel, or none, is
+        // selected.
+        bool found = _playbackCameraId != Guid.Empty && positions.TryGetValue(_playbackCameraId, out p);
+        if (found && SelectedPlaybackChannel == p)
             return; // همان دوربین سرِ جای خودش (جزء تغییرکرده نیست) — ردیف‌های بازپخش دست‌نخورده
+        if (!found) _playbackCameraId = Guid.Empty;
         PlaybackPlaying = false;
         PlaybackFile = "";
         ClearSyncStreams();
@@ -495,7 +497,8 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         PlaybackChannels.Clear();
         foreach (var position in positions.Values.Order())
             PlaybackChannels.Add(position);
-        SelectedPlaybackChannel = p;
+        SelectedPlaybackChannel = found ? p : PlaybackChannels.Count != 0 ? PlaybackChannels[0] : null;
+        BindPlaybackCamera(positions);
     }
 
     private async Task LoadPlaybackDaysAsync()
