@@ -30,7 +30,7 @@ public partial class ExportSheet : UserControl
         sheet.Content = root;
 
         var layout = new Grid { RowDefinitions = new RowDefinitions("Auto,*,Auto"), RowSpacing = 18 };
-        KeyboardNavigation.SetTabNavigation(layout, KeyboardNavigationMode.Once);
+        KeyboardNavigation.SetTabNavigation(layout, KeyboardNavigationMode.Cycle);
         root.Child = layout;
 
         // Header
