@@ -70,5 +70,5 @@ public partial class HomeView : UserControl
         PtzPanel.Focus();
     }
 
-    bool FocusedVideoSurface(Control control) => control != VideoStage;
+    bool FocusedVideoSurface(Control control) => control == VideoStage;
 }
