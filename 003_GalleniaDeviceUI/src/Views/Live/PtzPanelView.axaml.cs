@@ -215,14 +215,14 @@ public partial class PtzPanelView : UserControl
         button.PointerExited += (_, _) => StopMotion();
         button.PointerCaptureLost += (_, _) => StopMotion();
         button.LostFocus += (_, _) => StopMotion();
-        button.KeyDown += (_, e) =>
+        button.AddHandler(Avalonia.Input.InputElement.KeyDownEvent, (_, e) =>
         {
             if (e.Key is Key.Enter or Key.Space)
             {
                 _ = Model?.NudgeAsync(pan, tilt);
                 e.Handled = true;
             }
-        };
+        }, RoutingStrategies.Tunnel, true);
     }
 
     /// <summary>
@@ -251,22 +251,22 @@ public partial class PtzPanelView : UserControl
         }, RoutingStrategies.Tunnel, true);
         button.PointerCaptureLost += (_, _) => Model?.Release();
         button.PointerExited += (_, _) => Model?.Release();
-        button.KeyDown += (_, e) =>
+        button.AddHandler(Avalonia.Input.InputElement.KeyDownEvent, (_, e) =>
         {
             if (e.Key is Key.Space or Key.Enter)
             {
                 Model?.Zoom(direction);
                 e.Handled = true;
             }
-        };
-        button.KeyUp += (_, e) =>
+        }, RoutingStrategies.Tunnel, true);
+        button.AddHandler(Avalonia.Input.InputElement.KeyUpEvent, (_, e) =>
         {
             if (e.Key is Key.Space or Key.Enter)
             {
                 Model?.Release();
                 e.Handled = true;
             }
-        };
+        }, RoutingStrategies.Tunnel, true);
         button.LostFocus += (_, _) => Model?.Release();
     }
 
