@@ -62,7 +62,7 @@ namespace Gallenia.Device.UI.Views
                 Padding = new Thickness(10, 6, 10, 6)
             };
             button.Classes.Add("subtle");
-            button.Bind(InputElement.IsEnabledProperty, new Binding("IsBusy"));
+            button.Bind(InputElement.IsEnabledProperty, new Binding("!IsBusy"));
             // The button's own DataContext is the process item, so the command is read from the
             // element named MainRoot, resolved through this view's name scope.
             button.Bind(Button.CommandProperty, new Binding("DataContext.RestartShellCommand")
