@@ -52,10 +52,11 @@ public partial class BandwidthMonitorView : UserControl
         // A Panel takes the size of its largest child. This fixed 160x90 box, scaled uniformly,
         // keeps the snapshot area at 16:9 for any tile width: 240 wide gives 135 tall, whether or
         // not an image is present.
+        var frame = new Border { Width = 160, Height = 90 };
         shotPanel.Children.Add(new Viewbox
         {
             Stretch = Stretch.Uniform,
-            Child = new Border { Width = 160, Height = 90 },
+            Child = frame,
         });
 
         // UniformToFill crops a snapshot of another aspect ratio instead of letterboxing it inside
@@ -63,7 +64,7 @@ public partial class BandwidthMonitorView : UserControl
         var snapshot = new Image { Stretch = Stretch.UniformToFill };
         snapshot.Bind(Image.SourceProperty, new Binding("Snapshot"));
         snapshot.Bind(Visual.IsVisibleProperty, new Binding("HasSnapshot"));
-        shotPanel.Children.Add(snapshot);
+        frame.Child = snapshot;
 
         var placeholder = new Symbol
         {
