@@ -73,7 +73,7 @@ public sealed partial class NetworkView : UserControl
 
         var header = new Grid
         {
-            ColumnDefinitions = new ColumnDefinitions("*,Auto"),
+            ColumnDefinitions = new ColumnDefinitions("*,Auto,Auto"),
             ColumnSpacing = 6
         };
         Grid.SetColumn(header, 1);
@@ -101,9 +101,8 @@ public sealed partial class NetworkView : UserControl
         header.Children.Add(connectedChip);
 
         var savedChip = new Border { Padding = new Thickness(6, 1, 6, 1) };
-        // Shares the header's second column with the connected chip, so if IsConnected and IsSaved
-        // are both true the two chips are drawn in the same cell.
-        Grid.SetColumn(savedChip, 1);
+        // Sits in the header's third column, beside the connected chip, so both can show at once.
+        Grid.SetColumn(savedChip, 2);
         savedChip.Classes.Add("chip");
         savedChip.Bind(Visual.IsVisibleProperty, new Binding("IsSaved"));
         // The zero-width non-joiner keeps the two Persian words visually separate without
