@@ -38,7 +38,7 @@ public sealed class DisplaySettings
         if (role == DisplayRole.Main)
             foreach (string other in _ports.Where(p => p.Value.Role == DisplayRole.Main && p.Key != port)
                 .Select(p => p.Key).ToArray())
-                _ports[other] = (DisplayRole.Auto, 0);
+                _ports.Remove(other);
         // Re-pinning a wall keeps its existing number.
         int number = role == DisplayRole.Wall ? NumberOf(port) : 0;
         if (role == DisplayRole.Wall && number == 0)
