@@ -210,6 +210,7 @@ internal sealed class WallOutput : IDisposable
 
         var badge = scene.Badge;
         bool badgeChanged = fromScratch;
+        List<(int Left, int Top, int Width, int Height)>? badgeRects = null;
         for (int i = 0; i < scene.Tiles.Length; i++)
         {
             var tile = scene.Tiles[i];
@@ -272,16 +273,19 @@ internal sealed class WallOutput : IDisposable
             state.Serials[i] = serial;
             changed = true;
             // This is a half-open overlap test. A redrawn tile under the badge has painted over
-            // part of it, so the badge must be drawn again.
+            // part of it, so the badge must be drawn again within that tile.
             if (badge is not null
                 && left < scene.BadgeX + badge.Width && scene.BadgeX < left + clippedWidth
                 && top < scene.BadgeY + badge.Height && scene.BadgeY < top + clippedHeight)
-                badgeChanged = true;
+                (badgeRects ??= new()).Add((left, top, clippedWidth, clippedHeight));
         }
 
         // The badge goes last so it stays above every tile.
         if (badge is not null && badgeChanged)
             Blend(badge, target, stride, width, height, scene.BadgeX, scene.BadgeY);
+        else if (badge is not null && badgeRects is not null)
+            foreach (var rect in badgeRects)
+                Blend(badge, (byte*)((IntPtr)target + rect.Top * stride + rect.Left * 4), stride, rect.Width, rect.Height, scene.BadgeX - rect.Left, scene.BadgeY - rect.Top);
 
         return changed;
     }
