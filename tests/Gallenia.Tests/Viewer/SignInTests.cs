@@ -3,6 +3,10 @@ using System.Net.Security;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using Gallenia.Tests.Shell;
 using Gallenia.Device.UI.Windows;
 
 namespace Gallenia.Tests.Viewer;
@@ -73,6 +77,7 @@ internal sealed class LoopbackDevice : IDisposable
                 {
                     "/api/auth/login" when body.ToString().Contains("\"password\":\"right\"") =>
                         (200, "{\"token\":\"t-1\",\"username\":\"admin\",\"role\":\"admin\",\"channels\":[]}"),
+                    "/api/auth/login" when body.ToString().Contains("\"password\":\"silent\"") => (401, "{}"),
                     "/api/auth/login" => (401, "{\"message\":\"wrong password\"}"),
                     "/api/system" => (200, "{\"deviceSerial\":\"PTK-AB12CD34EF\"}"),
                     "/api/cameras" => (200, Cameras),
@@ -129,6 +134,24 @@ public class SignInTests
         var outcome = await changed.SignInAsync("admin", "right", CancellationToken.None);
         Assert.Equal(ViewerConnection.Failure.ChangedKey, outcome.Failure);
         Assert.NotEqual(ViewerStore.ReadPin(server!.Display), changed.Tls.PresentedPin);
+    }
+
+    // A device that refuses the password without a message: the form still says the password was refused.
+    [AvaloniaFact]
+    public async Task ARefusalWithoutAMessageShowsThePasswordError()
+    {
+        using var device = new LoopbackDevice();
+        var view = new ConnectView(new ViewerPlatform(), ConnectMode.Connect);
+        var window = new Window { Content = view };
+        window.Show();
+        view.TabIp.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+        view.ServerBox.Text = $"localhost:{device.Port}";
+        view.UserBox.Text = "admin";
+        view.PasswordBox.Text = "silent";
+        view.ConnectButton.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+        await DeviceUi.Until(() => view.MessageText.Text == ViewerText.Get("err.password"));
+        Assert.Contains("invalid", view.PasswordBox.Classes);
+        window.Close();
     }
 
     [Theory]
