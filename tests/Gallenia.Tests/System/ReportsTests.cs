@@ -27,4 +27,19 @@ public class ReportsTests
         Assert.True(opened);
         Assert.Empty(agent.Calls);
     }
+
+    // Job 33: a connected camera not yet measured carries no latency; the report still shows the measured ones.
+    [AvaloniaFact]
+    public void AnUnmeasuredCameraLeavesTheReportShown()
+    {
+        var vm = new QualityReportViewModel(Client(new FakeAgent()), () => true);
+        var now = DateTimeOffset.UtcNow;
+        QualityCamera Camera(int channel, double? latency) =>
+            new(channel, Guid.NewGuid(), $"Cam {channel}", null, "", true, latency, null, null, 0, 0, 0, 100, 0, []);
+
+        vm.Apply(new QualityReport(now, "1h", now.AddHours(-1), now, 60, now, [Camera(1, 20), Camera(2, null)]));
+
+        Assert.Contains("Cam 1", vm.LatencyNote);
+        Assert.Equal(2, vm.Rows.Count);
+    }
 }
