@@ -68,4 +68,18 @@ public class StreamingTests
         Assert.Empty(saved);
         Assert.False(agent.Called("POST"));
     }
+
+    [AvaloniaFact]
+    public async Task AFailedFirstLoadIsRetried()
+    {
+        var (vm, agent, _) = Page();
+        var streams = agent.Routes["GET api/streams"];
+        var failures = 1;
+        agent.Routes["GET api/streams"] = r => failures-- > 0 ? FakeAgent.Reply(System.Net.HttpStatusCode.ServiceUnavailable, """{"message":"busy"}""") : streams(r);
+
+        vm.SetActive(true);
+        await DeviceUi.Until(() => vm.HasNotice);
+        await DeviceUi.Until(() => !vm.HasNotice);
+        vm.SetActive(false);
+    }
 }
