@@ -87,6 +87,25 @@ public sealed class AlarmsTests
         Assert.True(alarms.Alarms[0].Enabled);
     }
 
+    [Fact]
+    public async Task AToggleWhileArmingGoesBackToTheDeviceState()
+    {
+        using var arming = new ManualResetEventSlim();
+        var agent = Agent(new AlarmSettings { Saved = true, Alarms = [new AlarmRule("a1", "شب", Enabled: true)] });
+        agent.Routes["POST api/alarms/arm"] = _ => { arming.Wait(); return FakeAgent.Reply(HttpStatusCode.OK, """{"armed":true,"available":true}"""); };
+        var alarms = Alarms(agent, ["alarm"]);
+        await alarms.LoadAsync(CancellationToken.None);
+
+        var arm = Task.Run(() => alarms.ToggleArmCommand.ExecuteAsync(null));
+        for (var i = 0; i < 200 && !alarms.Busy; i++) await Task.Delay(10);
+        alarms.Alarms[0].Enabled = false;
+        arming.Set();
+        await arm;
+
+        Assert.False(agent.Called("PUT api/alarms"));
+        Assert.True(alarms.Alarms[0].Enabled);
+    }
+
     [AvaloniaFact]
     public async Task TheListAndTheEditorAreBuiltOnThePage()
     {
