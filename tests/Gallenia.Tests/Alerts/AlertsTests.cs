@@ -35,4 +35,21 @@ public sealed class AlertsTests
         Assert.True(acknowledged);
         Assert.False(workspace.AlertHistory.Single(r => r.Item.Id == "h1").CanAcknowledge);
     }
+
+    // The bot's alert choices and base URL, which the form does not show, go back as the agent holds them.
+    [AvaloniaFact]
+    public async Task SavingTheBotSettingsKeepsTheAlertChoicesAndBaseUrlTheAgentHolds()
+    {
+        var agent = new FakeAgent();
+        agent.Json("PUT api/melbelia", JsonSerializer.Serialize(
+            new MelbeliaSettings("", "", "https://bot.example", true, true, 50_000_000, true, false, true, false), AgentJson.Default.MelbeliaSettings));
+        var workspace = agent.Workspace();
+
+        await workspace.SaveMelbeliaCommand.ExecuteAsync(null);
+        await workspace.SaveMelbeliaCommand.ExecuteAsync(null);
+
+        var sent = JsonSerializer.Deserialize(agent.Sent("PUT api/melbelia"), AgentJson.Default.MelbeliaSettings)!;
+        Assert.Equal(("https://bot.example", true, false, true, false),
+            (sent.BaseUrl, sent.SendAnalyticsAlerts, sent.KnownPerson, sent.UnknownFace, sent.Plate));
+    }
 }
