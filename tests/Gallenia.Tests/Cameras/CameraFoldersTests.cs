@@ -27,6 +27,25 @@ public class CameraFoldersTests
         Assert.False(workspace.FolderMoveOpen);
     }
 
+    // A collapsed folder hides its subfolders in the tree only; the move and parent pickers still offer them.
+    [AvaloniaFact]
+    public async Task ACollapsedFolderKeepsItsSubfoldersInThePickers()
+    {
+        var agent = FakeAgent.Empty();
+        agent.Json("GET api/cameras", FakeAgent.Cameras(1));
+        agent.Json("GET api/camera-groups", """
+            [{"id":"00000000-0000-0000-0000-0000000000aa","name":"Yard"},
+             {"id":"00000000-0000-0000-0000-0000000000bb","name":"Gate","parentId":"00000000-0000-0000-0000-0000000000aa"}]
+            """);
+        var workspace = agent.Workspace();
+        await workspace.RefreshCamerasCommand.ExecuteAsync(null);
+
+        workspace.ToggleFolderCommand.Execute(workspace.FolderTree.Single(f => f.Name == "Yard"));
+
+        Assert.DoesNotContain(workspace.FolderTree, f => f.Name == "Gate");
+        Assert.Contains(workspace.FolderChoices, f => f.Name == "Gate");
+    }
+
     [AvaloniaFact]
     public async Task MovingACameraOntoAnotherSwapsTheirChannels()
     {
