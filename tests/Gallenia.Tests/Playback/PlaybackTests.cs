@@ -57,6 +57,26 @@ public class PlaybackTests
         Assert.True(workspace.PlaybackPlaying);
     }
 
+    // A skip made while paused stays paused, also when its target is a cloud recording fetched first (over loopback,
+    // so it arrives after the skip has returned).
+    [AvaloniaFact]
+    public async Task ASkipWhilePausedIntoACloudRecordingStaysPaused()
+    {
+        using var agent = Recorded([new("/rec/1/a.mp4", At(10, 0), At(10, 10), 1000, "cloud")]);
+        var workspace = new WorkspaceViewModel(new ShellViewModel(AgentClient.CreateRemote(agent.Serve(), new HttpClientHandler()))
+            { Session = new LoginResponse("token", "admin", "admin", []) });
+        await workspace.ActivateAsync("playback");
+        await Until(() => !workspace.TimelineLoading && workspace.PlaybackSegments.Count > 0);
+        workspace.TimelineSeek(At(10, 2));
+        await Until(() => workspace.PlaybackPlaying);
+        workspace.TogglePlaybackCommand.Execute(null);
+
+        workspace.SkipPlaybackCommand.Execute("30");
+
+        await Until(() => workspace.PlaybackOffset == 150);
+        Assert.False(workspace.PlaybackPlaying);
+    }
+
     [AvaloniaFact]
     public async Task ThePlaybackSectionShowsItsPageAndTimelineAndTheSystemTabsFollowTheEnum()
     {
