@@ -77,6 +77,22 @@ public class PlaybackTests
         Assert.False(workspace.PlaybackPlaying);
     }
 
+    // The camera played back moves with its place in the list; once it is gone, the first listed camera is played.
+    [AvaloniaFact]
+    public void ThePlaybackCameraFollowsItsPlaceAndGivesWayWhenRemoved()
+    {
+        var workspace = FakeAgent.Empty().Workspace();
+        Guid a = Guid.NewGuid(), b = Guid.NewGuid(), c = Guid.NewGuid();
+        workspace.SelectedPlaybackChannel = 1;
+        workspace.RefreshCameraPositions(new Dictionary<Guid, int> { [a] = 1, [b] = 2, [c] = 3 });
+
+        workspace.RefreshCameraPositions(new Dictionary<Guid, int> { [b] = 2, [c] = 3 });
+        Assert.Equal(2, workspace.SelectedPlaybackChannel);
+
+        workspace.RefreshCameraPositions(new Dictionary<Guid, int> { [b] = 1, [c] = 2 });
+        Assert.Equal(1, workspace.SelectedPlaybackChannel);
+    }
+
     [AvaloniaFact]
     public async Task ThePlaybackSectionShowsItsPageAndTimelineAndTheSystemTabsFollowTheEnum()
     {
