@@ -1,8 +1,12 @@
+using Avalonia.Controls;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
 using Avalonia.Threading;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
 using Gallenia.Device.UI.ViewModels;
+using Gallenia.Device.UI.Views.Live;
 using Gallenia.Tests.Shell;
 using static Gallenia.Tests.Live.LiveTests;
 
@@ -36,6 +40,28 @@ public sealed class PtzTests
             ptz.PresetName = "Gate";
             await ptz.SavePresetCommand.ExecuteAsync(null);
             Assert.Contains(agent.Calls, call => call.StartsWith("POST api/cameras/1/ptz/presets", StringComparison.Ordinal) && call.Contains("Gate"));
+            home.SetActive(false);
+        }
+        finally { NoRecorder(); }
+    }
+
+    // Job 13: Enter on a focused direction button of the panel nudges the camera.
+    [AvaloniaFact]
+    public async Task EnterOnDirectionButtonNudges()
+    {
+        Recorder(1);
+        try
+        {
+            var (home, agent) = Page();
+            await Until(() => home.Tiles.Count == 1);
+            using var ptz = new LivePtzViewModel(home, 1, new CameraPtzInfo(true, true, true));
+            var panel = new PtzPanelView { DataContext = ptz };
+            var window = new Window { Content = panel };
+            window.Show();
+            panel.FindControl<Button>("Up")!.Focus();
+            window.KeyPress(Key.Enter, RawInputModifiers.None, PhysicalKey.Enter, null);
+            await Until(() => agent.Called("POST api/cameras/1/ptz/move"));
+            window.Close();
             home.SetActive(false);
         }
         finally { NoRecorder(); }
