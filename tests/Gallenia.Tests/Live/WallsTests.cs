@@ -81,6 +81,17 @@ public sealed class WallsTests
         Assert.Equal(["HDMI-A-4", "HDMI-A-3"], plan.Walls);
     }
 
+    // Job 14 (a rule): a port demoted by pinning another as Main comes back on Auto after a reload, not off.
+    [Fact]
+    public void DemotedMainPortStaysAutoAfterReload()
+    {
+        var settings = new DisplaySettings();
+        settings.Set("HDMI-A-1", DisplayRole.Main);
+        settings.Set("HDMI-A-2", DisplayRole.Main);
+
+        Assert.Equal(DisplayRole.Auto, DisplaySettings.Parse(settings.ToJson()).RoleOf("HDMI-A-1"));
+    }
+
     // Job 14 (a rule): a wall sent a saved view pages through the view's own order, and a camera the
     // operator moved to a slot shows there only.
     [Fact]
