@@ -1,7 +1,13 @@
 using System.Text.Json;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
+using Avalonia.VisualTree;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
+using Gallenia.Device.UI.Views;
 using Gallenia.Tests.Shell;
 using static Gallenia.Tests.Playback.PlaybackTests;
 
@@ -77,6 +83,29 @@ public class ExportTests
 
         Assert.False(agent.Called("POST api/exports"));
         Assert.False(string.IsNullOrEmpty(workspace.ModuleError));
+    }
+
+    [AvaloniaFact]
+    public async Task TabMovesBetweenTheExportSheetsControls()
+    {
+        var workspace = await OpenPlaybackAsync(Recorded("export"));
+        var sheet = new ExportSheet { DataContext = workspace };
+        var window = new Window { Content = new StackPanel { Children = { new Button { Content = "behind" }, sheet } } };
+        window.Show();
+        var first = sheet.GetVisualDescendants().OfType<Button>().First();
+        first.Focus();
+        var stops = sheet.GetVisualDescendants().OfType<InputElement>().Count(e => e.Focusable);
+
+        var visited = new HashSet<Visual>();
+        for (var i = 0; i <= stops; i++)
+        {
+            window.KeyPress(Key.Tab, RawInputModifiers.None, PhysicalKey.Tab, null);
+            var focused = Assert.IsAssignableFrom<Visual>(window.FocusManager!.GetFocusedElement());
+            Assert.True(sheet.IsVisualAncestorOf(focused));
+            visited.Add(focused);
+        }
+        Assert.True(visited.Count > 1);
+        window.Close();
     }
 
     [AvaloniaFact]
