@@ -15,7 +15,7 @@ namespace Gallenia.Device.UI.Views.Cameras;
 /// </summary>
 public partial class FolderEditorView : UserControl
 {
-    public FolderEditorView() { InitializeComponent(); KeyboardNavigation.SetTabNavigation(this, KeyboardNavigationMode.Once);
+    public FolderEditorView() { InitializeComponent(); KeyboardNavigation.SetTabNavigation(this, KeyboardNavigationMode.Cycle);
         PropertyChanged += (_, change) =>
         {
             if (change.Property != Visual.IsVisibleProperty || !IsVisible) return;
