@@ -23,7 +23,7 @@ sealed class ServerTree
 
     public ServerTreeModel Model { get; } = new();
 
-    /// <summary>The detail-place cap across every server (نیاز §5.7), shared with the host.</summary>
+    /// <summary>The detail-place cap across every server, shared with the host.</summary>
     public static int StreamLimit => StreamLimits.Total;
     /// <summary>
     /// Touching the hub before the refresh lets other listeners on the hub see the new limit too.
@@ -428,10 +428,10 @@ sealed class ServerTree
 
     public string? NameOf(ServerRow row) => SessionOf(row)?.Entry.Name;
 
-    /// <summary>The device's own name, as the server advertised it (نیاز §5.2) -- the fallback the rename box
+    /// <summary>The device's own name, as the server advertised it -- the fallback the rename box
     /// suggests when the operator has typed nothing, so the name a server came to this computer under is
     /// never mistaken for one somebody chose.
-    /// <para>The address stands in only for a server saved before the name was stored (#93), so its box still has
+    /// <para>The address stands in only for a server saved before the name was stored, so its box still has
     /// something to show.</para></summary>
     public string? DeviceNameOf(ServerRow row)
     {
@@ -463,7 +463,7 @@ sealed class ServerTree
     {
         var session = SessionOf(row);
         // The host raises the same dialog as the gear: it is what retries the connection once the password is
-        // given, and it surfaces the trust key for approval when that is what this server is waiting on (#93).
+        // given, and it surfaces the trust key for approval when that is what this server is waiting on.
         if (session is not null) ServerActionRequested?.Invoke(session);
     }
 

@@ -4,7 +4,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
 namespace Gallenia.Device.UI.ViewModels;
-// One entry of the notification log (plan §12.6.32).  A sound alarm lands in the same log, so its
+// One entry of the notification log.  A sound alarm lands in the same log, so its
 // fields surface here.
 public sealed partial class AlertHistoryRow(AlertHistory item) : ObservableObject
 {

@@ -7,7 +7,7 @@ using Gallenia.Device.Contracts;
 using Gallenia.Device.UI.Services;
 namespace Gallenia.Device.UI.ViewModels;
 public sealed record AlertClipChoice(int Seconds, string Label);
-// One row of the notification-rule list (plan §12.6.35).  Every property is observable, so the
+// One row of the notification-rule list.  Every property is observable, so the
 // check and the translated licence notice line up on their own.
 public sealed partial class AlertRuleRow : ObservableObject
 {

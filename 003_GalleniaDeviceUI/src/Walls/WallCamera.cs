@@ -5,7 +5,7 @@ namespace Gallenia.Device.UI.Walls;
 /// <summary>
 /// A camera as a wall sees it: which stream each rendition reads, and the state that decides
 /// whether a tile shows pixels or a message. The stream names are the ones recorder and
-/// restreamer own (#26) — nobody hand-builds an RTSP URL here.
+/// restreamer own — nobody hand-builds an RTSP URL here.
 /// <paramref name="Channel"/> is the recorder's 1-based NVR position: the address the agent's
 /// live-control endpoints take.
 /// </summary>

@@ -33,10 +33,10 @@ public sealed class WallCameraFeed
     public event Action? Changed;
 
     /// <summary>Where the operator set this camera's image to face — its own axis,
-    /// gathered per camera through <see cref="CameraDisplayOrientation"/> (#142).
+    /// gathered per camera through <see cref="CameraDisplayOrientation"/>.
     /// Never a whole-board setting: each tile reads its own.</summary>
     // A camera the operator set locally keeps that; an unset one takes the
-    // orientation the agent reports for it (#190).
+    // orientation the agent reports for it.
     public CameraOrientation OrientationOf(WallCamera camera)
         => CameraDisplayOrientation.ForCamera(camera.Id)
             ?? _fetched.GetValueOrDefault(camera.Id)
@@ -76,7 +76,7 @@ public sealed class WallCameraFeed
     public void Refresh() => Apply(Read());
 
     /// <summary>Applied to every read before it is published, so the owner can
-    /// reconcile the configured set with what the runtime actually grants (#1060).</summary>
+    /// reconcile the configured set with what the runtime actually grants.</summary>
     public Func<WallCamera[], WallCamera[]>? Adjust { get; set; }
 
     private async Task PollAsync(CancellationToken ct)
