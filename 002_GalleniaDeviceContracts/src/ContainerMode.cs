@@ -79,23 +79,22 @@ public static class ContainerMode
                 errors.Add("مسیر نامعتبر: " + raw);
                 continue;
             }
-            var candidate = path;
             // This rejects paths inside the internal volumes directory and also its ancestors,
             // such as "/var/lib" or "/var/lib/gallenia/volumes" itself.
-            if ((candidate + "/").StartsWith(internalBase, StringComparison.Ordinal) || internalBase.StartsWith(candidate + "/", StringComparison.Ordinal))
+            if ((path + "/").StartsWith(internalBase, StringComparison.Ordinal) || internalBase.StartsWith(path + "/", StringComparison.Ordinal))
             {
                 errors.Add("مسیر داخل پوشهٔ داخلی برنامه است: " + raw);
                 continue;
             }
             // The id depends on the exact string, so the trailing-slash trim makes "/mnt/a/" and
             // "/mnt/a" the same disk.
-            var id = DiskIdFor(candidate);
+            var id = DiskIdFor(path);
             if (disks.Any(d => d.VolumeId == id))
             {
                 errors.Add("مسیر تکراری: " + raw);
                 continue;
             }
-            var name = candidate[(candidate.LastIndexOf('/') + 1)..];
+            var name = path[(path.LastIndexOf('/') + 1)..];
             long quota = 0, reserve = 0;
             var bad = false;
             foreach (var option in parts.Skip(1))
@@ -125,7 +124,7 @@ public static class ContainerMode
                 errors.Add("گزینهٔ نامعتبر: " + raw);
                 continue;
             }
-            disks.Add(new(id, name.Length == 0 ? "Disk" : name, candidate, quota, reserve, false));
+            disks.Add(new(id, name.Length == 0 ? "Disk" : name, path, quota, reserve, false));
         }
         return disks;
     }

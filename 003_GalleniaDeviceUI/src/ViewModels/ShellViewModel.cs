@@ -110,11 +110,10 @@ public sealed partial class ShellViewModel : ObservableObject
         OnPropertyChanged(nameof(HasAlarmNotices));
         // Not awaited. Snapshot errors are swallowed inside.
         LoadNoticeStillAsync(notice);
-        var notice0 = notice;
         // The expiry captures this version. Any later RemoveNotice bumps it, which turns the
         // pending expiry into a no-op.
-        var version = ++notice0.Version;
-        ExpireNoticeAsync(notice0, version);
+        var version = ++notice.Version;
+        ExpireNoticeAsync(notice, version);
     }
 
     /// <summary>تصویر لحظه‌ای دوربین اعلان؛ خطا بی‌صدا نادیده گرفته می‌شود.</summary>

@@ -163,11 +163,11 @@ public partial class HomeView : UserControl
             case "ptz":
                 var ptz = menu.Ptz;
                 // Read before CloseMenu, which clears _menu and _menuOwner.
-                var camera = menu; var owner = _menuOwner;
+                var owner = _menuOwner;
                 CloseMenu(false);
                 if (owner is { IsEffectivelyVisible: true } && ptz is not null)
                 {
-                    OpenPtz(camera.Channel, camera.Title ?? "", ptz, owner);
+                    OpenPtz(menu.Channel, menu.Title ?? "", ptz, owner);
                     return;
                 }
                 CloseMenu();
