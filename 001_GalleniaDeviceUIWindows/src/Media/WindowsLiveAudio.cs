@@ -15,14 +15,14 @@ namespace Gallenia.Device.UI.Windows.Media;
 // Play(0) / Stop / Dispose stops. Playback errors are reported through Failed so the UI can reset.
 internal sealed class WindowsLiveAudio : ILiveAudio, IDisposable
 {
-    private readonly ViewerPlatform _p;
+    private readonly ViewerPlatform _platform;
     private CancellationTokenSource? _cts;
     private bool _main;
 
     public int Channel { get; private set; }
     public event Action<int, string>? Failed;
 
-    public WindowsLiveAudio(ViewerPlatform platform) => _p = platform;
+    public WindowsLiveAudio(ViewerPlatform platform) => _platform = platform;
 
     // A `web-main:` prefix selects the web camera's main variant; the variant is part of the
     // source identity, so switching variants on the same channel number restarts the pull.
@@ -46,7 +46,7 @@ internal sealed class WindowsLiveAudio : ILiveAudio, IDisposable
     {
         try
         {
-            var conn = _p.ConnectionFor(channel, native: false);
+            var conn = _platform.ConnectionFor(channel, native: false);
             var vlc = DeviceMedia.Vlc;
             if (conn is null || vlc is null) throw new MediaException("پخش صدا در دسترس نیست.");
             var args = new JsonObject

@@ -305,8 +305,8 @@ sealed class ServerTree
         // cameras, so the list reads as a search instead of hanging a stream source off the top of it.
         if (query is null && catalog.Views.Length > 0)
         {
-            string key2 = $"f:{key}:views";
-            bool expanded = _open.Contains(key2);
+            string viewsKey = $"f:{key}:views";
+            bool expanded = _open.Contains(viewsKey);
             // Dragging the views heading carries every camera used by any saved view, each only
             // once.
             var ids = catalog.Views.SelectMany(v => v.CameraIds).Distinct().ToArray();
