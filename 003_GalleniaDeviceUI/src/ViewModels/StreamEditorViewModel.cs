@@ -404,7 +404,7 @@ public sealed partial class StreamEditorViewModel : ObservableObject
         // the preview is the layout, not a picture with borders drawn on it.
         var cells = StreamLayout.Cells(count, SelectedColumns?.Columns ?? 0, 1920, 1080);
         // 320 / 1920 is one sixth, so 1080 becomes 180. This matches PreviewWidth × PreviewHeight.
-        const double scale = 320 / 1920.0;
+        const double scale = PreviewWidth / 1920.0;
         // Each cell moves 1 px in and shrinks 2 px, leaving a visible gap between neighbours. For
         // example, a 960×540 cell becomes 158×88 at +1,+1. Tiny cells never drop below 4 px.
         Preview = cells.Select((cell, i) => new StreamPreviewCell(

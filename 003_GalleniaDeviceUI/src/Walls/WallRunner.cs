@@ -268,7 +268,7 @@ internal sealed class WallRunner : IDisposable
     /// Lists the lit cameras in sorted order, so the string changes only when some frame turns on
     /// or off, not when the dictionary order changes.
     /// </summary>
-    private string AlarmPhase(long now) => string.Join(",", _alarms.Where(a => now - a.Value.At >= 2400 || (now - a.Value.At) / 400 % 2 == 0).Select(a => a.Key.ToString("N")).Order());
+    private string AlarmPhase(long now) => string.Join(",", _alarms.Where(a => now - a.Value.At >= BlinkMilliseconds || (now - a.Value.At) / BlinkStep % 2 == 0).Select(a => a.Key.ToString("N")).Order());
 
     public void Rebuild()
     {
@@ -328,7 +328,7 @@ internal sealed class WallRunner : IDisposable
                 }
                 // Blink rule, which must match AlarmPhase: lit for 0–399 ms, dark for 400–799 ms,
                 // and so on, then steady from 2400 ms until the alarm expires at 6000 ms.
-                if (now - alarm.At >= 2400 || ((now - alarm.At) / 400) % 2 == 0)
+                if (now - alarm.At >= BlinkMilliseconds || ((now - alarm.At) / BlinkStep) % 2 == 0)
                 {
                     tile.FrameColor = WallArt.AlarmColor(alarm.Severity);
                     // Example: a 540-high tile gets a 12 px frame, and tiles up to 135 high get 3.
