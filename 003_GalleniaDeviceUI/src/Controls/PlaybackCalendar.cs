@@ -180,7 +180,7 @@ public sealed class PlaybackCalendar : Control
             var day = first.AddDays(i);
             var cell = firstColumn + i;
             var rect = CellRect(cell / 7, cell % 7);
-            var rect2 = rect.Deflate(new Thickness(3, 2));
+            var inner = rect.Deflate(new Thickness(3, 2));
             var available = Days?.Contains(day) ?? false;
             // A day in both sets counts as available, never as other.
             var other = !available && (OtherDays?.Contains(day) ?? false);
@@ -192,29 +192,29 @@ public sealed class PlaybackCalendar : Control
             var typeface = face;
             if (selected)
             {
-                context.DrawRectangle(teal, null, rect2, radius, radius);
+                context.DrawRectangle(teal, null, inner, radius, radius);
                 textBrush = onAccent;
                 typeface = bold;
             }
             else if (available)
             {
-                context.DrawRectangle(availableFill, null, rect2, radius, radius);
+                context.DrawRectangle(availableFill, null, inner, radius, radius);
                 textBrush = ink;
                 typeface = bold;
             }
             else if (other)
             {
-                context.DrawRectangle(otherFill, null, rect2, radius, radius);
+                context.DrawRectangle(otherFill, null, inner, radius, radius);
                 textBrush = ink;
             }
             // Hover is drawn over the fill but never on the selected day.
             if (!selected && _hover == day && (available || other))
             {
-                context.DrawRectangle(hover, null, rect2, radius, radius);
+                context.DrawRectangle(hover, null, inner, radius, radius);
             }
             if (focused == day)
             {
-                context.DrawRectangle(null, new Pen(ring, 2), rect2.Deflate(1), radius, radius);
+                context.DrawRectangle(null, new Pen(ring, 2), inner.Deflate(1), radius, radius);
             }
 
             // Today's number moves up 3 to leave room for its dot.
@@ -223,7 +223,7 @@ public sealed class PlaybackCalendar : Control
             {
                 // On the selected teal fill, the dot switches to the on-accent brush so it stays
                 // visible.
-                context.DrawEllipse(selected ? onAccent : now, null, new Point(rect.Center.X, rect2.Bottom - 5), 2.2, 2.2);
+                context.DrawEllipse(selected ? onAccent : now, null, new Point(rect.Center.X, inner.Bottom - 5), 2.2, 2.2);
             }
         }
 

@@ -238,21 +238,21 @@ internal sealed class WallOutput : IDisposable
                 continue;
             }
 
-            byte* target2 = (byte*)((IntPtr)target + top * stride + left * 4);
+            byte* tileTarget = (byte*)((IntPtr)target + top * stride + left * 4);
             if (freshDecoder is not null)
             {
                 using (var frame = freshDecoder.Bitmap.Lock())
-                    Scale((byte*)frame.Address, frame.RowBytes, frame.Size.Width, frame.Size.Height, target2, stride, clippedWidth, clippedHeight);
+                    Scale((byte*)frame.Address, frame.RowBytes, frame.Size.Width, frame.Size.Height, tileTarget, stride, clippedWidth, clippedHeight);
             }
             else if (tile.Still is { } rememberedStill)
             {
                 fixed (byte* stillPixels = rememberedStill.Pixels)
-                    Scale(stillPixels, rememberedStill.Width * 4, rememberedStill.Width, rememberedStill.Height, target2, stride, clippedWidth, clippedHeight);
+                    Scale(stillPixels, rememberedStill.Width * 4, rememberedStill.Width, rememberedStill.Height, tileTarget, stride, clippedWidth, clippedHeight);
             }
             else
             {
                 for (int row = 0; row < clippedHeight; row++)
-                    new Span<byte>((void*)((IntPtr)target2 + row * stride), clippedWidth * 4).Clear();
+                    new Span<byte>((void*)((IntPtr)tileTarget + row * stride), clippedWidth * 4).Clear();
             }
 
             PixelImage? chip = tile.Chip;
