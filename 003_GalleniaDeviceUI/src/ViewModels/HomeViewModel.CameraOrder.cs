@@ -180,7 +180,6 @@ public sealed partial class HomeViewModel : PageViewModel
                     Trace.TraceError($"live: {source?.Name} reported channel {wall}, outside the supported range: {ex.Message}");
                     continue;
                 }
-                var deviceCameraId = rawCameraId;
                 // The edge keys tiles by the raw camera ID. An endpoint's key is derived from its
                 // source key as well.
                 var cameraId = source is null ? rawCameraId : LiveChannels.CameraKey(source.Key, rawCameraId);
@@ -193,7 +192,7 @@ public sealed partial class HomeViewModel : PageViewModel
                         Channel = channel,
                         CameraId = cameraId,
                         ServerKey = source?.Key,
-                        DeviceCameraId = deviceCameraId
+                        DeviceCameraId = rawCameraId
                     };
                     // Inserting before the first tile with an equal or higher channel keeps Tiles
                     // in channel order without a full sort.
@@ -201,7 +200,7 @@ public sealed partial class HomeViewModel : PageViewModel
                     Tiles.Insert(at, tile);
                     addedTiles.Add(tile);
                     if (source is not null)
-                        _origins[cameraId] = (source.Key, deviceCameraId);
+                        _origins[cameraId] = (source.Key, rawCameraId);
                 }
                 if (source is not null)
                 {
@@ -222,7 +221,7 @@ public sealed partial class HomeViewModel : PageViewModel
                 tile.LastSeen = DateTimeOffset.TryParse(node["lastSeen"]?.GetValue<string>(),
                     CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out var seen) ? seen : null;
                 var worker = streams.FirstOrDefault(s =>
-                    Guid.TryParse(s?["cameraId"]?.GetValue<string>(), out var id) && id == deviceCameraId);
+                    Guid.TryParse(s?["cameraId"]?.GetValue<string>(), out var id) && id == rawCameraId);
                 // For the edge the worker's paths already carry the real
                 // channel, whereas an endpoint's never match what the UI computes.
                 var path = source is null ? worker?["live"]?.GetValue<string>() : Rebase(worker?["live"]?.GetValue<string>(), channel);

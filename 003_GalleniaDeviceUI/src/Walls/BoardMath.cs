@@ -45,7 +45,7 @@ public static class BoardMath
         return (side, side, side * side);
     }
 
-    /// <summary>The saved view's fixed membership in its own order (#167): recorder order is
+    /// <summary>The saved view's fixed membership in its own order: recorder order is
     /// the config's edit window, not the view's shape, so a view's grid must not depend on it.
     /// Views without one keep the live order.</summary>
     public static IReadOnlyList<Guid> Ordered(
