@@ -172,7 +172,7 @@ public class PlaybackTests
         Assert.True(workspace.PlaybackPlaying);
     }
 
-    // Issue 28: a host's engine (the viewer's) ends a recording with its ended frame, which goes on to the next one too.
+    // A host's engine (the viewer's) ends a recording with its ended frame, which goes on to the next one too.
     [AvaloniaFact]
     public async Task AnEnginesEndedFrameGoesOnToTheNextRecording()
     {

@@ -50,7 +50,7 @@ public sealed class ConsoleInputTests
         Assert.True(keyboard.IsVisible);
     }
 
-    // Job 10 (issue 24, item 4): the keyboard key shows only where the on-screen keyboard is, the main view; the
+    // Job 10: the keyboard key shows only where the on-screen keyboard is, the main view; the
     // viewer's sign-in window, as the viewer's program opens it, has no key in its text boxes.
     [AvaloniaFact]
     public void ViewerSignInWindowHasNoKeyboardKey()

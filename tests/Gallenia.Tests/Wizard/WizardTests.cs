@@ -160,7 +160,7 @@ public sealed class WizardTests
         Assert.Contains("""PUT api/settings/language {"language":"en"}""", agent.Calls);
     }
 
-    // Job 1 (issue 24, item 3): after setup an admin chooses the language on System's sign-in tab of the device
+    // Job 1: after setup an admin chooses the language on System's sign-in tab of the device
     // UI as App starts it: the choice reaches the agent (kept there for the next start) and Loc, and the view App
     // builds anew for it shows it chosen.
     [AvaloniaFact]
@@ -200,7 +200,7 @@ public sealed class WizardTests
         }
     }
 
-    // Issue 29, item 1: a storage-log row of an unavailable disk with an open outage and a lost range reads whole in
+    // A storage-log row of an unavailable disk with an open outage and a lost range reads whole in
     // English and Arabic, each of its lines translated on its own.
     [AvaloniaFact]
     public async Task TheStorageLogRowsReadWholeInEachLanguage()
