@@ -7,7 +7,7 @@ namespace Gallenia.Device.UI.Windows.Media;
 /// and the two names of each (<c>d3d11va</c> / <c>dxva2</c>) are one table to read.</summary>
 internal static class DecoderInfo
 {
-    /// <summary>The video accelerator behind a VLC <c>avcodec-hw</c> value (V0.12-P3).
+    /// <summary>The video accelerator behind a VLC <c>avcodec-hw</c> value.
     /// <c>null</c> when VLC is software — falling back silently is then observable.</summary>
     public static string? Accelerator(string chroma)
     {
@@ -26,7 +26,7 @@ internal static class DecoderInfo
             || ticket.StartsWith("hev", StringComparison.Ordinal) ? "H.265"
         : track.Length > 0 ? track.ToUpperInvariant() : "?";
 
-    /// <summary>The second HUD line (V0.12-P3 FR-06): GPU plus accelerator and
+    /// <summary>The second HUD line: GPU plus accelerator and
     /// codec, or software and the codec.</summary>
     public static string Label(string? accelerator, string codec) =>
         accelerator is null ? $"Software · {codec}" : $"GPU · {accelerator} · {codec}";
