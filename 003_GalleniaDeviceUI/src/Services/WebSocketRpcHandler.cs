@@ -249,7 +249,7 @@ public sealed class WebSocketRpcHandler : DelegatingHandler
                     message.Write(chunk, 0, frame.Count);
                 }
                 while (!frame.EndOfMessage);
-                // Malformed JSON, or a non-integer id at 232, ends the loop and tears down the
+                // Malformed JSON, or a non-integer id, ends the loop and tears down the
                 // channel.
                 using var document = JsonDocument.Parse(message.ToArray());
                 var root = document.RootElement;

@@ -35,11 +35,11 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         // The command can be invoked directly, so the CanExecute rule is checked again here.
         if (!CanSaveCameraProfiles) return;
         // The version and session are captured before the await. A result that arrives after the
-        // editor was reloaded or the session changed is dropped at 49, not written over newer
+        // editor was reloaded or the session changed is dropped, not written over newer
         // state.
         int version = _cameraStreamsVersion;
         var session = _shell.Session;
-        // With no cancellation source the save runs under None, so the catch at 53 never swallows
+        // With no cancellation source the save runs under None, so the catch below never swallows
         // anything for it.
         var ct = _cameraStreamsCancellation?.Token ?? CancellationToken.None;
         var request = new CameraStreamsRequest(RecordProfile.Key, DisplayProfile.Key);
