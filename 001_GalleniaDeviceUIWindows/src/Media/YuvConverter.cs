@@ -96,7 +96,7 @@ internal static class YuvConverter
             ? (256, 128, 403, 48, 120, 475)
             : (298, -4640, 459, 55, 136, 541);
 
-        var y298 = Vector256.Create(ya);
+        var vYa = Vector256.Create(ya);
         var vOffset = Vector256.Create(offset);
         var vRv = Vector256.Create(rv);
         var vGu = Vector256.Create(gu);
@@ -131,7 +131,7 @@ internal static class YuvConverter
                 uv = Avx2.PermuteVar8x32(uv, pairs);
                 vv = Avx2.PermuteVar8x32(vv, pairs);
 
-                var t = Avx2.MultiplyLow(yv, y298) + vOffset;
+                var t = Avx2.MultiplyLow(yv, vYa) + vOffset;
                 var r = Avx2.ShiftRightArithmetic(t + Avx2.MultiplyLow(vv, vRv), 8);
                 var g = Avx2.ShiftRightArithmetic(t - Avx2.MultiplyLow(uv, vGu) - Avx2.MultiplyLow(vv, vGv), 8);
                 var b = Avx2.ShiftRightArithmetic(t + Avx2.MultiplyLow(uv, vBu), 8);
@@ -177,13 +177,13 @@ internal static class YuvConverter
                     // each luma separately.
                     var cb = up[x >> 1];
                     var cr = vp[x >> 1];
-                    var rmd = rvTable[cr];
-                    var gmb = guTable[cb] + gvTable[cr];
-                    var bmb = buTable[cb];
+                    var rChroma = rvTable[cr];
+                    var gChroma = guTable[cb] + gvTable[cr];
+                    var bChroma = buTable[cb];
                     var lum = lumaTable[yp[x]];
-                    d[x] = Pack(c, lum + rmd, lum - gmb, lum + bmb);
+                    d[x] = Pack(c, lum + rChroma, lum - gChroma, lum + bChroma);
                     lum = lumaTable[yp[x + 1]];
-                    d[x + 1] = Pack(c, lum + rmd, lum - gmb, lum + bmb);
+                    d[x + 1] = Pack(c, lum + rChroma, lum - gChroma, lum + bChroma);
                 }
                 // An odd width leaves one last pixel, whose chroma sample is at x >> 1.
                 if (x < width)
