@@ -52,14 +52,14 @@ public sealed class PtzJoystick : Control
     protected override void OnPointerReleased(PointerReleasedEventArgs e)
     {
         base.OnPointerReleased(e);
-        Let();
+        Release();
         e.Pointer.Capture(null);
     }
 
     protected override void OnPointerCaptureLost(PointerCaptureLostEventArgs e)
     {
         base.OnPointerCaptureLost(e);
-        Let();
+        Release();
     }
 
     private void Drag(Point point)
@@ -78,7 +78,7 @@ public sealed class PtzJoystick : Control
         Moved?.Invoke(new CameraPtzMove(Math.Round(x * scale, 2), Math.Round(-y * scale, 2), 0));
     }
 
-    private void Let()
+    private void Release()
     {
         if (_knob is null) return;
         _knob = null;

@@ -11,7 +11,7 @@ namespace Gallenia.Device.UI.ViewModels;
 /// <summary>One row in the displays list: one connected display and the role it has.</summary>
 public sealed class DisplayRow
 {
-    private string? fci;
+    private string? _chosenMode;
     private DisplayModeChoice? _selectedMode;
 
     /// <summary>Raised with the display's port and the chosen mode; the host decides whether it is allowed.</summary>
@@ -19,7 +19,7 @@ public sealed class DisplayRow
 
     public DisplayRow(DisplayPort port, DisplayRole role, int wallNumber, string? chosenMode = null)
     {
-        fci = chosenMode;
+        _chosenMode = chosenMode;
         // "Automatic" first, then every mode the display advertised. Each mode keeps its own
         // resolution, so what a row shows is exactly what choosing it selects.
         var all = new List<DisplayModeChoice> { new(null, "خودکار") };
@@ -62,7 +62,7 @@ public sealed class DisplayRow
     {
         // The stored mode is looked up once and cached. A null stored mode matches the automatic
         // entry, and a stored mode the display no longer advertises also falls back to it.
-        get => _selectedMode ??= Modes.FirstOrDefault(m => m.Value == fci) ?? Modes[0];
+        get => _selectedMode ??= Modes.FirstOrDefault(m => m.Value == _chosenMode) ?? Modes[0];
         set
         {
             // Reading SelectedMode here fills the cache first, so re-selecting the current mode
