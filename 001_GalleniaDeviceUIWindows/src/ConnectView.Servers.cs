@@ -341,8 +341,8 @@ public sealed partial class ConnectView : UserControl
         // The network tab has no address box, so focus starts at the credentials.
         if (_method == "network") { (string.IsNullOrEmpty(UserBox.Text) ? UserBox : PasswordBox).Focus(); return; }
         var address = _method == "ip" ? ServerBox : _method == "serial" ? SerialBox : CodeBox;
-        (string.IsNullOrEmpty(address.Text) ? (Control)address
-            : (string.IsNullOrEmpty(UserBox.Text) ? UserBox : (Control)PasswordBox)).Focus();
+        (string.IsNullOrEmpty(address.Text) ? address
+            : (string.IsNullOrEmpty(UserBox.Text) ? UserBox : PasswordBox)).Focus();
     }
 
     private void OnLanguage(object sender, RoutedEventArgs e)

@@ -367,7 +367,7 @@ public sealed partial class ConnectView : UserControl
             // The resource may be a brush or a color; OrangeRed is the fallback.
             var danger = this.FindResource("Danger");
             TrustTitle.Foreground = danger as IBrush
-                ?? (danger is Color color ? (IBrush)new SolidColorBrush(color, 1) : Brushes.OrangeRed);
+                ?? (danger is Color color ? new SolidColorBrush(color, 1) : Brushes.OrangeRed);
         }
         else TrustTitle.ClearValue(TextBlock.ForegroundProperty);
         TrustIcon.Classes.Set("danger", changed);

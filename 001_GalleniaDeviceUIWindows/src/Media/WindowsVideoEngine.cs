@@ -856,7 +856,7 @@ internal sealed class WindowsVideoEngine : IVideoEngine
             {
                 // The bars are painted once per canvas change.
                 if (_barsDirty)
-                { for (var by = 0; by < size.Height; by++) new Span<uint>((void*)((byte*)fb.Address + by * fb.RowBytes), size.Width).Fill(0xFF000000); _barsDirty = false; }
+                { for (var by = 0; by < size.Height; by++) new Span<uint>((byte*)fb.Address + by * fb.RowBytes, size.Width).Fill(0xFF000000); _barsDirty = false; }
                 YuvConverter.I420ToRgba(y, _yPitch, u, _cPitch, v, _cPitch,
                     (byte*)fb.Address + _y0 * fb.RowBytes + _x0 * 4, fb.RowBytes, _width, _height, _fullRange);
                 return view;

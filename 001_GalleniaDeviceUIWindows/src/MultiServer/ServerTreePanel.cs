@@ -315,7 +315,7 @@ public partial class ServerTreePanel : UserControl
     private Symbol CreateSymbol(string iconKey)
     {
         var symbol = new Symbol();
-        symbol.SetValue((AvaloniaProperty)Symbol.DataProperty, FindStaticResource(iconKey));
+        symbol.SetValue(Symbol.DataProperty, FindStaticResource(iconKey));
         return symbol;
     }
 

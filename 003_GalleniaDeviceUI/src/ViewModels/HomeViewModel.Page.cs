@@ -30,7 +30,7 @@ public sealed partial class HomeViewModel : PageViewModel
         // The grid's overrides live under the Guid.Empty key. A slot overridden with Guid.Empty is
         // an emptied slot and is saved with a null server key rather than going through SlotRef.
         var slots = (_slotOverrides.GetValueOrDefault(Guid.Empty) ?? [])
-            .ToDictionary(s => s.Key, s => s.Value == Guid.Empty ? (ServerKey: (string?)null, CameraId: Guid.Empty) : LidOf(s.Value));
+            .ToDictionary(s => s.Key, s => s.Value == Guid.Empty ? (ServerKey: null, CameraId: Guid.Empty) : LidOf(s.Value));
         var hidden = (_hiddenGridCameras.GetValueOrDefault(Guid.Empty) ?? [])
             .Select(LidOf).ToArray();
         return (slots, hidden, Layout, PageIndex);

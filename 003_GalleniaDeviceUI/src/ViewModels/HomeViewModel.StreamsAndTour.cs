@@ -392,7 +392,7 @@ public sealed partial class HomeViewModel : PageViewModel
                 ? [Focused.CameraId]
                             : VisibleTiles.Select(t => t.CameraId)
                                 .Concat(TilePicker?.PreviewCameraIds ?? Array.Empty<Guid>())
-            : (IEnumerable<Guid>)Array.Empty<Guid>();
+            : Array.Empty<Guid>();
         var demand = System.Text.Json.JsonSerializer.Serialize(visible
             .Concat(WallManager.Instance.Demand)
             .Where(id => id != Guid.Empty)

@@ -297,7 +297,7 @@ public sealed partial class HomeViewModel : PageViewModel
         {
             var available = WallTarget is null
                 ? Tiles
-                : (System.Collections.Generic.IEnumerable<LiveTileViewModel>)System.Linq.Enumerable.Where(Tiles, tile => tile.State != "disabled-license");
+                : System.Linq.Enumerable.Where(Tiles, tile => tile.State != "disabled-license");
             return [.. System.Linq.Enumerable.OrderBy(available, tile => tile.Channel)];
         }
         var byId = Tiles.ToDictionary(tile => tile.CameraId);

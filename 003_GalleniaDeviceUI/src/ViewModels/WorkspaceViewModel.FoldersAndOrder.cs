@@ -270,7 +270,7 @@ public sealed partial class WorkspaceViewModel
             || target < 1 || target > CameraOrderCapacity || target == source.Channel) { ConfirmCameraOrderCommand.NotifyCanExecuteChanged(); return; }
         // Swap: A on 2 moved to 5 where B sits gives A on 5 and B on 2. An empty target moves only
         // the source.
-        var after = _cameraOrderBefore.Select(p => p.CameraId == source.CameraId ? p with { Channel = (int)target } : (int)p.Channel == target ? p with { Channel = source.Channel } : p).ToArray();
+        var after = _cameraOrderBefore.Select(p => p.CameraId == source.CameraId ? p with { Channel = (int)target } : p.Channel == target ? p with { Channel = source.Channel } : p).ToArray();
         // Both the new layout and the snapshot it was based on are sent.
         _cameraOrderRequest = new CameraOrderRequest(after, _cameraOrderBefore);
         // Only cameras whose channel changes are listed.

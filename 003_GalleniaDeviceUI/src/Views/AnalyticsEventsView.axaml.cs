@@ -48,7 +48,7 @@ public partial class AnalyticsEventsView : UserControl
         await row.Owner.ChangeAttendanceChannelAsync(row, toggle.IsChecked == true);
         // Show the row's state after the change rather than the requested one, so a failed or
         // refused change sets the toggle back.
-        toggle.SetCurrentValue(ToggleButton.IsCheckedProperty, (bool?)row.AttendanceEnabled);
+        toggle.SetCurrentValue(ToggleButton.IsCheckedProperty, row.AttendanceEnabled);
     }
 
     private async void OnChannelToggled(object? sender, Avalonia.Interactivity.RoutedEventArgs e)
@@ -60,6 +60,6 @@ public partial class AnalyticsEventsView : UserControl
         }
 
         await row.Owner.ChangeChannelAsync(row, toggle.IsChecked == true);
-        toggle.SetCurrentValue(ToggleButton.IsCheckedProperty, (bool?)row.Enabled);
+        toggle.SetCurrentValue(ToggleButton.IsCheckedProperty, row.Enabled);
     }
 }

@@ -491,7 +491,7 @@ public partial class ExportSheet : UserControl
         var symbol = new Symbol();
         // Set as a plain value rather than a dynamic resource, so a later theme switch does not
         // update the icon.
-        symbol.SetValue((AvaloniaProperty)Symbol.DataProperty, Resource(key));
+        symbol.SetValue(Symbol.DataProperty, Resource(key));
         symbol.Classes.AddRange(classes);
         return symbol;
     }

@@ -330,7 +330,7 @@ public partial class HomeView : UserControl
         // The owner, if it is a tile, was first recorded by the tile loop. Its original ZIndex
         // therefore comes back from that entry.
         foreach (var v in _ptzVisuals)
-        { ((Control)v.Control).ZIndex = v.Z; v.Control.Opacity = v.Opacity; }
+        { v.Control.ZIndex = v.Z; v.Control.Opacity = v.Opacity; }
         _ptzVisuals.Clear();
         if (_ptzOwner is not null) _ptzOwner.RenderTransform = null;
         PtzLayer.IsVisible = false; LiveToolbar.Opacity = 1; LivePage.IsHitTestVisible = true;

@@ -54,7 +54,7 @@ public sealed unsafe class WallPreviewMemory : IDisposable
             throw new ArgumentOutOfRangeException(nameof(width));
         // Longs keep the product from overflowing. For example, 1920×1080 gives 512 + 8,294,400 =
         // 8,294,912 bytes.
-        var total = (long)HeaderBytes + width * (long)height * 4;
+        var total = HeaderBytes + width * (long)height * 4;
         var mode = create ? FileMode.Create : FileMode.Open;
         // Sharing read, write and delete lets the helper open the same file while it is mapped
         // here.
