@@ -520,15 +520,14 @@ static class ServerSignIn
       connection1.Tls.CommitFirstUse();
       connection1.Token = result.Login!.Token;
       // A saved serial must match the one the device reports.
-      ViewerConnection info = connection1;
       string? realSerial = null;
       if (entry.Serial.Length > 0)
       {
         // A serial the device does not report (null) is accepted; only a different one is refused.
-        realSerial = await info.ReadSerialAsync(result.Login.Token, ct).ConfigureAwait(false);
+        realSerial = await connection1.ReadSerialAsync(result.Login.Token, ct).ConfigureAwait(false);
         if (realSerial is not null && realSerial != entry.Serial)
         {
-          info.Dispose();
+          connection1.Dispose();
           return new Outcome(null, null, "err.serial.mismatch");
         }
       }

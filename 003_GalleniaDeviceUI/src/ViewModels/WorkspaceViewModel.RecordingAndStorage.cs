@@ -325,8 +325,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
                 _ when disks.Length == 0 => "ضبط فقط ابری (بدون هارد محلی)",
                 _ => "ضبط روی هارد و ارسال به ابر"
             };
-            string cloudDetail = cloudReason;
-            choices.Add(new StorageDiskChoice("cloud", "ابر پاتیکا", null, cloudDetail, cloudLicensed));
+            choices.Add(new StorageDiskChoice("cloud", "ابر پاتیکا", null, cloudReason, cloudLicensed));
             RecordingDisks =
             [
                 new StorageDiskChoice(null, "خودکار (پیشنهادی)", null, null, true),
