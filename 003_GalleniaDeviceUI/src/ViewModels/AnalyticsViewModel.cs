@@ -543,7 +543,7 @@ public sealed partial class AnalyticsViewModel : ObservableObject
         if (!IsAdmin || RetentionInput is not { } value || SavingRetention || _context is not { IsCancellationRequested: false } context) return;
         // The input is rounded and clamped to 0 through 36500 days. A decimal midpoint rounds to
         // even, so 2.5 becomes 2. Zero means detections follow the recording's own cleanup.
-        int days = (int)Math.Clamp(Math.Round(value), 0, 36500);
+        int days = (int)Math.Clamp(Math.Round(value), 0, AnalyticsRetention.MaxDays);
         SavingRetention = true;
         OperationError = null;
         try

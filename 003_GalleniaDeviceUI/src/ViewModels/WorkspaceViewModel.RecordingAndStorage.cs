@@ -28,7 +28,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
         {
             // NumberStyles.None rejects signs, spaces and separators, so "-5" or " 7" throws here,
             // as does anything above 3650.
-            if (!int.TryParse(raw, NumberStyles.None, CultureInfo.InvariantCulture, out int days) || days > 3650)
+            if (!int.TryParse(raw, NumberStyles.None, CultureInfo.InvariantCulture, out int days) || days > RecordingSchedule.MaxRetentionDays)
             {
                 throw new InvalidOperationException("مدت نگهداری ضبط را به روز (۱ تا ۳۶۵۰) وارد کنید یا خالی بگذارید.");
             }
@@ -139,7 +139,7 @@ public sealed partial class WorkspaceViewModel : PageViewModel
             CultureInfo.InvariantCulture, out int days) ? days : 0;
         // Leaving "off" (keep forever) and pressing + should land on a sensible week,
         // not a phantom "1 day".
-        int next = current == 0 && step > 0 ? 7 : Math.Clamp(current + step, 0, 3650);
+        int next = current == 0 && step > 0 ? 7 : Math.Clamp(current + step, 0, RecordingSchedule.MaxRetentionDays);
         // Zero is written as empty text rather than "0". Examples: 7 with step -10 clamps to 0 and
         // shows empty; 3645 with +30 clamps to 3650.
         RetentionDaysText = next == 0
