@@ -135,7 +135,7 @@ public sealed record SystemUpdateStatus(
     string? RequestedTargetId = null,
     string? LockedTargetId = null);
 
-public sealed record SystemTimeRequest(TimeZoneInfo TimeZone, bool NtpEnabled, string? NtpServer, DateTimeOffset? CurrentClock = null);
+public sealed record SystemTimeRequest(string TimeZone, bool NtpEnabled, string? NtpServer, DateTimeOffset? CurrentClock = null);
 
 public sealed record CompleteSetupRequest(LanguageSetting Language, StartupSettings Startup);
 

@@ -55,16 +55,12 @@ public sealed record CloudRecordingSegment(
     long Bytes,
     bool Verified);
 
-/// <summary>
-/// TotalBytes and BytesTransferred are int, so values above 2,147,483,647 (about 2 GiB) cannot be
-/// deserialized.
-/// </summary>
 public sealed record CloudQueueStatus(
     string Id,
     string Scope,
     string Status,
-    int TotalBytes,
-    int BytesTransferred,
+    long TotalBytes,
+    long BytesTransferred,
     string Error = null);
 
 public sealed record CloudSpoolEntry(

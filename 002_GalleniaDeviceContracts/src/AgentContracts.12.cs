@@ -101,11 +101,7 @@ public sealed record CloudConnectionSettings(string BaseUrl, string PairingToken
 /// </summary>
 public sealed record CloudSpeedRecommendation(string Mode, string Reason, long SynchronizedBytes, long QueuedBytes, int? TargetKilobaud, string Source = "none");
 public sealed record CloudRecordingSegment(string Id, Guid CameraId, DateTimeOffset StartAt, DateTimeOffset EndAt, long SizeBytes, string Sha256, int Channel);
-/// <summary>
-/// QueueSizeBytes is an int, so it holds at most 2,147,483,647 bytes, about 2 GiB. The per-entry
-/// sizes in CloudRecordingSegment are long.
-/// </summary>
-public sealed record CloudQueueStatus(int QueueSizeBytes, List<CloudSpoolEntry> Entries);
+public sealed record CloudQueueStatus(long QueueSizeBytes, List<CloudSpoolEntry> Entries);
 public sealed record CloudSpoolEntry(string Id, CloudRecordingSegment Metadata, string Path, bool Recovered, DateTimeOffset? ExpectedAt, DateTimeOffset? LastFailureAt);
 public sealed record CloudStatus(bool Paired, string? AccountId, LicenseInfo License, List<CloudNotice> Notices, CloudOwner? Owner = null, CloudPlan? Plan = null, List<CloudCameraUsage>? Usage = null);
 public sealed record CloudOwner(string Email, string Username);

@@ -123,9 +123,12 @@ public sealed partial class HomeViewModel : PageViewModel
         if (IsSingleView && settings.CameraId is { } id)
         {
             var tile = Tiles.FirstOrDefault(t => t.CameraId == id && Shell.CanAccessLiveChannel(t.Channel));
-            // In single view each page holds one camera, so the page index is the camera's
-            // position in Tiles.
-            if (tile is not null) PageIndex = Tiles.IndexOf(tile);
+            // In single view each page holds one camera, so the page index is the camera's slot
+            // in the layout's order.
+            var order = LayoutTiles();
+            var byId = Tiles.ToDictionary(t => t.CameraId);
+            var slot = tile is null ? -1 : Enumerable.Range(0, SlotCount(order)).FirstOrDefault(i => SlotCamera(order, byId, i) == tile, -1);
+            if (slot >= 0) PageIndex = slot / PageSize;
         }
         // TourIntervalSeconds must match exactly one offered interval, or Single throws.
         SelectedTourInterval = TourIntervals.Single(t => t.Seconds == settings.TourIntervalSeconds);

@@ -260,6 +260,27 @@ public sealed class LiveTests
         finally { NoRecorder(); }
     }
 
+    // Job 11 (a startup camera): in single view the startup camera opens on its own page in the
+    // saved view's order, not on the page of its place in the channel list.
+    [AvaloniaFact]
+    public async Task AStartupCameraOpensOnItsPageInTheSavedViewsOrder()
+    {
+        Recorder(3);
+        try
+        {
+            using var agent = FakeAgent.SetUpRecorder();
+            var view = Guid.NewGuid();
+            agent.Json("GET api/settings/startup", $$$"""
+                {"cameraId":"{{{Camera(1)}}}","savedViewId":"{{{view}}}","savedView":{"id":"{{{view}}}","name":"Yard",
+                 "cameraIds":["{{{Camera(3)}}}","{{{Camera(2)}}}","{{{Camera(1)}}}"],"tilesPerPage":1,"intervalSeconds":10}}
+                """);
+            var shell = DeviceUi.StartApp(agent);
+            await Until(() => shell.Home?.SelectedSavedLayout.Name == "Yard");
+            Assert.Equal(Camera(1), shell.Home!.VisibleTiles.Single().CameraId);
+        }
+        finally { NoRecorder(); }
+    }
+
     // Job 12 (live video): the device's decode loop draws a recording's frames into the request's
     // bitmap and reports it live; a quarter turn fits the turned picture.
     [AvaloniaFact]
