@@ -183,14 +183,19 @@ public sealed class WizardTests
         }
         try
         {
-            // Clicked once the button takes the pointer: just after the login, the main view may still cover it.
+            // Clicked whenever the button takes the pointer until the click reaches it: just after the login the main
+            // view may still cover it, and the error line of a load that this agent doesn't answer may still move it.
             var english = Choice("English");
-            var center = default(Point);
-            await DeviceUi.Until(() => window.InputHitTest(center = english.TranslatePoint(new Point(english.Bounds.Width / 2,
-                english.Bounds.Height / 2), window)!.Value) is Visual hit && hit.GetSelfAndVisualAncestors().Contains(english));
-            window.MouseDown(center, MouseButton.Left);
-            window.MouseUp(center, MouseButton.Left);
-            await DeviceUi.Until(() => Loc.Language == "en" && agent.Called("PUT api/settings/language"));
+            await DeviceUi.Until(() =>
+            {
+                if (Loc.Language != "en" && english.TranslatePoint(new Point(english.Bounds.Width / 2, english.Bounds.Height / 2),
+                        window) is { } center && window.InputHitTest(center) is Visual hit && hit.GetSelfAndVisualAncestors().Contains(english))
+                {
+                    window.MouseDown(center, MouseButton.Left);
+                    window.MouseUp(center, MouseButton.Left);
+                }
+                return Loc.Language == "en" && agent.Called("PUT api/settings/language");
+            });
             Assert.Contains("""PUT api/settings/language {"language":"en"}""", agent.Calls);
             Assert.Contains("active", Choice("English").Classes);
         }
